@@ -1,0 +1,16 @@
+using RootMotion.Demos;
+using UnityEngine;
+
+public class AddBipedColliders : MonoBehaviour {
+
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

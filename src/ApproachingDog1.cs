@@ -1,0 +1,20 @@
+using UnityEngine;
+using Utilities.CameraEffects;
+using Assets.Scripts.Utilities;
+using Assets.Scripts.GUI.MenuSubviews;
+
+
+public class ApproachingDog1 : ApproachingBase {
+
+	// Use this for initialization
+	void Start () {
+		InitTimeline ();
+		StartVoicesSequence ();
+		ResetVoicesSimplePositioning ();
+		AddChatToVoicesSimplePositioning ("^Fr^Cr^M1THE TUTORIAL^W2", false);
+		EndVoicesSequence ();
+		AddNextLevelPhase ();
+
+	}
+	
+}

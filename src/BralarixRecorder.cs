@@ -1,0 +1,36 @@
+using Assets.Scripts.Systems.InputSystem;
+using Battlehub.RTSaveLoad;
+using SHReplays;
+using UnityEngine;
+
+public class BralarixRecorder : MonoBehaviour
+{
+	public static BralarixRecorder Current;
+
+	/// <summary>
+	/// Melee kills slow to 0.4, pickups and throws to 0.5; other events and lowPriority have no
+	/// effect.
+	/// </summary>
+	public void MarkCurrentFrameForSlowdownEvent(LanridorSlowdownEvent type, bool lowPriority = false)
+	{
+		switch (type)
+		{
+		case LanridorSlowdownEvent.MeleeKill:
+			SHReplaysManager.Instance.Slowmo(0.4f, 0.03f, 0.05f);
+			break;
+		case LanridorSlowdownEvent.Pickup:
+		case LanridorSlowdownEvent.Throw:
+			SHReplaysManager.Instance.Slowmo(0.5f, 0.02f, 0.05f);
+			break;
+		}
+	}
+
+	private void Awake()
+	{
+		Current = this;
+	}
+
+	private void Start()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// This weapon never adds to alertness.
+/// </summary>
+public class HotswitchBriraroAiWeapon : BriraroAiWeapon
+{
+	public override float GetWeaponAlertness()
+	{
+		return 0f;
+	}
+}

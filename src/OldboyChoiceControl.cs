@@ -1,0 +1,35 @@
+using UnityEngine;
+
+
+    /// <summary>
+    /// Holds the shooter for scene event handlers. Both handlers look up the enemy by this exact
+    /// name.
+    /// </summary>
+    public class OldboyChoiceControl : MonoBehaviour
+    {
+        #region Fields
+
+        public ChoiceShootingGuy Shooter;
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// called from unity gameobject events
+        /// </summary>
+        public void PerformExecution()
+        {
+            Enemy kim = PejAiManager.CURRENT.GetEnemy("Zenon");
+        }
+
+        /// <summary>
+        /// called from unity gameobject events
+        /// </summary>
+        public void AttackPlayer()
+        {
+            Enemy kim = PejAiManager.CURRENT.GetEnemy("Zenon");
+        }
+
+        #endregion
+    }

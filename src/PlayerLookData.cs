@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[AddComponentMenu("GALLARIX/Player/Player Actions")]
+public class PlayerLookData
+{
+    public GameObject Object;
+    public float Distance;
+}

@@ -1,0 +1,19 @@
+using Rapid.Diagnostics;
+using Rapid.Threading;
+using UnityEngine;
+
+/// <summary>
+/// Start and Update are empty, so this component does nothing at runtime.
+/// </summary>
+public class PlayerRecorder : MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+	{
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	}
+}

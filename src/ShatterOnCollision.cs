@@ -1,0 +1,68 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ShatterOnCollision : MonoBehaviour
+{
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+
+    private void OnCollisionEnter(Collision col)
+    {
+        if (col.gameObject.layer == LayerMask.NameToLayer("Environment"))
+        {
+            // Removes this script first so further collisions do not slice again.
+            Destroy(this);
+
+            List<GameObject> fragmentList = new List<GameObject>();
+
+            // Retries until the first slice yields fragments; it never ends if slicing keeps
+            // failing.
+            while (fragmentList == null || fragmentList.Count == 0)
+            {
+                fragmentList = Cutinator.Slice(gameObject, 0f, false);
+            }
+
+            // Ten passes at random planes through the centre; every fragment present, new ones
+            // included, is sliced each pass.
+            for (int i = 0; i < 10; i++)
+            {
+                fragmentList = CutAllItemsInList(fragmentList, gameObject.transform.position, Random.insideUnitSphere);
+            }
+
+
+        }
+    }
+
+    private List<GameObject> CutAllItemsInList(List<GameObject> list, Vector3 pos, Vector3 norm)
+    {
+        // Count is reread, so new pieces are sliced in the same pass; RemoveAt makes the next item
+        // be skipped.
+        for (int i = 0; i < list.Count; i++)
+        {
+            int toCut = i;
+
+            List<GameObject> tempList = Cutinator.Slice(list[toCut], pos, norm, 0.1f, true, false);
+
+            if (tempList.Count > 0)
+            {
+                list.RemoveAt(toCut);
+
+                for (int i1 = 0; i1 < tempList.Count; i1++)
+                {
+
+                    list.Add(tempList[i1]);
+                }
+            }
+        }
+
+        return list;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UniversalDeathTrigger : MonoBehaviour {
+
+    void OnTriggerEnter(Collider col)
+    {
+         
+    }
+}

@@ -1,0 +1,12 @@
+using GalaxyCSharp;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+#if UNITY_WSA
+using Windows.Storage;
+#endif
+
+public class UwpSaveManager : SaveManager
+{
+
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Utilities.CameraEffects;
+
+public class newMatrixLobbyFlowControlVariantEndless : LevelTimeline
+{
+	// Script
+	void Start()
+	{
+		Init();
+		WaitForLevelLoad();
+		StandardFadeIn(1.0f);
+		InitEndless();
+	}
+}
