@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public static class Engine
+    public static partial class Engine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -17,9 +17,11 @@ namespace UnityEngine
         static List<MonoBehaviour> deferred;
         static float fixedAccumulator;
 
-        // Set by the stand-ins of other engine parts: one physics step after each FixedUpdate, the shape a primitive gets.
-        public static Action PhysicsStep;
-        public static Action<GameObject, PrimitiveType> PrimitiveBuilder;
+        // Written by the stand-ins of other engine parts: one physics step after each FixedUpdate, the parts a primitive gets.
+        static partial void SimulatePhysics();
+        static partial void AddPrimitiveCollider(GameObject go, PrimitiveType type);
+        static partial void AddPrimitiveMesh(GameObject go, PrimitiveType type);
+        internal static void BuildPrimitive(GameObject go, PrimitiveType type) { AddPrimitiveMesh(go, type); AddPrimitiveCollider(go, type); }
         // Called after every frame (the host draws the screen here).
         public static Action FrameEnded;
 
@@ -64,8 +66,7 @@ namespace UnityEngine
             try
             {
                 object result = m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
-                if (result is System.Collections.IEnumerator e && target is MonoBehaviour mb && message != "StartCoroutine")
-                    if (m.ReturnType == typeof(System.Collections.IEnumerator) && IsLoopMessage(message)) { mb.StartCoroutine(e); return null; }
+                if (result is System.Collections.IEnumerator e && target is MonoBehaviour mb && IsLoopMessage(message)) { mb.StartCoroutine(e); return null; }
                 return result;
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
@@ -203,7 +204,7 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Run("FixedUpdate");
-                PhysicsStep?.Invoke();
+                SimulatePhysics();
             }
             if (fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0;
             Run("Update");

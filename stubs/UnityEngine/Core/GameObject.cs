@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public sealed class GameObject : Object
+    public sealed partial class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfFlag = true;
@@ -123,7 +123,7 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            Engine.PrimitiveBuilder?.Invoke(go, type);
+            Engine.BuildPrimitive(go, type);
             return go;
         }
 
