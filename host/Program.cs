@@ -1,0 +1,84 @@
+// The start: plays the engine player's part. Registers the game's scenes, loads the first one, runs the player loop at
+// a fixed frame rate, draws the terminal screen and turns key presses into the engine stand-in's Input.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+static class Program
+{
+    const float FrameTime = 1f / 30f;
+    static readonly Dictionary<KeyCode, float> held = new Dictionary<KeyCode, float>();
+
+    static int Main(string[] args)
+    {
+        string log = Path.Combine(Application.persistentDataPath, "player.log");
+        var writer = new StreamWriter(log, false) { AutoFlush = true };
+        UnityEngine.Debug.Sink = (type, text) => writer.WriteLine(type + ": " + text);
+        Scenes.Register();
+        SceneManager.LoadNow(Scenes.First);
+        Console.CursorVisible = false;
+        Console.Clear();
+        var clock = Stopwatch.StartNew();
+        try
+        {
+            while (!Application.quitRequested)
+            {
+                float start = (float)clock.Elapsed.TotalSeconds;
+                ReadKeys(start);
+                Engine.Step(FrameTime);
+                Terminal.Draw();
+                int wait = (int)((start + FrameTime - clock.Elapsed.TotalSeconds) * 1000);
+                if (wait > 0) Thread.Sleep(wait);
+            }
+        }
+        finally
+        {
+            Console.ResetColor();
+            Console.CursorVisible = true;
+            Console.Clear();
+        }
+        return 0;
+    }
+
+    // A terminal reports presses only: a key counts as held until its repeats stop.
+    static void ReadKeys(float now)
+    {
+        while (Console.KeyAvailable)
+        {
+            ConsoleKeyInfo k = Console.ReadKey(true);
+            KeyCode code = Map(k);
+            if (code != KeyCode.None)
+            {
+                if (!held.ContainsKey(code)) Input.Press(code);
+                held[code] = now;
+            }
+            if (k.KeyChar >= ' ' || k.KeyChar == '\b' || k.KeyChar == '\r') Input.Type(k.KeyChar.ToString());
+        }
+        foreach (KeyCode code in new List<KeyCode>(held.Keys))
+            if (now - held[code] > 0.15f) { held.Remove(code); Input.Release(code); }
+    }
+
+    static KeyCode Map(ConsoleKeyInfo k)
+    {
+        switch (k.Key)
+        {
+            case ConsoleKey.UpArrow: return KeyCode.UpArrow;
+            case ConsoleKey.DownArrow: return KeyCode.DownArrow;
+            case ConsoleKey.LeftArrow: return KeyCode.LeftArrow;
+            case ConsoleKey.RightArrow: return KeyCode.RightArrow;
+            case ConsoleKey.Enter: return KeyCode.Return;
+            case ConsoleKey.Escape: return KeyCode.Escape;
+            case ConsoleKey.Backspace: return KeyCode.Backspace;
+            case ConsoleKey.Tab: return KeyCode.Tab;
+            case ConsoleKey.Spacebar: return KeyCode.Space;
+        }
+        if (k.Key >= ConsoleKey.F1 && k.Key <= ConsoleKey.F12) return KeyCode.F1 + (k.Key - ConsoleKey.F1);
+        if (k.Key >= ConsoleKey.D0 && k.Key <= ConsoleKey.D9) return KeyCode.Alpha0 + (k.Key - ConsoleKey.D0);
+        if (k.Key >= ConsoleKey.A && k.Key <= ConsoleKey.Z) return KeyCode.A + (k.Key - ConsoleKey.A);
+        return KeyCode.None;
+    }
+}
