@@ -98,7 +98,7 @@ namespace UnityEngine
 
         public float normalizedTime { get; }
         // A name matches with or without its layer ("Base Layer.Idle" or "Idle").
-        public bool IsName(string name) { return stateName != "" && (name == stateName || name.EndsWith("." + stateName)); }
+        public bool IsName(string name) { return !string.IsNullOrEmpty(stateName) && (name == stateName || name.EndsWith("." + stateName)); }
     }
 
     // Stands in for a controller asset: the stand-in reads from it the number of layers and the state machine
