@@ -47,7 +47,7 @@ namespace UnityEngine
 
         static KeyCode Parse(string name)
         {
-            if (name.Length == 1 && char.IsLetter(name[0])) return (KeyCode)char.ToLowerInvariant(name[0]);
+            if (name.Length == 1 && name[0] < 128) return (KeyCode)char.ToLowerInvariant(name[0]);
             return (KeyCode)System.Enum.Parse(typeof(KeyCode), name.Replace(" ", ""), true);
         }
     }

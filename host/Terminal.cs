@@ -1,0 +1,5 @@
+// Draws the game's character screen in the terminal.
+static class Terminal
+{
+    public static void Draw() { }
+}
