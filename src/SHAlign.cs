@@ -1,0 +1,7 @@
+// Horizontal alignment of a chat window's text.
+public enum SHAlign
+{
+    Left,
+    Center,
+    Right
+}
