@@ -1,4 +1,4 @@
-using Assets.Scripts.Utilities.CameraEffects;
+using Utilities.CameraEffects;
 
 public class APPrestartlevel : APPlaunchlevel
 {

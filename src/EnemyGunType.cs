@@ -1,0 +1,7 @@
+// The guns EnemyGunLookup can hand to a wielder.
+public enum EnemyGunType
+{
+    Pistol,
+    Shotgun,
+    MachineGun
+}

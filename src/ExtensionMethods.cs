@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace ExtensionMethods
+{
+    // The older home of the layer helper, called by its full name; it does what GameObjectExtensions.SetLayerRecursively does.
+    public static class ExtensionMethods
+    {
+        public static void SetLayerRecursively(GameObject gameObject, int layer)
+        {
+            gameObject.SetLayerRecursively(layer);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+// The clock an overlay's duration runs on: unscaled keeps it going while Time.timeScale is slowed.
+public enum OverlayDelta
+{
+    Unscaled,
+    Scaled
+}

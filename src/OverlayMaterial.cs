@@ -1,0 +1,12 @@
+// The overlay's material choice. The value indexes OverlayQueue.defaultMaterials, so the order matches the list it builds
+// (Transparent, Transparent, Additive, Multiply, Blur, Bloom); Custom uses the object's own material.
+public enum OverlayMaterial
+{
+    Default,
+    Transparent,
+    Add,
+    Multiply,
+    Blur,
+    Bloom,
+    Custom
+}

@@ -1,0 +1,8 @@
+// What an OverlayObject shows.
+public enum OverlayType
+{
+    Text,
+    TextMeshPro,
+    Image,
+    Movie
+}

@@ -1,0 +1,5 @@
+// How an overlay word animates in and out.
+public enum TextOverlayAnimationTypes
+{
+    NoEffect
+}

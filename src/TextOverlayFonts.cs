@@ -1,0 +1,10 @@
+// The overlay fonts; the value indexes TextManager.fonts and OverlayQueue.fonts.
+public enum TextOverlayFonts
+{
+    RobotoBlack,
+    RobotoBold,
+    RobotoLight,
+    RobotoMedium,
+    RobotoRegular,
+    RobotoThin
+}

@@ -1,0 +1,6 @@
+// Stretch fits each line of an overlay text to the screen; Normal shows it at its own size.
+public enum TextScreenMode
+{
+    Stretch,
+    Normal
+}

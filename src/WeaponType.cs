@@ -1,0 +1,8 @@
+// The gun kinds an enemy's weapon socket holds.
+public enum WeaponType
+{
+    None,
+    Pistol,
+    Machinegun,
+    Shotgun
+}
