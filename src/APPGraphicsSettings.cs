@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Utilities;
-using Zenririx;
 using InputSystem;
-using SHGUIOptionsManager;
-using SpaceHub.FrontEnd.GUI.Localization;
 using UnityEngine;
 using Utilities;
 using Utilities.CameraEffects;
@@ -113,7 +110,7 @@ internal class APPGraphicsSettings : APPSettings
                 SHQuality.ChangeQuality(Settings.Instance.QualitySettings);
                 ChangePreset();
             },
-            "Custom");
+            new[] { "Custom" });
         
         // A value of -1 restores the platform default rate. Unity ignores targetFrameRate while
         // vSyncCount is nonzero, so this cap only takes effect with Vsync off.

@@ -1,4 +1,3 @@
-using Assets.Scripts.Application.SUPERHOTPortal.View;
 using UnityEngine;
 
 public class APPResetStory : SHGUIview

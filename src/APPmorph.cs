@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SHLibrary;
 using System.Linq;
 using UnityEngine;
 

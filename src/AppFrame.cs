@@ -1,5 +1,4 @@
 using System.Text;
-using Assets.Scripts.SpaceHub.FrontEnd.GUI.Views.Scr3effects;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts;
 using System.Text;
-using Assets.Scripts.SHConsoleCommands;
+using static Assets.Scripts.SHConsoleCommands;
 
 [SHConsoleCommand(Object = "Instance")]
 public class AppSHConsole : SHGUIappbase

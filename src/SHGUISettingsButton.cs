@@ -1,10 +1,8 @@
 using UnityEngine;
-using Assets.Scripts.EventSystem;
 using System.Text;
 using System;
 using System.Reflection;
 using KeyCode = UnityEngine.KeyCode;
-using Assets.Scripts.Player;
 using Assets.Scripts;
 using Assets.Scripts.Utilities;
 
@@ -416,8 +414,7 @@ public class SHGUIResolutionButton : SHGUISettingsButton
 
     public override string Value()
     {
-        StringBuilder sb = new StringBuilder("        ");
-        sb = new StringBuilder(dataObject.width.ToString() + dataObject.height.ToString());
+        StringBuilder sb = new StringBuilder(dataObject.width + "x" + dataObject.height);
 
         suffixView.text = sb.ToString();
         suffixView.fade = 0;

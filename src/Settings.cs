@@ -70,7 +70,7 @@ public class Settings
 		if (value != null)
 		{
 			// The deserialized object replaces instance, so `this` and instance can differ from
-			// this point on. TempLanguage is set on `this`, not on the loaded instance.
+			// this point on.
 			Settings.instance = JsonSerializer.Deserialize<Settings>(value as string);
 		}
 		// Undef means no quality level is saved yet, so the game's current level is adopted rather
@@ -94,7 +94,7 @@ public class Settings
 		{
 			UnityEngine.Application.targetFrameRate = 60;
 		}
-		this.TempLanguage = this.CurrentLanguage;
+		Settings.instance.TempLanguage = Settings.instance.CurrentLanguage;
 	}
 
 	/// <summary>

@@ -379,8 +379,6 @@ namespace Assets.Scripts
             }
             commandNameAndArgs.Add(arg.ToString());
             arg.Remove(0, arg.Length);
-            // An unknown command is returned with the default status, Failure, not
-            // CommandNotFound.
             List<ConsoleCommandMethodInfo> executingMethods = commandMethods.Keys.Contains(commandNameAndArgs[0]) ?
                 commandMethods[commandNameAndArgs[0]] : null;
             if (executingMethods != null)
@@ -405,6 +403,7 @@ namespace Assets.Scripts
                     result.Init(ExecutionStatus.InvalidArguments);
                 }
             }
+            else result.Init(ExecutionStatus.CommandNotFound);
             return result;
         }
 

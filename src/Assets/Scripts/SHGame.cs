@@ -30,6 +30,7 @@ namespace Assets.Scripts
             parser.Open(iniPath);
             ControlsSettings = new SHControlsSettings();
             ControlsSettings.Load(parser);
+            ControlsSettings.SetProfile(InControl.InputManager.ActiveDevice.Profile);
             QualitySettings = new SHQualitySettings();
             ConsoleCommands = new SHConsoleCommands();
             ConsoleCommands.Init();
@@ -39,11 +40,9 @@ namespace Assets.Scripts
 
         public INIParser GetParser() { return parser; }
 
-        // Writes what the settings put in the parser to the INI file.
+        // The parser writes each value through to the INI file; saving marks the settings as kept.
         public void SaveSettings()
         {
-            parser.Close();
-            parser.Open(iniPath);
             SettingsSaved = true;
         }
     }

@@ -44,7 +44,7 @@ namespace Assets.Scripts
             QualityLevel level = AvailableQualityLevels.Find(l => l.ID == id);
             if (level == null) return;
             Current = level;
-            UnityEngine.QualitySettings.SetQualityLevel(level.Index, true);
+            UnityEngine.QualitySettings.SetQualityLevel(level.Index);
         }
     }
 }

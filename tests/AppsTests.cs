@@ -1,0 +1,179 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts;
+using UnityEngine;
+using Xunit;
+using static Assets.Scripts.SHConsoleCommands;
+
+public class AppsTests : World
+{
+    public AppsTests()
+    {
+        // Services the game keeps for the whole run start fresh for each test.
+        foreach (Type t in new[] { typeof(SHGame), typeof(Settings), typeof(SaveManager), typeof(ConfigurationManager), typeof(LocalizationManager) })
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == t)) f.SetValue(null, null);
+        new GameObject("SHGUI").AddComponent<SHGUI>();
+    }
+
+    static void Key(KeyCode k, int frames = 10) { Input.Press(k); Frames(1); Input.Release(k); Frames(frames); }
+    static string Screen() { return new string(SHGUI.current.display); }
+
+    static void Reload()
+    {
+        typeof(Settings).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        SaveManager.Instance.RecreateStorage(null);
+        SaveManager.Instance.Load();
+    }
+
+    [Fact]
+    public void SettingsApplyKeepsAndNoRevertsTheChange()
+    {
+        SHGUI.current.LaunchAppByName("APPPhysicSettings");
+        Frames(10);
+        Key(KeyCode.DownArrow); Key(KeyCode.RightArrow);
+        Assert.True(Settings.Instance.LockPhysicsFramerate);
+        Key(KeyCode.Escape); Key(KeyCode.Return);
+        Reload();
+        Assert.True(Settings.Instance.LockPhysicsFramerate);
+
+        SHGUI.current.LaunchAppByName("APPPhysicSettings");
+        Frames(10);
+        Key(KeyCode.DownArrow); Key(KeyCode.RightArrow);
+        Assert.False(Settings.Instance.LockPhysicsFramerate);
+        Key(KeyCode.Escape); Key(KeyCode.DownArrow); Key(KeyCode.Return);
+        Assert.True(Settings.Instance.LockPhysicsFramerate);
+    }
+
+    [Fact]
+    public void KeyRebindingIsWrittenToTheIniFileAndReadBack()
+    {
+        SHGUI.current.LaunchAppByName("APPControlsSettings");
+        Frames(10);
+        for (int i = 0; i < 5; i++) Key(KeyCode.DownArrow);
+        Key(KeyCode.Return);
+        Key(KeyCode.UpArrow, 20);
+        Key(KeyCode.Escape); Key(KeyCode.Return);
+        string ini = File.ReadAllText(Path.Combine(DataPath, "settings.ini"));
+        Assert.Contains("Move Forward = UpArrow", ini);
+        typeof(SHGame).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Assert.Equal("UP", SHGame.Instance.ControlsSettings.GetReadableKeyName("Move Forward"));
+        Input.Press(KeyCode.UpArrow); Frames(1);
+        Assert.Equal(1f, InControl.InputManager.ActiveDevice.LeftStickY.Value);
+    }
+
+    [Fact]
+    public void FramecapSelectorWritesConfigJson()
+    {
+        SHGUI.current.LaunchAppByName("APPSetFramecap");
+        Frames(10);
+        Key(KeyCode.DownArrow); Key(KeyCode.DownArrow); Key(KeyCode.Return);
+        Assert.Contains("\"fps_limit\":144", File.ReadAllText(Path.Combine(DataPath, "config.json")));
+    }
+
+    [Fact]
+    public void ResetStoryAndUnlockEverythingChangeTheSave()
+    {
+        SaveManager.Instance.SetValue(SaveManager.HighestFinishedLevel, "x");
+        SHGUI.current.LaunchAppByName("APPResetStory");
+        Frames(150);
+        Reload();
+        Assert.False(SaveManager.Instance.SaveData.ContainsKey(SaveManager.HighestFinishedLevel));
+        Assert.Equal(true, SaveManager.Instance.GetValue(SaveManager.WasPlayedBefore));
+
+        SHGUI.current.LaunchAppByName("APPUnlockEverything");
+        Frames(150);
+        Reload();
+        Assert.Contains(1337, SaveManager.Instance.GetTags());
+        Assert.Equal(9999, SaveManager.Instance.GetValue(SaveManager.TotalKills));
+    }
+
+    [Fact]
+    public void ChoosingALanguageChangesTheText()
+    {
+        new GameObject("lang").AddComponent<LocalizationLanguageSelector>();
+        Frames(1);
+        Assert.Equal("SHGUIview.01.YES", "SHGUIview.01.YES".T());
+        Settings.Instance.CurrentLanguage = LocalizationLanguageSelector.AvailableLanguage.POL;
+        Frames(1);
+        Assert.Equal("TAK", "SHGUIview.01.YES".T());
+        Assert.Equal("CANCEL_INPUT", "CANCEL_INPUT".T());
+    }
+
+    [Fact]
+    public void ConsoleRunsCommandsWithArgumentsHistoryAndAutocomplete()
+    {
+        SHGUI.current.LaunchAppByName("AppSHConsole");
+        Frames(10);
+        Input.Type("pri"); Frames(1);
+        Input.Type("\r"); Frames(1);
+        Input.Type(" \"two words\"\r"); Frames(5);
+        Assert.Contains("> two words", Screen());
+        Assert.Equal("print \"two words\"", SHGame.Instance.ConsoleCommands.CommandBuffer.Last());
+        Key(KeyCode.UpArrow, 2);
+        Assert.Contains("print \"two words\"", Screen());
+        ExecutionResult r = SHGame.Instance.ConsoleCommands.Execute("nosuch 1");
+        Assert.Equal(ExecutionStatus.CommandNotFound, r.Status);
+        Assert.Contains("listCommands", SHGame.Instance.ConsoleCommands.AutoComplete("list").Select(s => s.Split(' ')[0]));
+        Assert.Equal(ExecutionStatus.InvalidArguments, SHGame.Instance.ConsoleCommands.Execute("get").Status);
+    }
+
+    [Fact]
+    public void CreditsShowTheTextOfKeyTextLines()
+    {
+        var credits = new APPcreditconsole();
+        credits.AddMessageToDisplay("");
+        foreach (string line in new[] { "w300=FIRST LINE=ignored", "w300=SECOND LINE", "w300=", "w300=", "w300=" }) credits.AddMessageToDisplay(line);
+        SHGUI.current.AddViewOnTop(credits);
+        Frames(25);
+        Assert.Contains("FIRST LINE", Screen());
+        Assert.Contains("SECOND LINE", Screen());
+        Assert.DoesNotContain("ignored", Screen());
+    }
+
+    [Fact]
+    public void TextRecorderRecordingPlaysBackThroughTextPlayer()
+    {
+        var go = new GameObject("rec");
+        var player = go.AddComponent<TextPlayer>();
+        player.enabled = false;
+        var recorder = go.AddComponent<TextRecorder>();
+        recorder.SetFileName("apps-test-rec");
+        Frames(1);
+        recorder.StartRecording();
+        SHGUI.current.AddViewOnTop(new SHGUItext("RECORDED", 3, 4));
+        Frames(20);
+        recorder.EndRecording();
+        string file = Path.Combine(Resources.Root, recorder.FileName + ".txt");
+        try
+        {
+            SHGUI.current.KillAllInstant();
+            Key(KeyCode.F1, 15);
+            Assert.Equal("RECORDED", new string(SHGUI.current.printedText, 3 + 4 * 80, 8));
+        }
+        finally { File.Delete(file); }
+    }
+
+    [Fact]
+    public void DismissedErrorMessageSkipsItsQueuedViews()
+    {
+        var skipped = new SHGUItext("SKIPPED");
+        var next = new SHGUItext("NEXT");
+        SHGUI.current.AddViewOnTop(new APPErrorMessage("BOOM").SetQueueSkips(1));
+        SHGUI.current.AddViewToQueue(skipped);
+        SHGUI.current.AddViewToQueue(next);
+        Frames(60);
+        Key(KeyCode.Return, 30);
+        Assert.True(skipped.remove);
+        Assert.Contains(next, SHGUI.current.views);
+    }
+
+    [Fact]
+    public void TunnelAppDrawsOnTheScreen()
+    {
+        SHGUI.current.LaunchAppByName("APPtunnel");
+        Frames(30);
+        Assert.True(Screen().Count(c => c != ' ') > 100);
+    }
+}
