@@ -1,3 +1,4 @@
+using SHLibrary;
 using UnityEngine;
 
 public class APPplayrecordedtext : SHGUIview {

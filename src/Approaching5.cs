@@ -1,7 +1,6 @@
 using UnityEngine;
 using Utilities.CameraEffects;
 using Assets.Scripts.Utilities;
-using Assets.Scripts.GUI.MenuSubviews;
 
 
 public class Approaching5 : ApproachingBase {

@@ -615,10 +615,8 @@ public class LevelSetup : MonoBehaviour
 
   public static void LoadNextLevelInternal()
   {
-    // Advances CurrentLevelInfo first; the second GetNextLevelInfo call therefore yields the level
-    // after that.
     LevelSetup.CurrentLevelInfo = LevelSetup.GetNextLevelInfo();
-    LevelSetup.LoadLevel(LevelSetup.GetNextLevelInfo().SceneFileName);
+    LevelSetup.LoadLevel(LevelSetup.CurrentLevelInfo.SceneFileName);
   }
 
   public static int GetLevelIndexByLevelName(string levelName)
@@ -798,6 +796,10 @@ public class LevelSetup : MonoBehaviour
 
   public static void LoadLevel(string sceneName)
   {
+    if (LevelSetup.Instance != null)
+      LevelSetup.Instance.StartCoroutine(LevelSetup.Instance.Open(sceneName));
+    else
+      SceneManager.LoadScene(sceneName);
   }
 
   public static void LoadLevel(int id)
@@ -839,6 +841,9 @@ public class LevelSetup : MonoBehaviour
 
   public static void GetPreviousLevel()
   {
+    int index = LevelSetup.GetLevelIndexByID(LevelSetup.CurrentLevelInfo.ID) - 1;
+    LevelSetup.CurrentLevelInfo = LevelSetup.Levels[index < 0 ? LevelSetup.Levels.Count - 1 : index];
+    LevelSetup.LoadLevel(LevelSetup.CurrentLevelInfo.SceneFileName);
   }
 
   public static void UnlockNextLevel()

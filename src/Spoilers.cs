@@ -1,3 +1,4 @@
+using SHLibrary;
 using Assets.Scripts.Utilities;
 using System;
 using Utilities.CameraEffects;
