@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PejAi;
 using UnityEngine;
 using UnityEngine.AI;
 using Random = UnityEngine.Random;
@@ -65,8 +64,8 @@ public class EnvironmentProbe
 /// </summary>
 public class AIEnvironment : MonoBehaviour
 {
-    private List<PejAiController> _ais = new List<PejAiController>();
-    private List<PejAiCampingPoint> campingPoints = new List<PejAiCampingPoint>();
+    private List<BriraroAiController> _ais = new List<BriraroAiController>();
+    private List<BriraroAiCampingPoint> campingPoints = new List<BriraroAiCampingPoint>();
 
     public float AIEyeHeight = 1.4f;
 
@@ -165,10 +164,10 @@ public class AIEnvironment : MonoBehaviour
                 PejAiSpawnerPoint pejAiSpawnerPoint = pejAiSpawnerPoints[i];
                 spawnPoints.Add(pejAiSpawnerPoint.gameObject);
             }
-            List<PejAiFactory> pejAiFactories = Resources.FindObjectsOfTypeAll<PejAiFactory>().ToList();
+            List<BriraroAiFactory> pejAiFactories = Resources.FindObjectsOfTypeAll<BriraroAiFactory>().ToList();
             for (int i = 0; i < pejAiFactories.Count; i++)
             {
-                PejAiFactory pejAiFactory = pejAiFactories[i];
+                BriraroAiFactory pejAiFactory = pejAiFactories[i];
                 spawnPoints.Add(pejAiFactory.gameObject);
             }
 
@@ -250,12 +249,12 @@ public class AIEnvironment : MonoBehaviour
             Debug.DrawLine(path.corners[i], path.corners[i + 1], col, 10);
     }
 
-    public void RegisterAI(PejAiController ai)
+    public void RegisterAI(BriraroAiController ai)
     {
         _ais.Add(ai);
     }
 
-    public void RemoveAI(PejAiController ai)
+    public void RemoveAI(BriraroAiController ai)
     {
         _ais.Remove(ai);
     }
@@ -597,12 +596,12 @@ public class AIEnvironment : MonoBehaviour
         return startLocation;
     }
 
-    public void RegisterCampingPoint(PejAiCampingPoint p)
+    public void RegisterCampingPoint(BriraroAiCampingPoint p)
     {
         campingPoints.Add(p);
     }
 
-    public void UnregisterCampingPoint(PejAiCampingPoint p)
+    public void UnregisterCampingPoint(BriraroAiCampingPoint p)
     {
         campingPoints.Remove(p);
     }
@@ -611,19 +610,19 @@ public class AIEnvironment : MonoBehaviour
     /// Returns null and distance -1 when no unchecked camping point has a complete path; the
     /// ranking uses path length, not straight-line distance.
     /// </summary>
-    public PejAiCampingPoint GetClosestCampingPoint(Vector3 startLocation, out float distance)
+    public BriraroAiCampingPoint GetClosestCampingPoint(Vector3 startLocation, out float distance)
     {
-        PejAiCampingPoint closest = null;
+        BriraroAiCampingPoint closest = null;
         distance = -1f;
 
         var path = new NavMeshPath();
 
         for (int i = 0; i < campingPoints.Count; i++)
         {
-            PejAiCampingPoint p = campingPoints[i];
+            BriraroAiCampingPoint p = campingPoints[i];
             if (!p.Checked && NavMesh.CalculatePath(startLocation, p.transform.position, NavMesh.AllAreas, path) && path.status == NavMeshPathStatus.PathComplete)
             {
-                float currentDistance = PejAiController.GetPathLenght(path);
+                float currentDistance = BriraroAiController.GetPathLenght(path);
                 if (distance == -1f || currentDistance < distance)
                 {
                     closest = p;

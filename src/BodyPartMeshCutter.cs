@@ -150,6 +150,7 @@ public class BodyPartMeshCutter : MonoBehaviour
     public void Init(BodyMeshCutter parent, bool armor = false)
     {
         Parent = parent;
+        IsArmored = armor;
 
         SkinnedMeshRenderer = gameObject.GetComponent<SkinnedMeshRenderer>();
         RendererWrapper = gameObject.GetComponent<RendererWrapper>();

@@ -290,7 +290,7 @@ public class BreakGlass : MonoBehaviour
 
     for ( int index = 0; index < colliderArray.Length; ++index )
     {
-      PejAiBodyPart comp = colliderArray[ index ].gameObject.GetComponent<PejAiBodyPart>();
+      BriraroAiBodyPart comp = colliderArray[ index ].gameObject.GetComponent<BriraroAiBodyPart>();
 
       if ( comp != null && !bodies.Contains( comp.GetBody() ) )
       {

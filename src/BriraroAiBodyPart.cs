@@ -15,7 +15,7 @@ public class BriraroAiBodyPart : MonoBehaviour
     public bool RemoveBodyPartOnBulletCollision = true;
     [HideInInspector]
     public bool AttachGlassBreaker = true;
-    private BriraroAiBody _body;
+    private PejAiBody _body;
     private GameObject enemyGroundImpactParticlesPrefab;
     public bool ForceValid = false;
     public MaterialSwitchEffect MaterialSwitchEffect;
@@ -27,10 +27,10 @@ public class BriraroAiBodyPart : MonoBehaviour
     {
         // The body component may sit on this object or on an ancestor; every handler assumes _body
         // ends up non-null.
-        _body = gameObject.GetComponent<BriraroAiBody>();
+        _body = gameObject.GetComponent<PejAiBody>();
         if (_body == null)
         {
-            _body = gameObject.GetComponentInParent<BriraroAiBody>();
+            _body = gameObject.GetComponentInParent<PejAiBody>();
         }
     }
 
@@ -598,7 +598,7 @@ public class BriraroAiBodyPart : MonoBehaviour
         _body.Explode();
     }
 
-    public BriraroAiBody GetBody()
+    public PejAiBody GetBody()
     {
         return _body;
     }

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.AI;
 
 public class BriraroAiController : MonoBehaviour {
-    public delegate void PickupDelegate(BriraroAiWeapon wpn);
+    public delegate void PickupDelegate(PejAiWeapon wpn);
 
     public delegate void DropWeaponEventDelegate(GameObject droppedweapon);
 
@@ -47,7 +47,7 @@ public class BriraroAiController : MonoBehaviour {
 
     [Header("General")] public bool MOCKUP = false;
 
-    public BriraroAiBody enemyBody;
+    public PejAiBody enemyBody;
 
     public static Transform Player = null;
 
@@ -64,7 +64,7 @@ public class BriraroAiController : MonoBehaviour {
 
     #region Animations
 
-    [Header("Animator")] public BriraroAiAnimator _animator;
+    [Header("Animator")] public PejAiAnimator _animator;
 
     #endregion
 
@@ -253,7 +253,7 @@ public class BriraroAiController : MonoBehaviour {
 
     #region Weapon
 
-    [Header("Weapon")] public BriraroAiWeapon weapon;
+    [Header("Weapon")] public PejAiWeapon weapon;
     public bool dropsEmptyWeapon = false;
     private GameObject LastDroppedWeapon = null;
 
@@ -1424,7 +1424,7 @@ public class BriraroAiController : MonoBehaviour {
         /// </summary>
         public override Status OnRun(BriraroAiController controller) {
             controller.GoToPlayer();
-            KatanaBriraroAiWeapon katanaWeapon = controller.weapon as KatanaBriraroAiWeapon;
+            KatanaPejAiWeapon katanaWeapon = controller.weapon as KatanaPejAiWeapon;
             if (katanaWeapon != null) {
                 float angle;
                 bool isPlayerInFront = controller.PlayerIsInFrontOfEnemy(45f, out angle);
@@ -1455,7 +1455,7 @@ public class BriraroAiController : MonoBehaviour {
                     controller._animator.TurnRight();
                 }
             }
-            KatanaBriraroAiWeapon katanaWeapon = controller.weapon as KatanaBriraroAiWeapon;
+            KatanaPejAiWeapon katanaWeapon = controller.weapon as KatanaPejAiWeapon;
             if (katanaWeapon != null) {
                 // Fails once the player's ground point is beyond the katana's AttackDistance or
                 // out of the 45 degree cone.
@@ -1894,7 +1894,7 @@ public class BriraroAiController : MonoBehaviour {
             controller.SetMovement(Movement.Standing);
             controller.SetBodyFocusToForward();
             controller._animator.animator.SetLayerWeight(7, 1f);
-            controller._animator.LookAtIK.BriraroAiLookAtTarget.ImmidiateMode = true;
+            controller._animator.LookAtIK.PejAiLookAtTarget.ImmidiateMode = true;
         }
         public override Status OnRun(BriraroAiController controller) {
             Transform CT = CameraManager.Instance.StandardCameraTransform;
@@ -3149,7 +3149,7 @@ public class BriraroAiController : MonoBehaviour {
         if (usePredictiveAiming) {
             Vector3 playerVelocity = PlayerController.Instance.GetEstimatedVelocity();
             target = Player.position + playerVelocity * Time.deltaTime;
-            var gunWeapon = weapon as GunBriraroAiWeapon;
+            var gunWeapon = weapon as GunPejAiWeapon;
             if (gunWeapon != null) {
                 float distanceToPlayer = (Player.position - transform.position).magnitude;
                 float playerMovementForTimeToHit = distanceToPlayer / (gunWeapon.projectileSpeed * GameplayModifiers.CURRENT.GetEnemyBulletSpeedModifier());
@@ -3245,7 +3245,7 @@ public class BriraroAiController : MonoBehaviour {
     #region Shooting
 
     public bool isWeaponInRightPosition() {
-        GunBriraroAiWeapon gun = weapon.GetComponent<GunBriraroAiWeapon>();
+        GunPejAiWeapon gun = weapon.GetComponent<GunPejAiWeapon>();
         if (gun != null) {
             // The raycast runs from the eyes to the bullet spawn point against groundLayers. Any
             // hit means the muzzle is on the far side of geometry.
@@ -3261,7 +3261,7 @@ public class BriraroAiController : MonoBehaviour {
     }
 
     public bool HasGunWeapon() {
-        return weapon is GunBriraroAiWeapon;
+        return weapon is GunPejAiWeapon;
     }
 
     public void RemoveWeapon() {
@@ -3280,10 +3280,10 @@ public class BriraroAiController : MonoBehaviour {
     /// LastDroppedWeapon as it was.
     /// </summary>
     public void DropWeapon(bool removeFromTree = true, bool stun = false, bool attachToEnemy = true) {
-        if (weapon is CivilianBriraroAiWeapon) {
+        if (weapon is CivilianPejAiWeapon) {
             return;
         }
-        if (weapon != null && !(weapon is MeleeBriraroAiWeapon)) {
+        if (weapon != null && !(weapon is MeleePejAiWeapon)) {
             LastDroppedWeapon = weapon.Drop(
                 _direction.forward,
                 _animator.transform.GetInstanceID()
@@ -3302,7 +3302,7 @@ public class BriraroAiController : MonoBehaviour {
                     if (f.BodyPartMeshCutter != null &&
                         f.BodyPartMeshCutter.GetComponent<SkinnedMeshRenderer>().enabled) {
                         pickup.AttachToEnemy(weapon.transform.parent, weapon.transform.position, weapon.transform.rotation,
-                            stun ? (weapon is KatanaBriraroAiWeapon ? 0.05f : 0.085f) : (weapon is KatanaBriraroAiWeapon ? 0.001f : 0.35f));
+                            stun ? (weapon is KatanaPejAiWeapon ? 0.05f : 0.085f) : (weapon is KatanaPejAiWeapon ? 0.001f : 0.35f));
                         // On stun, the pickup flies forward and upward at 3.5 to 7 m/s with a
                         // random spin of 10 on an axis in the x/y plane.
                         if (stun) {
@@ -3365,7 +3365,7 @@ public class BriraroAiController : MonoBehaviour {
             X.transform.localPosition = this.transform.position;
             X.transform.localRotation = Quaternion.identity;
         }
-        weapon = X.gameObject.GetComponent<BriraroAiWeapon>();
+        weapon = X.gameObject.GetComponent<PejAiWeapon>();
         weapon.WeaponSpeedMultiplier = this.weaponSpeedMultiplier;
         if (AlwaysAlert) {
             weapon.ForceMaxWeaponAlertness();
@@ -3601,11 +3601,11 @@ public class BriraroAiController : MonoBehaviour {
     }
 
     public bool IsMelee() {
-        return weapon is MeleeBriraroAiWeapon;
+        return weapon is MeleePejAiWeapon;
     }
 
     public bool HasMeleeWeapon() {
-        return weapon is KatanaBriraroAiWeapon;
+        return weapon is KatanaPejAiWeapon;
     }
 
     #endregion
@@ -3749,7 +3749,7 @@ public class BriraroAiController : MonoBehaviour {
     }
 
     public bool IsCivilian() {
-        return weapon is CivilianBriraroAiWeapon;
+        return weapon is CivilianPejAiWeapon;
     }
     #endregion
     #region Stun
@@ -3786,7 +3786,7 @@ public class BriraroAiController : MonoBehaviour {
                 // current velocity.
                 this.EnableBrickMode();
 
-                if (!(this.weapon is MeleeBriraroAiWeapon) && !(this.weapon is KatanaBriraroAiWeapon)) {
+                if (!(this.weapon is MeleePejAiWeapon) && !(this.weapon is KatanaPejAiWeapon)) {
                     this._animator.GunfightLayerBlend.ValueScale = this._animator.GunFightLayerWeight;
                     this._animator.GunfightLayerBlend.Play();
                 }
@@ -3795,7 +3795,7 @@ public class BriraroAiController : MonoBehaviour {
 
                 chasePlayer = true;
 
-                if (this.weapon is MeleeBriraroAiWeapon && MakeCivilianOnStun) {
+                if (this.weapon is MeleePejAiWeapon && MakeCivilianOnStun) {
                     MakeCivilian();
                 }
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Assets.Scripts.AI_New;
-using Assets.Scripts.Other;
 
 public class BriraroAiFactory : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Common;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -80,7 +79,7 @@ public class BriraroAiIniter : MonoBehaviour
     /// </summary>
     public void Apply(BriraroAiController p)
     {
-        p.Body.GetComponent<BriraroAiBody>().VisibleOnMove = VisibleOnMove;
+        p.Body.GetComponent<PejAiBody>().VisibleOnMove = VisibleOnMove;
 
         p.IsAware = StartAware;
         // Overwrites the Weapon field itself, so an initer shared by several factories keeps the
@@ -232,7 +231,7 @@ public class BriraroAiIniter : MonoBehaviour
             if (rend != null)
             {
                 // Melee Weapon
-                if (controller.weapon is MeleeWeaponBriraroAiWeapon)
+                if (controller.weapon is MeleeWeaponPejAiWeapon)
                 {
                     LanridorThis[] pts = controller.weapon.GetComponentsInChildren<LanridorThis>();
                     foreach (LanridorThis pt in pts)

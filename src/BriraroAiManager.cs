@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts;
-using Assets.Scripts.Other;
 using UnityEngine;
 
 /// <summary>
@@ -17,7 +16,7 @@ public class BriraroAiManager : MonoBehaviour
     public List<BriraroAiController> controllers;
     public List<BriraroAiDistraction> distractions;
     public List<GameObject> deadBodies;
-    public List<BriraroAiSpawner> spawners;
+    public List<PejAiSpawner> spawners;
     public List<BriraroAiGhost> ghosts;
     private float spawnDelay;
     public List<BriraroAiFactory> spawnQueue;
@@ -40,7 +39,7 @@ public class BriraroAiManager : MonoBehaviour
         CURRENT = this;
         controllers = new List<BriraroAiController>();
         distractions = new List<BriraroAiDistraction>();
-        spawners = new List<BriraroAiSpawner>();
+        spawners = new List<PejAiSpawner>();
         ghosts = new List<BriraroAiGhost>();
         deadBodies = new List<GameObject>();
         player = GameObject.FindWithTag("Player").transform;
@@ -89,7 +88,7 @@ public class BriraroAiManager : MonoBehaviour
         foreach (var poi in FindObjectsOfType<BriraroAiController>()) {
             Destroy(poi.gameObject);
         }
-        foreach (var rlc in FindObjectsOfType<BriraroAiAnimator>()) {
+        foreach (var rlc in FindObjectsOfType<PejAiAnimator>()) {
             Destroy(rlc.gameObject);
         }
         if (Folders.AI != null)
@@ -109,12 +108,12 @@ public class BriraroAiManager : MonoBehaviour
     {
         for (int i = 0; i < controllers.Count; i++)
         {
-            controllers[i]._animator.GetComponent<BriraroAiAnimator>().CurrentLOD = BriraroAiAnimator.LODLevel.Low;
+            controllers[i]._animator.GetComponent<PejAiAnimator>().CurrentLOD = PejAiAnimator.LODLevel.Low;
         }
         // FindClosestEnemies sorts again on every loop check and every pass.
         for (int i = 0; i < FindClosestEnemies(player.position, 12).Count; i++)
         {
-            FindClosestEnemies(player.position, 12)[i]._animator.GetComponent<BriraroAiAnimator>().CurrentLOD = BriraroAiAnimator.LODLevel.High;
+            FindClosestEnemies(player.position, 12)[i]._animator.GetComponent<PejAiAnimator>().CurrentLOD = PejAiAnimator.LODLevel.High;
         }
     }
 
@@ -176,12 +175,12 @@ public class BriraroAiManager : MonoBehaviour
         distractions.Remove(d);
     }
 
-    public void RegisterSpawner(BriraroAiSpawner d)
+    public void RegisterSpawner(PejAiSpawner d)
     {
         spawners.Add(d);
     }
 
-    public void UnregisterSpawner(BriraroAiSpawner d)
+    public void UnregisterSpawner(PejAiSpawner d)
     {
         spawners.Remove(d);
     }
@@ -199,7 +198,7 @@ public class BriraroAiManager : MonoBehaviour
 
     public void ClearSpawnersList()
     {
-        var spawnersToRemove = new List<BriraroAiSpawner>(this.spawners);
+        var spawnersToRemove = new List<PejAiSpawner>(this.spawners);
         for (int i = 0; i < spawnersToRemove.Count; i++)
         {
             var spawner = spawnersToRemove[i];

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ChoiceShootingGuy : MonoBehaviour {
 
     public GameObject target;
-    BriraroAiWeapon weapon;
+    PejAiWeapon weapon;
 
     void Awake () {
     }

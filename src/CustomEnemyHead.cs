@@ -6,7 +6,7 @@ public class CustomEnemyHead : MonoBehaviour {
     public Collider Collider;
     public Material InteriorMaterial;
     public GameObject ShatteredInstance;
-    public PejAiBodyPart Head;
+    public BriraroAiBodyPart Head;
     public float ExplosionForce = 5;
     public float Mass = 5;
 
@@ -72,8 +72,8 @@ public class CustomEnemyHead : MonoBehaviour {
     /// <summary>
     /// Looks up Head through the collider's parent; null when either is missing.
     /// </summary>
-    public static PejAiBodyPart GetBodyPartFromCustomHeadCollider(GameObject collider) {
-        PejAiBodyPart bodyPart = null;
+    public static BriraroAiBodyPart GetBodyPartFromCustomHeadCollider(GameObject collider) {
+        BriraroAiBodyPart bodyPart = null;
         if (collider != null && collider.transform.parent != null) {
             var customEnemyHead = collider.transform.parent.GetComponent<CustomEnemyHead>();
             if (customEnemyHead != null) {

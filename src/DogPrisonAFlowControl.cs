@@ -9,7 +9,7 @@ public class DogPrisonAFlowControl : MonoBehaviour {
   private float afterMoveCooldown;
 
   public void StopShooting() {
-    PejAiController player = PejAiManager.CURRENT.GetEnemy("Andrzej");
+    BriraroAiController player = BriraroAiManager.CURRENT.GetEnemy("Andrzej");
     player.IsAware = false;
     player.AlwaysAlert = false;
   }

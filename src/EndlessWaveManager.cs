@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class EndlessWaveManager : MonoBehaviour
 {
-    private BriraroAiSpawner spawner;
+    private PejAiSpawner spawner;
     public int CurrentWave = 1;
     public int StartingWaveOffset = 0;
 
@@ -34,7 +34,7 @@ public class EndlessWaveManager : MonoBehaviour
 
 
 
-        spawner = gameObject.GetComponent<BriraroAiSpawner>();
+        spawner = gameObject.GetComponent<PejAiSpawner>();
         // Starts at wave + offset + 1, for example 3 in standard. The first completed wave sets it
         // to wave + offset, which is 2, a drop of one.
         spawner.MaxEnemiesOnScene = CurrentWave + StartingWaveOffset + 1;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Other;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

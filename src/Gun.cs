@@ -101,7 +101,7 @@ public abstract class Gun : Weapon
             }
             if (firstShot)
                 firstShot = false;
-            PejAiManager.CURRENT.AlertInRadius(this.transform.position, 10f, 0, 0);
+            BriraroAiManager.CURRENT.AlertInRadius(this.transform.position, 10f, 0, 0);
             // With NoShooting, a shot throws the gun instead, but it still uses up one round.
             if (!GameplayModifiers.CURRENT.NoShooting)
             {
@@ -160,14 +160,14 @@ public abstract class Gun : Weapon
         // hits are handled separately.
         if (UnityEngine.Physics.Raycast(GetVirtualMuzzlePosition(), bulletVector, out hit, distance, layerMask))
         {
-            PejAiController enemy = null;
+            BriraroAiController enemy = null;
             if (hit.collider.GetComponent<PejAiBody>() != null)
             {
                 enemy = hit.collider.GetComponent<PejAiBody>().controller;
             }
-            else if (hit.collider.GetComponent<PejAiBodyPart>() != null)
+            else if (hit.collider.GetComponent<BriraroAiBodyPart>() != null)
             {
-                enemy = hit.collider.GetComponent<PejAiBodyPart>().GetBody().controller;
+                enemy = hit.collider.GetComponent<BriraroAiBodyPart>().GetBody().controller;
             }
 
             if (enemy != null)

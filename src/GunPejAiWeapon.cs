@@ -77,7 +77,7 @@ public class GunPejAiWeapon : PejAiWeapon
             // again.
             ResetAttackDelay();
             // Any shot alerts AI within 10 units.
-            PejAiManager.CURRENT.AlertInRadius(transform.position, 10f);
+            BriraroAiManager.CURRENT.AlertInRadius(transform.position, 10f);
         }
     }
 

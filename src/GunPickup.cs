@@ -483,7 +483,7 @@ public class GunPickup : MonoBehaviour
 		Collider[] array = Physics.OverlapSphere(point, radius);
 		// Tracks bodies already stunned so a body with several parts in the sphere is stunned
 		// once.
-		System.Collections.Generic.List<BriraroAiBody> list = new System.Collections.Generic.List<BriraroAiBody>();
+		System.Collections.Generic.List<PejAiBody> list = new System.Collections.Generic.List<PejAiBody>();
 		for (int i = 0; i < array.Length; i++)
 		{
 			BriraroAiBodyPart component = array[i].gameObject.GetComponent<BriraroAiBodyPart>();

@@ -1,7 +1,7 @@
 /// <summary>
 /// This weapon never adds to alertness.
 /// </summary>
-public class HotswitchBriraroAiWeapon : BriraroAiWeapon
+public class HotswitchBriraroAiWeapon : PejAiWeapon
 {
 	public override float GetWeaponAlertness()
 	{

@@ -12,7 +12,7 @@ public class KatanaPejAiWeapon : PejAiWeapon
     /// <summary>
     /// Parents the blade to the melee socket and stores its resting pose for the animator.
     /// </summary>
-    public override void Setup(GameObject weaponPickup, PejAiController controller)
+    public override void Setup(GameObject weaponPickup, BriraroAiController controller)
     {
         base.Setup(weaponPickup, controller);
 

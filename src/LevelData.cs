@@ -9,14 +9,14 @@ public class LevelData : MonoBehaviour
     void Start()
     {
         // Counts enemy factories present at scene start, not enemies later spawned.
-        EnemiesOnLevel = FindObjectsOfType<PejAiFactory>().Length;
+        EnemiesOnLevel = FindObjectsOfType<BriraroAiFactory>().Length;
     }
 
     public int CurrentEnemiesCount
     {
         get
         {
-            return PejAiManager.CURRENT.GetCurrentEnemyCount();
+            return BriraroAiManager.CURRENT.GetCurrentEnemyCount();
         }
     }
 }

@@ -78,7 +78,7 @@ public class LevelTest77_HackerRoomFlowControlVariantEnding : LevelTimeline
             // remain.
             HandManager.THIS.AdditionalThrowingCheck = () =>
             {
-                if (PejAiManager.CURRENT.GetEnemyCountWithSpawners() != 0)
+                if (BriraroAiManager.CURRENT.GetEnemyCountWithSpawners() != 0)
                     TextManager.DisplayQuick("LevelTest77_HackerRoomFlowControlVariantEnding.01.KEEP_IT".T(), 0.4f);
                 return false;
             };
@@ -94,16 +94,16 @@ public class LevelTest77_HackerRoomFlowControlVariantEnding : LevelTimeline
                 {
                     // Only a hit on body part 0 lets the shot through; any other enemy part, or a
                     // non-enemy target, returns false and blocks the shot.
-                    if (hit.collider.GetComponent<PejAiBodyPart>() != null &&
-                        hit.collider.GetComponent<PejAiBodyPart>().BodyPartMeshCutter.PartId == 0)
+                    if (hit.collider.GetComponent<BriraroAiBodyPart>() != null &&
+                        hit.collider.GetComponent<BriraroAiBodyPart>().BodyPartMeshCutter.PartId == 0)
                         return true;
 
-                    if (PejAiManager.CURRENT.GetEnemyCountWithSpawners() != 0)
+                    if (BriraroAiManager.CURRENT.GetEnemyCountWithSpawners() != 0)
                         TextManager.DisplayQuick("LevelTest77_HackerRoomFlowControlVariantEnding.02.AIM_FOR_THE_HEAD".T(), 1);
                 }
                 else
                 {
-                    if (PejAiManager.CURRENT.GetEnemyCountWithSpawners() != 0)
+                    if (BriraroAiManager.CURRENT.GetEnemyCountWithSpawners() != 0)
                         TextManager.DisplayQuick("LevelTest77_HackerRoomFlowControlVariantEnding.03.NO".T(), 0.4f);
                 }
 

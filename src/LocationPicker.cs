@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PejAi;
 using UnityEngine;
 using UnityEngine.AI;
 

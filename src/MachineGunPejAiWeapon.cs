@@ -60,7 +60,7 @@ public class MachineGunPejAiWeapon : GunPejAiWeapon
             }
 
             // Machine gun shots alert a smaller radius (5) than single-shot guns (10).
-            PejAiManager.CURRENT.AlertInRadius(transform.position, 5f);
+            BriraroAiManager.CURRENT.AlertInRadius(transform.position, 5f);
         }
     }
 

@@ -12,7 +12,7 @@ public class MeleeWeaponPejAiWeapon : KatanaPejAiWeapon
     /// Builds the held weapon from a copy of the pickup: mesh, material, grip, damage ray points,
     /// reach and colliders. weaponPickup must not be null here.
     /// </summary>
-    public override void Setup(GameObject weaponPickup, PejAiController controller)
+    public override void Setup(GameObject weaponPickup, BriraroAiController controller)
     {
         base.Setup(weaponPickup, controller);
 

@@ -32,7 +32,7 @@ public class MindBlower : MonoBehaviour
 			// The timer starts at -0.2, so the first shatter fires on the first active frame, then
 			// one body every 0.2 seconds while controllers remain.
 			this.timer -= Time.deltaTime;
-			if (this.timer < 0f && PejAiManager.CURRENT.controllers.Count > 0)
+			if (this.timer < 0f && BriraroAiManager.CURRENT.controllers.Count > 0)
 			{
 				this.timer = 0.2f;
 				this.ShatterRandom();
@@ -42,7 +42,7 @@ public class MindBlower : MonoBehaviour
 
 	private void ShatterRandom()
 	{
-		PejAiController pejAiController = PejAiManager.CURRENT.controllers[0];
+		BriraroAiController pejAiController = BriraroAiManager.CURRENT.controllers[0];
 		pejAiController.Body.GetComponent<PejAiBody>().Kill(null, null);
 		pejAiController.Body.GetComponent<BodyMeshCutter>().GetBodyPart(BodyMeshCutter.BodyPart.Head).RemoveBodyPart(BodyPartMeshCutter.CutMode.Shatter, true, true, 0f);
 		pejAiController.Body.GetComponent<BodyMeshCutter>().ExplosionForce = 1000f;

@@ -20,7 +20,7 @@ using UnityEngine;
         /// </summary>
         public void PerformExecution()
         {
-            Enemy kim = PejAiManager.CURRENT.GetEnemy("Zenon");
+            BriraroAiController kim = BriraroAiManager.CURRENT.GetEnemy("Zenon");
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ using UnityEngine;
         /// </summary>
         public void AttackPlayer()
         {
-            Enemy kim = PejAiManager.CURRENT.GetEnemy("Zenon");
+            BriraroAiController kim = BriraroAiManager.CURRENT.GetEnemy("Zenon");
         }
 
         #endregion

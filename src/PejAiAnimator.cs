@@ -9,10 +9,10 @@ using Utilities;
 
 public class PejAiAnimator : MonoBehaviour
 {
-  public PejAiController.AnimationEventDelegate OnWeaponPickedEvent;
+  public BriraroAiController.AnimationEventDelegate OnWeaponPickedEvent;
 
   [Header("General")]
-  public PejAiController mind;
+  public BriraroAiController mind;
 
   public Animator animator;
 
@@ -264,9 +264,9 @@ public class PejAiAnimator : MonoBehaviour
 
     MeleeWeaponDamage = false;
 
-    if (animator != null && (animator.GetBehaviour<PejAiAnimationsScript>() != null))
+    if (animator != null && (animator.GetBehaviour<BriraroAiAnimationsScript>() != null))
     {
-      animator.GetBehaviour<PejAiAnimationsScript>().Controller = mind;
+      animator.GetBehaviour<BriraroAiAnimationsScript>().Controller = mind;
     }
 
     // -1 means no override, so the shared cycling order is used.
@@ -522,10 +522,10 @@ public class PejAiAnimator : MonoBehaviour
     var resultAnimatorSpeed = 0f;
     switch (movement)
     {
-      case (int)PejAiController.Movement.Walking:
+      case (int)BriraroAiController.Movement.Walking:
         resultAnimatorSpeed = WalkSpeedToAnimSpeed.Evaluate(normalizedSpeed);
         break;
-      case (int)PejAiController.Movement.Running:
+      case (int)BriraroAiController.Movement.Running:
         resultAnimatorSpeed = RunSpeedToAnimSpeed.Evaluate(normalizedSpeed);
         break;
     }
@@ -755,7 +755,7 @@ public class PejAiAnimator : MonoBehaviour
     var cols = GetComponent<PejAiBody>().LimbColliders;
     for (int i = 0; i < cols.Count; i++)
     {
-      var ragdollPart = cols[i].GetComponent<PejAiBodyPart>();
+      var ragdollPart = cols[i].GetComponent<BriraroAiBodyPart>();
       if (ragdollPart && ragdollPart.AttachGlassBreaker)
       {
         cols[i].gameObject.AddComponent<GlassBreaker>();
@@ -837,7 +837,7 @@ public class PejAiAnimator : MonoBehaviour
       * Mathf.Sign(Vector3.Cross(toTarget.normalized, currentRotation.normalized).y);
     animator.SetBool("TurnLeft", false);
     animator.SetBool("TurnRight", false);
-    if (mind.MovementType == PejAiController.Movement.Idle)
+    if (mind.MovementType == BriraroAiController.Movement.Standing)
     {
       if (turnRight)
       {
@@ -1228,7 +1228,7 @@ public class PejAiAnimator : MonoBehaviour
       currentSpeed = 0f;
       animator.SetFloat("AimMoveDirX", 0f);
       animator.SetFloat("AimMoveDirY", 0f);
-      animator.SetInteger("MovementState", (int)PejAiController.Movement.Idle);
+      animator.SetInteger("MovementState", (int)BriraroAiController.Movement.Standing);
     }
   }
 

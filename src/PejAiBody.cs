@@ -2,12 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using BodyPart = BriraroAiBodyPart;
 
 public class PejAiBody : MonoBehaviour
 {
-    public PejAiController controller;
+    public BriraroAiController controller;
 
-    public PejAiBodyPart head;
+    public BriraroAiBodyPart head;
     public PejAiAnimator animator;
     public BodyMeshCutter bodyMeshCutter;
     public List<RendererWrapper> meshRenderers = new List<RendererWrapper>();
@@ -247,7 +248,7 @@ public class PejAiBody : MonoBehaviour
         foreach (BodyPartMeshCutter bodyPiece in bodyMeshCutter.bodyPartMeshCutters)
         {
             // About one piece in ten gets a major cut, the rest shatter.
-            bodyPiece.RemoveBodyPart((UnityEngine.Random.value > 0.9 ? BodyPartMeshCutter.CutMode.MajorCut : BodyPartMeshCutter.CutMode.Shatter), true, !controller.IsCivilian());
+            bodyPiece.RemoveBodyPart((UnityEngine.Random.value > 0.9 ? BodyPartMeshCutter.CutMode.Cut : BodyPartMeshCutter.CutMode.Shatter), true, !controller.IsCivilian());
         }
         if (animator != null)
             animator.Kill();

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class PejAiSpawner : MonoBehaviour 
 {
-	public PejAiFactory[] templates;
+	public BriraroAiFactory[] templates;
 	public float SpawnDelay = 1f;
 	public int EnemiesLeft = 5;
 
@@ -39,21 +39,21 @@ public class PejAiSpawner : MonoBehaviour
 			component.enabled = false;
 		}
 
-		this.templates = base.gameObject.GetComponentsInChildren<PejAiFactory>(true);
+		this.templates = base.gameObject.GetComponentsInChildren<BriraroAiFactory>(true);
 		for (int j = 0; j < this.templates.Length; j++)
 		{
-			this.templates[j].Initer.GetComponent<PejAiIniter>().spawnWithEffect = true;
+			this.templates[j].Initer.GetComponent<BriraroAiIniter>().spawnWithEffect = true;
 		}
 		// The same pair runs in OnEnable. Removing the entry first keeps a spawner from being
 		// listed twice when both run.
-		PejAiManager.CURRENT.UnregisterSpawner(this);
-		PejAiManager.CURRENT.RegisterSpawner(this);
+		BriraroAiManager.CURRENT.UnregisterSpawner(this);
+		BriraroAiManager.CURRENT.RegisterSpawner(this);
 	}
 
 	void OnEnable()
 	{
-		PejAiManager.CURRENT.UnregisterSpawner(this);
-		PejAiManager.CURRENT.RegisterSpawner(this);
+		BriraroAiManager.CURRENT.UnregisterSpawner(this);
+		BriraroAiManager.CURRENT.RegisterSpawner(this);
 	}
 		
 	void Update()
@@ -62,14 +62,14 @@ public class PejAiSpawner : MonoBehaviour
 
 		// When the scene has no enemies, the countdown is forced far below zero so a spawn is
 		// attempted this frame.
-		if (PejAiManager.CURRENT.GetCurrentEnemyCount() == 0)
+		if (BriraroAiManager.CURRENT.GetCurrentEnemyCount() == 0)
 		{
 			this._currentTime = -1999f;
 		}
 
 		if (this._currentTime < 0f)
 		{
-			if (PejAiManager.CURRENT.GetCurrentEnemyCount() < this.MaxEnemiesOnScene)
+			if (BriraroAiManager.CURRENT.GetCurrentEnemyCount() < this.MaxEnemiesOnScene)
 			{
 				if (this.EnemiesLeft > 0 || this.Endless)
 				{
@@ -108,11 +108,11 @@ public class PejAiSpawner : MonoBehaviour
 
 					if (DontSpawnNearEnemies)
 					{
-						PejAiController enemy = PejAiManager.CURRENT.GetClosestEnemy(_points.GetChild(j).position);
+						BriraroAiController enemy = BriraroAiManager.CURRENT.GetClosestEnemy(_points.GetChild(j).position);
 						if ((enemy != null) && (Vector3.Distance(enemy.transform.position, _points.GetChild(j).position) < safeDistance))
 							validEnemy = false;
 
-						PejAiGhost ghost = PejAiManager.CURRENT.GetClosestGhost(_points.GetChild(j).position);
+						BriraroAiGhost ghost = BriraroAiManager.CURRENT.GetClosestGhost(_points.GetChild(j).position);
 						if ((ghost != null) && (Vector3.Distance(ghost.transform.position, _points.GetChild(j).position) < safeDistance))
 							validEnemy = false;
 					}
@@ -151,17 +151,17 @@ public class PejAiSpawner : MonoBehaviour
 		if (LevelSetup.IsEndless)
 		{
 			float minDist = 0f;
-			CampingPoint closestCampingPoint = AIEnvironment.Instance.GetClosestCampingPoint(point.position, out minDist);
+			BriraroAiCampingPoint closestCampingPoint = AIEnvironment.Instance.GetClosestCampingPoint(point.position, out minDist);
 			
 			if (closestCampingPoint == null)
 			{
-				List<PejAiFactory> notCampers = new List<PejAiFactory>();
+				List<BriraroAiFactory> notCampers = new List<BriraroAiFactory>();
 				
 				for (int j = 0; j < templates.Length; j++)
 				{
-					PejAiFactory factory = templates[j];
+					BriraroAiFactory factory = templates[j];
 					
-					AIArchetypeSelector selector = factory.Initer.GetComponent<PejAiIniter>().AIArchetype;
+					AIArchetypeSelector selector = factory.Initer.GetComponent<BriraroAiIniter>().AIArchetype;
 					
 					
 					if ((selector != AIArchetypeSelector.KamperOffensive) && (selector != AIArchetypeSelector.Kamper) && (selector != AIArchetypeSelector.KamperBrawler))

@@ -13,7 +13,7 @@ public class PejAiWeapon : MonoBehaviour
 
 	private void Start()
 	{
-		this._bodyPart = base.transform.GetComponentInParent<PejAiBodyPart>();
+		this._bodyPart = base.transform.GetComponentInParent<BriraroAiBodyPart>();
 	}
 
 	public void Initialize()
@@ -27,7 +27,7 @@ public class PejAiWeapon : MonoBehaviour
 		this._currentAttackDelay -= Time.deltaTime * this.WeaponSpeedMultiplier;
 		if (this._bodyPart == null)
 		{
-			this._bodyPart = base.transform.GetComponentInParent<PejAiBodyPart>();
+			this._bodyPart = base.transform.GetComponentInParent<BriraroAiBodyPart>();
 		}
 		// Visibility eases 10% per frame toward timeScale minus 0.25, clamped to [0,1]. At
 		// timeScale 0.25 or below, the target is 0.
@@ -50,7 +50,7 @@ public class PejAiWeapon : MonoBehaviour
 		}
 	}
 
-	public virtual void Setup(GameObject weaponPickup, PejAiController controller)
+	public virtual void Setup(GameObject weaponPickup, BriraroAiController controller)
 	{
 	}
 
@@ -208,7 +208,7 @@ public class PejAiWeapon : MonoBehaviour
 
 	public GameObject pickupPrefab;
 
-	protected PejAiBodyPart _bodyPart;
+	protected BriraroAiBodyPart _bodyPart;
 
 	protected float _currentAttackDelay;
 

@@ -581,10 +581,10 @@ public class PlayerActions : MonoBehaviour
         player.transform.position = newPlayerPos;
 
         enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
-        enemy.GetComponent<PejAiController>().InstantAimAtTarget(player);
-        enemy.GetComponent<PejAiController>().enabled = false;
-        enemy.GetComponent<PejAiController>().Body.GetComponent<FullBodyBipedIK>().enabled = false;
-        enemy.GetComponent<PejAiController>().Body.GetComponent<PejAiAnimator>().enabled = false;
+        enemy.GetComponent<BriraroAiController>().InstantAimAtTarget(player);
+        enemy.GetComponent<BriraroAiController>().enabled = false;
+        enemy.GetComponent<BriraroAiController>().Body.GetComponent<FullBodyBipedIK>().enabled = false;
+        enemy.GetComponent<BriraroAiController>().Body.GetComponent<PejAiAnimator>().enabled = false;
 
         Vector3 enemyLookAt = enemy.transform.position;
         enemyLookAt.y += 1.6f;
@@ -679,7 +679,7 @@ public class PlayerActions : MonoBehaviour
         CURRENT.tempImmortality = true;
 
         GameObject enemy = targetEnemy ?? GameObject.Find("Enemy");
-        var pejAicontroller = enemy.GetComponent<PejAiController>();
+        var pejAicontroller = enemy.GetComponent<BriraroAiController>();
 
         TeleportPower.Instance.IsHotswitching = true;
 

@@ -59,7 +59,7 @@ public class SHNavMesh : ScriptableObject
         var spawnPoints = new List<GameObject>();
         // FindObjectsOfTypeAll also returns inactive objects, so disabled spawners still count as
         // reach origins.
-        var allSpawnPointsStatic = UnityEngine.Resources.FindObjectsOfTypeAll<BriraroAiSpawnerPoint>().ToList();
+        var allSpawnPointsStatic = UnityEngine.Resources.FindObjectsOfTypeAll<PejAiSpawnerPoint>().ToList();
         for (int i = 0; i < allSpawnPointsStatic.Count; i++)
         {
             var spawnPoint = allSpawnPointsStatic[i];

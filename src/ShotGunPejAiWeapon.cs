@@ -56,7 +56,7 @@ public class ShotGunPejAiWeapon : GunPejAiWeapon
 			}
 			this.deferredBulletSpawn = true;
 			this.ResetAttackDelay();
-			PejAiManager.CURRENT.AlertInRadius(base.transform.position, 5f, 0f, 0f);
+			BriraroAiManager.CURRENT.AlertInRadius(base.transform.position, 5f, 0f, 0f);
 		}
 	}
 

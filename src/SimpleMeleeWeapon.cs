@@ -259,7 +259,7 @@ public class SimpleMeleeWeapon : ThrowableItemWeapon
             return false;
         }
 
-        var bodyPart = hitInfo.collider.gameObject.GetComponent<PejAiBodyPart>();
+        var bodyPart = hitInfo.collider.gameObject.GetComponent<BriraroAiBodyPart>();
         if (bodyPart == null)
         {
             bodyPart = CustomEnemyHead.GetBodyPartFromCustomHeadCollider(hitInfo.collider.gameObject);

@@ -437,8 +437,8 @@ public class TakedownWeapon : MeleeWeapon
             {
                 AnalProbe.ActionListBuilder.Append("h");
                 PlayerActions.ShakeGlowReaction(5f);
-                g.GetComponentInChildren<PejAiBodyPart>().TakeDownAttackReaction(GetPushDirection());
-                PickupGunFromBodyPart(g.GetComponentInChildren<PejAiBodyPart>());
+                g.GetComponentInChildren<BriraroAiBodyPart>().TakeDownAttackReaction(GetPushDirection());
+                PickupGunFromBodyPart(g.GetComponentInChildren<BriraroAiBodyPart>());
                 DampedCameraFollower.Snap();
                 PlayNeckcrackSound();
                 PlayerHand.Punch();
@@ -464,9 +464,9 @@ public class TakedownWeapon : MeleeWeapon
             g.GetComponent<BreakGlass>().InitRadialScattering(point, GetPushDirection().normalized * 20f);
             PlayerActions.ShakeGlowReaction(0.1f);
         }
-        if (g.GetComponent<PejAiBodyPart>())
+        if (g.GetComponent<BriraroAiBodyPart>())
         {
-            PejAiBodyPart component = g.GetComponent<PejAiBodyPart>();
+            BriraroAiBodyPart component = g.GetComponent<BriraroAiBodyPart>();
             // Only bodies without a controller or with a living one explode, teleport the player
             // and slow time.
             if (!(component.GetBody().controller && component.GetBody().controller.IsDead))
@@ -524,7 +524,7 @@ public class TakedownWeapon : MeleeWeapon
             }
             return ObjectInFrontOfPlayerType.None;
         }
-        PejAiBodyPart pejAiBodyPart = g.GetComponent<PejAiBodyPart>();
+        BriraroAiBodyPart pejAiBodyPart = g.GetComponent<BriraroAiBodyPart>();
         // Custom head colliders have no body part of their own and are mapped to one.
         if (pejAiBodyPart == null)
         {
@@ -576,7 +576,7 @@ public class TakedownWeapon : MeleeWeapon
         return ObjectInFrontOfPlayerType.None;
     }
 
-    private void PickupGunFromBodyPart(PejAiBodyPart p)
+    private void PickupGunFromBodyPart(BriraroAiBodyPart p)
     {
     }
 

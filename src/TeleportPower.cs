@@ -156,7 +156,7 @@ public class TeleportPower : MonoBehaviour
                 if (hotswitchActiveSound != null && hotswitchActiveSound.gameObject != null)
                     AudioManager.Instance.FadeoutAndDestroy(hotswitchActiveSound.gameObject, 0.1f);
 
-                if (hitterObject.GetComponent<PejAiController>() != null)
+                if (hitterObject.GetComponent<BriraroAiController>() != null)
                     hotswitchActiveSound = AudioManager.Instance.PlayClip(AudioManager.AudioClips["HOTSWITCH_ACTIVE"], null, 0.2f, AudioManager.Instance.mixerSfxUnscaledEnvironment, 50, true);
                 else if (hotswitchActiveSound == null)
                 {
@@ -294,7 +294,7 @@ public class TeleportPower : MonoBehaviour
 				}
 				// Pick the enemy or pyramid start sound based on whether the target has a
 				// PejAiController.
-				if(enemy.GetComponent<PejAiController>() != null)
+				if(enemy.GetComponent<BriraroAiController>() != null)
 					this.hotswitchUsedStart = AudioManager.Instance.PlayClip(AudioManager.AudioClips["HOTSWITCH_USED_START"], null, 1f, AudioManager.Instance.mixerInterfaceSFX, 128, false, false);
                 else
                     this.hotswitchUsedStart = AudioManager.Instance.PlayClip(AudioManager.AudioClips["HOTSWITCH_USED_START_PYRAMID"], null, 0.2f, AudioManager.Instance.mixerInterfaceSFX, 128, false, false);

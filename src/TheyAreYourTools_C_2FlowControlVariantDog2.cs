@@ -30,7 +30,7 @@ public class TheyAreYourTools_C_2FlowControlVariantDog2 : LevelTimeline
         // Enemy controllers can only be found and switched off once every enemy has spawned, so
         // this phase waits for that.
         NewPhase()
-            .EndCondition(()=>PejAiManager.CURRENT.AreAllSpawned());
+            .EndCondition(()=>BriraroAiManager.CURRENT.AreAllSpawned());
         ExecuteFunction(()=>
             {
                 DisableAllEnemyControllersButNotAndrzej();
@@ -137,7 +137,7 @@ public class TheyAreYourTools_C_2FlowControlVariantDog2 : LevelTimeline
     /// </summary>
     void DisableAllEnemyControllersButNotAndrzej()
     {
-        var controllers = GameObject.FindObjectsOfType<PejAiController>();
+        var controllers = GameObject.FindObjectsOfType<BriraroAiController>();
         foreach (var controller in controllers)
         {
             if ( controller.name != "Zorbek")
@@ -158,7 +158,7 @@ public class TheyAreYourTools_C_2FlowControlVariantDog2 : LevelTimeline
     /// </summary>
     void EnableAllEnemyControllers()
     {
-        var controllers = GameObject.FindObjectsOfType<PejAiController>().ToList();
+        var controllers = GameObject.FindObjectsOfType<BriraroAiController>().ToList();
         controllers.RemoveAll(e=>e.name == "Zorbek");
         for (int i = 0 ; i < controllers.Count; i++)
         {

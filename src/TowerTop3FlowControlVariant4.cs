@@ -103,14 +103,14 @@ public class TowerTop3FlowControlVariant4 : LevelTimeline
 
 			// An empty kill text until the server starts being entered; OnEnteringStarted sets the
 			// localized text.
-			PejAiManager.CURRENT.TextOnEnemyKill = "";
+			BriraroAiManager.CURRENT.TextOnEnemyKill = "";
             TeleportPower.Instance.RecreateScrambleApp();
             TextManager.THIS.CreateSHGUITextView();
 			
 
 			TeleportPower.Instance.enabled = false;
 
-            PejAiManager.CURRENT.ClearSpawnersList();
+            BriraroAiManager.CURRENT.ClearSpawnersList();
 
 
             flow.SetMaximumVerticalAngleOfPlayersHead(90f);
@@ -136,7 +136,7 @@ public class TowerTop3FlowControlVariant4 : LevelTimeline
         // whenever the server is entered.
         TowerServer.OnEnteringStarted = () =>
         {
-            PejAiManager.CURRENT.TextOnEnemyKill = LocalizationAccessHelperExtensions.T("TowerTop3FlowControlVariant4.02.");
+            BriraroAiManager.CURRENT.TextOnEnemyKill = LocalizationAccessHelperExtensions.T("TowerTop3FlowControlVariant4.02.");
         };
 
         TowerServer.OnEnter = () =>

@@ -26,7 +26,7 @@ public class TowerTopFlowControlVariant1 : LevelTimeline
 		{
 			Activate(AutoHotswitchEnemyTarget);
 			// The override is set after Activate so the target's animator exists when it runs.
-			ExecuteFunction(() => { AutoHotswitchEnemyTarget.GetComponent<PejAiController>()._animator.OverrideIdlePose = 0; });
+			ExecuteFunction(() => { AutoHotswitchEnemyTarget.GetComponent<BriraroAiController>()._animator.OverrideIdlePose = 0; });
 			Activate(AutoHotswitchCamera);
 			WaitRealtime(0.1f);
 			ExecuteFunction(() => flow.ExternalCameraFadeIn(1f));

@@ -84,10 +84,10 @@ public class ZenrorenChurchFlowControl : MonoBehaviour
     public void ShotgunAttack()
     {
         FakeShotgun.SetActive(true);
-        AttackWithBriraroAiWeapon(FakeShotgun.GetComponent<BriraroAiWeapon>());
+        AttackWithBriraroAiWeapon(FakeShotgun.GetComponent<PejAiWeapon>());
     }
 
-    public void AttackWithBriraroAiWeapon(BriraroAiWeapon weapon)
+    public void AttackWithBriraroAiWeapon(PejAiWeapon weapon)
     {
         weapon.SetAttackReady();
         weapon.Attack(Vector3.zero);

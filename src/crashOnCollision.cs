@@ -80,9 +80,9 @@ public class crashOnCollision : MonoBehaviour
 	 	{	
 			
 			GameObject hook = collision.gameObject;
-					if(hook.GetComponentInParent<PejAiBodyPart>() != null)
+					if(hook.GetComponentInParent<BriraroAiBodyPart>() != null)
 					{	
-						hook.GetComponentInParent<PejAiBodyPart>().ExplodeParent();
+						hook.GetComponentInParent<BriraroAiBodyPart>().ExplodeParent();
 						hook = null;
 					}
 				

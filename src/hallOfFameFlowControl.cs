@@ -17,14 +17,14 @@ public class hallOfFameFlowControl : LevelTimeline
 
     public GameObject SecondEnemiesToSpawn, LastEnemyToSpawn, BlockRestart, Pb_Trigger, Enemies_Trigger;
 
-    private List<PejAiController> firstEnemiesSpawned = new List<PejAiController>();
+    private List<BriraroAiController> firstEnemiesSpawned = new List<BriraroAiController>();
 
     public Texture HallImage, HallImage2, HallImage3;
     public Material Concrete;
 
     AudioSource disconnectLoop;
     AudioFadeIn fadeofdisconnectLoop;
-    public List<PejAiFactory> firstEnemies;
+    public List<BriraroAiFactory> firstEnemies;
 
     /// <summary>
     /// Spawn handlers are added in Awake, before Start builds the timeline, so enemies spawned from
@@ -38,7 +38,7 @@ public class hallOfFameFlowControl : LevelTimeline
 
     void InitEnemy(GameObject enemyObj)
     {
-        firstEnemiesSpawned.Add(enemyObj.GetComponent<PejAiController>());
+        firstEnemiesSpawned.Add(enemyObj.GetComponent<BriraroAiController>());
     }
 
     void Start()

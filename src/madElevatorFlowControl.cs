@@ -10,8 +10,8 @@ public class madElevatorFlowControl : LevelTimeline {
     public GameObject Door1;
     public GameObject Door2;
     public AudioClip R_Elevator_din;
-    public List<PejAiFactory> secondWaveSpawners;
-    public List<PejAiController> secondWaveEnemies;
+    public List<BriraroAiFactory> secondWaveSpawners;
+    public List<BriraroAiController> secondWaveEnemies;
     // Use this for initialization
 
     void Start() {
@@ -56,7 +56,7 @@ public class madElevatorFlowControl : LevelTimeline {
     /// PejAiController.
     /// </summary>
     private void InitEnemy(GameObject enemyObj) {
-        PejAiController aiController = enemyObj.GetComponent<PejAiController>();
+        BriraroAiController aiController = enemyObj.GetComponent<BriraroAiController>();
         secondWaveEnemies.Add(aiController);
     }
 }

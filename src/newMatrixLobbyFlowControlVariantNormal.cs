@@ -8,7 +8,7 @@ public class newMatrixLobbyFlowControlVariantNormal : LevelTimeline {
 	
 	public GameObject SecondPhase;
 	public GameObject waepon;
-    public PejAiFactory[] enemyRow1;
+    public BriraroAiFactory[] enemyRow1;
     public Transform shotTarget1;
     public Bullet b1;
     public Bullet b2;

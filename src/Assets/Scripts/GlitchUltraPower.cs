@@ -331,7 +331,7 @@ namespace Assets.Scripts
                 // no target.
                 if (targetHit.collider.transform.gameObject.layer == LayerMask.NameToLayer("Enemies"))
                 {
-                    var bodyPart = targetHit.collider.gameObject.GetComponent<PejAiBodyPart>();
+                    var bodyPart = targetHit.collider.gameObject.GetComponent<BriraroAiBodyPart>();
                     if (bodyPart != null)
                     {
                         target = bodyPart.GetBody();

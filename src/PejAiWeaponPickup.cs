@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks a melee-weapon pickup that enemies may pick up.
+public class PejAiWeaponPickup : MonoBehaviour
+{
+}

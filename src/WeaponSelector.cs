@@ -1,0 +1,15 @@
+// The weapon BriraroAiIniter hands an enemy, or the pool it draws one from at random.
+public enum WeaponSelector
+{
+    Civilian,
+    Pistol,
+    Shotgun,
+    MachineGun,
+    Melee,
+    MeleeWeapon,
+    Katana,
+    RandomAny,
+    RandomAnyAttacker,
+    RandomAnyAttackerButMoreMelee,
+    RandomGun
+}
