@@ -507,10 +507,10 @@ public class AIEnvironment : MonoBehaviour
             }
         }
 
-        if (probesen.Count() > 1)
+        if (probesen.Count() > 0)
         {
             // Random.Range with int arguments excludes the upper bound.
-            probe = probesen.ElementAt(Random.Range(0, probesen.Count() - 1));
+            probe = probesen.ElementAt(Random.Range(0, probesen.Count()));
             return probe.Position;
         }
 
@@ -584,7 +584,7 @@ public class AIEnvironment : MonoBehaviour
 					}
 				}
 
-				probe = pool.ElementAt(Random.Range(0, pool.Count() - 1));
+				probe = pool.ElementAt(Random.Range(0, pool.Count()));
             }
         }
 
@@ -638,7 +638,7 @@ public class AIEnvironment : MonoBehaviour
     {
         // Splits the per-frame path budget across enemies: 40 with 8 enemies gives each 5
         // calculations.
-        return this.MaximumPathCalculationsPerFrame / _ais.Count;
+        return this.MaximumPathCalculationsPerFrame / Mathf.Max(1, _ais.Count);
     }
 
 	private List<GameObject> spawnPoints = new List<GameObject>();

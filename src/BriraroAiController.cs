@@ -707,12 +707,11 @@ public class BriraroAiController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Loops over the given path's corners but draws the agent's own path, so callers should pass
-    /// _agent.path.
+    /// Draws the given path's corners.
     /// </summary>
     public void DrawPath(NavMeshPath path, Color col) {
         for (int i = 0; i < path.corners.Length - 1; i++)
-            Debug.DrawLine(_agent.path.corners[i], _agent.path.corners[i + 1], col);
+            Debug.DrawLine(path.corners[i], path.corners[i + 1], col);
     }
 
     /// <summary>
@@ -3827,11 +3826,11 @@ public class BriraroAiController : MonoBehaviour {
     public void Stun(Vector3 direction) {
         Stun();
         stunDestination = gameObject.transform.position + (direction.normalized * 100f);
-        Vector3 localDestination = gameObject.transform.InverseTransformVector(stunDestination);
+        Vector3 localDestination = gameObject.transform.InverseTransformPoint(stunDestination);
         if (localDestination.z < 0f) {
             localDestination.x = 0f;
         }
-        stunDestination = gameObject.transform.TransformVector(localDestination);
+        stunDestination = gameObject.transform.TransformPoint(localDestination);
     }
 
     /// <summary>

@@ -358,7 +358,7 @@ public class BriraroAiManager : MonoBehaviour
     /// </summary>
     public bool IsPlayerCamping()
     {
-        if (playerPosionSampleTime < 0.16f)
+        if (playerPosionSampleTime < 0f)
         {
             playerPosionSampleTime = 0.16f;
             playerAveragePosition *= 0.97f;

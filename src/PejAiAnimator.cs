@@ -638,7 +638,7 @@ public class PejAiAnimator : MonoBehaviour
           (1f - meleeWeaponLayerWeight) * mind.weapon.GetWeaponAlertness();
         GunfightLayerBlend.Update();
         // While the blend curve is playing it overrides the weight computed from alertness.
-        if (GunfightLayerBlend.State == Utilities.AnimationCurveEx.EState.Play)
+        if (GunfightLayerBlend.State == Utilities.AnimationCurveExState.Playing)
         {
           gunFightLayerWeight = GunfightLayerBlend.Value;
         }

@@ -1,6 +1,11 @@
 using UnityEngine;
 
-// Marks a melee-weapon pickup that enemies may pick up.
+// Marks a melee-weapon pickup that enemies may pick up, with the grip and blade points and the reach the enemy's
+// weapon copies from it.
 public class PejAiWeaponPickup : MonoBehaviour
 {
+    public Transform LeftHandGrip;
+    public Transform DamageRaycastStart;
+    public Transform DamageRaycastEnd;
+    public float AttackDistance = 1.5f;
 }
