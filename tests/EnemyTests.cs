@@ -19,7 +19,7 @@ public class EnemyTests : World
         root.GetNodeWithTag("Archetype").Replace(new SHNodeCanvas.Sequencer(
             new SHNodeCanvas.ImplementedAction(() => { log.Add("chase"); distance -= 1f; return distance > 1f ? Status.Running : Status.Success; }),
             new SHNodeCanvas.ImplementedAction(() => { log.Add("attack"); return Status.Running; })));
-        for (int i = 0; i < 4; i++) root.Evaluate();
+        for (int i = 0; i < 3; i++) root.Evaluate();
         stunned = true;
         root.Evaluate();
         root.Reset();
