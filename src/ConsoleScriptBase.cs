@@ -79,7 +79,8 @@ public class ConsoleScriptBase : UnityEngine.MonoBehaviour
 	/// two. A null save entry is left as it is.
 	/// </summary>
 	protected SHGUIcommanderview AddSimplerMenuForIntermissions(){
-		LevelInfo info = (LevelInfo)SaveManager.Instance.GetValue ("lastPlayedLevel", null);
+		object saved = SaveManager.Instance.GetValue ("lastPlayedLevel", null);
+		LevelInfo info = saved as LevelInfo ?? (saved is int ? LevelSetup.GetLevelInfoByID ((int)saved) : null);
 		if (info != null) {
 			// If no level has the next ID, the stored value may become null.
 			info = LevelSetup.GetLevelInfoByID (info.ID + 1);

@@ -6,7 +6,7 @@ using Galaxy;
 
 /// <summary>
 /// Holds all progress and settings as loose key/value pairs in SaveData. Only bool, int, float and
-/// string values survive Save.
+/// string values survive Save; a LevelInfo is saved as its ID.
 /// </summary>
 public class SaveManager
 {
@@ -474,6 +474,10 @@ public class SaveManager
                 else if (value is string)
                 {
                     stringDictionary.Add(pair.Key, (string)value);
+                }
+                else if (value is LevelInfo)
+                {
+                    intDictionary.Add(pair.Key, ((LevelInfo)value).ID);
                 }
             }
         }

@@ -2,7 +2,7 @@ using SHLibrary;
 using UnityEngine;
 
 // The tunnel recordings (ScriptableTunnel assets under Resources) and the ranges, durations and curves the tunnel apps
-// play them with. A recording that is missing loads as one blank (black) frame.
+// play them with. A recording that is missing loads as one blank (black) frame of the 80 by 24 terminal.
 public class TunnelsManager : MonoBehaviour
 {
     static TunnelsManager instance;
@@ -36,7 +36,7 @@ public class TunnelsManager : MonoBehaviour
         ScriptableTunnel tunnel = Resources.Load<ScriptableTunnel>(name);
         if (tunnel.frames == null || tunnel.frames.Length == 0)
         {
-            int size = SHGUI.current != null ? SHGUI.current.resolutionX * SHGUI.current.resolutionY : 80 * 24;
+            int size = 80 * 24;
             tunnel.frames = new[] { new string(' ', size) };
             tunnel.color = new[] { new string('0', size) };
         }

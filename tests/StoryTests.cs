@@ -1,0 +1,139 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StoryTests : World
+{
+    static int arrivals;
+
+    // Starts a console scene of GameData.xml; the level after it becomes a bare terminal scene counting arrivals.
+    static LevelInfo Start(string script)
+    {
+        Scenes.Register();
+        LevelSetup.CurrentLevelInfo = null;
+        SceneManager.LoadNow("_SEGWAYSTUB" + script);
+        Frames(1);
+        LevelInfo next = LevelSetup.GetNextLevelInfo();
+        SceneManager.Register(next.SceneFileName, () => { arrivals++; new GameObject("arrived").AddComponent<SHGUI>(); });
+        return next;
+    }
+
+    // Runs frames, pressing Enter now and then, until the named scene is loaded.
+    static bool RunUntil(string scene, int seconds)
+    {
+        for (int i = 0; i < seconds * 30 && SceneManager.GetActiveScene().name != scene; i++)
+        {
+            if (i % 45 == 0) Input.Press(KeyCode.Return);
+            Frames(1);
+            Input.Release(KeyCode.Return);
+        }
+        return SceneManager.GetActiveScene().name == scene;
+    }
+
+    static string Screen()
+    {
+        SHGUI.current.Print();
+        return new string(SHGUI.current.printedText);
+    }
+
+    [Fact] // J3
+    public void BootAndSplashScenesDrawTheirScreensAndQueueTheNextLevel()
+    {
+        Scenes.Register();
+        LevelSetup.CurrentLevelInfo = null;
+        SceneManager.LoadNow("_SEGWAYSTUBBootScreen");
+        Frames(60);
+        Assert.NotEqual("", Screen().Trim());
+        Assert.True(RunUntil("_SEGWAYSTUBSplash", 60));
+        Frames(150);
+        Assert.NotEqual("", Screen().Trim());
+        Assert.Contains(SHGUI.current.viewQueue, v => v is APPnextlevel);
+    }
+
+    [Fact] // J4
+    public void ConsoleSceneSavesOnDismissAndLoadsTheNextLevel()
+    {
+        LevelInfo next = Start("EveryoneGetsSomethingDifferent");
+        Assert.True(RunUntil(next.SceneFileName, 240));
+        Assert.Equal("EveryoneGetsSomethingDifferent", SaveManager.Instance.GetValue("highestfinishedLevel", null));
+        Assert.Equal(next.SceneFileName, LevelSetup.CurrentLevelInfo.SceneFileName);
+        SaveManager.Instance.Load();
+        LevelSetup.CurrentLevelInfo = null;
+        Assert.Equal(next.ID, SaveManager.Instance.GetValue("lastPlayedLevel", null));
+        int before = arrivals;
+        SHGUI.current.AddViewOnTop(new APPplaylast());
+        Frames(120);
+        Assert.Equal(before + 1, arrivals);
+    }
+
+    [Fact] // J5
+    public void ApproachingInterludeRunsItsTimelineToTheNextLevel()
+    {
+        LevelInfo next = Start("Approaching1");
+        Assert.True(RunUntil(next.SceneFileName, 120));
+    }
+
+    [Fact]
+    public void NextAndPreviousLevelFollowGameData()
+    {
+        Start("Splash");
+        LevelSetup.LoadNextLevel();
+        Frames(2);
+        Assert.Equal("_SEGWAYSTUBEveryoneGetsSomethingDifferent", SceneManager.GetActiveScene().name);
+        Assert.Equal(3, LevelSetup.CurrentLevelInfo.ID);
+        LevelSetup.GetPreviousLevel();
+        Frames(2);
+        Assert.Equal("_SEGWAYSTUBSplash", SceneManager.GetActiveScene().name);
+        LevelSetup.CurrentLevelInfo = LevelSetup.Levels[0];
+        LevelSetup.GetPreviousLevel();
+        Assert.Same(LevelSetup.Levels[LevelSetup.Levels.Count - 1], LevelSetup.CurrentLevelInfo);
+    }
+
+    [Fact] // J6
+    public void LaunchPlaysTheLevelsIntermissionElseScrambleThenLoads()
+    {
+        LevelInfo next = Start("Splash");
+        Assert.Contains(new APPlaunchlevel(new LevelInfo()).children, v => v.GetType() == typeof(INTERscramble));
+        var launch = new APPlaunchlevel(new LevelInfo(next) { interapp = "INTERtunnelsIn" });
+        Assert.Contains(launch.children, v => v is INTERtunnelsIn);
+        launch = new APPlaunchlevel(new LevelInfo(next) { interapp = "INTERnone" });
+        SHGUI.current.AddViewOnTop(launch);
+        Frames(3);
+        Assert.Equal(next.SceneFileName, SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void QueuedViewRunsAfterTheOneBeforeIsKilled()
+    {
+        Start("Splash");
+        SHGUI.current.views.ForEach(v => v.KillInstant());
+        SHGUI.current.viewQueue.Clear();
+        var first = new SHGUIview();
+        var second = new SHGUIview();
+        SHGUI.current.AddViewToQueue(first);
+        SHGUI.current.AddViewToQueue(second);
+        Frames(5);
+        Assert.Contains(first, SHGUI.current.views);
+        Assert.DoesNotContain(second, SHGUI.current.views);
+        first.Kill();
+        Frames(30);
+        Assert.Contains(second, SHGUI.current.views);
+    }
+
+    [Fact]
+    public void PrompterTypesMarkupInItsColoursAndWaits()
+    {
+        Start("Splash");
+        SHGUI.current.views.ForEach(v => v.KillInstant());
+        SHGUI.current.viewQueue.Clear();
+        var prompter = new SHGUIprompter(0, 0, 'w');
+        SHGUI.current.AddViewOnTop(prompter);
+        prompter.SetInput("A^CrB^W4C");
+        Frames(20);
+        Assert.Equal("AB", Screen().Substring(0, 2));
+        Assert.Equal('r', SHGUI.current.printedColor[1]);
+        Assert.NotEqual('C', SHGUI.current.printedText[2]);
+        Frames(75);
+        Assert.Equal('C', Screen()[2]);
+    }
+}
