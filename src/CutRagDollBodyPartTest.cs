@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-public class CutRagdollBodyPartTest : MonoBehaviour
+public class CutRagDollBodyPartTest : MonoBehaviour
 {
 
 	public GameObject BoneToChop;

@@ -1,11 +1,9 @@
 using Assets;
-using GameplayCalculations.StealthCalculation;
 using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Utilities.CameraEffects;
-using Utilities.Extensions;
 
 /// <summary>
 /// Empty-hand weapon. Each frame it probes the crosshair ray to set crosshair and hand state, and

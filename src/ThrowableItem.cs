@@ -1,7 +1,5 @@
-using GameplayCalculations.StealthCalculation;
 using UnityEngine;
 using UnityEngine.AI;
-using Utilities.Extensions;
 
 /// <summary>
 /// Level prop that can be picked up, held as a ThrowableItemWeapon and thrown back.

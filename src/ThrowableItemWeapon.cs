@@ -1,4 +1,3 @@
-using GameplayCalculations.StealthCalculation;
 using Holoville.HOTween;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -3,7 +3,6 @@ using Holoville.HOTween;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using LanridorThisPartialClasses;
 
 /// <summary>
 /// Base for held weapons: draw tween, readiness timing, camera recoil and turning the held gun into
@@ -11,6 +10,8 @@ using LanridorThisPartialClasses;
 /// </summary>
 public class Weapon : MonoBehaviour
 {
+    public enum WeaponState { None, Drawing, Ready, Thrown }
+
     [Header("Weapon")]
     public WeaponState state = WeaponState.None;
     public GameObject throwawayModel = null;

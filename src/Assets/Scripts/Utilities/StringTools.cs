@@ -1,0 +1,13 @@
+namespace Assets.Scripts.Utilities
+{
+    // String helpers: a renderer's material name without the " (Instance)" the engine appends to copies.
+    public static class StringTools
+    {
+        public static string PrepareMaterialName(string name)
+        {
+            while (name.EndsWith(" (Instance)"))
+                name = name.Substring(0, name.Length - " (Instance)".Length);
+            return name;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// The stages of an Explosive: idle until armed, counting down, blowing up, done.
+public enum ExplosiveState
+{
+    Idle,
+    Armed,
+    Exploding,
+    Ended
+}

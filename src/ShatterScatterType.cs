@@ -1,0 +1,8 @@
+// How a Shatterable's slices fly apart: from the hit point, along the hit plane, from an explosion, or not pushed.
+public enum ShatterScatterType
+{
+    Radial,
+    Planar,
+    Explosion,
+    None
+}
