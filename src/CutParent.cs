@@ -203,8 +203,7 @@ public class CutParent : MonoBehaviour
 
 	private List<GameObject> CutAllItemsInList(List<GameObject> list, Vector3 pos, Vector3 norm)
 	{
-		// Fragments appended during the loop are also visited because Count is reread; RemoveAt
-		// shifts the next item into index i, which is then skipped this pass.
+		// Fragments appended during the loop are also visited because Count is reread.
 		for (int i = 0; i < list.Count; i++)
 		{
 			int toCut = i;
@@ -214,6 +213,7 @@ public class CutParent : MonoBehaviour
 			if (tempList.Count > 0)
 			{
 				list.RemoveAt(toCut);
+				i--;
 
 				for (int i1 = 0; i1 < tempList.Count; i1++)
 				{

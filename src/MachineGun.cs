@@ -54,9 +54,8 @@ public class MachineGun : Gun{
 
     protected override void Fire(Ray ray, LayerMask mask, Gun weapon = null)
     {
-        // Shot ids cycle through 0..10. The id is only compared, not incremented, in the code
-        // shown here.
-        if (ShotId > 9)
+        // Each trigger pull takes the next shot id, cycling through 0..9.
+        if (++ShotId > 9)
             ShotId = 0;
         if (AchievementManager.Instance != null)
             AchievementManager.Instance.RifleAchievement.ClearShotKills(ShotId);

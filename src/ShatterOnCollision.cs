@@ -43,8 +43,7 @@ public class ShatterOnCollision : MonoBehaviour
 
     private List<GameObject> CutAllItemsInList(List<GameObject> list, Vector3 pos, Vector3 norm)
     {
-        // Count is reread, so new pieces are sliced in the same pass; RemoveAt makes the next item
-        // be skipped.
+        // Count is reread, so new pieces are sliced in the same pass.
         for (int i = 0; i < list.Count; i++)
         {
             int toCut = i;
@@ -54,6 +53,7 @@ public class ShatterOnCollision : MonoBehaviour
             if (tempList.Count > 0)
             {
                 list.RemoveAt(toCut);
+                i--;
 
                 for (int i1 = 0; i1 < tempList.Count; i1++)
                 {

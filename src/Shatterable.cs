@@ -253,6 +253,7 @@ public class Shatterable : MonoBehaviour
             if (tempList.Count > 0)
             {
                 list.RemoveAt(toCut);
+                i--;
 
                 for (int i1 = 0; i1 < tempList.Count; i1++)
                 {
@@ -491,8 +492,7 @@ public class Shatterable : MonoBehaviour
             foreach (Transform t in cachedFragments.transform)
             {
 
-                // Removes the component from the parent object, not from the fragment t.
-                Destroy(gameObject.GetComponent<Exploder.Fragment>());
+                Destroy(t.GetComponent<Exploder.Fragment>());
                 t.GetComponent<Rigidbody>().useGravity = false;
 
                 // Random.value is never below 0, so every fragment with a collider gets the
