@@ -1,4 +1,3 @@
-using RootMotion.Demos;
 using UnityEngine;
 
 public class AddBipedColliders : MonoBehaviour {

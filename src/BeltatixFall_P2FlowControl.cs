@@ -6,7 +6,6 @@ using Assets.Scripts.Utilities;
 using System;
 using UnityEngine;
 using Utilities.CameraEffects;
-using Invect;
 using PlayMode = Utilities.CameraEffects.PlayMode;
 
 /// <summary>

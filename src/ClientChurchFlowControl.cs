@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using Assets.Scripts.Content;
 using Utilities.CameraEffects;
-using Invect.Integration.SuperHot;
 using PlayMode = Utilities.CameraEffects.PlayMode;
 
 /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using InControl;
-using Particle.Physics;
-using Rapid.Threading;
 using Rapid.Tools;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,7 +1,3 @@
-using Cubiquity;
-using Pathfinding;
-using Rapid.Threading;
-using RapidGUI;
 using UnityEngine;
 using Utilities.CameraEffects;
 using Random = UnityEngine.Random;

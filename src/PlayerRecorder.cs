@@ -1,5 +1,3 @@
-using Rapid.Diagnostics;
-using Rapid.Threading;
 using UnityEngine;
 
 /// <summary>

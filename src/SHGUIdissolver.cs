@@ -1,5 +1,4 @@
 using UnityEngine;
-using Splines;
 
 public class SHGUIdissolver : SHGUIview
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Splines;
 using System.Collections.Generic;
 
 public class SHGUIglowtext : SHGUIview 

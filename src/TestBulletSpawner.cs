@@ -1,4 +1,3 @@
-using Rapid.Threading;
 using UnityEngine;
 
 public class TestBulletSpawner : GunPejAiWeapon

@@ -1,6 +1,5 @@
 using Galaxy.Api;
 using GalaxyCSharp;
-using Rewired;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using KopiLua;
  
 using Assets.Scripts;
 using Assets.Scripts.Misc;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using KopiLua;
  
 using Assets.Scripts;
 using Assets.Scripts.Misc;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using KopiLua;
  
 using Assets.Scripts;
 using Assets.Scripts.Misc;
@@ -13,7 +12,6 @@ using Assets.Scripts.Events.Cyber;
 using Assets.Scripts.Utilities;
 using Assets.Scripts.Utilities.Attributes;
 using Assets.Scripts.UI.Screens.Miscellaneous;
-using ASCIIPAL = BLINDED_AM_ME.PaletteManager;
 using EventType = Assets.Scripts.Utilities.EventType;
 using Events = Assets.Scripts.SHEventBus.Events;
 
