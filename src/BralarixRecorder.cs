@@ -1,4 +1,3 @@
-using Assets.Scripts.Systems.InputSystem;
 using SHReplays;
 using UnityEngine;
 

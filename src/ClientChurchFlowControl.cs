@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Content;
 using Utilities.CameraEffects;
 using PlayMode = Utilities.CameraEffects.PlayMode;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using Assets.Scripts.UI;
 using Assets.Scripts.Utilities;
 using UnityEngine;
 

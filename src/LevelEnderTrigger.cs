@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.GameWorld;
 using System;
 using UnityEngine;
 

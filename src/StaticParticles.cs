@@ -1,4 +1,3 @@
-using Assets.Scripts.Misc;
 using Assets.Scripts.Utilities;
 using System;
 using System.Collections.Generic;

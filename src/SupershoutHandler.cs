@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.Utilities.Replays;
-using AssemblyCSharp;
 using Assets.Scripts.Utilities;
 
 /// <summary>

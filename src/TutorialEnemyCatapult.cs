@@ -1,4 +1,3 @@
-using Generics;
 using Utilities.CameraEffects;
 using UnityEngine;
 
