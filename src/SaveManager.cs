@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
-using Galaxy;
 
 /// <summary>
 /// Holds all progress and settings as loose key/value pairs in SaveData. Only bool, int, float and
@@ -299,7 +298,7 @@ public class SaveManager
 
     private string GetNextFileName()
     {
-        // Within 10 seconds of the previous call, the last listed file is overwritten instead of
+        // Within 10 seconds of the previous call, the newest file is overwritten instead of
         // rotating. For example, saves at 50 s and 55 s share one file. The timestamp refreshes on
         // every call, so saves kept under 10 s apart keep reusing that file.
         float lastSaveTimestamp = saveTimestamp;
@@ -314,7 +313,7 @@ public class SaveManager
         {
             if (Time.realtimeSinceStartup - 10 < lastSaveTimestamp)
             {
-                return names[names.Length - 1];
+                return names[0];
             }
             // Otherwise the first listed name advances the rotation super.hot → super_2.hot →
             // super_3.hot → super.hot.

@@ -1,0 +1,10 @@
+// How a Steam request failed.
+namespace SHSteam
+{
+    public enum SHSteamCallbackErrorType
+    {
+        NO_ERROR,
+        INVALID_PARAMETER,
+        FAIL
+    }
+}
