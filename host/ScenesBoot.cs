@@ -1,0 +1,20 @@
+// The boot scene (SettingsInit loads the save and settings, then the menu) and the menu scene (the terminal with the
+// piOS menu on it).
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static partial class Scenes
+{
+    public const string Menu = "SHMenu";
+
+    static partial void RegisterBoot()
+    {
+        SceneManager.Register(First, () => new GameObject("SettingsInit").AddComponent<SettingsInit>());
+        SceneManager.Register(Menu, () =>
+        {
+            var gui = new GameObject("SHGUI");
+            gui.AddComponent<SHGUI>();
+            gui.AddComponent<piOsMenu>();
+        });
+    }
+}
