@@ -77,7 +77,7 @@ public class piOsMenu : MonoBehaviour
     {
         if (name.Length > 12) name = name.Substring(0, 12);
         SHGUIcommanderbutton button = new SHGUIcommanderbutton(name.PadRight(12) + "│", 'w', action);
-        button.suffixView.text = kind;
+        button.suffixView.text = kind.Length > 8 ? kind.Substring(0, 8) : kind;
         return button;
     }
 
