@@ -12,6 +12,7 @@ static class Program
 {
     const float FrameTime = 1f / 30f;
     static readonly Dictionary<KeyCode, float> held = new Dictionary<KeyCode, float>();
+    static readonly Dictionary<KeyCode, int> repeats = new Dictionary<KeyCode, int>();
 
     static int Main(string[] args)
     {
@@ -44,22 +45,23 @@ static class Program
         return 0;
     }
 
-    // A terminal reports presses only: a key counts as held until its repeats stop.
+    // A terminal reports presses only: a tap is held for one frame, a key that repeats is held until its repeats stop.
     static void ReadKeys(float now)
     {
+        foreach (KeyCode code in new List<KeyCode>(held.Keys))
+            if (repeats[code] == 1 || now - held[code] > 0.1f) { held.Remove(code); repeats.Remove(code); Input.Release(code); }
         while (Console.KeyAvailable)
         {
             ConsoleKeyInfo k = Console.ReadKey(true);
             KeyCode code = Map(k);
             if (code != KeyCode.None)
             {
-                if (!held.ContainsKey(code)) Input.Press(code);
+                if (!held.ContainsKey(code)) { Input.Press(code); repeats[code] = 0; }
                 held[code] = now;
+                repeats[code]++;
             }
             if (k.KeyChar >= ' ' || k.KeyChar == '\b' || k.KeyChar == '\r') Input.Type(k.KeyChar.ToString());
         }
-        foreach (KeyCode code in new List<KeyCode>(held.Keys))
-            if (now - held[code] > 0.15f) { held.Remove(code); Input.Release(code); }
     }
 
     static KeyCode Map(ConsoleKeyInfo k)
