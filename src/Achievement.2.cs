@@ -546,7 +546,7 @@ public class AchievementAPPS : Achievement
     public LevelInfo CurrentLevel { get; set; }
     public override void ResetAchievement()
     {
-        SaveManager.Instance.SetValue("totalKills", 0);
+        foreach (string name in AppsName) SaveManager.Instance.SetValue(name + "unlocked", false);
         base.ResetAchievement();
     }
 }

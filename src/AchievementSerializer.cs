@@ -132,7 +132,7 @@ public class AchievementSerializer  {
     void SaveDictionary<T, TD>(string saveKey, Dictionary<T, TD> dict)
     {
 
-        string val = JsonSerializer.Serialize<Dictionary<T, TD>>(dict);
+        string val = JsonSerializer.Serialize(dict);
         SaveManager.Instance.SetValue(saveKey, val);
     }
 }

@@ -57,16 +57,13 @@ public class GogAchievement : SystemAchievement
             if (!floatValue)
             {
                 int val_i;
-                // The int read is also kept in val so the threshold compares the value before this
-                // increment.
-                val = val_i = GalaxyManager.Instance.StatsAndAchievements.GetStatInt(Id);
-                GalaxyManager.Instance.StatsAndAchievements.SetStatInt(Id, val_i + 1);
+                val = val_i = GalaxyManager.Instance.StatsAndAchievements.GetStatInt(ProgressStat) + 1;
+                GalaxyManager.Instance.StatsAndAchievements.SetStatInt(ProgressStat, val_i);
             }
             else
 	        {
-		        val = GalaxyManager.Instance.StatsAndAchievements.GetStatFloat(Id);
-				// val is updated to the incremented value, unlike the int branch.
-				GalaxyManager.Instance.StatsAndAchievements.SetStatFloat(Id, val = val + 1);
+		        val = GalaxyManager.Instance.StatsAndAchievements.GetStatFloat(ProgressStat);
+				GalaxyManager.Instance.StatsAndAchievements.SetStatFloat(ProgressStat, val = val + 1);
                 Debug.Log(val);
 	        }
 
@@ -99,11 +96,11 @@ public class GogAchievement : SystemAchievement
 
         if (!floatValue)
         {
-            GalaxyManager.Instance.StatsAndAchievements.SetStatInt(Id, (int)newVal);
+            GalaxyManager.Instance.StatsAndAchievements.SetStatInt(ProgressStat, (int)newVal);
         }
         else
         {
-            GalaxyManager.Instance.StatsAndAchievements.SetStatFloat(Id, newVal);
+            GalaxyManager.Instance.StatsAndAchievements.SetStatFloat(ProgressStat, newVal);
         }
 
 
@@ -158,7 +155,7 @@ public class GogAchievement : SystemAchievement
         if (ProgressStat != null)
         {
             // Sets the stat to 90% of the threshold, e.g. 2000 becomes 1800.
-            GalaxyManager.Instance.StatsAndAchievements.SetStatInt(Id, (int)(treshold * 0.9));
+            GalaxyManager.Instance.StatsAndAchievements.SetStatInt(ProgressStat, (int)(treshold * 0.9));
         }
         base.FillAchievement(0);
     }
@@ -173,7 +170,7 @@ public class GogAchievement : SystemAchievement
 	{
         if (ProgressStat != null)
         {
-            GalaxyManager.Instance.StatsAndAchievements.SetStatInt(Id, 0);
+            GalaxyManager.Instance.StatsAndAchievements.SetStatInt(ProgressStat, 0);
         }
 
         base.ResetAchievement();
