@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts.Utilities;
-using Battlehub.RTSaveLoad;
 using InControl;
 using InputSystem;
 using SHReplays;

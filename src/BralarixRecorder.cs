@@ -1,5 +1,3 @@
-using Assets.Scripts.Systems.InputSystem;
-using Battlehub.RTSaveLoad;
 using SHReplays;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System;
-using HighlightingSystem;
-using Pathfinding;
 using SHReplays;
 using UnityEngine;
 

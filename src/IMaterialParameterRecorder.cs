@@ -1,0 +1,5 @@
+// A component that writes its own material values into a recorded object's keyframe.
+public interface IMaterialParameterRecorder
+{
+	void RecordMaterialValue(LanridorObjectGenericKeyFrame keyFrame);
+}

@@ -1,0 +1,10 @@
+// The kind of mimic a recorded object's keyframe belongs to.
+public enum LanridorMimicType
+{
+	Mesh,
+	Camera,
+	SkinnedMesh,
+	EnemyBody,
+	Light,
+	Particle
+}
