@@ -41,7 +41,7 @@ public class APPendlesssummary : SHGUIview
 
 	public void Show()
 	{
-		if (this.mode == EndlessControl.EndlessMode.Normal)
+		if (this.mode == EndlessControl.EndlessMode.Standard)
 		{
 			this.AddTopLine("APPendlesssummary.01.ENDLESS".T(new string[0]));
 			this.AddTopLine(string.Empty);
@@ -78,8 +78,9 @@ public class APPendlesssummary : SHGUIview
 				this.AddFigletTextTop("APPendlesssummary.08.FAILED".T(new string[0]), Settings.Instance.CurrentLanguage == LocalizationLanguageSelector.AvailableLanguage.DEU);
 			}
 			this.AddTopLine(string.Empty);
-			// Strictly faster only, and a failed run never sets a best.
-			if (this.time < this.oldPersonalBestTime && !this.failed)
+			// A new best arrives as its own time (oldPersonalBestTime == time), so a tie counts as
+			// new, as with the score; a failed run never sets a best.
+			if (this.time <= this.oldPersonalBestTime && !this.failed)
 			{
 				this.AddTopLine("APPendlesssummary.04.NEW_PERSONAL_BEST".T(new string[0]));
 			}

@@ -200,7 +200,7 @@ public class EndlessControl : MonoBehaviour
 
                     if (!l.endlessInfo.isLocked)
                     {
-                        if (l.Mode == LevelInfo.gamemode.endless)
+                        if (l.Mode == EndlessControl.EndlessMode.Standard)
                         {
                             TextManager.DisplayQuick("EndlessControl.01.NEW_ENDLESS_ARENA_UNLOCKED".T(), 1.5f);
                             EndlessUnlocked = true;
@@ -685,9 +685,9 @@ public class EndlessControl : MonoBehaviour
             {
 
 
-                // A race time counts as a best only when the target was met exactly:
-                // raceToKillCount minus currentKillCount is 0.
-                if (timeRecorded < LevelSetup.CurrentLevelInfo.endlessInfo.EndlessKillInfo.raceToKillBestTime && raceToKillCount - currentKillCount == 0)
+                // A race time counts as a best only when the race was completed (the target met,
+                // or passed by several kills in one frame).
+                if (timeRecorded < LevelSetup.CurrentLevelInfo.endlessInfo.EndlessKillInfo.raceToKillBestTime && raceCompleted)
                     LevelSetup.CurrentLevelInfo.endlessInfo.EndlessKillInfo.raceToKillBestTime = timeRecorded;
                 else
                     oldPersonalBestTime = LevelSetup.CurrentLevelInfo.endlessInfo.EndlessKillInfo.raceToKillBestTime;
