@@ -261,13 +261,12 @@ public class APPeditreplay : SHGUIview
 		}
 		if (!APPeditreplay.interactionBlocked)
 		{
-			// z or x starts marking. Nothing here clears it on release: only space/enter, a replay
-			// loop or DiscardClip end it.
-			if ((input.markTimeBtn & (SHGUIinput.z | SHGUIinput.x)) > SHGUIinput.none)
+			// Pressing the mark button starts marking; its release, a replay loop or DiscardClip end it.
+			if ((input.markTimeBtn & InputSystem.SHInput.ButtonState.down) > 0)
 			{
 				this.marking = true;
 			}
-			if ((input.markTimeBtn & (SHGUIinput.space | SHGUIinput.enter)) > SHGUIinput.none)
+			if ((input.markTimeBtn & InputSystem.SHInput.ButtonState.up) > 0)
 			{
 				this.ShowBlinkMessage(null);
 				if (this.marking)

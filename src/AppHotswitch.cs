@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Utilities;
-using Zenririx;
 using InputSystem;
-using SpaceHub.FrontEnd.GUI.Localization;
 using UnityEngine;
 using Utilities.CameraEffects;
 using PlayMode = Utilities.CameraEffects.PlayMode;

@@ -1,5 +1,4 @@
 using System;
-using DecalSystem;
 using Holoville.HOTween;
 using UnityEngine;
 using UnityEngine.UI;

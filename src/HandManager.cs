@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts;
 using UnityEngine;
-using Debug = Assets.Scripts.Debug;
 
 [AddComponentMenu("GALLARIX/Player/Hand Manager")]
 [RequireComponent(typeof(CharacterController))]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Behaviors;
 
 /// <summary>
 /// If the player enters the collider, kills him.

@@ -1,4 +1,5 @@
 using Assets;
+using Assets.Scripts;
 using GameplayCalculations.StealthCalculation;
 using System;
 using System.Linq;

@@ -239,7 +239,7 @@ public class TeleportPower : MonoBehaviour
 			if (raycastHit.collider.transform.gameObject.layer == LayerMask.NameToLayer("Enemies"))
 			{
 				PejAiBody component = raycastHit.collider.gameObject.GetComponentInParent<PejAiBody>();
-				HotswitchCrosshair.HotswitchCrosshairState state = HotswitchCrosshair.Instance.State;
+				HotswitchCrosshair.HotswitchState state = HotswitchCrosshair.Instance.State;
 				if (this.time < 0f && component != null)
 				{
 					component.AvailableHotswitchEffectFadeIn();

@@ -44,11 +44,9 @@ namespace InputSystem
             mouseclick = mouseclick || InControl.InputManager.ActiveDevice.Action1.IsPressed;
 
 
-            // The stored state advances once, and the returned value then advances it a second
-            // time from the updated state.
             lastMarkTimeState = CalcNewButtonState(mouseclick, lastMarkTimeState);
 
-            result.markTimeBtn = CalcNewButtonState(mouseclick, lastMarkTimeState);
+            result.markTimeBtn = lastMarkTimeState;
         }
 
         private void GetBtnStateDiscardClip(InputData result)

@@ -98,9 +98,7 @@ namespace Assets.Scripts
                 WasObjectInFront = true;
 
                 Value = Mathf.Clamp01(Value);
-                // Value is already clamped to at least 0, so this holds on every locked frame and
-                // the kill starts at once.
-                if(Value >= 0f)
+                if(Value >= 1f)
                     AffectBody(enemy);
             }
             else

@@ -1,0 +1,7 @@
+// A source of a wanted time scale: TimeControl sets Time.timeScale from the largest one still running.
+public interface ITimeShifter
+{
+    float CurrentTimeModifier { get; }
+    bool IsTerminated { get; }
+    void Terminate();
+}

@@ -1,0 +1,11 @@
+// The menu key kinds under the names some callers use (SHInput.GUI's key is an SHGUIinput).
+namespace InputSystem
+{
+    public static class KeyInfo
+    {
+        public static class KeyType
+        {
+            public const SHGUIinput NONE = SHGUIinput.none;
+        }
+    }
+}

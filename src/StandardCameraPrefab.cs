@@ -1,0 +1,8 @@
+// Marks the scene camera ("_Camera") and names its world camera and the camera that draws the blackness.
+using UnityEngine;
+
+public class StandardCameraPrefab : MonoBehaviour
+{
+    public Camera StandardCamera;
+    public Camera BlacknessCamera;
+}
