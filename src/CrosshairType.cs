@@ -1,9 +1,9 @@
-// The crosshair shapes Crosshair2D switches between.
+// The crosshair shapes Crosshair2D switches between, one per kind of thing the player holds or aims at.
 public enum CrosshairType
 {
-    None,
     Gun,
-    Hand,
     Katana,
-    Takedown
+    Takedown,
+    Hand,
+    None
 }
