@@ -138,9 +138,9 @@ public class Crosshair2D : MonoBehaviour
     /// A hard disable keeps the renderers off even when enabling; the hotswitch object still
     /// follows v.
     /// </summary>
-    public void SetEnabled(bool v)
+    public void SetEnabled(bool value)
     {
-        if (v && !isDisabledHard)
+        if (value && !isDisabledHard)
         {
             TurnOnRenderers();
         }
@@ -149,7 +149,7 @@ public class Crosshair2D : MonoBehaviour
             TurnOffRenderers();
         }
 
-        HotswitchCrosshair.Instance.gameObject.SetActive(v);
+        HotswitchCrosshair.Instance.gameObject.SetActive(value);
     }
 
     private void RecalculateRay()

@@ -807,7 +807,7 @@ public class PlayerActions : MonoBehaviour
             var rotation = Quaternion.Euler(0, player.transform.rotation.eulerAngles.y, 0);
             pejAicontroller.Body.gameObject.transform.rotation = rotation;
 
-            pejAicontroller.DropWeapon(isHotswitching: true, aiming: true, forceDrop: false);
+            pejAicontroller.DropWeapon(removeFromTree: false, stun: false, attachToEnemy: false);
             var lastDroppedWeapon = pejAicontroller.GetLastDroppedWeapon();
 
             pejAicontroller.canPickupWeapons = false;

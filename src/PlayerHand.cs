@@ -9,7 +9,8 @@ public class PlayerHand : MonoBehaviour
         Idle,
         Hover,
         Punch,
-        Throw
+        Throw,
+        Grab
     }
 
     public float GestureTime = 0.25f;
@@ -27,6 +28,8 @@ public class PlayerHand : MonoBehaviour
     public void Punch() { Gesture(State.Punch); }
 
     public void Throw() { Gesture(State.Throw); }
+
+    public void Grab() { Gesture(State.Grab); }
 
     void Gesture(State gesture)
     {
