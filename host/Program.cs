@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 static class Program
 {
     const float FrameTime = 1f / 30f;
+    const float LookSpeed = 0.2f;
     static readonly Dictionary<KeyCode, float> held = new Dictionary<KeyCode, float>();
 
     static int Main(string[] args)
@@ -60,6 +61,14 @@ static class Program
         }
         foreach (KeyCode code in new List<KeyCode>(held.Keys))
             if (now - held[code] > 0.15f) { held.Remove(code); Input.Release(code); }
+        // Looking: J/L turn, I/K tilt, as the mouse's axes while held.
+        Input.SetAxis("Mouse X", Axis(KeyCode.L, KeyCode.J));
+        Input.SetAxis("Mouse Y", Axis(KeyCode.I, KeyCode.K));
+    }
+
+    static float Axis(KeyCode plus, KeyCode minus)
+    {
+        return (held.ContainsKey(plus) ? LookSpeed : 0f) - (held.ContainsKey(minus) ? LookSpeed : 0f);
     }
 
     static KeyCode Map(ConsoleKeyInfo k)
@@ -75,6 +84,8 @@ static class Program
             case ConsoleKey.Backspace: return KeyCode.Backspace;
             case ConsoleKey.Tab: return KeyCode.Tab;
             case ConsoleKey.Spacebar: return KeyCode.Space;
+            case ConsoleKey.F: return KeyCode.Mouse0; // attack (the primary mouse button)
+            case ConsoleKey.G: return KeyCode.Mouse1; // throw (the secondary mouse button)
         }
         if (k.Key >= ConsoleKey.F1 && k.Key <= ConsoleKey.F12) return KeyCode.F1 + (k.Key - ConsoleKey.F1);
         if (k.Key >= ConsoleKey.D0 && k.Key <= ConsoleKey.D9) return KeyCode.Alpha0 + (k.Key - ConsoleKey.D0);
