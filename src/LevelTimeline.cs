@@ -440,7 +440,7 @@ public class LevelTimeline : MonoBehaviour {
     /// <returns>The shift.</returns>
     /// <param name="duration">Duration.</param>
     /// <param name="amount">Amount.</param>
-    protected LevelPhase Timeshift(float duration, float amount)
+    protected LevelPhase Timeshift(float duration, float amount = 1f)
     {
         return ExecuteFunction(() =>
         {
@@ -580,7 +580,7 @@ public class LevelTimeline : MonoBehaviour {
     /// Blocks the player from walking around.
     /// </summary>
     /// <param name="block">If set to <c>true</c> blocks.</param>
-    protected LevelPhase BlockPlayerWalking(bool block)
+    protected LevelPhase BlockPlayerWalking(bool block = true)
     {
         return ExecuteFunction(() =>
         {
@@ -591,7 +591,7 @@ public class LevelTimeline : MonoBehaviour {
     /// Blocks the player actions.
     /// </summary>
     /// <param name="block">If set to <c>true</c> blocks.</param>
-    protected LevelPhase BlockPlayerActions(bool block)
+    protected LevelPhase BlockPlayerActions(bool block = true)
     {
         return ExecuteFunction(() =>
         {
@@ -759,6 +759,26 @@ public class LevelTimeline : MonoBehaviour {
             flow.BlockPlayerLooking(blockLooking);
             return flow.LaunchSHGUIApp(app, true, blockPlayerActions);
         }).Name("Launch SHGUI App 2: no name given");
+    }
+
+    // The form the cyberspace timelines call: wait for the app to leave or move on at once, killing the app before it.
+    protected LevelPhase RunSHApp(SHGUIview app, bool wait, bool kill, bool blockLooking = true)
+    {
+        return ImplementedAction(() =>
+        {
+            flow.BlockPlayerLooking(blockLooking);
+            return flow.LaunchSHGUIApp(app, wait: wait, kill: kill);
+        }).Name("Launch SHGUI App 3: wait " + wait);
+    }
+
+    // A screen of memory dump: lines rows of the text and the filler in hex, shown for a moment (with the glitch sound).
+    protected LevelPhase MemoryDump(int lines, bool withSound, string text, string filler, bool wait)
+    {
+        SHGUIview dump = new SHGUItempview(1.5f) { allowCursorDraw = false };
+        for (int i = 0; i < lines && i < SHGUI.current.resolutionY; i++)
+            dump.AddSubView(new SHGUItext(HexString(i == 0 ? text : filler), 0, i, i == 0 ? 'w' : 'r'));
+        if (withSound) StaticPunch();
+        return ImplementedAction(() => flow.LaunchSHGUIApp(dump, wait: wait)).Name("MemoryDump");
     }
 
     /// <summary>
@@ -1126,7 +1146,7 @@ public class LevelTimeline : MonoBehaviour {
     /// The chat window is created when the timeline is built, not when this phase is reached. Only
     /// its launch waits for the phase.
     /// </summary>
-    protected void ChatIntro(string text, bool interactive,int width = 22, bool withScrambleBackground=false, bool withScrambleOut = true, bool instantKill = false)
+    protected void ChatIntro(string text, bool interactive = true,int width = 22, bool withScrambleBackground=false, bool withScrambleOut = true, bool instantKill = false)
     {
         var chat = SHGUI.current.GetCenteredChatWindow(text, SHGUI.current.GetCenterX(""), SHGUI.current.GetCenterY(), interactive, width);
         if (withScrambleBackground)

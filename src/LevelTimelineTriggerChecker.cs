@@ -30,7 +30,7 @@ public class LevelTimelineTriggerChecker : MonoBehaviour {
 		if (triggered)
 			return;
 		if (other.CompareTag (WatchedTag)) {
-			currentlyCollidingObjects.RemoveAll (x => x == other);
+			currentlyCollidingObjects.Add (other);
 			triggered = true;
 		}
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SHSceneManager;
 
 /// <summary>
 /// Shows a real-time clock measured from this component's Start and a level-time clock. Setting

@@ -64,8 +64,8 @@ public class TowerTop3FlowControlVariant4 : LevelTimeline
         PlayerController.Instance.Stop();
 
 
-		this.TeleportPlayer(this.TeleportToLevel4, null);
-        this.MakePlayerLookAt(this.LookAtLevel4, null, -1f);
+		this.TeleportPlayer(this.TeleportToLevel4);
+        this.MakePlayerLookAt(this.LookAtLevel4);
         // Time runs at 0.6 while the realtime wait below passes, so the 0.6 second wait is counted
         // in unscaled time.
         Timeshift(0.6f, 1);
@@ -176,11 +176,11 @@ public class TowerTop3FlowControlVariant4 : LevelTimeline
 
 
         // Waves are spawned in reverse order, fourth, third, then second.
-        this.SpawnEnemy(FourthEnemies, null, -1f, false);
+        this.SpawnEnemy(FourthEnemies);
 
-        this.SpawnEnemy(ThirdEnemies, null, -1f, false);
+        this.SpawnEnemy(ThirdEnemies);
 
-        this.SpawnEnemy(SecondEnemies, null, -1f, false);
+        this.SpawnEnemy(SecondEnemies);
 
 
 

@@ -361,7 +361,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
         SHGUIview brainFrame = new SHGUIview();
         // The frame sits one cell outside the 25 by 10 background, so the border surrounds it and
         // the background stays inside.
-        SHGUIframe brainBorder = new SHGUIframe(-1, -1, 25, 10);
+        SHGUIframe brainBorder = new SHGUIframe(-1, -1, 25, 10, 'w');
         SHGUIrect brainBg = new SHGUIrect(0, 0, 25, 10, '0', SHGUI.NonBreakingSpace, 2);
         brainBg.AddSubView(brainBorder);
         brainFrame.AddSubView(brainBg);
@@ -460,7 +460,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
         }).EndAfter(2f);
 
         string[] strings = "piCyberSpace1_EFlowControlVariant_0.04.YOU_CAME_BACK__WE_COULD_USE_SOMEONE".ListT().ToArray();
-        drawBrainProgressTimeline.AddMultiChatPhase(strings);
+        drawBrainProgressTimeline.AddMultiChatPhase(strings, false);
         
         // Assigned in OnStart and used in OnEnd; OnEnd of this phase assumes OnStart has run.
         SHGUIguruchatwindow popup = null;

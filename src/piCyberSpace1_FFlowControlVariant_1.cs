@@ -104,7 +104,7 @@ public partial class piCyberSpace1_FFlowControlVariant_1 : LevelTimeline
             Punch();
 			// Column i out of a 12-wide server. The second argument is true only when i is 11, the
 			// last column.
-			RunSHApp(new APPClearServer(i, ServerWidth), i==ServerWidth-1);
+			RunSHApp(new APPClearServer(i, ServerWidth), wait: i==ServerWidth-1, kill: true);
 			ExecuteFunction(() => 
 			{
 				Crosshair2D.Instance.SetEnabled(false);

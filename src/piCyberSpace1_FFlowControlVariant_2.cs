@@ -100,7 +100,7 @@ public class piCyberSpace1_FFlowControlVariant_2 : LevelTimeline
 				});
             Punch();
 			// The flag is true only for column 11, which this loop never reaches.
-			RunSHApp(new APPClearServer(i, ServerWidth), i==ServerWidth-1);
+			RunSHApp(new APPClearServer(i, ServerWidth), wait: i==ServerWidth-1, kill: true);
 			ExecuteFunction(() => 
 			{
 				Crosshair2D.Instance.SetEnabled(false);

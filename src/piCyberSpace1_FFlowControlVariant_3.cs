@@ -96,7 +96,7 @@ public class piCyberSpace1_FFlowControlVariant_3 : LevelTimeline
 					TextManager.THIS.Clear();
 				});
             Punch();
-			RunSHApp(new APPClearServer(i, ServerWidth), i==ServerWidth-1);
+			RunSHApp(new APPClearServer(i, ServerWidth), wait: i==ServerWidth-1, kill: true);
 			ExecuteFunction(() => 
 			{
 				Crosshair2D.Instance.SetEnabled(false);
