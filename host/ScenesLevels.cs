@@ -13,7 +13,7 @@ using UnityEngine.SceneManagement;
 
 public static partial class Scenes
 {
-    static readonly System.Reflection.Assembly Game = typeof(LocalizationManager).Assembly;
+    static readonly System.Reflection.Assembly Game = System.Reflection.Assembly.Load("Game");
 
     static partial void RegisterLevels()
     {

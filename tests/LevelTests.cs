@@ -1,0 +1,144 @@
+// The classes these tests drive (TextManager, CameraEffectsManager, LevelTimeline, LevelSetup, LevelFlowControl) join
+// the build together with the player and enemy areas, which they reach; define LEVELS_JOINED then.
+#if LEVELS_JOINED
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Utilities.CameraEffects;
+using Xunit;
+
+public class LevelTests : World
+{
+    // J30: the words of a quick display come one after another, each for its duration, and then the overlay is clean.
+    [Fact]
+    public void DisplayQuickShowsItsWordsInOrderForTheirDurations()
+    {
+        TextManager.DisplayQuick("ONE|TWO", 0.5f);
+        Assert.Equal("ONE", TextManager.THIS.CurrentWord);
+        Frames(9, 0.05f);
+        Assert.Equal("ONE", TextManager.THIS.CurrentWord);
+        Frames(1, 0.05f);
+        Assert.Equal("TWO", TextManager.THIS.CurrentWord);
+        Frames(10, 0.05f);
+        Assert.True(TextManager.THIS.IsClean());
+    }
+
+    // J30: a camera effect moves the camera while it plays; reset puts it back where it started.
+    [Fact]
+    public void CameraEffectPlayedThenResetReturnsToItsStart()
+    {
+        var roll = new GameObject("camera").AddComponent<CameraEffectRoll>();
+        roll.CameraTransform = roll.transform;
+        CameraEffectsInterpolator effect = CameraEffectsManager.Instance["BeltatixFallIn"];
+        effect.Reset();
+        Frames(1);
+        float start = roll.transform.localEulerAngles.z;
+        effect.Play();
+        Frames(30);
+        Assert.Equal(0.25f, roll.Value, 2);
+        Assert.NotEqual(start, roll.transform.localEulerAngles.z, 1);
+        effect.Reset();
+        Frames(1);
+        Assert.Equal(start, roll.transform.localEulerAngles.z, 3);
+        Assert.Equal(InterpolatorState.Stopped, effect.State);
+    }
+
+    // A level scene as the host builds it, with this test's timeline on its flow control.
+    static LevelTestsFlowControl StartLevel(bool phaseRules = false)
+    {
+        LevelTestsFlowControl.PhaseRules = phaseRules;
+        Scenes.Register();
+        SceneManager.LoadNow("LevelTests");
+        var flow = new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
+        return flow.gameObject.AddComponent<LevelTestsFlowControl>();
+    }
+
+    // J17: the timeline passes its text, wait, enemy-count and kill-all phases, and the next level from GameData loads.
+    [Fact]
+    public void TimelineRunsThroughItsPhasesToTheNextLevel()
+    {
+        LevelTestsFlowControl timeline = StartLevel();
+        string next = LevelSetup.GetNextLevelInfo().SceneFileName;
+        Frames(15);
+        Assert.Equal("GO", TextManager.THIS.CurrentWord);
+        Frames(900);
+        Assert.Equal(next, SceneManager.GetActiveScene().name);
+    }
+
+    // J17: a delayed phase idles, then measures its duration from its start (1 s delay + 1 s lasts 3 s); an end
+    // condition replaces the duration.
+    [Fact]
+    public void PhaseDelaysDurationsAndEndConditions()
+    {
+        LevelTestsFlowControl timeline = StartLevel(true);
+        Frames(14);
+        int first = timeline.Phase;
+        Frames(20, 0.05f);
+        Assert.Equal(first, timeline.Phase);
+        Frames(45, 0.05f);
+        Assert.Equal(first + 1, timeline.Phase);
+        Frames(20, 0.05f);
+        Assert.Equal(first + 1, timeline.Phase);
+        LevelTestsFlowControl.Open = true;
+        Frames(1);
+        Assert.Equal(first + 2, timeline.Phase);
+    }
+
+    // J24: a tutorial hint stays on the subtitle line until the player knowledge it asks for is set.
+    [Fact]
+    public void TutorialHintShownUntilPlayerKnowledgeIsSet()
+    {
+        StartLevel();
+        Frames(12);
+        LevelFlowControl.Instance.RequestTutorialMessage("MOVE_TUTORIAL_INPUT", "walking", 0f);
+        Frames(30);
+        Assert.Equal("MOVE_TUTORIAL_INPUT".T(), TextManager.THIS.Subtitle);
+        TutorialManager.CURRENT.SetPlayerKnowledge("walking");
+        TextManager.SetSubtitle("", true, true);
+        Frames(30);
+        Assert.Equal("", TextManager.THIS.Subtitle);
+    }
+
+    // J24: a trigger counts the player who walks in, and one already standing in it when the checker is added.
+    [Fact]
+    public void TextTriggerEnteredByThePlayer()
+    {
+        StartLevel();
+        GameObject player = GameObject.FindWithTag("Player");
+        player.AddComponent<BoxCollider>();
+        var trigger = new GameObject("trigger");
+        trigger.AddComponent<BoxCollider>().isTrigger = true;
+        trigger.AddComponent<TextTrigger>();
+        Frames(3);
+        var checker = trigger.AddComponent<LevelTimelineTriggerChecker>();
+        checker.WatchedTag = "Player";
+        Frames(3);
+        Assert.True(checker.ObjectHasEntered);
+    }
+}
+
+// The timeline of the "LevelTests" scene: a text, a real-time wait (no player moves the time here), an enemy count and the kill-all ending; or, for the phase
+// rules, a phase delayed by 1 s lasting 1 s and one that ends when Open is set.
+public class LevelTestsFlowControl : LevelTimeline
+{
+    public static bool PhaseRules, Open;
+    public int Phase { get { return phase; } }
+
+    void Start()
+    {
+        Open = false;
+        Init();
+        WaitForLevelLoad();
+        if (PhaseRules)
+        {
+            NewPhase().Delay(1f).EndAfter(1f).SetRealTime(true);
+            NewPhase().EndAfter(0.1f).EndCondition(() => Open).SetRealTime(true);
+            Wait(1000f);
+            return;
+        }
+        DisplayText("GO|NOW", 0.2f);
+        WaitRealtime(1f);
+        EnemyCountBelow(1);
+        KillemAllEnding();
+    }
+}
+#endif
