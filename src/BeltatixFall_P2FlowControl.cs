@@ -1,12 +1,9 @@
 #pragma warning disable 0618
 
-using Assets.Levels;
-using Assets.Levels.Campaign.BeltatixCampaign.Contents;
 using Assets.Scripts.Utilities;
 using System;
 using UnityEngine;
 using Utilities.CameraEffects;
-using Invect;
 using PlayMode = Utilities.CameraEffects.PlayMode;
 
 /// <summary>

@@ -1,7 +1,5 @@
 #pragma warning disable 0618
 
-using Assets.Levels;
-using Assets.Levels.Campaign.BeltatixCampaign.Contents;
 using Assets.Scripts.Utilities;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Devkit;
 
 
 /// <summary>

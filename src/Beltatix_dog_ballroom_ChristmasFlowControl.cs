@@ -1,5 +1,3 @@
-using Assets.Levels;
-using Assets.Levels.Campaign.BeltatixCampaign.Contents;
 using Assets.Scripts.Utilities;
 using UnityEngine;
 

@@ -1,9 +1,7 @@
 #pragma warning disable 0618
 
-using Assets.Levels;
 using Assets.Scripts.Utilities;
 using UnityEngine;
-using Assets.Levels.Campaign.BeltatixCampaign.Contents;
 
 /// <summary>
 /// Corridor timeline: a chat intro, then three waves, each gated on the previous one being cleared,

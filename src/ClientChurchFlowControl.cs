@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Content;
 using Utilities.CameraEffects;
-using Invect.Integration.SuperHot;
 using PlayMode = Utilities.CameraEffects.PlayMode;
 
 /// <summary>

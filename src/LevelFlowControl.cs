@@ -182,6 +182,13 @@ public class LevelFlowControl : MonoBehaviour
         if (recorder != null && (forceEnd || kills > 0)) recorder.StopRecording();
     }
 
+    // The level's own recording played back from its start (the endless summary shows it behind).
+    public void PlaybackMostRecentReplayForCurrentLevel()
+    {
+        SHReplays.SHReplaysManager.Instance.StopRecording(true);
+        SHReplays.SHReplaysManager.Instance.StartPlayback();
+    }
+
     public void EndPlayingReplay()
     {
         EndWithReplay = false;

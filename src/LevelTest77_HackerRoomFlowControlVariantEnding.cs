@@ -5,7 +5,6 @@ using Utilities.CameraEffects;
 using Assets.Scripts;
 
 
-using com.ootii.Messages;
 
 using PlayMode = Utilities.CameraEffects.PlayMode;
 

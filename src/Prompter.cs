@@ -34,7 +34,7 @@ public class Prompter : MonoBehaviour
         if (clear) ClearInstant();
         string shown = view != null ? view.plainText : "";
         ClearInstant();
-        view = new SHGUIprompter(0, 0, 'w') { muteSounds = silent, writingSpeed = Mathf.Max(1, Mathf.RoundToInt(baseSpeed / 30f)) };
+        view = new SHGUIprompter(0, 0, 'w') { muteSounds = silent, writingSpeed = Math.Max(1, Mathf.RoundToInt(baseSpeed / 30f)) };
         view.SetInput(shown + text);
         SHGUI.current.AddViewOnTop(view);
         typed = "";

@@ -13,6 +13,11 @@ public abstract class SegwayBase : MonoBehaviour
         Init();
     }
 
+    protected void AddPhrase(string words)
+    {
+        TextManager.DisplayQuick(words);
+    }
+
     protected void MarkEnding()
     {
         ending = true;

@@ -2,22 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using KopiLua;
  
 using Assets.Scripts;
-using Assets.Scripts.Misc;
-using Assets.Scripts.UI.Screens;
-using Assets.Scripts.Dialogue;
-using Assets.Scripts.Dialogue.Cyber;
-using Assets.Scripts.Dialogue.Cyber.Actions;
-using Assets.Scripts.Events;
-using Assets.Scripts.Utils;
-using Assets.Scripts.Events.Cyber;
 using Assets.Scripts.Utilities;
-using Assets.Scripts.Utilities.Attributes;
-using Assets.Scripts.UI.Screens.Miscellaneous;
-using EventType = Assets.Scripts.Utilities.EventType;
-using Events = Assets.Scripts.SHEventBus.Events;
 
 /// <summary>
 /// Level script for the caged sequence. Start only queues steps on the timeline; they run in order
@@ -301,7 +288,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
             // Inserted at the bottom of the view so the filled rectangle draws behind the console
             // from row 16 down.
             morseFreeWordsView.AddSubViewBottom(
-                new SHGUIrect(x: 0, y: 16,
+                new SHGUIrect(0, 16,
                 SHGUI.current.resolutionX, SHGUI.current.resolutionY, '0', '█', 2));
             memoryRestoreScrollConsole.resetInputAxes = true;
         });

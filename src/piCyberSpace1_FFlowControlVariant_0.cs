@@ -1,21 +1,7 @@
 using UnityEngine;
-using KopiLua;
  
 using Assets.Scripts;
-using Assets.Scripts.Misc;
-using Assets.Scripts.UI.Screens;
-using Assets.Scripts.Dialogue;
-using Assets.Scripts.Dialogue.Cyber;
-using Assets.Scripts.Dialogue.Cyber.Actions;
-using Assets.Scripts.Events;
-using Assets.Scripts.Utils;
-using Assets.Scripts.Events.Cyber;
 using Assets.Scripts.Utilities;
-using Assets.Scripts.Utilities.Attributes;
-using Assets.Scripts.UI.Screens.Miscellaneous;
-using ASCIIPAL = BLINDED_AM_ME.PaletteManager;
-using EventType = Assets.Scripts.Utilities.EventType;
-using Events = Assets.Scripts.SHEventBus.Events;
 
 /// <summary>
 /// Level script where the player drops in, clears the server in four rounds guided by click hints,
