@@ -1,30 +1,34 @@
-// Stand-in for the MoviePlayer asset (MoviePlayerBase/MoviePlayer): plays a movie asset to the screen or a material.
-// It decodes and draws nothing; videoTime advances by real time while play is set, up to lengthSeconds.
+// Stand-in for the MoviePlayer asset (MoviePlayerBase, MoviePlayer): decodes no frames, so a loaded movie is 0 s long;
+// while play is set, videoTime runs on with game time. Draws nothing.
 using UnityEngine;
 
 public class MoviePlayerBase : MonoBehaviour
 {
-    public enum ScreenMode { Normal, Stretch, Crop, Fill, StretchToFill, CustomRect }
+    public enum ScreenMode { Stretch, StretchToFill, Normal, Crop, Fill, CustomRect }
 
-    public bool play;
+    public TextAsset source;
+    public AudioClip audioSource;
+    public Material material;
     public bool drawToScreen;
     public ScreenMode screenMode;
     public Rect customScreenRect;
-    public Material material;
+    public bool play;
     public float videoTime;
-    public float lengthSeconds = 1f;
-
-    public void Load(TextAsset movie, AudioClip audio)
-    {
-        videoTime = 0f;
-    }
+    public float lengthSeconds;
 
     void Update()
     {
-        if (play) videoTime = Mathf.Min(videoTime + Time.unscaledDeltaTime, lengthSeconds);
+        if (play) videoTime += Time.deltaTime;
     }
 }
 
 public class MoviePlayer : MoviePlayerBase
 {
+    public void Load(TextAsset source, AudioClip audio)
+    {
+        this.source = source;
+        audioSource = audio;
+        videoTime = 0f;
+        lengthSeconds = 0f;
+    }
 }
