@@ -1,13 +1,14 @@
-// The level scenes: any scene with no builder of its own is built as a level. It holds LevelSetup, the
-// "LevelFlowControls" object tagged FlowControl with one child per level timeline of the scene (the class
-// <scene>FlowControl[Variant...] with a LevelFlowControl beside it, and the cyberspace or hacker-room flow its timeline
-// asks for), the managers found by type and the player tagged "Player". A child is named as GameData.xml's
-// flowControl attribute names it: "LevelFlowControl" plus the variant ("Variant3"/"Variant_3" -> "Level3",
-// "VariantNormal" -> "Normal"); a scene with one timeline has it active, otherwise LevelSetup switches one on.
-// The game's classes are looked up by name, so a level holds whatever part of them the build has.
+// The level scenes: any scene with no builder of its own is built as a level. It holds the terminal (SHGUI),
+// LevelSetup, the managers found by type, the player tagged "Player" and the "LevelFlowControls" object tagged
+// FlowControl with one child per level timeline of the scene (the class <scene>FlowControl[Variant...] with a
+// LevelFlowControl beside it, and the cyberspace or hacker-room flow its timeline asks for). A child bears the name
+// GameData.xml's flowControl gives it ("LevelFlowControl" and the variant without "Variant", or "Level" and the
+// variant's number, as TowerTop3's switches ask); a scene with one timeline has it active, otherwise LevelSetup
+// switches one on. The game's classes are looked up by name, so a level holds whatever part of them the build has.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -22,19 +23,24 @@ public static partial class Scenes
 
     public static void BuildLevel(string scene)
     {
+        Add(new GameObject("SHGUI"), "SHGUI");
         Add(new GameObject("LevelSetup"), "LevelSetup");
-        Add(new GameObject("Managers"), "TimeControl", "TutorialManager", "BriraroAiManager");
+        Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager");
         Add(new GameObject("Player") { tag = "Player" }, "PlayerController", "PlayerActions");
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         Type[] timelines = Game.GetTypes().Where(t => t.Name == prefix || t.Name.StartsWith(prefix + "Variant")).ToArray();
+        var names = XDocument.Parse(Resources.Load<TextAsset>("GameData").text).Descendants("Level")
+            .Where(e => (string)e.Attribute("scene") == scene).Select(e => (string)e.Attribute("flowControl")).ToList();
         foreach (Type timeline in timelines)
         {
-            string variant = Regex.Replace(timeline.Name.Substring(prefix.Length), @"^Variant_?(\d+)$", "Level$1").Replace("Variant", "");
-            var child = new GameObject("LevelFlowControl" + variant);
+            string variant = timeline.Name.Substring(prefix.Length);
+            string plain = "LevelFlowControl" + variant.Replace("Variant", "");
+            string level = "LevelFlowControl" + Regex.Replace(variant, @"^Variant_?(\d+)$", "Level$1");
+            var child = new GameObject(names.Contains(level) && !names.Contains(plain) ? level : plain);
             child.transform.SetParent(flowControls.transform, false);
             child.SetActive(timelines.Length == 1);
-            Add(child, "LevelFlowControl", scene.StartsWith("pi") ? "CyberspaceFlowControl" : null, scene.StartsWith("LevelTest77") ? "HackerFlowControl" : null);
+            Add(child, "LevelFlowControl", prefix.StartsWith("pi") ? "CyberspaceFlowControl" : null, prefix.StartsWith("LevelTest77") ? "HackerFlowControl" : null);
             child.AddComponent(timeline);
         }
     }
