@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
-using Galaxy;
 
 /// <summary>
 /// Holds all progress and settings as loose key/value pairs in SaveData. Only bool, int, float and
