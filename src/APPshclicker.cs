@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts;
 using System.Collections.Generic;
 using InControl;
 using InputSystem;

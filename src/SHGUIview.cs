@@ -24,7 +24,7 @@ public class SHGUIview
     public bool dontDrawViewsBelow = true;
     public bool allowCursorDraw = true;
     // Speed multipliers for this view's fades; 0 keeps the parent's (or the standard) speed.
-    public float overrideFadeInSpeed;
+    public float? overrideFadeInSpeed;
     public float overrideFadeOutSpeed;
     public bool DisregardParentsFadeSpeeds;
     public bool DontKillOnFadeOut;
@@ -135,7 +135,7 @@ public class SHGUIview
             inSpeedMulti = 1f;
             outSpeedMulti = 1f;
         }
-        if (overrideFadeInSpeed > 0f) inSpeedMulti = overrideFadeInSpeed;
+        if (overrideFadeInSpeed > 0f) inSpeedMulti = overrideFadeInSpeed.Value;
         if (overrideFadeOutSpeed > 0f) outSpeedMulti = overrideFadeOutSpeed;
         float step = Time.unscaledDeltaTime * FadeSpeed;
         if (fadingOut)

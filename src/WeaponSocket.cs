@@ -175,7 +175,7 @@ public class WeaponSocket : MonoBehaviour
 			t = WeaponType.Shotgun;
 		else if (weapon is GunPejAiWeapon)
 			t = WeaponType.Pistol;
-		else if (weapon is HotswitchPejAiWeapon)
+		else if (weapon is HotswitchBriraroAiWeapon)
 			t = WeaponType.Pistol;
 		return t;
 	}

@@ -24,6 +24,7 @@ namespace UnityEngine
             set { keyframes = value.OrderBy(k => k.time).ToArray(); }
         }
         public int length { get { return keyframes.Length; } }
+        public Keyframe this[int index] { get { return keyframes[index]; } }
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 

@@ -6,6 +6,7 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
+        public Material material { get; set; }
     }
 
     public class Text : Graphic
