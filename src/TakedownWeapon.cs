@@ -1,4 +1,5 @@
 using Assets;
+using Assets.Scripts;
 using System;
 using System.Linq;
 using UnityEngine;
