@@ -78,6 +78,7 @@ public class AppTunnelsServer : SHGUIanimationtimeline
 
                     scrambleView.Scramble.FillGapsWithTransparency = false;
                     scrambleView.Scramble.Fill = 0;
+                    AddSubView(scrambleView);
 
                     // Off for the whole run; only the last going-out phase enables the blackness
                     // camera again.
@@ -245,6 +246,7 @@ public class AppTunnelsServer : SHGUIanimationtimeline
                     scrambleView.Scramble.FillGapsWithTransparency = false;
 
                     scrambleView.IsFilling = true;
+                    AddSubView(scrambleView);
                     // Undoes the submaster fade-out done when going in.
                     AudioManager.Instance.AudioFadeInSubmasterChannel();
                 })
