@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 static class Program
 {
     const float FrameTime = 1f / 30f;
+    const float LookSpeed = 0.2f;
     static readonly Dictionary<KeyCode, float> held = new Dictionary<KeyCode, float>();
     static readonly Dictionary<KeyCode, int> repeats = new Dictionary<KeyCode, int>();
 
@@ -62,6 +63,14 @@ static class Program
             }
             if (k.KeyChar >= ' ' || k.KeyChar == '\b' || k.KeyChar == '\r') Input.Type(k.KeyChar.ToString());
         }
+        // Looking: J/L turn, I/K tilt, as the mouse's axes while held.
+        Input.SetAxis("Mouse X", Axis(KeyCode.L, KeyCode.J));
+        Input.SetAxis("Mouse Y", Axis(KeyCode.I, KeyCode.K));
+    }
+
+    static float Axis(KeyCode plus, KeyCode minus)
+    {
+        return (held.ContainsKey(plus) ? LookSpeed : 0f) - (held.ContainsKey(minus) ? LookSpeed : 0f);
     }
 
     static KeyCode Map(ConsoleKeyInfo k)
@@ -77,6 +86,8 @@ static class Program
             case ConsoleKey.Backspace: return KeyCode.Backspace;
             case ConsoleKey.Tab: return KeyCode.Tab;
             case ConsoleKey.Spacebar: return KeyCode.Space;
+            case ConsoleKey.F: return KeyCode.Mouse0; // attack (the primary mouse button)
+            case ConsoleKey.G: return KeyCode.Mouse1; // throw (the secondary mouse button)
         }
         if (k.Key >= ConsoleKey.F1 && k.Key <= ConsoleKey.F12) return KeyCode.F1 + (k.Key - ConsoleKey.F1);
         if (k.Key >= ConsoleKey.D0 && k.Key <= ConsoleKey.D9) return KeyCode.Alpha0 + (k.Key - ConsoleKey.D0);
