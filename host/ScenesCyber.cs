@@ -1,7 +1,9 @@
 // What a cyberspace level (piCyberSpace1_E/F, piPiramidTease) holds besides a level's parts, for the level builder to
 // call on those scenes after the player is in place: what the ASCII filter looks up (depth of field, a replay
 // recorder, the local ambient), the block eraser, and the objects the cyber timelines' scene fields name, made in
-// front of the player; a field named ServerContent gets a wall of destructible server blocks, LookAt sits at its centre.
+// front of the player, one per field name (the variants share a scene); ServerContent gets a wall of destructible
+// server blocks.
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
@@ -13,7 +15,7 @@ public static partial class Scenes
     {
         GameObject player = GameObject.FindWithTag("Player");
         Vector3 front = (player != null ? player.transform.position : Vector3.zero) + new Vector3(0f, 0.8f, 4f);
-        if (Object.FindObjectOfType<DepthOfField>() == null) new GameObject("DepthOfField").AddComponent<DepthOfField>().enabled = false;
+        if (Object.FindObjectOfType<DepthOfField>() == null) new GameObject("DepthOfField").AddComponent<DepthOfField>();
         if (Object.FindObjectOfType<ReplayRecorder>() == null)
         {
             var replayCamera = new GameObject("ReplayCamera");
@@ -29,18 +31,22 @@ public static partial class Scenes
 
         var flows = GameObject.FindWithTag("FlowControl");
         if (flows == null) return;
+        var made = new Dictionary<string, GameObject>();
         foreach (LevelTimeline timeline in flows.GetComponentsInChildren<LevelTimeline>(true))
             foreach (FieldInfo f in timeline.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
             {
                 if (f.GetValue(timeline) as Object != null || (f.FieldType != typeof(GameObject) && f.FieldType != typeof(Transform))) continue;
-                var go = new GameObject(f.Name);
-                go.transform.position = front;
-                if (f.Name == "ServerContent") BuildServer(go.transform);
+                if (!made.TryGetValue(f.Name, out GameObject go))
+                {
+                    made[f.Name] = go = new GameObject(f.Name);
+                    go.transform.position = front;
+                    if (f.Name == "ServerContent") BuildServer(go.transform);
+                }
                 f.SetValue(timeline, f.FieldType == typeof(Transform) ? (object)go.transform : go);
             }
     }
 
-    // A 12 by 4 wall of blocks, one unit apart, centred on the server's position.
+    // A 12 by 4 wall of blocks, one unit apart, with a block at the server's position (where LookAt sits).
     static void BuildServer(Transform server)
     {
         for (int column = 0; column < 12; column++)
@@ -49,7 +55,7 @@ public static partial class Scenes
                 var block = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 block.name = "ServerBlock";
                 block.transform.SetParent(server, false);
-                block.transform.localPosition = new Vector3(column - 5.5f, row - 1.5f, 0f);
+                block.transform.localPosition = new Vector3(column - 6, row - 2, 0f);
                 block.AddComponent<piCyberSpaceDestructibleBlock>();
             }
     }

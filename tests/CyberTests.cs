@@ -1,0 +1,59 @@
+// The cyberspace classes (AppAsciiGame, the server blocks and eraser, the cyber timelines) join the build with the
+// level and player areas they reach; define CYBER_JOINED then. The cyber level scenes hold Scenes.BuildCyberScene.
+#if CYBER_JOINED
+using UnityEngine;
+using Xunit;
+
+public class CyberTests : World
+{
+    static string Screen() { return new string(SHGUI.current.display); }
+
+    // J29: a cyber text trigger entered by the player puts its prompt over the ASCII view (whose image is blank here)
+    // once its delay has run, and is gone after firing.
+    [Fact]
+    public void TextTriggerPutsItsPromptOnTheAsciiScreen()
+    {
+        new GameObject("SHGUI").AddComponent<SHGUI>();
+        SHGUI.current.AddViewOnTop(new AppAsciiGame());
+        var trigger = new GameObject("trigger").AddComponent<CyberTextTrigger>();
+        trigger.text = "FOLLOW THE LIGHT";
+        trigger.isPrompter = true;
+        trigger.delay = 0.5f;
+        Engine.Send(trigger.gameObject, "OnTriggerEnter", new GameObject("body") { tag = "Player" }.AddComponent<BoxCollider>());
+        Frames(10);
+        Assert.DoesNotContain("FOLLOW THE LIGHT", Screen());
+        Frames(90);
+        Assert.Contains("FOLLOW THE LIGHT", Screen());
+        Assert.Contains('▓', Screen());
+        Assert.True(trigger == null);
+    }
+
+    // J29: holding the skip button erases the server block in view (the eraser's ray from the player's camera); CubeCount
+    // falls as it dissolves, and a phase waiting on CubeCount, as the clear-the-server timelines' do, ends.
+    [Fact]
+    public void ErasingAServerBlockLowersCubeCountAndEndsThePhase()
+    {
+        new GameObject("SHGUI").AddComponent<SHGUI>();
+        Scenes.BuildPlayer(Vector3.zero);
+        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
+        Scenes.BuildCyberScene("piCyberSpace1_F");
+        var block = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        block.transform.position = new Vector3(0f, 0f, 4f);
+        block.AddComponent<piCyberSpaceDestructibleBlock>();
+        Frames(2);
+        int before = piCyberSpaceDestructibleBlock.CubeCount;
+        var phases = new SHGUIanimationtimeline();
+        phases.NewPhase().EndCondition(() => piCyberSpaceDestructibleBlock.CubeCount < before);
+        phases.NewPhase().EndAfter(float.MaxValue);
+        SHGUI.current.AddViewOnTop(phases);
+        Frames(5);
+        Assert.Equal(0, phases.phase);
+        Input.Press(KeyCode.Mouse0);
+        Frames(20);
+        Input.Release(KeyCode.Mouse0);
+        Assert.Equal(before - 1, piCyberSpaceDestructibleBlock.CubeCount);
+        Assert.True(block == null);
+        Assert.Equal(1, phases.phase);
+    }
+}
+#endif
