@@ -29,7 +29,7 @@ internal static class SHMath
 
     public static Vector2 RotateVector2(Vector2 v, float radians)
     {
-        var
+        float
     ca = Mathf.Cos(radians),
     sa = Mathf.Sin(radians);
 
@@ -44,7 +44,7 @@ internal static class SHMath
 
     public static Vector3 RotateVector3(Vector3 v, float radians)
     {
-        var
+        float
     ca = Mathf.Cos(radians),
     sa = Mathf.Sin(radians);
 

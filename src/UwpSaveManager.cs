@@ -1,4 +1,3 @@
-using GalaxyCSharp;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,5 +1,4 @@
 using Galaxy.Api;
-using GalaxyCSharp;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,8 @@
+// Interactive object that passes the player's activation to its object's OnActivate (terminals, teleporters).
+public class ActivatorPickup : InteractiveObject
+{
+    public override void Activate()
+    {
+        SendMessage("OnActivate", null, UnityEngine.SendMessageOptions.DontRequireReceiver);
+    }
+}

@@ -1,0 +1,15 @@
+// Interactive object (a powerup terminal) that, when the player activates it, puts out the object it holds.
+using UnityEngine;
+
+public class InstantiatorInteractiveObject : InteractiveObject
+{
+    public GameObject ObjectToInstantiate;
+
+    public override void Activate()
+    {
+        base.Activate();
+        if (ObjectToInstantiate == null) return;
+        Instantiate(ObjectToInstantiate, transform.position, transform.rotation);
+        ObjectToInstantiate = null;
+    }
+}
