@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class MoviePlayerBase : MonoBehaviour
 {
-    public enum ScreenMode { Stretch, StretchToFill, Normal }
+    public enum ScreenMode { Stretch, StretchToFill, Normal, Crop, Fill, CustomRect }
 
     public TextAsset source;
     public AudioClip audioSource;
