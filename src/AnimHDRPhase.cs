@@ -111,9 +111,7 @@ public class AnimHDRPhase : MonoBehaviour, IMaterialParameterRecorder
         else
         {
             float factor = 0.0f;
-            // This named "unscaled" delay is counted with Time.deltaTime, so it also slows with
-            // timeScale.
-            _time += Time.deltaTime;
+            _time += Time.unscaledDeltaTime;
             if (_time > UnscaledTimeDelay)
             {
                 // The curve time starts at zero once the delay has passed; for example, with a

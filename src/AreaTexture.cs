@@ -37,5 +37,6 @@ public class AreaTexture
         luminTex.Apply();
     }
 
-    private static readonly byte[] areaTexBytes;
+    // The area texture's bytes (160 x 560 pairs of alpha and luminance) are not in the source: a blank placeholder of that size.
+    private static readonly byte[] areaTexBytes = new byte[2 * 89600];
 }

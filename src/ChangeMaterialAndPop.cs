@@ -42,7 +42,7 @@ public class ChangeMaterialAndPop : MonoBehaviour {
         gameObject.isStatic = false;
         isPopping = false;
         poppingDuration = 0.04f;
-        time = 0.0f;
+        time = unscaledTime = 0.0f; scale = 1.0f;
         // Up to one extra second of jitter each enable, for the scaled and the unscaled timer.
         timeToPop += Random.Range(0, 1f);
         realTimeToPop += Random.Range(0, 1f);
@@ -50,8 +50,6 @@ public class ChangeMaterialAndPop : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         time += Time.deltaTime;
-        // unscaledTime and scale are never reset in OnEnable, so a reused object can pop at once
-        // with a shrunk scale.
         unscaledTime += Time.unscaledDeltaTime;
         if(time>timeToPop || unscaledTime>realTimeToPop)
         {

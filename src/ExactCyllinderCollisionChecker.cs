@@ -42,7 +42,7 @@ public class ExactCyllinderCollisionChecker : MonoBehaviour
             Vector3 otherPos = _bodies[i].transform.position;
             // Only the first matching body is reported each frame; the early returns stop the
             // loop.
-            if (CheckCapsuleCollision(otherPos, myPos) && Tags.Any(x => _bodies[i].CompareTag(x)))
+            if (CheckCapsuleCollision(myPos, otherPos) && Tags.Any(x => _bodies[i].CompareTag(x)))
             {
                 // A disabled bullet stops the whole check for this frame, not just that body.
                 if (_bodies[i].GetComponent<Bullet>() != null && !_bodies[i].GetComponent<Bullet>().enabled)
