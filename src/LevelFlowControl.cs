@@ -12,6 +12,8 @@ public class LevelFlowControl : MonoBehaviour
     public static LevelFlowControl Instance;
 
     public bool levelLoadedFadeInNow;
+    // Set by a LevelEnderTrigger when the player reaches the end of the level.
+    public bool ENDINGTRIGGER;
     public bool EndWithReplay = true;
     public bool ThrowWeaponOnLevelEnding = true;
     public AppHotswitch OverlayApp;
@@ -107,10 +109,10 @@ public class LevelFlowControl : MonoBehaviour
         return isFinal ? LoadNextLevel() : Status.Success;
     }
 
-    // Waits until no enemy is left (spawners included); then the level counts as won.
+    // Waits until no enemy is left (spawners included) or the player reaches the ending trigger; then the level counts as won.
     public Status KillemAllWaiter()
     {
-        if (GetCurrentEnemyCountWithSpawners() > 0) return Status.Running;
+        if (!ENDINGTRIGGER && GetCurrentEnemyCountWithSpawners() > 0) return Status.Running;
         WinLevel();
         return Status.Success;
     }
