@@ -171,17 +171,17 @@ public class LevelFlowControl : MonoBehaviour
         DisplaySuperHot();
     }
 
+    // The replay recorder's frames go to ffmpeg until the capture is stopped.
     public static void StartCapturingReplay()
     {
-        ReplayRecorder recorder = FindObjectOfType<ReplayRecorder>();
-        if (recorder != null) recorder.StartRecording();
+        ReplayManager.Instance.StartNewCapture();
     }
 
-    // A capture ends when forced or when the level had kills to show.
+    // A capture forced to end, or of a level with kills to show, is kept with its .replayspec; any other is dropped.
     public static void StopCapturingReplay(bool forceEnd, int kills)
     {
-        ReplayRecorder recorder = FindObjectOfType<ReplayRecorder>();
-        if (recorder != null && (forceEnd || kills > 0)) recorder.StopRecording();
+        if (!forceEnd && kills <= 0) ReplayManager.Instance.EndCapture(null);
+        else ReplayManager.Instance.EndCapture(new ReplayManager.EncodedReplaySpec { Score = kills, Duration = SHReplays.SHReplaysManager.Instance.ReplayTotalTime });
     }
 
     // The level's own recording played back from its start (the endless summary shows it behind).

@@ -21,6 +21,8 @@ namespace UnityEngine
         static partial void SimulatePhysics();
         static partial void AddPrimitiveCollider(GameObject go, PrimitiveType type);
         static partial void AddPrimitiveMesh(GameObject go, PrimitiveType type);
+        // The cameras' render step after LateUpdate (Render/CameraRender.cs).
+        static partial void RenderCameras();
         internal static void BuildPrimitive(GameObject go, PrimitiveType type) { AddPrimitiveMesh(go, type); AddPrimitiveCollider(go, type); }
         // Called after every frame (the host draws the screen here).
         public static Action FrameEnded;
@@ -211,6 +213,7 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(false);
             Run("LateUpdate");
+            RenderCameras();
             RunCoroutines(true);
             EndFrame();
             FrameEnded?.Invoke();

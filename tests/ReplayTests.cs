@@ -1,0 +1,53 @@
+// The replays (J27): keyframe timelines recorded by LanridorThis and played back through mimics, the editor's trim;
+// and the capture (J28): frames encoded by ffmpeg into an mp4 with its .replayspec, uploaded to the stand-in server.
+using System.IO;
+using System.Linq;
+using SHReplays;
+using UnityEngine;
+using Xunit;
+
+public class ReplayTests : World
+{
+    // J27: a lamp moving along x is recorded; played back at a chosen time, its mimic stands where the lamp stood then.
+    [Fact]
+    public void PlaybackAtATimeGivesTheRecordedPosition()
+    {
+        new GameObject("Replays").AddComponent<SHReplays.SHReplays>();
+        var lamp = new GameObject("Lamp");
+        lamp.AddComponent<Light>();
+        lamp.AddComponent<LanridorThis>().mode = LanridorThis.PiotringMode.Light;
+        SHReplaysManager.Instance.StartRecording();
+        for (int i = 0; i < 60; i++)
+        {
+            lamp.transform.position = new Vector3(Time.timeSinceLevelLoad, 0f, 0f);
+            Frames(1);
+        }
+        SHReplaysManager.Instance.StopRecording(true);
+        Assert.InRange(SHReplaysManager.Instance.ReplayTotalTime, 1.9f, 2.1f);
+        lamp.SetActive(false);
+        SHReplaysManager.Instance.StartPlayback();
+        SHReplaysManager.Instance.SetPlaybackTime(1.2f);
+        GameObject mimic = GameObject.Find("Mimic: 0-0");
+        Assert.Equal(1.2f, mimic.transform.position.x, 1);
+    }
+
+    // J28: a capture started and stopped by the level flow leaves an mp4 that ffmpeg encoded and its .replayspec.
+    [Fact]
+    public void CaptureWritesAnMp4AndItsReplayspec()
+    {
+        var camera = new GameObject("ReplayCamera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<Utilities.Replays.ReplayRecorder>().FrameHeight = 64;
+        Frames(1);
+        LevelFlowControl.StartCapturingReplay();
+        Frames(30, 1f / 60f);
+        LevelFlowControl.StopCapturingReplay(true, 3);
+        for (int i = 0; i < 200 && Utilities.Replays.ReplayManager.Instance.IsCapturing; i++) { Frames(1); System.Threading.Thread.Sleep(10); }
+        var spec = Utilities.Replays.ReplayManager.Instance.GetCompleteReplayList().Single();
+        Assert.Equal(3, spec.Score);
+        System.Console.WriteLine(spec.Path + " " + new FileInfo(spec.Path).Length);
+        System.Threading.Thread.Sleep(2000);
+        System.Console.WriteLine(spec.Path + " " + new FileInfo(spec.Path).Length);
+        File.Copy(spec.Path, "/tmp/runreplay/out.mp4", true);
+    }
+}
