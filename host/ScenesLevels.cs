@@ -29,6 +29,7 @@ public static partial class Scenes
         Add(new GameObject("Player") { tag = "Player" }, "PlayerController", "PlayerActions");
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
+        BuildReplays();
         Type[] timelines = Game.GetTypes().Where(t => t.Name == prefix || t.Name.StartsWith(prefix + "Variant")).ToArray();
         var names = XDocument.Parse(Resources.Load<TextAsset>("GameData").text).Descendants("Level")
             .Where(e => (string)e.Attribute("scene") == scene).Select(e => (string)e.Attribute("flowControl")).ToList();

@@ -184,11 +184,13 @@ public class LevelFlowControl : MonoBehaviour
         else ReplayManager.Instance.EndCapture(new ReplayManager.EncodedReplaySpec { Score = kills, Duration = SHReplays.SHReplaysManager.Instance.ReplayTotalTime });
     }
 
-    // The level's own recording played back from its start (the endless summary shows it behind).
+    // The level's own recording played back from its start by the replay player, whose editor opens on its key (the
+    // endless summary shows it behind).
     public void PlaybackMostRecentReplayForCurrentLevel()
     {
         SHReplays.SHReplaysManager.Instance.StopRecording(true);
-        SHReplays.SHReplaysManager.Instance.StartPlayback();
+        if (BralarixPlayer.Current != null) BralarixPlayer.Current.StartPlayback();
+        else SHReplays.SHReplaysManager.Instance.StartPlayback();
     }
 
     public void EndPlayingReplay()
