@@ -8,9 +8,8 @@ using Xunit;
 
 public class ReplayTests : World
 {
-    // J27: a lamp moving along x is recorded; played back at a chosen time, its mimic stands where the lamp stood then.
-    [Fact]
-    public void PlaybackAtATimeGivesTheRecordedPosition()
+    // A lamp moving along x at 1 unit a second, recorded for 2 s, then played back.
+    static void RecordAndPlayBack()
     {
         new GameObject("Replays").AddComponent<SHReplays.SHReplays>();
         var lamp = new GameObject("Lamp");
@@ -22,13 +21,41 @@ public class ReplayTests : World
             lamp.transform.position = new Vector3(Time.timeSinceLevelLoad, 0f, 0f);
             Frames(1);
         }
-        SHReplaysManager.Instance.StopRecording(true);
-        Assert.InRange(SHReplaysManager.Instance.ReplayTotalTime, 1.9f, 2.1f);
         lamp.SetActive(false);
+        SHReplaysManager.Instance.StopRecording(true);
         SHReplaysManager.Instance.StartPlayback();
+    }
+
+    // J27: played back at a chosen time, the lamp's mimic stands where the lamp stood then.
+    [Fact]
+    public void PlaybackAtATimeGivesTheRecordedPosition()
+    {
+        RecordAndPlayBack();
+        Assert.InRange(SHReplaysManager.Instance.ReplayTotalTime, 1.9f, 2.1f);
         SHReplaysManager.Instance.SetPlaybackTime(1.2f);
-        GameObject mimic = GameObject.Find("Mimic: 0-0");
-        Assert.Equal(1.2f, mimic.transform.position.x, 1);
+        Assert.Equal(1.2f, GameObject.Find("Mimic: 0-0").transform.position.x, 1);
+    }
+
+    // J27: marked frames widen the trim (kept inside the replay); a trimmed clip played past its end starts over.
+    [Fact]
+    public void MarkedFramesTrimTheReplayToALoopingClip()
+    {
+        RecordAndPlayBack();
+        var player = new GameObject("Player").AddComponent<BralarixPlayer>();
+        player.currentTime = 1.5f;
+        player.MarkCurrentFrameForTrimming();
+        Assert.Equal(1.532f, player.trimEnd, 3);
+        player.currentTime = 0.5f;
+        player.MarkCurrentFrameForTrimming();
+        player.currentTime = 3f;
+        player.MarkCurrentFrameForTrimming();
+        Assert.Equal(0.5f, player.trimStart, 3);
+        Assert.Equal(1.532f, player.trimEnd, 3);
+        player.playTrimmed = true;
+        player.currentTime = 1.6f;
+        player.UpdateCurrentTimeAndCheckLooping();
+        Assert.True(player.replayLooped);
+        Assert.Equal(0.5f, player.currentTime, 3);
     }
 
     // J28: a capture started and stopped by the level flow leaves an mp4 that ffmpeg encoded and its .replayspec.
