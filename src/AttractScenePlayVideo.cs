@@ -14,7 +14,7 @@ public class AttractScenePlayVideo : MonoBehaviour
 	void Start()
 	{
 		GlobalShaderValueControl.Instance.GlobalKaszetaX = 5.0f;
-		GlobalShaderValueControl.Instance.GlobalKaszetaX = 5.0f;
+		GlobalShaderValueControl.Instance.GlobalKaszetaY = 5.0f;
 		if ((bool)SaveManager.Instance.GetValue("attractBlackBg", false))
 		{
 			TextCamera.backgroundColor = Color.black;

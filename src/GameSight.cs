@@ -5,7 +5,7 @@ using UnityEngine;
 public class GameSight : MonoBehaviour {
     private static GameSight instance;
 
-    private string gameSightURL = "https://analytics-api.example/game-superhot/events";
+    private string gameSightURL = (System.Environment.GetEnvironmentVariable("GAMESIGHT_URL") ?? "https://analytics-api.example") + "/game-superhot/events";
 
     private float sendEventTimer;
     private bool sentGameLaunch;

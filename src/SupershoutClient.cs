@@ -39,6 +39,11 @@ public static class SupershoutClient
 
             try
             {
+                HandlePendingMessages();
+            }
+            catch (Exception e)
+            {
+                Debug.Log("Supershout: " + e.Message);
             }
             finally
             {
@@ -55,7 +60,7 @@ public static class SupershoutClient
         {
             var id = KillstagramIdManager.Instance.GetCachedKillstagramId();
             // The cached id is appended as-is to the request path.
-            string response = client.DownloadString(new Uri("http://messages.example/api/Messages/" + id));
+            string response = client.DownloadString(new Uri((Environment.GetEnvironmentVariable("SUPERSHOUT_URL") ?? "http://messages.example") + "/api/Messages/" + id));
             var messages = JsonSerializer.Deserialize<String[]>(response);
 
             // Runs on the calling thread; handlers touching Unity objects must marshal to the main

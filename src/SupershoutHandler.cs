@@ -24,7 +24,7 @@ public class SupershoutHandler : MonoBehaviour
                 string message = messages[i];
 
                 // Queued through the marshal so display happens on the main thread; message i is
-                // delayed i * 1000, e.g. the third shows after 2000.
+                // delayed i seconds.
                 DelayedInvokeMarshal.Instance.Enqueue(
                      () =>
                      {
@@ -49,7 +49,7 @@ public class SupershoutHandler : MonoBehaviour
                          {
                              TextManager.DisplayQuick(message, 0.4f);
                          }
-                     }, i * 1000);                    
+                     }, i);                    
             }
         };
 	}

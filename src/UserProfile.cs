@@ -1,4 +1,5 @@
-// One telemetry event as GameSight posts it: the device, the event's name, the operating system and the screen size.
+// What GameSight posts for an event: the device, the event's name, the operating system and the screen resolution,
+// written as JSON of its fields.
 public class UserProfile
 {
     public string deviceId;

@@ -1,0 +1,14 @@
+// The console video-playback sample that AttractScenePlayVideo and XboxMovieTextureBlit hold: it plays its clip through
+// the VideoPlayer on its object, looping, from the start of the scene.
+using UnityEngine;
+using UnityEngine.Video;
+
+public class ExampleVideoPlaybackWrapper : MonoBehaviour
+{
+    void Start()
+    {
+        VideoPlayer player = GetComponent<VideoPlayer>();
+        player.isLooping = true;
+        player.Play();
+    }
+}
