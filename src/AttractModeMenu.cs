@@ -14,7 +14,7 @@ public class AttractModeMenu : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (InputSystem.SHInput.GUI.GetInput().key != SHGUIinput.none) 
+        if (InputSystem.SHInput.GUI.GetInput().key != InputSystem.KeyInfo.KeyType.NONE) 
         {
             lastInputTime = Time.realtimeSinceStartup;
         }

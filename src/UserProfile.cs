@@ -1,5 +1,4 @@
-// What GameSight posts for an event: the device, the event's name, the operating system and the screen resolution,
-// written as JSON of its fields.
+// One telemetry event as GameSight posts it: the device, the event's name, the operating system and the screen size.
 public class UserProfile
 {
     public string deviceId;
