@@ -10,6 +10,7 @@ public static partial class Scenes
         RegisterStory();
         RegisterLevels();
         RegisterOther();
+        RegisterAttract();
     }
 
     static partial void RegisterBoot();
