@@ -2,8 +2,11 @@
 // and the capture (J28): frames encoded by ffmpeg into an mp4 with its .replayspec, uploaded to the stand-in server.
 using System.IO;
 using System.Linq;
+using System.Threading;
+using Assets.Scripts.Utilities.Replays;
 using SHReplays;
 using UnityEngine;
+using Utilities.Replays;
 using Xunit;
 
 public class ReplayTests : World
@@ -58,23 +61,32 @@ public class ReplayTests : World
         Assert.Equal(0.5f, player.currentTime, 3);
     }
 
-    // J28: a capture started and stopped by the level flow leaves an mp4 that ffmpeg encoded and its .replayspec.
+    // J28: a capture started and stopped by the level flow leaves an mp4 that ffmpeg encoded and its .replayspec; the
+    // mp4 is uploaded to the stand-in server, whose short id makes the share address.
     [Fact]
-    public void CaptureWritesAnMp4AndItsReplayspec()
+    public void CaptureWritesAnMp4AndItsReplayspecAndUploadsIt()
     {
-        var camera = new GameObject("ReplayCamera");
-        camera.AddComponent<Camera>();
-        camera.AddComponent<Utilities.Replays.ReplayRecorder>().FrameHeight = 64;
-        Frames(1);
-        LevelFlowControl.StartCapturingReplay();
-        Frames(30, 1f / 60f);
-        LevelFlowControl.StopCapturingReplay(true, 3);
-        for (int i = 0; i < 200 && Utilities.Replays.ReplayManager.Instance.IsCapturing; i++) { Frames(1); System.Threading.Thread.Sleep(10); }
-        var spec = Utilities.Replays.ReplayManager.Instance.GetCompleteReplayList().Single();
-        Assert.Equal(3, spec.Score);
-        System.Console.WriteLine(spec.Path + " " + new FileInfo(spec.Path).Length);
-        System.Threading.Thread.Sleep(2000);
-        System.Console.WriteLine(spec.Path + " " + new FileInfo(spec.Path).Length);
-        File.Copy(spec.Path, "/tmp/runreplay/out.mp4", true);
+        using (var server = new StandIns.StandInServer())
+        {
+            KillstagramController.APIAddress = server.Url;
+            string shared = null;
+            new GameObject("Upload").AddComponent<KillstagramCapture>().UploadFinished += url => shared = url;
+            var camera = new GameObject("ReplayCamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<ReplayRecorder>().FrameHeight = 64;
+            Frames(1);
+            LevelFlowControl.StartCapturingReplay();
+            Frames(30, 1f / 60f);
+            LevelFlowControl.StopCapturingReplay(true, 3);
+            for (int i = 0; i < 500 && shared == null; i++) { Frames(1); Thread.Sleep(10); }
+
+            ReplayManager.EncodedReplaySpec spec = ReplayManager.Instance.GetCompleteReplayList().Single();
+            Assert.Equal(3, spec.Score);
+            Assert.Equal(".mp4", Path.GetExtension(spec.Path));
+            Assert.Equal(server.Url + "/s/1", shared);
+            string uploaded = server.Requests.Single(r => r.Path == "/api/Mp4Upload").Body;
+            Assert.Contains("ftyp", uploaded);
+            Assert.Contains("moov", uploaded);
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game's web services, on 127.0.0.1: the analytics events (GameSight), the Supershout messages, the
-// Killstagram ids and the play-test probes (AnalProbe). It keeps every request it is sent and answers as the game's
-// code expects; the game finds it through the settings that Settings() names.
+// Killstagram ids and uploads (an mp4 is answered with its short id), the GIF uploads (GfycatUpload) and the play-test
+// probes (AnalProbe). It keeps every request it is sent and answers as the game's code expects; the game finds it
+// through the settings that Settings() names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +26,7 @@ namespace StandIns
         readonly List<Request> requests = new List<Request>();
         readonly List<string> messages = new List<string>();
         readonly Dictionary<string, string[]> ids = new Dictionary<string, string[]>();
+        int uploads;
 
         public readonly string Url;
         public event Action<Request> Received;
@@ -50,7 +52,7 @@ namespace StandIns
         {
             return new Dictionary<string, string>
             {
-                { "GAMESIGHT_URL", Url }, { "SUPERSHOUT_URL", Url }, { "KILLSTAGRAM_URL", Url }, { "ANALPROBE_URL", Url + "/probe" },
+                { "GAMESIGHT_URL", Url }, { "SUPERSHOUT_URL", Url }, { "KILLSTAGRAM_URL", Url }, { "ANALPROBE_URL", Url + "/probe" }, { "GFYCAT_URL", Url + "/gif/" },
             };
         }
 
@@ -86,7 +88,9 @@ namespace StandIns
                 Shout(body);
             else if (request.Method == "GET" && parts.Length == 2 && parts[0] == "id")
                 answer = JsonConvert.SerializeObject(Identity(Uri.UnescapeDataString(parts[1])));
-            else if (request.Method != "POST" || (request.Path != "/game-superhot/events" && request.Path != "/probe"))
+            else if (request.Method == "POST" && request.Path == "/api/Mp4Upload")
+                answer = JsonConvert.SerializeObject((++uploads).ToString());
+            else if (request.Method != "POST" || (request.Path != "/game-superhot/events" && request.Path != "/probe" && request.Path != "/gif/"))
                 status = 404;
 
             byte[] bytes = Encoding.UTF8.GetBytes(answer);

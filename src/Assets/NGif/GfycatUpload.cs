@@ -33,7 +33,7 @@ namespace Assets.NGif {
 				// The boundary comes from the current tick count in hex, which keeps it unlikely
 				// to occur in the file bytes.
 				var boundary = "----------" + DateTime.Now.Ticks.ToString("x", System.Globalization.CultureInfo.InvariantCulture);
-				var webrequest = (HttpWebRequest)WebRequest.Create("https://uploads.example/");
+				var webrequest = (HttpWebRequest)WebRequest.Create(Environment.GetEnvironmentVariable("GFYCAT_URL") ?? "https://uploads.example/");
 				webrequest.Method = "POST";
 				webrequest.ContentType = "multipart/form-data; boundary=" + boundary;
 
