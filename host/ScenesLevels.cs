@@ -26,7 +26,8 @@ public static partial class Scenes
         Add(new GameObject("SHGUI"), "SHGUI");
         Add(new GameObject("LevelSetup"), "LevelSetup");
         Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager");
-        Add(new GameObject("Player") { tag = "Player" }, "PlayerController", "PlayerActions");
+        BuildPlayer(Vector3.zero);
+        BuildFight();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         Type[] timelines = Game.GetTypes().Where(t => t.Name == prefix || t.Name.StartsWith(prefix + "Variant")).ToArray();

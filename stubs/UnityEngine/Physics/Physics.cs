@@ -65,6 +65,13 @@ namespace UnityEngine
             if (ignore) ignored.Add(Key(collider1, collider2)); else ignored.Remove(Key(collider1, collider2));
         }
 
+        // The project's layer collision matrix, which the host sets as the project's settings do.
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) ignoredLayers.Add(1 << layer1 | 1 << layer2); else ignoredLayers.Remove(1 << layer1 | 1 << layer2);
+        }
+        static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+
         static long Key(Collider a, Collider b)
         {
             long x = a.GetInstanceID(), y = b.GetInstanceID();
@@ -73,7 +80,8 @@ namespace UnityEngine
         // The project's layer named NoCollision meets nothing.
         static bool Meet(Collider a, Collider b)
         {
-            return a.gameObject.layer != noCollision && b.gameObject.layer != noCollision && (ignored.Count == 0 || !ignored.Contains(Key(a, b)));
+            return a.gameObject.layer != noCollision && b.gameObject.layer != noCollision && !ignoredLayers.Contains(1 << a.gameObject.layer | 1 << b.gameObject.layer)
+                && (ignored.Count == 0 || !ignored.Contains(Key(a, b)));
         }
         static bool Accept(Collider c, int mask, QueryTriggerInteraction q)
         {
