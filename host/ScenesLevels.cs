@@ -27,6 +27,7 @@ public static partial class Scenes
         Add(new GameObject("LevelSetup"), "LevelSetup");
         Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager");
         BuildPlayer(Vector3.zero);
+        AddAchievements();
         BuildFight();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
