@@ -26,8 +26,9 @@ public static partial class Scenes
         Add(new GameObject("SHGUI"), "SHGUI");
         Add(new GameObject("LevelSetup"), "LevelSetup");
         Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager");
-        Add(new GameObject("Player") { tag = "Player" }, "PlayerController", "PlayerActions");
+        BuildPlayer(Vector3.zero);
         AddAchievements();
+        BuildFight();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         BuildReplays();
