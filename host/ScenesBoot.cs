@@ -15,6 +15,7 @@ public static partial class Scenes
             var gui = new GameObject("SHGUI");
             gui.AddComponent<SHGUI>();
             gui.AddComponent<piOsMenu>();
+            AddMenuApps();
         });
     }
 }

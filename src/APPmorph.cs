@@ -186,6 +186,12 @@ public class APPmorph : SHGUIview {
 		}
 	}
 
+	// Launched from the menu, Esc leaves it.
+	public override void ReactToInputKeyboard(SHGUIinput key)
+	{
+		if (key == SHGUIinput.esc && !fadingOut) Kill();
+	}
+
 	public override void Redraw(int offx, int offy)
 	{
 		base.Redraw(offx, offy);

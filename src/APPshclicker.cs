@@ -58,8 +58,12 @@ public class APPshclicker : SHGUIview
 		textQueue.Add("alex@studio.example");
 		allowCursorDraw = false;
 		TextManager.THIS.CreateSHGUITextView();
-		Crosshair2D.Instance.DisableHard();
-		Crosshair2D.Instance.SetEnabled(false);
+		// The menu has no crosshair to hide.
+		if (Crosshair2D.Instance != null)
+		{
+			Crosshair2D.Instance.DisableHard();
+			Crosshair2D.Instance.SetEnabled(false);
+		}
 	}
 
 	public override void Update()
@@ -190,7 +194,7 @@ public class APPshclicker : SHGUIview
 			// Restores the TextManager state and lifts the hard crosshair disable.
 			Kill();
 			TextManager.THIS.Active = wasTextManagerActive;
-			Crosshair2D.Instance.CancelDisableHard();
+			if (Crosshair2D.Instance != null) Crosshair2D.Instance.CancelDisableHard();
 		}
 	}
 

@@ -15,21 +15,21 @@ class AppAudioSettings : APPSettings {
 
         // Both callbacks re-apply the current stored value. The mixer names differ from the
         // setting keys: AmbientVolume drives "Music".
-        AddFloatValue("MasterVolume", Settings.Instance.MasterVolume,
+        AddFloatValue("MasterVolume", Unset(Settings.Instance.MasterVolume),
             0.1f,0f,1f,
             t_mastervol,t_mastervollabel,
             null,null,
             () => { this.VolumeChange("Master", Settings.Instance.MasterVolume); },
             () => { this.VolumeChange("Master", Settings.Instance.MasterVolume); });
 
-        AddFloatValue("AmbientVolume", Settings.Instance.AmbientVolume,
+        AddFloatValue("AmbientVolume", Unset(Settings.Instance.AmbientVolume),
             0.1f,0f,1f,
             t_ambientvol,t_ambientvollabel,
             null, null,
             () => { this.VolumeChange("Music", Settings.Instance.AmbientVolume); },
             () => { this.VolumeChange("Music", Settings.Instance.AmbientVolume); });
 
-        AddFloatValue("SFXVolume", Settings.Instance.SFXVolume,
+        AddFloatValue("SFXVolume", Unset(Settings.Instance.SFXVolume),
             0.1f,0f,1f,
             t_sfxvol, t_sfxvollabel,
             null,null,
@@ -38,6 +38,9 @@ class AppAudioSettings : APPSettings {
 
         PrepereButtons();
     }
+
+    // A volume never set (-1) plays at full volume (see AudioManager.ChangeMixerVolume), so its slider starts at 1.
+    static float Unset(float volume) { return volume < 0f ? 1f : volume; }
 
     public void VolumeChange(string name, float volume) {
         AudioManager.Instance.ChangeMixerVolume(name, volume);

@@ -116,7 +116,7 @@ public class AppFrame : SHGUIappbase
 
     public override void ReactToInputKeyboard(SHGUIinput key)
     {
-        bool flag = fadingOut;
+        base.ReactToInputKeyboard(key);
     }
 
     public override void ReactToInputMouse(int x, int y, bool clicked, SHGUIinput scroll)

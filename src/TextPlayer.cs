@@ -22,15 +22,19 @@ public class TextPlayer : MonoBehaviour
     /// </summary>
     public void Reload()
     {
-        MemoryStream outboundStrm = new MemoryStream(((TextAsset)Resources.Load(Filename)).bytes);
+        currentFrame = 0;
+        recordedTexts = Read(((TextAsset)Resources.Load(Filename)).bytes);
+    }
+
+    public static List<TextFrame> Read(byte[] bytes)
+    {
+        MemoryStream outboundStrm = new MemoryStream(bytes);
         BinaryReader reader = new BinaryReader(outboundStrm);
         reader.ReadBytes(17); // stream header record
         reader.ReadByte();    // string record type
         reader.ReadInt32();   // object id
         string deserialized = reader.ReadString();
-        currentFrame = 0;
-        recordedTexts = JsonSerializer.Deserialize<List<TextFrame>>(deserialized);
-
+        return JsonSerializer.Deserialize<List<TextFrame>>(deserialized);
     }
 
     // Update is called once per frame

@@ -1,8 +1,11 @@
+using System.Collections.Generic;
+using System.Linq;
 using SHLibrary;
 using UnityEngine;
 
 // The tunnel recordings (ScriptableTunnel assets under Resources) and the ranges, durations and curves the tunnel apps
-// play them with. A recording that is missing loads as one blank (black) frame of the 80 by 24 terminal.
+// play them with. A TextRecorder recording (Resources/<name>.txt) stands for a missing asset of its name; a recording
+// that is missing altogether loads as one blank (black) frame of the 80 by 24 terminal.
 public class TunnelsManager : MonoBehaviour
 {
     static TunnelsManager instance;
@@ -36,6 +39,15 @@ public class TunnelsManager : MonoBehaviour
         ScriptableTunnel tunnel = Resources.Load<ScriptableTunnel>(name);
         if (tunnel.frames == null || tunnel.frames.Length == 0)
         {
+            TextAsset recording = Resources.Load<TextAsset>(name);
+            if (recording.bytes.Length > 0)
+            {
+                // A TextRecorder recording of that name (Resources/<name>.txt) gives the frames.
+                List<TextFrame> frames = TextPlayer.Read(recording.bytes);
+                tunnel.frames = frames.Select(f => f.display).ToArray();
+                tunnel.color = frames.Select(f => f.color).ToArray();
+                return tunnel;
+            }
             int size = 80 * 24;
             tunnel.frames = new[] { new string(' ', size) };
             tunnel.color = new[] { new string('0', size) };

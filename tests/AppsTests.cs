@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Assets.Scripts;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static Assets.Scripts.SHConsoleCommands;
 
@@ -90,15 +91,21 @@ public class AppsTests : World
     }
 
     [Fact]
-    public void ChoosingALanguageChangesTheText()
+    public void ChoosingALanguageInTheControlsPageChangesTheText()
     {
-        new GameObject("lang").AddComponent<LocalizationLanguageSelector>();
-        Frames(1);
-        Assert.Equal("SHGUIview.01.YES", "SHGUIview.01.YES".T());
-        Settings.Instance.CurrentLanguage = LocalizationLanguageSelector.AvailableLanguage.POL;
-        Frames(1);
+        Scenes.Register();
+        SceneManager.LoadNow(Scenes.Menu);
+        Frames(5);
+        Assert.Equal("YES", "SHGUIview.01.YES".T());
+        SHGUI.current.LaunchAppByName("APPControlsSettings");
+        Frames(10);
+        Key(KeyCode.DownArrow); Key(KeyCode.RightArrow);
+        Key(KeyCode.Escape); Key(KeyCode.Return);
         Assert.Equal("TAK", "SHGUIview.01.YES".T());
         Assert.Equal("CANCEL_INPUT", "CANCEL_INPUT".T());
+        Assert.False(SHGUI.current.views.Any(v => v is APPControlsSettings));
+        Reload();
+        Assert.Equal(LocalizationLanguageSelector.AvailableLanguage.POL, Settings.Instance.CurrentLanguage);
     }
 
     [Fact]
@@ -120,20 +127,18 @@ public class AppsTests : World
     }
 
     [Fact]
-    public void CreditsShowTheTextOfKeyTextLines()
+    public void CreditsSceneUnlocksTheCreditsFolderAndPlaysTheCredits()
     {
-        var credits = new APPcreditconsole();
-        credits.AddMessageToDisplay("");
-        foreach (string line in new[] { "w300=FIRST LINE=ignored", "w300=SECOND LINE", "w300=", "w300=", "w300=" }) credits.AddMessageToDisplay(line);
-        SHGUI.current.AddViewOnTop(credits);
-        Frames(25);
-        Assert.Contains("FIRST LINE", Screen());
-        Assert.Contains("SECOND LINE", Screen());
-        Assert.DoesNotContain("ignored", Screen());
+        Scenes.Register();
+        SceneManager.LoadNow("_SEGWAYSTUBCredits");
+        Frames(30);
+        Assert.Contains(1337, SaveManager.Instance.GetTags());
+        var credits = Assert.IsType<APPcreditconsole>(SHGUI.current.views.Last());
+        Assert.Contains(credits.children, v => v is AppMusic);
     }
 
     [Fact]
-    public void TextRecorderRecordingPlaysBackThroughTextPlayer()
+    public void TextRecorderRecordingPlaysBackThroughAPPplayrecordedtext()
     {
         var go = new GameObject("rec");
         var player = go.AddComponent<TextPlayer>();
@@ -142,15 +147,20 @@ public class AppsTests : World
         recorder.SetFileName("apps-test-rec");
         Frames(1);
         recorder.StartRecording();
-        SHGUI.current.AddViewOnTop(new SHGUItext("RECORDED", 3, 4));
+        SHGUI.current.AddViewOnTop(new SHGUItext("RECORDED", 3, 4, 'r'));
         Frames(20);
+        string colors = new string(SHGUI.current.color, 4 * 80, 80);
         recorder.EndRecording();
         string file = Path.Combine(Resources.Root, recorder.FileName + ".txt");
         try
         {
             SHGUI.current.KillAllInstant();
-            Key(KeyCode.F1, 15);
-            Assert.Equal("RECORDED", new string(SHGUI.current.printedText, 3 + 4 * 80, 8));
+            SHGUI.current.AddViewOnTop(new APPplayrecordedtext(recorder.FileName) { StayOnLastFrame = true });
+            Frames(120);
+            // The player draws each recorded cell as a block in the recorded colour.
+            Assert.Equal("rrrrrrrr", colors.Substring(3, 8));
+            Assert.Equal(new string('▓', 80), new string(SHGUI.current.printedText, 4 * 80, 80));
+            Assert.Equal(colors, new string(SHGUI.current.printedColor, 4 * 80, 80));
         }
         finally { File.Delete(file); }
     }
