@@ -90,7 +90,6 @@ public class APPcredits2 : SHGUIview
         this.console.AddEmptyLine(0.1f);
         this.console.AddEmptyLine(0.1f);
         this.console.AddWait(3f);
-        // Resources.Load returns null when "backerlist" is absent, so ToString would throw here.
         AddBackers(Resources.Load("backerlist").ToString());
         this.console.AddEmptyLine(0.5f);
         this.console.AddEmptyLine(0.5f);
