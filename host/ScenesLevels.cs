@@ -27,8 +27,10 @@ public static partial class Scenes
         Add(new GameObject("LevelSetup"), "LevelSetup");
         Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager");
         Add(new GameObject("Player") { tag = "Player" }, "PlayerController", "PlayerActions");
+        AddAchievements();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
+        BuildReplays();
         Type[] timelines = Game.GetTypes().Where(t => t.Name == prefix || t.Name.StartsWith(prefix + "Variant")).ToArray();
         var names = XDocument.Parse(Resources.Load<TextAsset>("GameData").text).Descendants("Level")
             .Where(e => (string)e.Attribute("scene") == scene).Select(e => (string)e.Attribute("flowControl")).ToList();
