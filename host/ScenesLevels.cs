@@ -29,6 +29,7 @@ public static partial class Scenes
         BuildPlayer(Vector3.zero);
         AddAchievements();
         BuildFight();
+        BuildEnemies();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         BuildReplays();

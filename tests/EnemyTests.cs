@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class EnemyTests : World
@@ -42,5 +43,73 @@ public class EnemyTests : World
         Frames(1);
         Assert.False(look.IsTargetInSight());
         Assert.Equal(new Vector3(0, 1.7f, 3), look.transform.position);
+    }
+
+    static void StartLevel()
+    {
+        Scenes.Register();
+        SceneManager.LoadNow("FightTests");
+        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
+        Frames(5);
+    }
+
+    static BriraroAiController Spawn(Vector3 at, float yaw, WeaponSelector weapon, AIArchetypeSelector archetype)
+    {
+        BriraroAiFactory factory = Scenes.BuildFactory(at, false, weapon);
+        factory.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        factory.Initer.GetComponent<BriraroAiIniter>().AIArchetype = archetype;
+        factory.Spawn();
+        Frames(3);
+        return BriraroAiManager.CURRENT.GetEnemy("Enemy");
+    }
+
+    static void Click(KeyCode button)
+    {
+        Input.Press(button);
+        Frames(2);
+        Input.Release(button);
+        Frames(2);
+    }
+
+    // J20/J21: a player's bullet that meets an enemy's body part kills it; the manager counts it off.
+    [Fact]
+    public void BulletKillsTheEnemyAndTheCountDrops()
+    {
+        StartLevel();
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1f, 6f), 0f, WeaponSelector.Pistol, AIArchetypeSelector.Idle);
+        Assert.Equal(1, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
+        HandManager.THIS.SpawnWeapon(1);
+        Frames(30);
+        Click(KeyCode.Mouse0);
+        Frames(20);
+        Assert.True(enemy.IsDead);
+        Assert.Equal(0, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
+        Assert.Equal(1, LevelSetup.CurrentGameKills);
+    }
+
+    // J21: a factory queued with the manager spawns its enemy through the initer; aware and unarmed, it runs at the player.
+    [Fact]
+    public void SpawnedEnemyChasesThePlayer()
+    {
+        StartLevel();
+        BriraroAiFactory factory = Scenes.BuildFactory(new Vector3(0f, -1f, 12f), false, WeaponSelector.Melee);
+        factory.Initer.GetComponent<BriraroAiIniter>().StartAware = true;
+        factory.Spawn();
+        Assert.Equal(1, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
+        Frames(150);
+        BriraroAiController enemy = BriraroAiManager.CURRENT.GetEnemy("Enemy");
+        Assert.IsType<MeleePejAiWeapon>(enemy.weapon);
+        Assert.True(enemy.transform.position.z < 6f);
+    }
+
+    // J21: an armed enemy facing the player sees him, becomes aware and shoots at him.
+    [Fact]
+    public void ArmedEnemySeesThePlayerAndShoots()
+    {
+        StartLevel();
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1f, 12f), 180f, WeaponSelector.Pistol, AIArchetypeSelector.Offensive);
+        Frames(60);
+        Assert.True(enemy.IsAware);
+        Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name == "EnemyBullet");
     }
 }

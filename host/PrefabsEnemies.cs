@@ -1,0 +1,172 @@
+// The enemy as its prefab would be built (Prefabs/Enemies/Enemy): the root with the behaviour-tree controller, its
+// NavMeshAgent, rigidbody, obstruction capsule and the targets it moves out to the AI folder, and the "Body" with the
+// animator, body, mesh cutter and spawn effect, whose parts (Head, Torso, Hips) are cuttable boxes on the Enemies
+// layer; the weapons it is given (pistol, fists, civilian hands) and the ghost it leaves. Level parts: the AI
+// environment and material definitions the enemy needs, an enemy factory with its initer (Scenes.BuildFactory), a
+// spawner with points and a factory template (Scenes.BuildSpawner). The art is blank: primitives.
+using RootMotion.FinalIK;
+using UnityEngine;
+using UnityEngine.AI;
+
+public static partial class Scenes
+{
+    // The level's enemy parts (the BriraroAiManager comes with the managers).
+    public static void BuildEnemies()
+    {
+        Resources.RegisterPrefab("Prefabs/Enemies/Enemy", Enemy);
+        if (Object.FindObjectOfType<MaterialDefinitions>() == null) new GameObject("MaterialDefinitions").AddComponent<MaterialDefinitions>();
+        if (Object.FindObjectOfType<AIEnvironment>() == null)
+            new GameObject("AIEnvironment").AddComponent<AIEnvironment>().LayersAICanSee = LayerMask.GetMask("Default", "Environment", "Player");
+    }
+
+    // A factory that spawns the enemy at a point: at once, or when its Spawn() queues it with the manager.
+    public static BriraroAiFactory BuildFactory(Vector3 position, bool spawnImmediately, WeaponSelector weapon = WeaponSelector.Pistol)
+    {
+        GameObject marker = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        marker.name = "EnemyFactory";
+        Object.Destroy(marker.GetComponent<Collider>());
+        marker.transform.position = position;
+        var factory = marker.AddComponent<BriraroAiFactory>();
+        factory.SpawnImmediately = spawnImmediately;
+        factory.Prefab = (GameObject)Resources.Load("Prefabs/Enemies/Enemy");
+        factory.Initer = Part(marker, "Initer");
+        var initer = factory.Initer.AddComponent<BriraroAiIniter>();
+        initer.Weapon = weapon;
+        initer.SkipBodySpawnEffect = true;
+        return factory;
+    }
+
+    // A spawner that spawns enemies (its factory template copied) at its points, up to count of them.
+    public static PejAiSpawner BuildSpawner(Vector3[] points, int count)
+    {
+        var go = new GameObject("Spawner");
+        go.SetActive(false);
+        GameObject pointsFolder = Part(go, "Points");
+        foreach (Vector3 p in points) Part(pointsFolder, "Point").transform.position = p;
+        BriraroAiFactory template = BuildFactory(Vector3.zero, true);
+        template.transform.SetParent(go.transform, false);
+        template.gameObject.SetActive(false);
+        var spawner = go.AddComponent<PejAiSpawner>();
+        spawner.EnemiesLeft = count;
+        go.SetActive(true);
+        return spawner;
+    }
+
+    static GameObject Enemy()
+    {
+        var root = new GameObject("Enemy");
+        var agent = root.AddComponent<NavMeshAgent>();
+        agent.stoppingDistance = 0.5f;
+        var rb = root.AddComponent<Rigidbody>();
+        rb.isKinematic = true;
+        var controller = root.AddComponent<BriraroAiController>();
+        controller._agent = agent;
+        controller._rigidbody = rb;
+        controller._brick = Part(root, "Brick");
+        controller._obstruction = Part(root, "Obstruction").AddComponent<CapsuleCollider>();
+        controller._obstruction.enabled = false;
+        controller.NavigationTarget = Part(root, "NavigationTarget").transform;
+        controller.aimTarget = Part(root, "AimTarget").transform;
+        controller.animationAimTarget = Part(root, "AnimationAimTarget").transform;
+        controller._direction = Part(root, "Direction").transform;
+        controller.DebugFocusPoint = Part(root, "DebugFocusPoint").transform;
+        controller.groundLayers = LayerMask.GetMask("Default", "Environment");
+        controller.eyesightLayerMask = LayerMask.GetMask("Default", "Environment", "Player");
+        controller.ghostPrefab = new GameObject("Ghost");
+        controller.ghostPrefab.AddComponent<BriraroAiGhost>();
+
+        // The body: animator, body, mesh cutter and effects, with its parts.
+        GameObject body = Part(root, "Body");
+        controller._body = body.transform;
+        var animator = body.AddComponent<PejAiAnimator>();
+        animator.mind = controller;
+        animator.animator = body.AddComponent<Animator>();
+        controller._animator = animator;
+        var enemyBody = body.AddComponent<PejAiBody>();
+        enemyBody.controller = controller;
+        enemyBody.animator = animator;
+        controller.enemyBody = enemyBody;
+        enemyBody.bodyMeshCutter = body.AddComponent<BodyMeshCutter>();
+        enemyBody.bodyMeshCutter.BaseMaterial = new Material(Shader.Find("Standard"));
+        body.AddComponent<EnemySpawnEffect>();
+        body.AddComponent<MaterialSwitchEffectManager>();
+        animator.IKSolverX = body.AddComponent<FullBodyBipedIK>();
+        animator.IKGrounder = body.AddComponent<GrounderFBBIK>();
+
+        GameObject hips = BodyPart(enemyBody, body, "Hips", BodyMeshCutter.BodyPart.Hips, new Vector3(0f, 0.9f, 0f), new Vector3(0.4f, 0.3f, 0.3f));
+        GameObject torso = BodyPart(enemyBody, body, "Torso", BodyMeshCutter.BodyPart.Torso, new Vector3(0f, 1.35f, 0f), new Vector3(0.5f, 0.6f, 0.3f));
+        GameObject head = BodyPart(enemyBody, body, "Head", BodyMeshCutter.BodyPart.Head, new Vector3(0f, 1.8f, 0f), new Vector3(0.3f, 0.3f, 0.3f));
+        enemyBody.head = head.GetComponent<BriraroAiBodyPart>();
+        enemyBody.head.isHead = true;
+        controller._eyes = Part(head, "Eyes").transform;
+        animator.Head = head.transform;
+        animator.Spine = torso.transform;
+        animator.RightHand = Part(torso, "RightHand").transform;
+        animator.IKSolverX.solver.rightHandEffector.bone = animator.RightHand;
+        animator.RightHandGrabOld = Part(body, "RightHandGrabOld").transform;
+        animator.MeleeWeaponSocket = Part(torso, "MeleeWeaponSocket").transform;
+        animator.meleeWeaponIK = Part(torso, "MeleeWeaponIK").AddComponent<CCDIK>();
+        animator.LookAt = Part(head, "LookAt").transform;
+        GameObject socket = Part(torso, "PistolSocket");
+        var weaponSocket = socket.AddComponent<WeaponSocket>();
+        weaponSocket.AimIK = socket.AddComponent<AimIK>();
+        weaponSocket.WeaponType = WeaponType.Pistol;
+        animator.WeaponSockets.Add(weaponSocket);
+        controller.AimTargetComponent = controller.animationAimTarget.gameObject.AddComponent<AimTarget>();
+        controller.AimTargetComponent.Animator = animator;
+        controller.AimTargetComponent.Target = controller.aimTarget;
+        controller.AimTargetComponent.Body = body.transform;
+        var look = Part(body, "LookAtIK").AddComponent<PejAiLookAtController>();
+        look.AimIK = look.gameObject.AddComponent<AimIK>();
+        look.AimIKTarget = Part(root, "LookAtIKTarget").transform;
+        look.PejAiLookAtTarget = look.AimIKTarget.gameObject.AddComponent<PejAiLookAtTarget>();
+        look.PejAiLookAtTarget.Head = head.transform;
+        look.PejAiLookAtTarget.Body = body.transform;
+        animator.LookAtIK = look;
+
+        // The weapons the initer hands out.
+        controller.PistolWeaponPrefab = EnemyGun();
+        controller.MeleeWeaponPrefab = EnemyWeapon<MeleePejAiWeapon>("EnemyFists");
+        controller.CivilianWeaponPrefab = EnemyWeapon<CivilianPejAiWeapon>("EnemyCivilian");
+        return root;
+    }
+
+    static GameObject BodyPart(PejAiBody enemyBody, GameObject body, string name, BodyMeshCutter.BodyPart id, Vector3 position, Vector3 size)
+    {
+        GameObject part = Part(body, name);
+        part.layer = LayerMask.NameToLayer("Enemies");
+        part.transform.localPosition = position;
+        part.AddComponent<BoxCollider>().size = size;
+        var rb = part.AddComponent<Rigidbody>();
+        rb.isKinematic = true;
+        var skin = part.AddComponent<SkinnedMeshRenderer>();
+        skin.sharedMaterial = enemyBody.bodyMeshCutter.BaseMaterial;
+        skin.bones = new[] { part.transform };
+        var wrapper = part.AddComponent<RendererWrapper>();
+        wrapper.Renderer = skin;
+        var cutter = part.AddComponent<BodyPartMeshCutter>();
+        cutter.PartId = id;
+        cutter.RigidBodies.Add(rb);
+        part.AddComponent<BriraroAiBodyPart>().BodyPartMeshCutter = cutter;
+        enemyBody.meshRenderers.Add(wrapper);
+        return part;
+    }
+
+    static GameObject EnemyGun()
+    {
+        var gun = EnemyWeapon<GunPejAiWeapon>("EnemyPistol");
+        var weapon = gun.GetComponent<GunPejAiWeapon>();
+        weapon.bulletPrefab = (GameObject)Resources.Load("Prefabs/Weapons/TestBullet");
+        weapon.bulletSpawnPoint = Part(gun, "BulletSpawnPoint").transform;
+        weapon.bulletSpawnPoint.localPosition = new Vector3(0f, 0f, 0.3f);
+        weapon.pickupPrefab = (GameObject)Resources.Load("Prefabs/Weapons/PistolGunPickup");
+        return gun;
+    }
+
+    static GameObject EnemyWeapon<T>(string name) where T : PejAiWeapon
+    {
+        var go = new GameObject(name);
+        go.AddComponent<T>();
+        return go;
+    }
+}
