@@ -88,6 +88,8 @@ public static partial class Scenes
         controller.enemyBody = enemyBody;
         enemyBody.bodyMeshCutter = body.AddComponent<BodyMeshCutter>();
         enemyBody.bodyMeshCutter.BaseMaterial = new Material(Shader.Find("Standard"));
+        enemyBody.bodyMeshCutter.Particles = new GameObject("ShatterParticles");
+        enemyBody.stunImpactParticles = new GameObject("StunImpactParticles");
         body.AddComponent<EnemySpawnEffect>();
         body.AddComponent<MaterialSwitchEffectManager>();
         animator.IKSolverX = body.AddComponent<FullBodyBipedIK>();

@@ -115,6 +115,7 @@ public static partial class Scenes
             g.ammoMax = g.ammoMin + 2;
             g.attackDelay = gun == "ShotGun" ? 0.6f : 0.3f;
         }
+        if (weapon is Katana k) { k.attackingPlaneRange = 2.5f; k.attackingPlaneWidth = 1f; k.SwingTrailPrefab = new GameObject("SwingTrail"); }
         gunPickup.gunPrefab = held;
         return pickup;
     }
@@ -133,6 +134,7 @@ public static partial class Scenes
         bullet.BulletRigidbody.useGravity = false;
         bullet.MeshRenderer = go.GetComponent<MeshRenderer>();
         bullet.AudioSource = go.AddComponent<AudioSource>();
+        bullet.sliceParticlesPrefab = new GameObject("SliceParticles");
         var poolable = go.AddComponent<PoolableObject>();
         poolable.ID = 1000 + bulletIds++;
         poolable.PoolableComponents.Add(bullet);

@@ -112,4 +112,21 @@ public class EnemyTests : World
         Assert.True(enemy.IsAware);
         Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name == "EnemyBullet");
     }
+
+    // J20: the katana swung at an enemy bullet in its path slices it (the bullet goes back to the pool).
+    [Fact]
+    public void KatanaSlicesABulletInItsPath()
+    {
+        StartLevel();
+        HandManager.THIS.SpawnWeapon(0);
+        Frames(30);
+        Assert.IsType<Katana>(HandManager.THIS.weapon);
+        Transform cam = CameraManager.Instance.StandardCameraTransform;
+        GameObject bullet = PoolerScript.Instance.GetObject((GameObject)Resources.Load("Prefabs/Weapons/TestBullet"));
+        bullet.transform.position = cam.position + cam.forward * 1.5f;
+        bullet.SetActive(true);
+        Frames(1);
+        Click(KeyCode.Mouse0);
+        Assert.False(bullet.activeSelf);
+    }
 }
