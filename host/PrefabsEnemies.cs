@@ -19,6 +19,17 @@ public static partial class Scenes
             new GameObject("AIEnvironment").AddComponent<AIEnvironment>().LayersAICanSee = LayerMask.GetMask("Default", "Environment", "Player");
     }
 
+    // The player's hotswitch power (TeleportPower with its particles marker), for the levels that give it.
+    public static TeleportPower BuildHotswitch()
+    {
+        var go = new GameObject("TeleportPower");
+        go.SetActive(false);
+        var power = go.AddComponent<TeleportPower>();
+        power.ParticlesPrefab = new GameObject("HotswitchParticles");
+        go.SetActive(true);
+        return power;
+    }
+
     // A factory that spawns the enemy at a point: at once, or when its Spawn() queues it with the manager.
     public static BriraroAiFactory BuildFactory(Vector3 position, bool spawnImmediately, WeaponSelector weapon = WeaponSelector.Pistol)
     {
@@ -91,13 +102,22 @@ public static partial class Scenes
         enemyBody.bodyMeshCutter.Particles = new GameObject("ShatterParticles");
         enemyBody.stunImpactParticles = new GameObject("StunImpactParticles");
         body.AddComponent<EnemySpawnEffect>();
-        body.AddComponent<MaterialSwitchEffectManager>();
+        var switchEffects = body.AddComponent<MaterialSwitchEffectManager>();
         animator.IKSolverX = body.AddComponent<FullBodyBipedIK>();
         animator.IKGrounder = body.AddComponent<GrounderFBBIK>();
 
         GameObject hips = BodyPart(enemyBody, body, "Hips", BodyMeshCutter.BodyPart.Hips, new Vector3(0f, 0.9f, 0f), new Vector3(0.4f, 0.3f, 0.3f));
         GameObject torso = BodyPart(enemyBody, body, "Torso", BodyMeshCutter.BodyPart.Torso, new Vector3(0f, 1.35f, 0f), new Vector3(0.5f, 0.6f, 0.3f));
         GameObject head = BodyPart(enemyBody, body, "Head", BodyMeshCutter.BodyPart.Head, new Vector3(0f, 1.8f, 0f), new Vector3(0.3f, 0.3f, 0.3f));
+        foreach (GameObject part in new[] { head, torso, hips })
+        {
+            var effect = part.AddComponent<MaterialSwitchEffect>();
+            effect.Manager = switchEffects;
+            effect.Renderer = part.GetComponent<RendererWrapper>();
+            part.GetComponent<BriraroAiBodyPart>().MaterialSwitchEffect = effect;
+            if (switchEffects.MaterialSwitchEffects.Count > 0) effect.ConnectedEffects.Add(switchEffects.MaterialSwitchEffects[switchEffects.MaterialSwitchEffects.Count - 1]);
+            switchEffects.MaterialSwitchEffects.Add(effect);
+        }
         enemyBody.head = head.GetComponent<BriraroAiBodyPart>();
         enemyBody.head.isHead = true;
         controller._eyes = Part(head, "Eyes").transform;

@@ -87,6 +87,7 @@ public static partial class Scenes
         var hand = new GameObject("TakedownWeapon");
         var weapon = hand.AddComponent<TakedownWeapon>();
         weapon.PlayerHand = hand.AddComponent<PlayerHand>();
+        Part(hand, "Hand").AddComponent<MeshRenderer>();
         weapon.takedownAttackMask = weapon.attackMask = LayerMask.GetMask("Default", "Environment", "Enemies", "Pickups", "Glass");
         weapon.attackDelay = 0.3f;
         return hand;

@@ -129,4 +129,20 @@ public class EnemyTests : World
         Click(KeyCode.Mouse0);
         Assert.False(bullet.activeSelf);
     }
+
+    // J23: the hotswitch key, aimed at an enemy, swaps bodies: the player flies to the enemy's head and the old body dies.
+    [Fact]
+    public void HotswitchMovesThePlayerIntoTheEnemy()
+    {
+        StartLevel();
+        TeleportPower power = Scenes.BuildHotswitch();
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1f, 8f), 0f, WeaponSelector.Pistol, AIArchetypeSelector.Idle);
+        Input.Press(KeyCode.E);
+        Frames(2);
+        Input.Release(KeyCode.E);
+        Frames(60);
+        Assert.True(power.HotswitchUsed);
+        Assert.Equal(8f, GameObject.FindWithTag("Player").transform.position.z, 1);
+        Assert.True(enemy.IsDead);
+    }
 }

@@ -14,6 +14,7 @@ public class World : IDisposable
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
+        LevelSetup.CurrentLevelInfo = null; // a level left by an earlier test would play its intermission in the next scene
     }
 
     public static void Frames(int count, float dt = 1f / 30f)

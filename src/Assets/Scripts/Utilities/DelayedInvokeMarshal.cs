@@ -5,7 +5,8 @@ using UnityEngine;
 
 namespace Assets.Scripts.Utilities
 {
-    // Runs actions on the main thread once their delay has passed, on game time or (unscaled) real time. Enqueue may be
+    // Runs actions on the main thread once their delay has passed, on real (unscaled) time unless asked for game time (the
+    // hotswitch holds game time still while its steps run). Enqueue may be
     // called from any thread; each action runs once, in the first frame that reaches its time, unless cancelled first.
     // One for the whole run, made on first use.
     public class DelayedInvokeMarshal : MonoBehaviour
@@ -30,7 +31,7 @@ namespace Assets.Scripts.Utilities
             DontDestroyOnLoad(gameObject);
         }
 
-        public Guid Enqueue(Action action, float delay, bool unscaledTime = false)
+        public Guid Enqueue(Action action, float delay, bool unscaledTime = true)
         {
             var entry = new Entry { id = Guid.NewGuid(), action = action, unscaled = unscaledTime };
             lock (entries)
