@@ -17,6 +17,8 @@ public static partial class Scenes
         if (Object.FindObjectOfType<MaterialDefinitions>() == null) new GameObject("MaterialDefinitions").AddComponent<MaterialDefinitions>();
         if (Object.FindObjectOfType<AIEnvironment>() == null)
             new GameObject("AIEnvironment").AddComponent<AIEnvironment>().LayersAICanSee = LayerMask.GetMask("Default", "Environment", "Player");
+        StaticParticles particles = Object.FindObjectOfType<StaticParticles>();
+        if (particles != null && particles.SpawnEffectPrefab == null) particles.SpawnEffectPrefab = new GameObject("SpawnEffect");
     }
 
     // The player's hotswitch power (TeleportPower with its particles marker), for the levels that give it.

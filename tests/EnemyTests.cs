@@ -145,4 +145,16 @@ public class EnemyTests : World
         Assert.Equal(8f, GameObject.FindWithTag("Player").transform.position.z, 1);
         Assert.True(enemy.IsDead);
     }
+
+    // J21: a spawner copies its factory template to one of its points, one enemy on the scene at a time.
+    [Fact]
+    public void SpawnerSpawnsOneAtATimeUntilItsCountIsSpent()
+    {
+        StartLevel();
+        PejAiSpawner spawner = Scenes.BuildSpawner(new[] { new Vector3(5f, -1f, 10f) }, 2);
+        Frames(5);
+        Assert.Single(BriraroAiManager.CURRENT.controllers);
+        Assert.Equal(1, spawner.EnemiesLeft);
+        Assert.Equal(2, BriraroAiManager.CURRENT.GetEnemyCountWithSpawners());
+    }
 }
