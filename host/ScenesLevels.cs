@@ -1,5 +1,5 @@
 // The level scenes: any scene with no builder of its own is built as a level. It holds the terminal (SHGUI),
-// LevelSetup, the managers found by type, the player tagged "Player" and the "LevelFlowControls" object tagged
+// LevelSetup, the managers found by type, the player (BuildPlayer) and the "LevelFlowControls" object tagged
 // FlowControl with one child per level timeline of the scene (the class <scene>FlowControl[Variant...] with a
 // LevelFlowControl beside it, and the cyberspace or hacker-room flow its timeline asks for). A child bears the name
 // GameData.xml's flowControl gives it ("LevelFlowControl" and the variant without "Variant", or "Level" and the
@@ -25,8 +25,8 @@ public static partial class Scenes
     {
         Add(new GameObject("SHGUI"), "SHGUI");
         Add(new GameObject("LevelSetup"), "LevelSetup");
-        Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager");
-        Add(new GameObject("Player") { tag = "Player" }, "PlayerController", "PlayerActions");
+        Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager", "PoolerScript");
+        BuildPlayer(Vector3.zero);
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         Type[] timelines = Game.GetTypes().Where(t => t.Name == prefix || t.Name.StartsWith(prefix + "Variant")).ToArray();
@@ -43,6 +43,7 @@ public static partial class Scenes
             Add(child, "LevelFlowControl", prefix.StartsWith("pi") ? "CyberspaceFlowControl" : null, prefix.StartsWith("LevelTest77") ? "HackerFlowControl" : null);
             child.AddComponent(timeline);
         }
+        if (prefix.StartsWith("pi")) BuildCyberScene(scene);
     }
 
     // Adds the named game components that the build holds.

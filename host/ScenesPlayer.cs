@@ -1,5 +1,5 @@
 // The player a level scene holds, for the level builder to call (Scenes.BuildPlayer): the body tagged "Player" with
-// its controller, actions, camera rig, hands and kamikaze collider, two camera looks (the main one second, as
+// its controller, actions, camera rig (with the idle and death camera animations), hands with the takedown weapon and kamikaze collider, two camera looks (the main one second, as
 // teleports turn cameraScripts[1]), the cameras the rig looks up by name ("UICamera", "_Camera"), the crosshairs and
 // the pause switch; and a floor under it to walk on. Game classes are added by name, so the player holds whatever part of them the build has.
 using UnityEngine;
@@ -8,17 +8,22 @@ public static partial class Scenes
 {
     static readonly System.Reflection.Assembly PlayerGame = System.Reflection.Assembly.Load("Game");
 
+    static bool takedownRegistered;
+
     public static GameObject BuildPlayer(Vector3 position)
     {
+        if (!takedownRegistered) Resources.RegisterPrefab("Prefabs/Weapons/TakedownWeapon", TakedownWeapon);
+        takedownRegistered = true;
         var player = new GameObject("Player") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
         player.transform.position = position;
         player.AddComponent<CharacterController>();
         var floor = new GameObject("Floor") { layer = LayerMask.NameToLayer("Environment") };
-        floor.transform.position = position + new Vector3(0f, -1.2f, 0f);
+        floor.transform.position = position + new Vector3(0f, -2.21f, 0f); // its top 2.11 below, where PlayerController snaps to
         floor.AddComponent<BoxCollider>().size = new Vector3(200f, 0.2f, 200f);
         Part(player, "Forward");
         Part(Part(player, "Hands"), "Standard");
         GameObject kamikaze = Part(player, "Kamikaze");
+        kamikaze.layer = player.layer;
         kamikaze.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
         AddGame(kamikaze, "CustomCollider");
 
@@ -33,6 +38,7 @@ public static partial class Scenes
         var scene = new GameObject("_Camera");
         var standard = scene.AddComponent<Camera>();
         AddGame(scene, "CameraProxy");
+        AddGame(scene, "GlowHitter");
         var blackness = Part(scene, "Blackness").AddComponent<Camera>();
         Component prefab = AddGame(scene, "StandardCameraPrefab");
         Set(prefab, "StandardCamera", standard);
@@ -45,15 +51,37 @@ public static partial class Scenes
         Set(cameras, "Container", container.transform);
         Set(cameras, "CameraLookTimeControl", lookTime);
         Set(cameras, "CameraAnimation", animation);
-        AddGame(player, "HandManager");
+        Set(AddGame(player, "HandManager"), "takedownWeapon", Resources.Load<GameObject>("Prefabs/Weapons/TakedownWeapon"));
         Set(AddGame(player, "PlayerController"), "groundLayers", (LayerMask)LayerMask.GetMask("Default", "Environment"));
         AddGame(player, "PlayerActions");
+        animation.AddClip(Clip(1f, null), "PlayerCameraIdle");
+        animation.AddClip(Clip(0.6f, "OnDeathAnimationComplete"), "PlayerCameraDeath");
+        AddGame(player, "CameraDeathAnimationEventReciever");
 
         var crosshairs = new GameObject("Crosshair");
         Set(AddGame(crosshairs, "Crosshair2D"), "CrosshairCamera", crosshairs.AddComponent<Camera>());
         AddGame(new GameObject("HotswitchCrosshair"), "HotswitchCrosshair");
         AddGame(new GameObject("Pause"), "Pause");
         return player;
+    }
+
+    // The empty hand HandManager gives when nothing is held (the fight parts' builder may register its own).
+    static GameObject TakedownWeapon()
+    {
+        var hand = new GameObject("TakedownWeapon");
+        var weapon = hand.AddComponent<TakedownWeapon>();
+        weapon.PlayerHand = hand.AddComponent<PlayerHand>();
+        weapon.takedownAttackMask = weapon.attackMask = LayerMask.GetMask("Default", "Environment", "Enemies", "Pickups", "Glass");
+        return hand;
+    }
+
+    // A camera animation of the given length, sending its end event to the player.
+    static AnimationClip Clip(float length, string endEvent)
+    {
+        var clip = new AnimationClip();
+        clip.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0f, 0f, length, 0f));
+        if (endEvent != null) clip.AddEvent(new AnimationEvent { time = length, functionName = endEvent });
+        return clip;
     }
 
     static void Look(GameObject on, GameObject pivotX, GameObject pivotY)

@@ -403,9 +403,11 @@ public class LevelFlowControl : MonoBehaviour
 
     // Camera
 
-    // The scramble overlay that covers the level at load empties (or fills, for a fade out) over the hotswitch time.
+    // The scramble overlay that covers the level at load empties (or fills, for a fade out) over the hotswitch time;
+    // the fade-in hands the player the controls.
     void StartScramble(bool filling, float fill = 1f)
     {
+        if (!filling && PlayerController.Instance != null) PlayerController.Instance.PlayerControlled = true;
         OverlayApp = SHGUI.current.LaunchAppByName("AppHotswitch") as AppHotswitch;
         OverlayApp.IsFilling = filling;
         if (!filling) OverlayApp.Scramble.Fill = fill;

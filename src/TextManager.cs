@@ -211,23 +211,33 @@ public class TextManager : MonoBehaviour
     public bool IsClean() { return current == null && words.Count == 0 && string.IsNullOrEmpty(StaticText); }
     public bool IsQueueEmpty() { return words.Count == 0; }
 
-    // A subtitle or uptitle line: a set text stays until replaced; queued texts follow one another (looping when asked).
+    // A subtitle or uptitle line: a set text stays until replaced; queued texts follow one another (looping when asked),
+    // the last one leaving when its time is up.
     class Lines
     {
         public readonly List<string> queue = new List<string>();
         public string text = "";
         float left;
+        bool queued;
 
         public void Set(string s)
         {
             text = s;
+            queued = false;
             left = queue.Count > 0 ? QueuedLineDuration : 0f;
         }
 
         public void Update(float dt, bool loop)
         {
-            if ((left -= dt) > Epsilon || queue.Count == 0) return;
+            if ((left -= dt) > Epsilon) return;
+            if (queue.Count == 0)
+            {
+                if (queued) text = "";
+                queued = false;
+                return;
+            }
             text = queue[0];
+            queued = true;
             queue.RemoveAt(0);
             if (loop) queue.Add(text);
             left = QueuedLineDuration;

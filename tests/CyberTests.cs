@@ -1,11 +1,12 @@
 // The cyberspace classes (AppAsciiGame, the server blocks and eraser, the cyber timelines) join the build with the
 // level and player areas they reach; define CYBER_JOINED then. The cyber level scenes hold Scenes.BuildCyberScene.
-#if CYBER_JOINED
 using UnityEngine;
 using Xunit;
 
 public class CyberTests : World
 {
+    public CyberTests() { SaveManager.Instance.RecreateStorage(null); }
+
     static string Screen() { return new string(SHGUI.current.display); }
 
     // J29: a cyber text trigger entered by the player puts its prompt over the ASCII view (whose image is blank here)
@@ -56,4 +57,3 @@ public class CyberTests : World
         Assert.Equal(1, phases.phase);
     }
 }
-#endif

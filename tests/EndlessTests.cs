@@ -1,6 +1,5 @@
 // EndlessControl and the modifiers join the build with the level closure (LevelSetup, SHGUI, PlayerActions); define
 // LEVELS_JOINED then.
-#if LEVELS_JOINED
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,6 +7,8 @@ using Xunit;
 
 public class EndlessTests : World
 {
+    public EndlessTests() { SaveManager.Instance.RecreateStorage(null); }
+
     // Starts the endless arena of a mode as the menu's launcher does: the level chosen, then its scene loaded.
     static EndlessControl Start(EndlessControl.EndlessMode mode)
     {
@@ -126,4 +127,3 @@ public class EndlessTests : World
         Assert.Equal(1, finished);
     }
 }
-#endif

@@ -1,6 +1,5 @@
 // The classes these tests drive (TextManager, CameraEffectsManager, LevelTimeline, LevelSetup, LevelFlowControl) join
 // the build together with the player and enemy areas, which they reach; define LEVELS_JOINED then.
-#if LEVELS_JOINED
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utilities.CameraEffects;
@@ -8,6 +7,8 @@ using Xunit;
 
 public class LevelTests : World
 {
+    public LevelTests() { SaveManager.Instance.RecreateStorage(null); }
+
     // J30: the words of a quick display come one after another, each for its duration, and then the overlay is clean.
     [Fact]
     public void DisplayQuickShowsItsWordsInOrderForTheirDurations()
@@ -93,8 +94,7 @@ public class LevelTests : World
         Frames(30);
         Assert.Equal("MOVE_TUTORIAL_INPUT".T(), TextManager.THIS.Subtitle);
         TutorialManager.CURRENT.SetPlayerKnowledge("walking");
-        TextManager.SetSubtitle("", true, true);
-        Frames(30);
+        Frames(90);
         Assert.Equal("", TextManager.THIS.Subtitle);
     }
 
@@ -141,4 +141,3 @@ public class LevelTestsFlowControl : LevelTimeline
         KillemAllEnding();
     }
 }
-#endif

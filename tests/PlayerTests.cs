@@ -1,18 +1,19 @@
 // The player's classes (SHInput, TimeControl, PlayerController, CameraLook, PlayerActions, Pause) join the build with
 // the level, enemy and replay areas they reach; define PLAYER_JOINED then. The level scene holds Scenes.BuildPlayer.
-#if PLAYER_JOINED
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PlayerTests : World
 {
+    public PlayerTests() { SaveManager.Instance.RecreateStorage(null); }
+
     static string StartLevel()
     {
         Scenes.Register();
-        string scene = LevelSetup.GetLevelInfoByID(1).SceneFileName;
+        const string scene = "BeltatixAddictIntro_P";
         SceneManager.LoadNow(scene);
-        Frames(10);
+        Frames(60);
         InputSystem.SHInputCamera.TurnInput(true);
         return scene;
     }
@@ -22,7 +23,6 @@ public class PlayerTests : World
     [Fact]
     public void TimeRunsWhileWalkingOrLookingAndSlowsWhenStill()
     {
-        GameplayModifiers.CURRENT.MinimalTimeScaleHighr = false;
         StartLevel();
         Frames(30);
         Assert.Equal(TimeControl.Instance.minTimescale, Time.timeScale, 3);
@@ -41,11 +41,10 @@ public class PlayerTests : World
         Assert.InRange(Time.timeScale, TimeControl.Instance.minTimescale + 0.01f, 0.31f);
         Input.SetAxis("Mouse X", 0f);
 
-        GameplayModifiers.CURRENT.MinimalTimeScaleHighr = true;
+        SaveManager.Instance.SetValue("MinimalTimeScaleHighr", true);
         StartLevel();
         Frames(30);
         Assert.Equal(0.03f, Time.timeScale, 3);
-        GameplayModifiers.CURRENT.MinimalTimeScaleHighr = false;
     }
 
     // J22: a death slows time and shows the restart prompt; when the death camera ends, the same level starts again.
@@ -77,4 +76,3 @@ public class PlayerTests : World
         Assert.Equal("SHMenu", SceneManager.GetActiveScene().name);
     }
 }
-#endif

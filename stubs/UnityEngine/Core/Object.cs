@@ -83,7 +83,14 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindAll(type, false).ToArray(); }
+        // As the engine does, the array's element type is the type asked for (callers cast it: `as GameObject[]`).
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            Object[] found = Engine.FindAll(type, false).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
+        }
     }
 
     [Flags]
