@@ -44,6 +44,8 @@ public static partial class Scenes
             child.AddComponent(timeline);
         }
         if (prefix.StartsWith("pi")) BuildCyberScene(scene);
+        // The replay player that Pause and the restart ask (where the replay parts are not built).
+        if (UnityEngine.Object.FindObjectOfType(Game.GetType("BralarixPlayer")) == null) Add(new GameObject("Replays"), "BralarixPlayer");
     }
 
     // Adds the named game components that the build holds.

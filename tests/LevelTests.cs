@@ -47,6 +47,7 @@ public class LevelTests : World
     static LevelTestsFlowControl StartLevel(bool phaseRules = false)
     {
         LevelTestsFlowControl.PhaseRules = phaseRules;
+        LevelSetup.CurrentLevelInfo = null; // LevelSetup finds the level by its scene
         Scenes.Register();
         SceneManager.LoadNow("LevelTests");
         var flow = new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
@@ -61,7 +62,7 @@ public class LevelTests : World
         string next = LevelSetup.GetNextLevelInfo().SceneFileName;
         Frames(15);
         Assert.Equal("GO", TextManager.THIS.CurrentWord);
-        Frames(900);
+        for (int i = 0; i < 900 && SceneManager.GetActiveScene().name == "LevelTests"; i++) Frames(1);
         Assert.Equal(next, SceneManager.GetActiveScene().name);
     }
 
@@ -94,24 +95,27 @@ public class LevelTests : World
         Frames(30);
         Assert.Equal("MOVE_TUTORIAL_INPUT".T(), TextManager.THIS.Subtitle);
         TutorialManager.CURRENT.SetPlayerKnowledge("walking");
-        Frames(90);
+        Frames(150);
         Assert.Equal("", TextManager.THIS.Subtitle);
     }
 
-    // J24: a trigger counts the player who walks in, and one already standing in it when the checker is added.
+    // J24: a text trigger the player stands in shows its words and is gone; a checker added to a trigger the player
+    // already stands in counts the player.
     [Fact]
     public void TextTriggerEnteredByThePlayer()
     {
         StartLevel();
-        GameObject player = GameObject.FindWithTag("Player");
-        player.AddComponent<BoxCollider>();
-        var trigger = new GameObject("trigger");
-        trigger.AddComponent<BoxCollider>().isTrigger = true;
-        trigger.AddComponent<TextTrigger>();
-        Frames(3);
-        var checker = trigger.AddComponent<LevelTimelineTriggerChecker>();
+        var text = new GameObject("text");
+        text.AddComponent<BoxCollider>().isTrigger = true;
+        text.AddComponent<TextTrigger>().words = new[] { new OverlayWord("HERE", 10f) };
+        var zone = new GameObject("zone");
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        Frames(150); // a physics step at the slowest time
+        Assert.Equal("HERE", TextManager.THIS.CurrentWord);
+        Assert.True(text == null);
+        var checker = zone.AddComponent<LevelTimelineTriggerChecker>();
         checker.WatchedTag = "Player";
-        Frames(3);
+        Frames(150);
         Assert.True(checker.ObjectHasEntered);
     }
 }

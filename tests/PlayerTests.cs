@@ -12,6 +12,7 @@ public class PlayerTests : World
     {
         Scenes.Register();
         const string scene = "BeltatixAddictIntro_P";
+        LevelSetup.CurrentLevelInfo = null;
         SceneManager.LoadNow(scene);
         Frames(60);
         InputSystem.SHInputCamera.TurnInput(true);
