@@ -1,13 +1,19 @@
 // EndlessControl and the modifiers join the build with the level closure (LevelSetup, SHGUI, PlayerActions); define
 // LEVELS_JOINED then.
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class EndlessTests : World
 {
-    public EndlessTests() { SaveManager.Instance.RecreateStorage(null); }
+    public EndlessTests()
+    {
+        SaveManager.Instance.RecreateStorage(null);
+        // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
+        typeof(InControl.InputManager).GetField("devices", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+    }
 
     // Starts the endless arena of a mode as the menu's launcher does: the level chosen, then its scene loaded.
     static EndlessControl Start(EndlessControl.EndlessMode mode)
@@ -70,8 +76,10 @@ public class EndlessTests : World
         Kill(2);
         Frames(30);
         Assert.Equal(PlayerState.None, PlayerActions.CURRENT.state);
-        // The 20 s are game time, which runs slow while the player stands still.
-        for (int i = 0; i < 30 * 600 && PlayerActions.CURRENT.state == PlayerState.None; i++) Frames(1);
+        // The 20 s are game time, which runs while the player walks.
+        Input.Press(KeyCode.W);
+        for (int i = 0; i < 30 * 60 && PlayerActions.CURRENT.state == PlayerState.None; i++) Frames(1);
+        Input.Release(KeyCode.W);
         Assert.True(Time.time >= 20f);
         Assert.NotEqual(PlayerState.None, PlayerActions.CURRENT.state);
         Assert.Equal(2, Died().score);

@@ -1,12 +1,18 @@
 // The player's classes (SHInput, TimeControl, PlayerController, CameraLook, PlayerActions, Pause) join the build with
 // the level, enemy and replay areas they reach; define PLAYER_JOINED then. The level scene holds Scenes.BuildPlayer.
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PlayerTests : World
 {
-    public PlayerTests() { SaveManager.Instance.RecreateStorage(null); }
+    public PlayerTests()
+    {
+        SaveManager.Instance.RecreateStorage(null);
+        // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
+        typeof(InControl.InputManager).GetField("devices", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+    }
 
     static string StartLevel()
     {
