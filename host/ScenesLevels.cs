@@ -25,10 +25,13 @@ public static partial class Scenes
     {
         Add(new GameObject("SHGUI"), "SHGUI");
         Add(new GameObject("LevelSetup"), "LevelSetup");
-        Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager", "PoolerScript");
+        Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager");
         BuildPlayer(Vector3.zero);
+        AddAchievements();
+        BuildFight();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
+        BuildReplays();
         Type[] timelines = Game.GetTypes().Where(t => t.Name == prefix || t.Name.StartsWith(prefix + "Variant")).ToArray();
         var names = XDocument.Parse(Resources.Load<TextAsset>("GameData").text).Descendants("Level")
             .Where(e => (string)e.Attribute("scene") == scene).Select(e => (string)e.Attribute("flowControl")).ToList();
@@ -44,8 +47,6 @@ public static partial class Scenes
             child.AddComponent(timeline);
         }
         if (prefix.StartsWith("pi")) BuildCyberScene(scene);
-        // The replay player that Pause and the restart ask (where the replay parts are not built).
-        if (UnityEngine.Object.FindObjectOfType(Game.GetType("BralarixPlayer")) == null) Add(new GameObject("Replays"), "BralarixPlayer");
     }
 
     // Adds the named game components that the build holds.

@@ -1,5 +1,5 @@
 // The player a level scene holds, for the level builder to call (Scenes.BuildPlayer): the body tagged "Player" with
-// its controller, actions, camera rig (with the idle and death camera animations), hands with the takedown weapon and kamikaze collider, two camera looks (the main one second, as
+// its controller, actions, camera rig (with the idle and death camera animations), hands and kamikaze collider, two camera looks (the main one second, as
 // teleports turn cameraScripts[1]), the cameras the rig looks up by name ("UICamera", "_Camera"), the crosshairs and
 // the pause switch; and a floor under it to walk on. Game classes are added by name, so the player holds whatever part of them the build has.
 using UnityEngine;
@@ -8,12 +8,8 @@ public static partial class Scenes
 {
     static readonly System.Reflection.Assembly PlayerGame = System.Reflection.Assembly.Load("Game");
 
-    static bool takedownRegistered;
-
     public static GameObject BuildPlayer(Vector3 position)
     {
-        if (!takedownRegistered) Resources.RegisterPrefab("Prefabs/Weapons/TakedownWeapon", TakedownWeapon);
-        takedownRegistered = true;
         var player = new GameObject("Player") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
         player.transform.position = position;
         player.AddComponent<CharacterController>();
@@ -51,7 +47,7 @@ public static partial class Scenes
         Set(cameras, "Container", container.transform);
         Set(cameras, "CameraLookTimeControl", lookTime);
         Set(cameras, "CameraAnimation", animation);
-        Set(AddGame(player, "HandManager"), "takedownWeapon", Resources.Load<GameObject>("Prefabs/Weapons/TakedownWeapon"));
+        AddGame(player, "HandManager");
         Set(AddGame(player, "PlayerController"), "groundLayers", (LayerMask)LayerMask.GetMask("Default", "Environment"));
         AddGame(player, "PlayerActions");
         animation.AddClip(Clip(1f, null), "PlayerCameraIdle");
@@ -63,16 +59,6 @@ public static partial class Scenes
         AddGame(new GameObject("HotswitchCrosshair"), "HotswitchCrosshair");
         AddGame(new GameObject("Pause"), "Pause");
         return player;
-    }
-
-    // The empty hand HandManager gives when nothing is held (the fight parts' builder may register its own).
-    static GameObject TakedownWeapon()
-    {
-        var hand = new GameObject("TakedownWeapon");
-        var weapon = hand.AddComponent<TakedownWeapon>();
-        weapon.PlayerHand = hand.AddComponent<PlayerHand>();
-        weapon.takedownAttackMask = weapon.attackMask = LayerMask.GetMask("Default", "Environment", "Enemies", "Pickups", "Glass");
-        return hand;
     }
 
     // A camera animation of the given length, sending its end event to the player.

@@ -36,6 +36,7 @@ public class CyberTests : World
     {
         new GameObject("SHGUI").AddComponent<SHGUI>();
         Scenes.BuildPlayer(Vector3.zero);
+        Scenes.BuildFight();
         new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
         Scenes.BuildCyberScene("piCyberSpace1_F");
         var block = GameObject.CreatePrimitive(PrimitiveType.Cube);

@@ -1,0 +1,92 @@
+// The replays (J27): keyframe timelines recorded by LanridorThis and played back through mimics, the editor's trim;
+// and the capture (J28): frames encoded by ffmpeg into an mp4 with its .replayspec, uploaded to the stand-in server.
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Assets.Scripts.Utilities.Replays;
+using SHReplays;
+using UnityEngine;
+using Utilities.Replays;
+using Xunit;
+
+public class ReplayTests : World
+{
+    // A lamp moving along x at 1 unit a second, recorded for 2 s, then played back.
+    static void RecordAndPlayBack()
+    {
+        new GameObject("Replays").AddComponent<SHReplays.SHReplays>();
+        var lamp = new GameObject("Lamp");
+        lamp.AddComponent<Light>();
+        lamp.AddComponent<LanridorThis>().mode = LanridorThis.PiotringMode.Light;
+        SHReplaysManager.Instance.StartRecording();
+        for (int i = 0; i < 60; i++)
+        {
+            lamp.transform.position = new Vector3(Time.timeSinceLevelLoad, 0f, 0f);
+            Frames(1);
+        }
+        lamp.SetActive(false);
+        SHReplaysManager.Instance.StopRecording(true);
+        SHReplaysManager.Instance.StartPlayback();
+    }
+
+    // J27: played back at a chosen time, the lamp's mimic stands where the lamp stood then.
+    [Fact]
+    public void PlaybackAtATimeGivesTheRecordedPosition()
+    {
+        RecordAndPlayBack();
+        Assert.InRange(SHReplaysManager.Instance.ReplayTotalTime, 1.9f, 2.1f);
+        SHReplaysManager.Instance.SetPlaybackTime(1.2f);
+        Assert.Equal(1.2f, GameObject.Find("Mimic: 0-0").transform.position.x, 1);
+    }
+
+    // J27: marked frames widen the trim (kept inside the replay); a trimmed clip played past its end starts over.
+    [Fact]
+    public void MarkedFramesTrimTheReplayToALoopingClip()
+    {
+        RecordAndPlayBack();
+        var player = new GameObject("Player").AddComponent<BralarixPlayer>();
+        player.currentTime = 1.5f;
+        player.MarkCurrentFrameForTrimming();
+        Assert.Equal(1.532f, player.trimEnd, 3);
+        player.currentTime = 0.5f;
+        player.MarkCurrentFrameForTrimming();
+        player.currentTime = 3f;
+        player.MarkCurrentFrameForTrimming();
+        Assert.Equal(0.5f, player.trimStart, 3);
+        Assert.Equal(1.532f, player.trimEnd, 3);
+        player.playTrimmed = true;
+        player.currentTime = 1.6f;
+        player.UpdateCurrentTimeAndCheckLooping();
+        Assert.True(player.replayLooped);
+        Assert.Equal(0.5f, player.currentTime, 3);
+    }
+
+    // J28: a capture started and stopped by the level flow leaves an mp4 that ffmpeg encoded and its .replayspec; the
+    // mp4 is uploaded to the stand-in server, whose short id makes the share address.
+    [Fact]
+    public void CaptureWritesAnMp4AndItsReplayspecAndUploadsIt()
+    {
+        using (var server = new StandIns.StandInServer())
+        {
+            KillstagramController.APIAddress = server.Url;
+            string shared = null;
+            new GameObject("Upload").AddComponent<KillstagramCapture>().UploadFinished += url => shared = url;
+            var camera = new GameObject("ReplayCamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<ReplayRecorder>().FrameHeight = 64;
+            Frames(1);
+            LevelFlowControl.StartCapturingReplay();
+            Frames(30, 1f / 60f);
+            LevelFlowControl.StopCapturingReplay(true, 3);
+            for (int i = 0; i < 500 && shared == null; i++) { Frames(1); Thread.Sleep(10); }
+
+            ReplayManager.EncodedReplaySpec spec = ReplayManager.Instance.GetCompleteReplayList().Single();
+            Assert.Equal(3, spec.Score);
+            Assert.Equal(".mp4", Path.GetExtension(spec.Path));
+            Assert.Equal(server.Url + "/s/1", shared);
+            string uploaded = server.Requests.Single(r => r.Path == "/api/Mp4Upload").Body;
+            Assert.Contains("ftyp", uploaded);
+            Assert.Contains("moov", uploaded);
+        }
+    }
+}
