@@ -15,7 +15,7 @@ public class WeaponTests : World
     static Gun Pistol()
     {
         HandManager.THIS.SpawnWeapon(1);
-        Frames(30);
+        Frames(150); // drawn in game time, which runs slow while the player stands
         return (Gun)HandManager.THIS.weapon;
     }
 
@@ -62,7 +62,7 @@ public class WeaponTests : World
         BreakGlass glass = Scenes.BuildGlass(new Vector3(0f, 0.8f, 4f), new Vector3(2f, 2f, 0.05f));
         Pistol();
         Click(KeyCode.Mouse0);
-        Frames(20);
+        Frames(1200); // the bullet flies in game time, slow while the player stands
         Assert.False(glass.gameObject.activeSelf);
         Assert.True(glass.brokenGlassInstance.activeSelf);
     }
