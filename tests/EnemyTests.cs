@@ -51,6 +51,7 @@ public class EnemyTests : World
         SceneManager.LoadNow("FightTests");
         new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
         Frames(5);
+        TimeControl.forcedTimeScale = 1f; // time at full speed though the player stands still
     }
 
     static BriraroAiController Spawn(Vector3 at, float yaw, WeaponSelector weapon, AIArchetypeSelector archetype)

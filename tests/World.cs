@@ -14,7 +14,9 @@ public class World : IDisposable
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
-        LevelSetup.CurrentLevelInfo = null; // a level left by an earlier test would play its intermission in the next scene
+        // A level or challenge left by an earlier test would play its intermission or set its modifiers in the next scene.
+        LevelSetup.CurrentLevelInfo = null;
+        GameplayModifiers.ResetChallenge();
     }
 
     public static void Frames(int count, float dt = 1f / 30f)
