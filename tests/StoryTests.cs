@@ -6,9 +6,10 @@ public class StoryTests : World
 {
     static int arrivals;
 
-    // Starts a console scene of GameData.xml; the level after it becomes a bare terminal scene counting arrivals.
+    // Starts a console scene of GameData.xml on a fresh save; the level after it becomes a bare terminal scene counting arrivals.
     static LevelInfo Start(string script)
     {
+        SaveManager.Instance.RecreateStorage(null); // no progress of an earlier test
         Scenes.Register();
         LevelSetup.CurrentLevelInfo = null;
         SceneManager.LoadNow("_SEGWAYSTUB" + script);
@@ -45,8 +46,8 @@ public class StoryTests : World
         Frames(60);
         Assert.NotEqual("", Screen().Trim());
         Assert.True(RunUntil("_SEGWAYSTUBSplash", 60));
-        Frames(150);
-        Assert.NotEqual("", Screen().Trim());
+        Frames(150); // the splash's words are TextManager's, over an empty terminal
+        Assert.Contains(TextManager.THIS.CurrentWord, new[] { "SUPER", "HOT" });
         Assert.Contains(SHGUI.current.viewQueue, v => v is APPnextlevel);
     }
 
@@ -57,8 +58,9 @@ public class StoryTests : World
         Assert.True(RunUntil(next.SceneFileName, 240));
         Assert.Equal("EveryoneGetsSomethingDifferent", SaveManager.Instance.GetValue("highestfinishedLevel", null));
         Assert.Equal(next.SceneFileName, LevelSetup.CurrentLevelInfo.SceneFileName);
-        SaveManager.Instance.Load();
-        LevelSetup.CurrentLevelInfo = null;
+        SaveManager.Instance.RecreateStorage(null); // a new run: boot reads the save back and opens the menu
+        SceneManager.LoadNow(Scenes.First);
+        Frames(20);
         Assert.Equal(next.ID, SaveManager.Instance.GetValue("lastPlayedLevel", null));
         int before = arrivals;
         SHGUI.current.AddViewOnTop(new APPplaylast());
