@@ -22,8 +22,10 @@ static class Program
         UnityEngine.Debug.Sink = (type, text) => writer.WriteLine(type + ": " + text);
         Scenes.Register();
         SceneManager.LoadNow(Scenes.First);
+        Console.CancelKeyPress += (sender, e) => { e.Cancel = true; Application.Quit(); }; // Ctrl+C leaves through the loop's end
         Console.CursorVisible = false;
         Console.Clear();
+        Console.Out.Write("\u001b[?7l"); // no line wrap: a terminal narrower than the screen cuts its rows
         var clock = Stopwatch.StartNew();
         try
         {
@@ -39,6 +41,7 @@ static class Program
         }
         finally
         {
+            Console.Out.Write("\u001b[?7h");
             Console.ResetColor();
             Console.CursorVisible = true;
             Console.Clear();

@@ -15,6 +15,9 @@ public static partial class Scenes
             var gui = new GameObject("SHGUI");
             gui.AddComponent<SHGUI>();
             gui.AddComponent<piOsMenu>();
+            var managers = new GameObject("Managers"); // the level launch resets the tutorial's knowledge
+            managers.AddComponent<TutorialManager>();
+            managers.AddComponent<GameplayModifiers>();
         });
     }
 }

@@ -1,19 +1,31 @@
-// Draws the game's character screen (SHGUI's composed buffers, in their colours) in the terminal with ANSI codes.
+// Draws the game's character screen (SHGUI's composed buffers, in their colours) in the terminal with ANSI codes, and
+// under it a line with TextManager's words.
 using System;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
 static class Terminal
 {
     static string last;
+    static int size;
 
+    // Draws when the screen or the terminal's size has changed (a resized terminal is drawn anew).
     public static void Draw()
     {
         string frame = Frame();
-        if (frame == last) return;
+        int now = Size();
+        if (frame == last && now == size) return;
         last = frame;
+        size = now;
         Console.Out.Write(frame);
         Console.Out.Flush();
+    }
+
+    static int Size()
+    {
+        try { return Console.WindowWidth * 10000 + Console.WindowHeight; }
+        catch (System.IO.IOException) { return 0; }
     }
 
     // The screen as text with colour codes: home the cursor, then each row of the terminal.
@@ -40,6 +52,13 @@ static class Terminal
                 }
                 sb.Append("\u001b[K\n");
             }
+        }
+        // Under the screen, the words over the game (TextManager's big word or static text, and its subtitle).
+        TextManager text = UnityEngine.Object.FindObjectOfType<TextManager>();
+        if (text != null)
+        {
+            string line = string.Join("  ", new[] { text.CurrentWord, text.StaticText, text.Subtitle }.Where(t => !string.IsNullOrEmpty(t))).Replace(';', ' ').Replace('\n', ' ');
+            sb.Append("\u001b[0m").Append(line.Length > 80 ? line.Substring(0, 80) : line).Append("\u001b[K\n");
         }
         sb.Append("\u001b[0m\u001b[J");
         return sb.ToString();

@@ -145,8 +145,8 @@ public class SHGUIguruchatwindow : SHGUIview
             else textElement.Finish();
             return;
         }
-        // Text the player typed is sent with Enter; other text is confirmed with any key.
-        if (isInteractive && textElement.IsFinished() && (key == SHGUIinput.enter || (!textElement.interactive && key == SHGUIinput.any)))
+        // Once typed out, Enter or any other key sends the text, as the window's "press any key" says.
+        if (isInteractive && textElement.IsFinished() && (key == SHGUIinput.enter || key == SHGUIinput.any))
             confirmed = true;
     }
 

@@ -37,12 +37,15 @@ public class StoryTests : World
         return new string(SHGUI.current.printedText);
     }
 
-    [Fact] // J3
+    [Fact] // J3: a new run's menu starts the story (superhot.exe) at the boot screen, then the splash
     public void BootAndSplashScenesDrawTheirScreensAndQueueTheNextLevel()
     {
+        SaveManager.Instance.RecreateStorage(null);
+        TutorialManager.CURRENT = null; // no scene of an earlier test made one
         Scenes.Register();
-        LevelSetup.CurrentLevelInfo = null;
-        SceneManager.LoadNow("_SEGWAYSTUBBootScreen");
+        SceneManager.LoadNow(Scenes.First);
+        Frames(20);
+        Assert.True(RunUntil("_SEGWAYSTUBBootScreen", 10));
         Frames(60);
         Assert.NotEqual("", Screen().Trim());
         Assert.True(RunUntil("_SEGWAYSTUBSplash", 60));
@@ -58,7 +61,8 @@ public class StoryTests : World
         Assert.True(RunUntil(next.SceneFileName, 240));
         Assert.Equal("EveryoneGetsSomethingDifferent", SaveManager.Instance.GetValue("highestfinishedLevel", null));
         Assert.Equal(next.SceneFileName, LevelSetup.CurrentLevelInfo.SceneFileName);
-        SaveManager.Instance.RecreateStorage(null); // a new run: boot reads the save back and opens the menu
+        SaveManager.Instance.RecreateStorage(null); // a new run reads the save back and boots to the menu
+        SaveManager.Instance.Load();
         SceneManager.LoadNow(Scenes.First);
         Frames(20);
         Assert.Equal(next.ID, SaveManager.Instance.GetValue("lastPlayedLevel", null));
