@@ -14,6 +14,7 @@ public class World : IDisposable
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
+        LevelSetup.CurrentLevelInfo = null; // else a scene loaded by name gets the script of an earlier test's level
     }
 
     public static void Frames(int count, float dt = 1f / 30f)
