@@ -5,7 +5,6 @@ using Xunit;
 
 public class CyberTests : World
 {
-    public CyberTests() { SaveManager.Instance.RecreateStorage(null); }
 
     static string Screen() { return new string(SHGUI.current.display); }
 

@@ -8,12 +8,6 @@ using Xunit;
 
 public class EndlessTests : World
 {
-    public EndlessTests()
-    {
-        SaveManager.Instance.RecreateStorage(null);
-        // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
-        typeof(InControl.InputManager).GetField("devices", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-    }
 
     // Starts the endless arena of a mode as the menu's launcher does: the level chosen, then its scene loaded.
     static EndlessControl Start(EndlessControl.EndlessMode mode)

@@ -7,7 +7,6 @@ using Xunit;
 
 public class LevelTests : World
 {
-    public LevelTests() { SaveManager.Instance.RecreateStorage(null); }
 
     // J30: the words of a quick display come one after another, each for its duration, and then the overlay is clean.
     [Fact]

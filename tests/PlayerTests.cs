@@ -7,13 +7,6 @@ using Xunit;
 
 public class PlayerTests : World
 {
-    public PlayerTests()
-    {
-        SaveManager.Instance.RecreateStorage(null);
-        // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
-        typeof(InControl.InputManager).GetField("devices", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-    }
-
     static string StartLevel()
     {
         Scenes.Register();

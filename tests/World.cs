@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// A fresh engine for each test, with the save folder in a temporary directory; Frames runs the player loop.
+// A fresh engine and game for each test, as a new start of the program has them, with the save folder in a temporary
+// directory; Frames runs the player loop.
 public class World : IDisposable
 {
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -14,6 +16,11 @@ public class World : IDisposable
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
+        SaveManager.Instance.RecreateStorage(null);
+        LevelSetup.CurrentLevelInfo = null;
+        TimeControl.TerminateAllTimeShifters();
+        // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
+        typeof(InControl.InputManager).GetField("devices", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     public static void Frames(int count, float dt = 1f / 30f)
