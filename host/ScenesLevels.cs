@@ -1,5 +1,5 @@
 // The level scenes: any scene with no builder of its own is built as a level. It holds the terminal (SHGUI),
-// LevelSetup, the managers found by type, the player tagged "Player" and the "LevelFlowControls" object tagged
+// LevelSetup, the managers found by type, the player (BuildPlayer) and the "LevelFlowControls" object tagged
 // FlowControl with one child per level timeline of the scene (the class <scene>FlowControl[Variant...] with a
 // LevelFlowControl beside it, and the cyberspace or hacker-room flow its timeline asks for). A child bears the name
 // GameData.xml's flowControl gives it ("LevelFlowControl" and the variant without "Variant", or "Level" and the
@@ -46,6 +46,7 @@ public static partial class Scenes
             Add(child, "LevelFlowControl", prefix.StartsWith("pi") ? "CyberspaceFlowControl" : null, prefix.StartsWith("LevelTest77") ? "HackerFlowControl" : null);
             child.AddComponent(timeline);
         }
+        if (prefix.StartsWith("pi")) BuildCyberScene(scene);
     }
 
     // Adds the named game components that the build holds.

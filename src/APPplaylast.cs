@@ -6,6 +6,8 @@ public class APPplaylast : APPlaunchlevel {
 		object saved = SaveManager.Instance.GetValue("lastPlayedLevel");
 		LevelSetup.PrepereLevels();
 		level = saved as LevelInfo ?? (saved is int ? LevelSetup.GetLevelInfoByID((int)saved) : null);
+		// Nothing played yet: the intermission plays and the view closes, back to the menu.
+		if (level == null) SetMock();
 	}
 
 	

@@ -1,7 +1,7 @@
 // The piOS menu of the SHMenu scene: builds the file commander from Resources/FolderStructure (folders and items,
 // each maybe carrying a tag: tagged ones show only when their tag is allowed, and those whose tag is being
 // downloaded show a transfer first). Folders open as views on top of it; items launch their app by class name, or,
-// for the exploit, the next story level. Scripts start it themselves (ForceStart), the menu scene on Start.
+// for the exploit, the next story level (in a menu a script queued, the exploit closes the menu instead). Scripts start it themselves (ForceStart), the menu scene on Start.
 using System.Collections.Generic;
 using System.Xml.Linq;
 using UnityEngine;
@@ -12,6 +12,7 @@ public class piOsMenu : MonoBehaviour
     public bool dontShowExploit;
     public bool dontShowPlayLast;
     bool started;
+    bool queuedMenu;
 
     void Start()
     {
@@ -31,6 +32,7 @@ public class piOsMenu : MonoBehaviour
     public SHGUIcommanderview ForceStart(bool queued = false, List<int> allowedTags = null, List<int> downloadedTags = null, float downloadSpeed = 1f)
     {
         started = true;
+        queuedMenu = queued;
         if (allowedTags == null)
         {
             allowedTags = SaveManager.Instance.GetTags();
@@ -63,8 +65,8 @@ public class piOsMenu : MonoBehaviour
                 button = Row(name, "<DIR>", () => SHGUI.current.AddViewOnTop(Folder(inside, path + name + "\\", true, allowed, downloading, speed)))
                     .SetData("piOsMenu.directory.01.DIRECTORY".T() + " " + name);
             }
-            else if (type == "exploit")
-                button = Row(name, "<EXE>", LaunchStory).SetData(name);
+            else if (type == "exploit") // a script's queued menu closes, so the script's queue goes on to its next level
+                button = Row(name, "<EXE>", queuedMenu ? (System.Action)view.Kill : LaunchStory).SetData(name);
             else
                 button = Row(name, "<APP>", () => Launch(appclass)).SetData(appclass);
             view.AddButtonView(button);

@@ -1,11 +1,11 @@
 // The cyberspace classes (AppAsciiGame, the server blocks and eraser, the cyber timelines) join the build with the
 // level and player areas they reach; define CYBER_JOINED then. The cyber level scenes hold Scenes.BuildCyberScene.
-#if CYBER_JOINED
 using UnityEngine;
 using Xunit;
 
 public class CyberTests : World
 {
+
     static string Screen() { return new string(SHGUI.current.display); }
 
     // J29: a cyber text trigger entered by the player puts its prompt over the ASCII view (whose image is blank here)
@@ -35,6 +35,7 @@ public class CyberTests : World
     {
         new GameObject("SHGUI").AddComponent<SHGUI>();
         Scenes.BuildPlayer(Vector3.zero);
+        Scenes.BuildFight();
         new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
         Scenes.BuildCyberScene("piCyberSpace1_F");
         var block = GameObject.CreatePrimitive(PrimitiveType.Cube);
@@ -56,4 +57,3 @@ public class CyberTests : World
         Assert.Equal(1, phases.phase);
     }
 }
-#endif

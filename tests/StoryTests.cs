@@ -6,12 +6,10 @@ public class StoryTests : World
 {
     static int arrivals;
 
-    // Starts a console scene of GameData.xml on a fresh save; the level after it becomes a bare terminal scene counting arrivals.
+    // Starts a console scene of GameData.xml; the level after it becomes a bare terminal scene counting arrivals.
     static LevelInfo Start(string script)
     {
-        SaveManager.Instance.RecreateStorage(null); // no progress of an earlier test
         Scenes.Register();
-        LevelSetup.CurrentLevelInfo = null;
         SceneManager.LoadNow("_SEGWAYSTUB" + script);
         Frames(1);
         LevelInfo next = LevelSetup.GetNextLevelInfo();
@@ -40,7 +38,6 @@ public class StoryTests : World
     [Fact] // J3: a new run's menu starts the story (superhot.exe) at the boot screen, then the splash
     public void BootAndSplashScenesDrawTheirScreensAndQueueTheNextLevel()
     {
-        SaveManager.Instance.RecreateStorage(null);
         TutorialManager.CURRENT = null; // no scene of an earlier test made one
         Scenes.Register();
         SceneManager.LoadNow(Scenes.First);
@@ -70,6 +67,13 @@ public class StoryTests : World
         SHGUI.current.AddViewOnTop(new APPplaylast());
         Frames(120);
         Assert.Equal(before + 1, arrivals);
+    }
+
+    [Fact] // a script's menu closes on its exploit (superhot.exe), so the script's queue goes on to the next level
+    public void ScriptMenusExploitLeadsOnToTheNextLevel()
+    {
+        LevelInfo next = Start("FinalExam");
+        Assert.True(RunUntil(next.SceneFileName, 240));
     }
 
     [Fact] // J5
