@@ -10,7 +10,6 @@ public class StoryTests : World
     static LevelInfo Start(string script)
     {
         Scenes.Register();
-        LevelSetup.CurrentLevelInfo = null;
         SceneManager.LoadNow("_SEGWAYSTUB" + script);
         Frames(1);
         LevelInfo next = LevelSetup.GetNextLevelInfo();
@@ -36,17 +35,19 @@ public class StoryTests : World
         return new string(SHGUI.current.printedText);
     }
 
-    [Fact] // J3
+    [Fact] // J3: a new run's menu starts the story (superhot.exe) at the boot screen, then the splash
     public void BootAndSplashScenesDrawTheirScreensAndQueueTheNextLevel()
     {
+        TutorialManager.CURRENT = null; // no scene of an earlier test made one
         Scenes.Register();
-        LevelSetup.CurrentLevelInfo = null;
-        SceneManager.LoadNow("_SEGWAYSTUBBootScreen");
+        SceneManager.LoadNow(Scenes.First);
+        Frames(20);
+        Assert.True(RunUntil("_SEGWAYSTUBBootScreen", 10));
         Frames(60);
         Assert.NotEqual("", Screen().Trim());
         Assert.True(RunUntil("_SEGWAYSTUBSplash", 60));
-        Frames(150);
-        Assert.NotEqual("", Screen().Trim());
+        Frames(150); // the splash's words are TextManager's, over an empty terminal
+        Assert.Contains(TextManager.THIS.CurrentWord, new[] { "SUPER", "HOT" });
         Assert.Contains(SHGUI.current.viewQueue, v => v is APPnextlevel);
     }
 
@@ -57,13 +58,22 @@ public class StoryTests : World
         Assert.True(RunUntil(next.SceneFileName, 240));
         Assert.Equal("EveryoneGetsSomethingDifferent", SaveManager.Instance.GetValue("highestfinishedLevel", null));
         Assert.Equal(next.SceneFileName, LevelSetup.CurrentLevelInfo.SceneFileName);
+        SaveManager.Instance.RecreateStorage(null); // a new run reads the save back and boots to the menu
         SaveManager.Instance.Load();
-        LevelSetup.CurrentLevelInfo = null;
+        SceneManager.LoadNow(Scenes.First);
+        Frames(20);
         Assert.Equal(next.ID, SaveManager.Instance.GetValue("lastPlayedLevel", null));
         int before = arrivals;
         SHGUI.current.AddViewOnTop(new APPplaylast());
         Frames(120);
         Assert.Equal(before + 1, arrivals);
+    }
+
+    [Fact] // a script's menu closes on its exploit (superhot.exe), so the script's queue goes on to the next level
+    public void ScriptMenusExploitLeadsOnToTheNextLevel()
+    {
+        LevelInfo next = Start("FinalExam");
+        Assert.True(RunUntil(next.SceneFileName, 240));
     }
 
     [Fact] // J5
