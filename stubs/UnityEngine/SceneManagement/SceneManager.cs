@@ -75,6 +75,6 @@ namespace UnityEngine.SceneManagement
             if (op != null) op.isDone = true;
         }
 
-        internal static void Reset() { active = new Scene { name = "", buildIndex = -1 }; pending = null; pendingOperation = null; sceneLoaded = null; }
+        internal static void Reset() { scenes.Clear(); FallbackBuilder = null; active = new Scene { name = "", buildIndex = -1 }; pending = null; pendingOperation = null; sceneLoaded = null; }
     }
 }
