@@ -12,9 +12,14 @@ public class World : IDisposable
 {
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
+    // Worker threads of earlier tests (uploads, polls) may still be waiting: the pool starts with room for them.
+    static World() { System.Threading.ThreadPool.SetMinThreads(32, 32); }
+
     public World()
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+        // The launch event goes to this machine, where nothing listens, rather than to the code's placeholder host.
+        Environment.SetEnvironmentVariable("GAMESIGHT_URL", "http://127.0.0.1:9");
         Engine.Reset();
         SaveManager.Instance.RecreateStorage(null);
         LevelSetup.CurrentLevelInfo = null;
