@@ -406,10 +406,11 @@ public class LevelFlowControl : MonoBehaviour
     // Camera
 
     // The scramble overlay that covers the level at load empties (or fills, for a fade out) over the hotswitch time;
-    // the fade-in hands the player the controls.
+    // the fade-in hands the player the controls and starts the level's replay recording.
     void StartScramble(bool filling, float fill = 1f)
     {
         if (!filling && PlayerController.Instance != null) PlayerController.Instance.PlayerControlled = true;
+        if (!filling) SHReplays.SHReplaysManager.Instance.StartRecording();
         OverlayApp = SHGUI.current.LaunchAppByName("AppHotswitch") as AppHotswitch;
         OverlayApp.IsFilling = filling;
         if (!filling) OverlayApp.Scramble.Fill = fill;

@@ -11,6 +11,17 @@ using Xunit;
 
 public class ReplayTests : World
 {
+    [Fact] // A story level records from its fade-in on.
+    public void ALevelRecordsFromItsFadeIn()
+    {
+        SHReplaysManager.Instance.StopRecording(true);
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow("BeltatixAddictIntro_P");
+        Frames(90);
+        Assert.True(SHReplaysManager.Instance.IsRecording);
+        Assert.True(SHReplaysManager.Instance.CurrentTime > 0f);
+    }
+
     // A lamp moving along x at 1 unit a second, recorded for 2 s, then played back.
     static void RecordAndPlayBack()
     {
