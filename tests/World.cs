@@ -26,6 +26,7 @@ public class World : IDisposable
         LevelSetup.CurrentGameKills = 0; // an earlier level's kills (the endless tests kill 21) would count in the next test
         GameplayModifiers.ResetChallenge(); // a challenge left by an earlier test would set its modifiers in the next level
         TimeControl.TerminateAllTimeShifters();
+        SHReplays.SHReplaysManager.Instance.StopRecording();
         // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
         typeof(InControl.InputManager).GetField("devices", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
