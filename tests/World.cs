@@ -22,6 +22,7 @@ public class World : IDisposable
         Environment.SetEnvironmentVariable("GAMESIGHT_URL", "http://127.0.0.1:9");
         Engine.Reset();
         SaveManager.Instance.RecreateStorage(null);
+        SaveManager.createdSave = SaveManager.savedGame = false; // else a booting test's GameSight posts every second
         LevelSetup.CurrentLevelInfo = null;
         GameplayModifiers.ResetChallenge(); // a challenge left by an earlier test would set its modifiers in the next level
         TimeControl.TerminateAllTimeShifters();

@@ -425,13 +425,15 @@ namespace Utilities.Replays
             {
                 _framePipingThread.Abort();
             }
-            if (_currentFfmpegProcess != null)
-            {
-                _currentFfmpegProcess.Close();
-            }
             if (_currentEncoderStream != null)
             {
                 _currentEncoderStream.Close();
+            }
+            if (_currentFfmpegProcess != null)
+            {
+                // ffmpeg finishes the mp4 after its input ends; the upload must not read it half-written.
+                _currentFfmpegProcess.WaitForExit();
+                _currentFfmpegProcess.Close();
             }
             _currentEncoderStream = null;
             _currentFfmpegProcess = null;
