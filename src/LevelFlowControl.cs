@@ -122,7 +122,7 @@ public class LevelFlowControl : MonoBehaviour
         return KillemAllWaiter() == Status.Running ? Status.Running : SuperHotSuperHotEnding();
     }
 
-    // The SUPERHOT words (or the override phrases) shown in turn, then the next level.
+    // The SUPERHOT words (or the override phrases) shown in turn, then the replay and the next level.
     public Status SuperHotSuperHotEnding()
     {
         if (!endingShown)
@@ -131,7 +131,17 @@ public class LevelFlowControl : MonoBehaviour
             WinLevel();
             DisplaySuperHot();
         }
-        return TextManager.THIS.IsClean() ? LoadNextLevel() : Status.Running;
+        return TextManager.THIS.IsClean() || SHReplays.SHReplaysManager.Instance.Playback ? ReplayThenNextLevel() : Status.Running;
+    }
+
+    // With EndWithReplay the level's replay plays first; the next level waits for the continue key, taken only when
+    // the replay player allows it (not while its editor or a capture runs).
+    Status ReplayThenNextLevel()
+    {
+        if (!EndWithReplay || nextLevelLaunched) return LoadNextLevel();
+        if (!SHReplays.SHReplaysManager.Instance.Playback) PlaybackMostRecentReplayForCurrentLevel();
+        else if (ClickToContinue() == Status.Success && (BralarixPlayer.Current == null || BralarixPlayer.Current.AllowNextLevel())) return LoadNextLevel();
+        return Status.Running;
     }
 
     // As above, one round of words per click, randomEnterCount clicks in all.
@@ -148,7 +158,7 @@ public class LevelFlowControl : MonoBehaviour
             TextManager.THIS.Clear();
             DisplaySuperHot();
         }
-        return clicksLeft == 0 ? LoadNextLevel() : Status.Running;
+        return clicksLeft == 0 ? ReplayThenNextLevel() : Status.Running;
     }
 
     void DisplaySuperHot()

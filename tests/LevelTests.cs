@@ -61,6 +61,8 @@ public class LevelTests : World
         string next = LevelSetup.GetNextLevelInfo().SceneFileName;
         Frames(15);
         Assert.Equal("GO", TextManager.THIS.CurrentWord);
+        for (int i = 0; i < 900 && !SHReplays.SHReplaysManager.Instance.Playback; i++) Frames(1);
+        Input.Press(KeyCode.Return); // the won level's replay plays until the player continues
         for (int i = 0; i < 900 && SceneManager.GetActiveScene().name == "LevelTests"; i++) Frames(1);
         Assert.Equal(next, SceneManager.GetActiveScene().name);
     }

@@ -22,6 +22,21 @@ public class ReplayTests : World
         Assert.True(SHReplaysManager.Instance.CurrentTime > 0f);
     }
 
+    [Fact] // J27: a won level plays its replay after the SUPERHOT words and holds the next level until Return.
+    public void AWonLevelPlaysItsReplayBeforeTheNextLevel()
+    {
+        LevelTestsFlowControl.PhaseRules = false;
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow("LevelTests");
+        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>().gameObject.AddComponent<LevelTestsFlowControl>();
+        Frames(300);
+        Assert.True(SHReplaysManager.Instance.Playback);
+        Assert.Equal("LevelTests", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Input.Press(KeyCode.Return);
+        Frames(300);
+        Assert.NotEqual("LevelTests", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
     // A lamp moving along x at 1 unit a second, recorded for 2 s, then played back.
     static void RecordAndPlayBack()
     {

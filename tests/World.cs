@@ -28,6 +28,7 @@ public class World : IDisposable
         GameplayModifiers.ResetChallenge(); // a challenge left by an earlier test would set its modifiers in the next level
         TimeControl.TerminateAllTimeShifters();
         SHReplays.SHReplaysManager.Instance.StopRecording();
+        SHReplays.SHReplaysManager.Instance.StopPlayback(); // a won level or endless summary of an earlier test leaves its replay playing
         // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
         typeof(InControl.InputManager).GetField("devices", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
