@@ -1,5 +1,5 @@
-// The cyberspace classes (AppAsciiGame, the server blocks and eraser, the cyber timelines) join the build with the
-// level and player areas they reach; define CYBER_JOINED then. The cyber level scenes hold Scenes.BuildCyberScene.
+// The cyberspace levels (AppAsciiGame, the server blocks and eraser, the cyber timelines), in scenes as the host builds
+// them (Scenes.BuildCyberScene).
 using UnityEngine;
 using Xunit;
 

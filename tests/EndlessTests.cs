@@ -1,5 +1,4 @@
-// EndlessControl and the modifiers join the build with the level closure (LevelSetup, SHGUI, PlayerActions); define
-// LEVELS_JOINED then.
+// Endless mode (EndlessControl and its modes), the gameplay modifiers and the challenges.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

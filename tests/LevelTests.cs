@@ -1,5 +1,5 @@
-// The classes these tests drive (TextManager, CameraEffectsManager, LevelTimeline, LevelSetup, LevelFlowControl) join
-// the build together with the player and enemy areas, which they reach; define LEVELS_JOINED then.
+// Playing a level: LevelTimeline's phases through LevelFlowControl, tutorial hints and triggers, TextManager's words and
+// the camera effects.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utilities.CameraEffects;

@@ -1,6 +1,5 @@
-// The player's classes (SHInput, TimeControl, PlayerController, CameraLook, PlayerActions, Pause) join the build with
-// the level, enemy and replay areas they reach; define PLAYER_JOINED then. The level scene holds Scenes.BuildPlayer.
-using System.Reflection;
+// The player (SHInput, TimeControl, PlayerController, CameraLook, PlayerActions, Pause) in a level scene as the host
+// builds it (Scenes.BuildPlayer).
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
