@@ -103,15 +103,20 @@ public class EnemyTests : World
         Assert.True(enemy.transform.position.z < 6f);
     }
 
-    // J21: an armed enemy facing the player sees him, becomes aware and shoots at him.
+    // J21/J22: an armed enemy facing the player sees him, becomes aware and shoots at him; his bullet kills the player
+    // and the same level starts again.
     [Fact]
-    public void ArmedEnemySeesThePlayerAndShoots()
+    public void ArmedEnemySeesThePlayerAndShootsHimDead()
     {
         StartLevel();
+        PlayerActions player = PlayerActions.CURRENT;
         BriraroAiController enemy = Spawn(new Vector3(0f, -1f, 12f), 180f, WeaponSelector.Pistol, AIArchetypeSelector.Offensive);
         Frames(60);
         Assert.True(enemy.IsAware);
         Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name == "EnemyBullet");
+        Frames(150);
+        Assert.Equal("FightTests", SceneManager.GetActiveScene().name);
+        Assert.NotSame(player, PlayerActions.CURRENT);
     }
 
     // J20: the katana swung at an enemy bullet in its path slices it (the bullet goes back to the pool).
