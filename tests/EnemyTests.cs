@@ -47,10 +47,7 @@ public class EnemyTests : World
 
     static void StartLevel()
     {
-        Scenes.Register();
-        SceneManager.LoadNow("FightTests");
-        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
-        Frames(5);
+        StartFightScene();
         TimeControl.forcedTimeScale = 1f; // time at full speed though the player stands still
     }
 
@@ -62,14 +59,6 @@ public class EnemyTests : World
         factory.Spawn();
         Frames(3);
         return BriraroAiManager.CURRENT.GetEnemy("Enemy");
-    }
-
-    static void Click(KeyCode button)
-    {
-        Input.Press(button);
-        Frames(2);
-        Input.Release(button);
-        Frames(2);
     }
 
     // J20/J21: a player's bullet that meets an enemy's body part kills it; the manager counts it off.

@@ -1,17 +1,8 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class WeaponTests : World
 {
-    static void StartLevel()
-    {
-        Scenes.Register();
-        SceneManager.LoadNow("FightTests");
-        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
-        Frames(5);
-    }
-
     static Gun Pistol()
     {
         HandManager.THIS.SpawnWeapon(1);
@@ -19,19 +10,11 @@ public class WeaponTests : World
         return (Gun)HandManager.THIS.weapon;
     }
 
-    static void Click(KeyCode button)
-    {
-        Input.Press(button);
-        Frames(2);
-        Input.Release(button);
-        Frames(2);
-    }
-
     // J20: a pistol in the hand fires pooled player bullets, one round per shot.
     [Fact]
     public void ShootingSpendsAmmoAndLaunchesPooledBullets()
     {
-        StartLevel();
+        StartFightScene();
         Gun gun = Pistol();
         int ammo = gun.ammoCount;
         Click(KeyCode.Mouse0);
@@ -45,7 +28,7 @@ public class WeaponTests : World
     [Fact]
     public void ThrowingLeavesTheHandWithTheTakedownWeapon()
     {
-        StartLevel();
+        StartFightScene();
         int ammo = Pistol().ammoCount;
         Click(KeyCode.Mouse1);
         Assert.IsType<TakedownWeapon>(HandManager.THIS.weapon);
@@ -58,7 +41,7 @@ public class WeaponTests : World
     [Fact]
     public void GlassBreaksOnABulletHit()
     {
-        StartLevel();
+        StartFightScene();
         BreakGlass glass = Scenes.BuildGlass(new Vector3(0f, 0.8f, 4f), new Vector3(2f, 2f, 0.05f));
         Pistol();
         Click(KeyCode.Mouse0);

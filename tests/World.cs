@@ -38,6 +38,23 @@ public class World : IDisposable
         for (int i = 0; i < count; i++) Engine.Step(dt);
     }
 
+    // A level scene as the host builds it (player, weapons, enemies) with a bare flow control and no timeline.
+    public static void StartFightScene()
+    {
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow("FightTests");
+        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
+        Frames(5);
+    }
+
+    public static void Click(KeyCode button)
+    {
+        Input.Press(button);
+        Frames(2);
+        Input.Release(button);
+        Frames(2);
+    }
+
     public void Dispose()
     {
         Engine.Reset();
