@@ -8,7 +8,7 @@ public static partial class Scenes
 {
     static readonly string[] Guns = { "Katana", "PistolGun", "ShotGun", "MachineGun", "UziGun" };
 
-    static System.Type GameType(string name) { return PlayerGame.GetType(name); }
+    static System.Type GameType(string name) { return typeof(Weapon).Assembly.GetType(name); }
 
     // The level's fight parts, and the prefabs the code loads by path.
     public static void BuildFight()

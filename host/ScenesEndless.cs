@@ -13,16 +13,14 @@ public static partial class Scenes
         SceneManager.FallbackBuilder = scene =>
         {
             level(scene);
-            object info = Game.GetType("LevelSetup")?.GetField("CurrentLevelInfo").GetValue(null);
-            if (info == null || info.GetType().GetField("endlessInfo").GetValue(info) == null) return;
+            if (LevelSetup.CurrentLevelInfo == null || LevelSetup.CurrentLevelInfo.endlessInfo == null) return;
             new GameObject("SummaryCamera").AddComponent<Camera>();
-            Add(new GameObject("EndlessControl"), "EndlessControl");
-            if (Object.FindObjectOfType(Game.GetType("AIEnvironment")) == null) Add(new GameObject("AIEnvironment"), "AIEnvironment");
+            new GameObject("EndlessControl").AddComponent<EndlessControl>();
+            if (Object.FindObjectOfType<AIEnvironment>() == null) new GameObject("AIEnvironment").AddComponent<AIEnvironment>();
             var spawner = new GameObject("EndlessSpawner");
             new GameObject("Points").transform.SetParent(spawner.transform, false);
-            System.Type spawnerType = Game.GetType("PejAiSpawner");
-            if (spawnerType != null) spawnerType.GetField("Endless").SetValue(spawner.AddComponent(spawnerType), true);
-            Add(spawner, "EndlessWaveManager");
+            spawner.AddComponent<PejAiSpawner>().Endless = true;
+            spawner.AddComponent<EndlessWaveManager>();
         };
     }
 }

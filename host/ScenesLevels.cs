@@ -4,7 +4,7 @@
 // LevelFlowControl beside it, and the cyberspace or hacker-room flow its timeline asks for). A child bears the name
 // GameData.xml's flowControl gives it ("LevelFlowControl" and the variant without "Variant", or "Level" and the
 // variant's number, as TowerTop3's switches ask); a scene with one timeline has it active, otherwise LevelSetup
-// switches one on. The game's classes are looked up by name, so a level holds whatever part of them the build has.
+// switches one on.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -14,7 +14,7 @@ using UnityEngine.SceneManagement;
 
 public static partial class Scenes
 {
-    static readonly System.Reflection.Assembly Game = System.Reflection.Assembly.Load("Game");
+    static readonly System.Reflection.Assembly Game = typeof(LevelTimeline).Assembly;
 
     static partial void RegisterLevels()
     {
@@ -23,9 +23,13 @@ public static partial class Scenes
 
     public static void BuildLevel(string scene)
     {
-        Add(new GameObject("SHGUI"), "SHGUI");
-        Add(new GameObject("LevelSetup"), "LevelSetup");
-        Add(new GameObject("Managers"), "GameplayModifiers", "TimeControl", "TutorialManager", "BriraroAiManager");
+        new GameObject("SHGUI").AddComponent<SHGUI>();
+        new GameObject("LevelSetup").AddComponent<LevelSetup>();
+        var managers = new GameObject("Managers");
+        managers.AddComponent<GameplayModifiers>();
+        managers.AddComponent<TimeControl>();
+        managers.AddComponent<TutorialManager>();
+        managers.AddComponent<BriraroAiManager>();
         BuildPlayer(Vector3.zero);
         AddAchievements();
         BuildFight();
@@ -44,19 +48,11 @@ public static partial class Scenes
             var child = new GameObject(names.Contains(level) && !names.Contains(plain) ? level : plain);
             child.transform.SetParent(flowControls.transform, false);
             child.SetActive(timelines.Length == 1);
-            Add(child, "LevelFlowControl", prefix.StartsWith("pi") ? "CyberspaceFlowControl" : null, prefix.StartsWith("LevelTest77") ? "HackerFlowControl" : null);
+            child.AddComponent<LevelFlowControl>();
+            if (prefix.StartsWith("pi")) child.AddComponent<CyberspaceFlowControl>();
+            if (prefix.StartsWith("LevelTest77")) child.AddComponent<HackerFlowControl>();
             child.AddComponent(timeline);
         }
         if (prefix.StartsWith("pi")) BuildCyberScene(scene);
-    }
-
-    // Adds the named game components that the build holds.
-    static void Add(GameObject go, params string[] types)
-    {
-        foreach (string name in types)
-        {
-            Type type = name == null ? null : Game.GetType(name);
-            if (type != null) go.AddComponent(type);
-        }
     }
 }

@@ -1,13 +1,11 @@
 // The player a level scene holds, for the level builder to call (Scenes.BuildPlayer): the body tagged "Player" with
 // its controller, actions, camera rig (with the idle and death camera animations), hands and kamikaze collider, two camera looks (the main one second, as
 // teleports turn cameraScripts[1]), the cameras the rig looks up by name ("UICamera", "_Camera"), the crosshairs and
-// the pause switch; and a floor under it to walk on. Game classes are added by name, so the player holds whatever part of them the build has.
+// the pause switch; and a floor under it to walk on.
 using UnityEngine;
 
 public static partial class Scenes
 {
-    static readonly System.Reflection.Assembly PlayerGame = System.Reflection.Assembly.Load("Game");
-
     public static GameObject BuildPlayer(Vector3 position)
     {
         var player = new GameObject("Player") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
@@ -21,7 +19,7 @@ public static partial class Scenes
         GameObject kamikaze = Part(player, "Kamikaze");
         kamikaze.layer = player.layer;
         kamikaze.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-        AddGame(kamikaze, "CustomCollider");
+        kamikaze.AddComponent<CustomCollider>();
 
         GameObject weaponCamera = Part(player, "WeaponCamera");
         Look(weaponCamera, weaponCamera, Part(weaponCamera, "Pitch"));
@@ -33,31 +31,31 @@ public static partial class Scenes
         new GameObject("UICamera").AddComponent<Camera>();
         var scene = new GameObject("_Camera");
         var standard = scene.AddComponent<Camera>();
-        AddGame(scene, "CameraProxy");
-        AddGame(scene, "GlowHitter");
+        scene.AddComponent<CameraProxy>();
+        scene.AddComponent<GlowHitter>();
         var blackness = Part(scene, "Blackness").AddComponent<Camera>();
-        Component prefab = AddGame(scene, "StandardCameraPrefab");
-        Set(prefab, "StandardCamera", standard);
-        Set(prefab, "BlacknessCamera", blackness);
-        Set(AddGame(new GameObject("DampedCameraFollower"), "DampedCameraFollower"), "CameraToFollow", standard);
+        var prefab = scene.AddComponent<StandardCameraPrefab>();
+        prefab.StandardCamera = standard;
+        prefab.BlacknessCamera = blackness;
+        new GameObject("DampedCameraFollower").AddComponent<DampedCameraFollower>().CameraToFollow = standard;
 
-        Component lookTime = AddGame(player, "CameraLookTimeControl");
+        var lookTime = player.AddComponent<CameraLookTimeControl>();
         var animation = player.AddComponent<Animation>();
-        Component cameras = AddGame(player, "CameraManager");
-        Set(cameras, "Container", container.transform);
-        Set(cameras, "CameraLookTimeControl", lookTime);
-        Set(cameras, "CameraAnimation", animation);
-        AddGame(player, "HandManager");
-        Set(AddGame(player, "PlayerController"), "groundLayers", (LayerMask)LayerMask.GetMask("Default", "Environment"));
-        AddGame(player, "PlayerActions");
+        var cameras = player.AddComponent<CameraManager>();
+        cameras.Container = container.transform;
+        cameras.CameraLookTimeControl = lookTime;
+        cameras.CameraAnimation = animation;
+        player.AddComponent<HandManager>();
+        player.AddComponent<PlayerController>().groundLayers = LayerMask.GetMask("Default", "Environment");
+        player.AddComponent<PlayerActions>();
         animation.AddClip(Clip(1f, null), "PlayerCameraIdle");
         animation.AddClip(Clip(0.6f, "OnDeathAnimationComplete"), "PlayerCameraDeath");
-        AddGame(player, "CameraDeathAnimationEventReciever");
+        player.AddComponent<CameraDeathAnimationEventReciever>();
 
         var crosshairs = new GameObject("Crosshair");
-        Set(AddGame(crosshairs, "Crosshair2D"), "CrosshairCamera", crosshairs.AddComponent<Camera>());
-        AddGame(new GameObject("HotswitchCrosshair"), "HotswitchCrosshair");
-        AddGame(new GameObject("Pause"), "Pause");
+        crosshairs.AddComponent<Crosshair2D>().CrosshairCamera = crosshairs.AddComponent<Camera>();
+        new GameObject("HotswitchCrosshair").AddComponent<HotswitchCrosshair>();
+        new GameObject("Pause").AddComponent<Pause>();
         return player;
     }
 
@@ -72,9 +70,9 @@ public static partial class Scenes
 
     static void Look(GameObject on, GameObject pivotX, GameObject pivotY)
     {
-        Component look = AddGame(on, "CameraLook");
-        Set(look, "pivotX", pivotX.transform);
-        Set(look, "pivotY", pivotY.transform);
+        var look = on.AddComponent<CameraLook>();
+        look.pivotX = pivotX.transform;
+        look.pivotY = pivotY.transform;
     }
 
     static GameObject Part(GameObject parent, string name)
@@ -82,16 +80,5 @@ public static partial class Scenes
         var part = new GameObject(name);
         part.transform.SetParent(parent.transform, false);
         return part;
-    }
-
-    static Component AddGame(GameObject go, string type)
-    {
-        System.Type t = PlayerGame.GetType(type);
-        return t == null ? null : go.AddComponent(t);
-    }
-
-    static void Set(Component component, string field, object value)
-    {
-        if (component != null) component.GetType().GetField(field).SetValue(component, value);
     }
 }
