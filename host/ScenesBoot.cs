@@ -18,6 +18,7 @@ public static partial class Scenes
             var managers = new GameObject("Managers"); // the level launch resets the tutorial's knowledge
             managers.AddComponent<TutorialManager>();
             managers.AddComponent<GameplayModifiers>();
+            managers.AddComponent<LevelSetup>(); // the menu's endless and challenge folders list its levels and challenges
             AddMenuApps();
         });
     }

@@ -1,7 +1,8 @@
 // The endless arenas: a level scene loaded for an endless level (LevelSetup.CurrentLevelInfo has endlessInfo) also
-// holds the "EndlessControl" that LevelSetup looks for by name, the "SummaryCamera" the summary is shown through, the
-// AIEnvironment that counts enemies out, and an endless spawner (with its "Points" and the wave manager) that keeps
-// the arena from ever running out of enemies. The arena's enemy templates are art, so it spawns none here.
+// holds the "EndlessControl" that LevelSetup looks for by name, the "SummaryCamera" the summary is shown through,
+// and an endless spawner (points straight ahead of the player facing him, an enemy template, the wave manager) that keeps the
+// arena from ever running out of enemies; the player starts with a pistol.
+using Assets.Scripts.Utilities;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -16,11 +17,11 @@ public static partial class Scenes
             if (LevelSetup.CurrentLevelInfo == null || LevelSetup.CurrentLevelInfo.endlessInfo == null) return;
             new GameObject("SummaryCamera").AddComponent<Camera>();
             new GameObject("EndlessControl").AddComponent<EndlessControl>();
-            if (Object.FindObjectOfType<AIEnvironment>() == null) new GameObject("AIEnvironment").AddComponent<AIEnvironment>();
-            var spawner = new GameObject("EndlessSpawner");
-            new GameObject("Points").transform.SetParent(spawner.transform, false);
-            spawner.AddComponent<PejAiSpawner>().Endless = true;
-            spawner.AddComponent<EndlessWaveManager>();
+            PejAiSpawner spawner = BuildSpawner(new[] { new Vector3(0f, -1f, 9f), new Vector3(0f, -1f, 13.5f), new Vector3(0f, -1f, 18f) }, 0);
+            spawner.Endless = true;
+            foreach (Transform point in spawner.transform.Find("Points")) point.rotation = Quaternion.Euler(0f, 180f, 0f); // facing the player
+            spawner.gameObject.AddComponent<EndlessWaveManager>();
+            DelayedInvokeMarshal.Instance.Enqueue(() => HandManager.THIS.SpawnWeapon(1), 0f); // the player starts with a pistol
         };
     }
 }

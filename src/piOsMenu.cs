@@ -3,6 +3,7 @@
 // downloaded show a transfer first). Folders open as views on top of it; items launch their app by class name, or,
 // for the exploit, the next story level (in a menu a script queued, the exploit closes the menu instead). Scripts start it themselves (ForceStart), the menu scene on Start.
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -24,6 +25,7 @@ public class piOsMenu : MonoBehaviour
             gameObject.AddComponent<FirstLaunch>();
             return;
         }
+        GameplayModifiers.ResetChallenge(); // back in the menu, a challenge run is over
         ForceStart(false);
     }
 
@@ -51,6 +53,16 @@ public class piOsMenu : MonoBehaviour
         if (sub)
             view.AddButtonView(Row("/..", "MENU_UPFOL8CHARS".T(), view.Kill).SetData("piOsMenu.directory.01.DIRECTORY".T() + " " + "piOsMenu.goUp.02.GO_UP".T()));
         int transfers = 0;
+        if ((string)folder.Attribute("type") == "endless")
+            foreach (LevelInfo level in LevelSetup.EndlessLevels.Where(l => !l.endlessInfo.isLocked))
+                view.AddButtonView(Row(level.SceneFileName, new[] { "STANDARD", "TIMED", "RACE" }[(int)level.Mode], () => SHGUI.current.LaunchLevelViaApp(level))
+                    .SetData(level.UniqueSHName + " BEST " + (level.Mode == EndlessControl.EndlessMode.RaceToKillCount ? level.LoadLevelKillInfo().raceToKillBestTime.ToString("0.00") + "s" : level.LoadLevelKillInfo().normalBest + " KILLS")));
+        if ((string)folder.Attribute("type") == "challenges")
+            foreach (ChallengeInfo challenge in GameplayModifiers.AllChallenges)
+            {
+                challenge.GetChallengeProgress(out int total, out int finished);
+                view.AddButtonView(Row(challenge.Name, finished + "/" + total, () => StartChallenge(challenge)).SetData(challenge.Name + " " + finished + "/" + total));
+            }
         foreach (XElement e in folder.Elements())
         {
             int tag = (int?)e.Attribute("tag") ?? 0;
@@ -88,6 +100,13 @@ public class piOsMenu : MonoBehaviour
     {
         SaveManager.Instance.SetValue(appclass + SaveManager.AppUnlocked, true);
         SHGUI.current.LaunchAppByName(appclass);
+    }
+
+    // A challenge plays the story's levels from the first one it counts, with only its modifiers on.
+    static void StartChallenge(ChallengeInfo challenge)
+    {
+        GameplayModifiers.CurrentChallenge = challenge;
+        SHGUI.current.LaunchLevelViaApp(LevelSetup.Levels.First(l => !l.IsIntermission && !l.IgnoreInChallenges && !l.ExcludeFromChallenges.Contains(challenge.ID)));
     }
 
     static void LaunchStory()

@@ -45,7 +45,7 @@ namespace InputSystem
             // reported that frame.
             if (arrowKey != SHGUIinput.none)
             {
-                return new InputData()
+                return data = new InputData()
                 {
                     key = arrowKey,
                     skipButton = lastSkipState
@@ -65,7 +65,7 @@ namespace InputSystem
             result = result || ((Time.unscaledDeltaTime < 0.1f) && idevice.Action1.WasPressed);
             if (result)
             {
-                return new InputData()
+                return data = new InputData()
                 {
                     key = SHGUIinput.enter,
                     skipButton = lastSkipState
@@ -79,15 +79,13 @@ namespace InputSystem
             result = result || (!keyboard && idevice.Action2.WasPressed);
             if (result)
             {
-                return new InputData()
+                return data = new InputData()
                 {
                     key = SHGUIinput.esc,
                     skipButton = lastSkipState
                 };
             }
 
-            // Only this path stores data, so the cache returned by later same-frame calls never
-            // holds enter, escape or an arrow.
             data = new InputData()
             {
                 key = arrowKey,
