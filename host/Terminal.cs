@@ -53,11 +53,11 @@ static class Terminal
                 sb.Append("\u001b[K\n");
             }
         }
-        // Under the screen, the words over the game (TextManager's big word or static text, and its subtitle).
+        // Under the screen, the words over the game (TextManager's big word or static text, its timer and its subtitle).
         TextManager text = UnityEngine.Object.FindObjectOfType<TextManager>();
         if (text != null)
         {
-            string line = string.Join("  ", new[] { text.CurrentWord, text.StaticText, text.Subtitle }.Where(t => !string.IsNullOrEmpty(t))).Replace(';', ' ').Replace('\n', ' ');
+            string line = string.Join("  ", new[] { text.CurrentWord, text.StaticText, text.Timer, text.Subtitle }.Where(t => !string.IsNullOrEmpty(t))).Replace(';', ' ').Replace('\n', ' ');
             sb.Append("\u001b[0m").Append(line.Length > 80 ? line.Substring(0, 80) : line).Append("\u001b[K\n");
         }
         sb.Append("\u001b[0m\u001b[J");

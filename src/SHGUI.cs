@@ -99,7 +99,7 @@ public class SHGUI : MonoBehaviour
             delayedQueuePop -= Time.unscaledDeltaTime;
             if (delayedQueuePop < 0f) PopQueueOnTop();
         }
-        if (views.Count == 0 && viewQueue.Count > 0) PopQueueOnTop();
+        if (VisibleViewCount == 0 && viewQueue.Count > 0) PopQueueOnTop(); // a hidden overlay (the level's hotswitch scramble) lets the queue go on
 
         UpdateNoise();
         SHGUIview[] running = views.ToArray();

@@ -16,6 +16,7 @@ public class EndlessTests : World
         LevelSetup.CurrentLevelInfo = LevelSetup.EndlessLevels.First(l => l.Mode == mode);
         LevelSetup.CurrentGameKills = 0; // as PrepareForLoadingLevel does before each level
         SceneManager.LoadNow(LevelSetup.CurrentLevelInfo.SceneFileName);
+        Object.FindObjectOfType<PejAiSpawner>().enabled = false; // the arena's armed enemies would end the run before the test does
         Frames(2);
         var endless = Object.FindObjectOfType<EndlessControl>();
         endless.StartEndless();
