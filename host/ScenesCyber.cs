@@ -1,8 +1,8 @@
 // What a cyberspace level (piCyberSpace1_E/F, piPiramidTease) holds besides a level's parts, for the level builder to
 // call on those scenes after the player is in place: what the ASCII filter looks up (depth of field, a replay
 // recorder, the local ambient), the block eraser, and the objects the cyber timelines' scene fields name, made in
-// front of the player, one per field name (the variants share a scene); ServerContent gets a wall of destructible
-// server blocks.
+// front of the player, one per field name (the variants share a scene; a "...Trigger" one is a trigger volume there);
+// ServerContent gets a wall of destructible server blocks.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -41,6 +41,7 @@ public static partial class Scenes
                     made[f.Name] = go = new GameObject(f.Name);
                     go.transform.position = front;
                     if (f.Name == "ServerContent") BuildServer(go.transform);
+                    if (f.Name.EndsWith("Trigger")) go.AddComponent<BoxCollider>().isTrigger = true; // met where the auto-walk stops
                 }
                 f.SetValue(timeline, f.FieldType == typeof(Transform) ? (object)go.transform : go);
             }

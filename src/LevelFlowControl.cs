@@ -273,9 +273,7 @@ public class LevelFlowControl : MonoBehaviour
 
     public void BlockPlayerWalking(bool block)
     {
-        if (PlayerController.Instance == null) return;
-        if (block) PlayerController.Instance.Stop();
-        else PlayerController.Instance.Unstop();
+        if (PlayerController.Instance != null) PlayerController.Instance.PlayerControlled = !block; // the walking keys stop; an auto-walk's offset still moves him
     }
 
     public void BlockPlayerActions(bool block)
