@@ -47,16 +47,19 @@ public static partial class Scenes
             }
     }
 
-    // A 12 by 4 wall of blocks, one unit apart, with a block at the server's position (where LookAt sits).
+    // A 12 by 4 by 4 block of server cubes, one unit apart, nearer than the server's position (where LookAt sits) and
+    // below it, where the eraser's ray (from the player's feet along the view locked on LookAt) meets it: each erased
+    // cube lets the ray on to the one behind.
     static void BuildServer(Transform server)
     {
         for (int column = 0; column < 12; column++)
             for (int row = 0; row < 4; row++)
+            for (int depth = 0; depth < 4; depth++)
             {
                 var block = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 block.name = "ServerBlock";
                 block.transform.SetParent(server, false);
-                block.transform.localPosition = new Vector3(column - 6, row - 2, 0f);
+                block.transform.localPosition = new Vector3(column - 6, row - 3, depth - 3f);
                 block.AddComponent<piCyberSpaceDestructibleBlock>();
             }
     }
