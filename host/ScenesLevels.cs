@@ -6,7 +6,9 @@
 // variant's number, as TowerTop3's switches ask); a scene with one timeline has it active, otherwise LevelSetup
 // switches one on.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using UnityEngine;
@@ -51,8 +53,44 @@ public static partial class Scenes
             child.AddComponent<LevelFlowControl>();
             if (prefix.StartsWith("pi")) child.AddComponent<CyberspaceFlowControl>();
             if (prefix.StartsWith("LevelTest77")) child.AddComponent<HackerFlowControl>();
-            child.AddComponent(timeline);
+            FillFields(child.AddComponent(timeline));
         }
         if (prefix.StartsWith("pi")) BuildCyberScene(scene);
+    }
+
+    // The scene objects a timeline's empty public fields name, a few metres ahead of the player: an enemy group (inactive
+    // factories that spawn when the timeline switches it on), a weapon pickup (the katana where the field names it or
+    // takes a pickup), an empty list, a blank material, or an object of its own (with the component the field asks for).
+    static void FillFields(Component timeline)
+    {
+        int i = 0;
+        foreach (FieldInfo f in timeline.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+        {
+            Type type = f.FieldType;
+            string name = f.Name.ToLower();
+            var at = new Vector3((i++ % 5 - 2) * 1.5f, 0f, 5f);
+            if (f.GetValue(timeline) != null) continue;
+            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                f.SetValue(timeline, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+            else if (type == typeof(Material)) f.SetValue(timeline, new Material(Shader.Find("Standard")));
+            else if ((type == typeof(GameObject) || type == typeof(GunPickup)) && Regex.IsMatch(name, "weapon|waepon|katana|gun|throwable"))
+            {
+                var pickup = (GameObject)Resources.Load("Prefabs/Weapons/" + (name.Contains("katana") || type == typeof(GunPickup) ? "Katana" : "PistolGun") + "Pickup");
+                f.SetValue(timeline, type == typeof(GameObject) ? (object)pickup : pickup.GetComponent<GunPickup>());
+            }
+            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn"))
+            {
+                var group = new GameObject(f.Name);
+                group.SetActive(false);
+                for (int k = -1; k <= 1; k += 2) BuildFactory(at + new Vector3(k, 0f, 4f), true).transform.SetParent(group.transform, true);
+                f.SetValue(timeline, group);
+            }
+            else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = type == typeof(Bullet) ? BulletPrefab(f.Name) : new GameObject(f.Name);
+                go.transform.position = at;
+                f.SetValue(timeline, type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type));
+            }
+        }
     }
 }

@@ -29,7 +29,7 @@ public static partial class Scenes
         GameObject container = Part(head, "CameraContainer");
 
         new GameObject("UICamera").AddComponent<Camera>();
-        var scene = new GameObject("_Camera");
+        var scene = new GameObject("_Camera") { tag = "MainCamera" };
         var standard = scene.AddComponent<Camera>();
         scene.AddComponent<CameraProxy>();
         scene.AddComponent<GlowHitter>();

@@ -26,4 +26,11 @@ public class APPmessage : APPErrorMessage
         announcedViews = skips;
         return this;
     }
+
+    // Where dismissing is restricted, other keys only show the restricted notices; Enter reads the message and lets it go.
+    public override void ReactToInputKeyboard(SHGUIinput key)
+    {
+        if (key == SHGUIinput.enter) restrictDismissing = false;
+        base.ReactToInputKeyboard(key);
+    }
 }
