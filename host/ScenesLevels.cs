@@ -59,7 +59,7 @@ public static partial class Scenes
     }
 
     // The scene objects a timeline's empty public fields name, a few metres ahead of the player: an enemy group (inactive
-    // factories that spawn when the timeline switches it on), a weapon pickup (the katana where the field names it or
+    // factories, one behind the other straight ahead, that spawn when the timeline switches it on), a weapon pickup (the katana where the field names it or
     // takes a pickup), an empty list, a blank material, or an object of its own (with the component the field asks for).
     static void FillFields(Component timeline)
     {
@@ -82,7 +82,7 @@ public static partial class Scenes
             {
                 var group = new GameObject(f.Name);
                 group.SetActive(false);
-                for (int k = -1; k <= 1; k += 2) BuildFactory(at + new Vector3(k, 0f, 4f), true).transform.SetParent(group.transform, true);
+                for (int k = 0; k < 2; k++) BuildFactory(new Vector3(0f, -1f, 8f + 4f * k), true).transform.SetParent(group.transform, true);
                 f.SetValue(timeline, group);
             }
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))

@@ -240,6 +240,8 @@ public class LevelFlowControl : MonoBehaviour
     public void SpawnEnemy(GameObject enemy)
     {
         Activate(enemy);
+        // Its factories are queued with the manager at once, so the enemies count before they appear.
+        if (enemy != null) foreach (BriraroAiFactory factory in enemy.GetComponentsInChildren<BriraroAiFactory>()) { factory.SpawnImmediately = false; factory.Spawn(); }
     }
 
     public void Activate(GameObject g)

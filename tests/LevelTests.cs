@@ -67,6 +67,27 @@ public class LevelTests : World
         Assert.Equal(next, SceneManager.GetActiveScene().name);
     }
 
+    // J17: a story level's scene holds what its timeline names: the pistol it gives and the enemies it spawns (counted at
+    // once); shooting them ends the level and the next one loads.
+    [Fact]
+    public void StoryLevelSpawnsItsEnemiesAndEndsWhenTheyDie()
+    {
+        Scenes.Register();
+        SceneManager.LoadNow("BeltatixAddictIntro_P");
+        Input.Press(KeyCode.W);
+        int most = 0;
+        for (int i = 0; i < 900 && SceneManager.GetActiveScene().name == "BeltatixAddictIntro_P"; i++)
+        {
+            int count = BriraroAiManager.CURRENT.GetCurrentEnemyCount();
+            most = System.Math.Max(most, count);
+            KeyCode key = SHReplays.SHReplaysManager.Instance.Playback ? KeyCode.Return : KeyCode.Mouse0;
+            if (i % 30 == 0 && (count > 0 || key == KeyCode.Return)) Input.Press(key); else Input.Release(key);
+            Frames(1);
+        }
+        Assert.Equal(2, most);
+        Assert.Equal("_SEGWAYSTUBASCIIMusicVideo", SceneManager.GetActiveScene().name);
+    }
+
     // J17: a delayed phase idles, then measures its duration from its start (1 s delay + 1 s lasts 3 s); an end
     // condition replaces the duration.
     [Fact]
