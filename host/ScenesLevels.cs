@@ -34,6 +34,7 @@ public static partial class Scenes
         AddAchievements();
         BuildFight();
         BuildEnemies();
+        BuildProps();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         BuildReplays();

@@ -67,6 +67,24 @@ public class LevelTests : World
         Assert.Equal(next, SceneManager.GetActiveScene().name);
     }
 
+    // J30: with both speedrun timers chosen in piOS, the level's timers run while the player plays and stand still from the win.
+    [Fact]
+    public void SpeedrunTimersRunWhilePlayingAndFreezeOnTheWin()
+    {
+        ConfigurationManager.Instance.Config.speedrun_timer = 3;
+        StartLevel();
+        var timers = Object.FindObjectOfType<SpeedrunTimers>();
+        System.Func<string> shown = () => timers.SpeedrunTimerRT.text + " " + timers.SpeedrunTimerVT.text;
+        Frames(15);
+        string early = shown();
+        Assert.Matches(@"^RT:00:00\.\d{3} VT:00:00\.\d{3}$", early);
+        for (int i = 0; i < 900 && PlayerActions.CURRENT.state != PlayerState.LevelWin; i++) Frames(1);
+        string won = shown();
+        Assert.NotEqual(early, won);
+        Frames(30);
+        Assert.Equal(won, shown());
+    }
+
     // J17: a delayed phase idles, then measures its duration from its start (1 s delay + 1 s lasts 3 s); an end
     // condition replaces the duration.
     [Fact]

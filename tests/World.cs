@@ -27,6 +27,7 @@ public class World : IDisposable
         LevelSetup.CurrentGameKills = 0; // an earlier level's kills (the endless tests kill 21) would count in the next test
         GameplayModifiers.ResetChallenge(); // a challenge left by an earlier test would set its modifiers in the next level
         TimeControl.TerminateAllTimeShifters();
+        ConfigurationManager.Instance.Config.speedrun_timer = 0; // the speedrun timer test turns the level's timers on
         SHReplays.SHReplaysManager.Instance.StopRecording();
         SHReplays.SHReplaysManager.Instance.StopPlayback(); // a won level or endless summary of an earlier test leaves its replay playing
         // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
