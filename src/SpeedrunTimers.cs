@@ -60,9 +60,8 @@ public class SpeedrunTimers : MonoBehaviour
                 stime.Append(":");
 				stime.Append(Mathf.Floor(realtime % 60).ToString("00"));
 				stime.Append(".");
-				// Fractions can round up to "1000" in the millisecond field.
 				float millis = (realtime - Mathf.Floor(realtime)) * 1000f;
-                stime.Append(millis.ToString("000"));
+                stime.Append(Mathf.Floor(millis).ToString("000"));
 
                 SpeedrunTimerRT.text = stime.ToString();
             }
@@ -85,7 +84,7 @@ public class SpeedrunTimers : MonoBehaviour
                 stime.Append(Mathf.Floor(Time.timeSinceLevelLoad % 60).ToString("00"));
                 stime.Append(".");
                 float millis = (Time.timeSinceLevelLoad - Mathf.Floor(Time.timeSinceLevelLoad)) * 1000f;
-                stime.Append(millis.ToString("000"));
+                stime.Append(Mathf.Floor(millis).ToString("000"));
 
                 SpeedrunTimerVT.text = stime.ToString();
             }
