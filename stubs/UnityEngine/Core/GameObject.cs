@@ -64,6 +64,7 @@ namespace UnityEngine
                     if (r != null && GetComponent(r) == null) AddComponent(r);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
+            c.destroyed = destroyed; // one added to a destroyed object is gone with it and never runs
             Engine.ComponentAdded(c);
             return c;
         }
