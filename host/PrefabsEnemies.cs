@@ -94,6 +94,7 @@ public static partial class Scenes
         var animator = body.AddComponent<PejAiAnimator>();
         animator.mind = controller;
         animator.animator = body.AddComponent<Animator>();
+        animator.animator.runtimeAnimatorController = EnemyAnimations();
         controller._animator = animator;
         var enemyBody = body.AddComponent<PejAiBody>();
         enemyBody.controller = controller;
@@ -103,6 +104,7 @@ public static partial class Scenes
         enemyBody.bodyMeshCutter.BaseMaterial = new Material(Shader.Find("Standard"));
         enemyBody.bodyMeshCutter.Particles = new GameObject("ShatterParticles");
         enemyBody.stunImpactParticles = new GameObject("StunImpactParticles");
+        enemyBody.SFXStunningSound = new GameObject("StunSound");
         body.AddComponent<EnemySpawnEffect>();
         var switchEffects = body.AddComponent<MaterialSwitchEffectManager>();
         animator.IKSolverX = body.AddComponent<FullBodyBipedIK>();
@@ -153,6 +155,20 @@ public static partial class Scenes
         controller.MeleeWeaponPrefab = EnemyWeapon<MeleePejAiWeapon>("EnemyFists");
         controller.CivilianWeaponPrefab = EnemyWeapon<CivilianPejAiWeapon>("EnemyCivilian");
         return root;
+    }
+
+    // The enemy's animator controller: the melee punch (entered on "Shoot" while
+    // "IsMelee", its clip opening the damage window) and the behaviour that reports it to the controller.
+    static RuntimeAnimatorController EnemyAnimations()
+    {
+        var animations = new RuntimeAnimatorController { layerCount = 8 };
+        animations.behaviours.Add(ScriptableObject.CreateInstance<BriraroAiAnimationsScript>());
+        animations.transitions.Add(("Shoot", "IsMelee", (int)PejAiAnimator.MechanimLayers.Melee, "Punch"));
+        var punch = new AnimationClip();
+        punch.AddEvent(new AnimationEvent { time = 0.3f, functionName = "MeleeDamageStart" });
+        punch.AddEvent(new AnimationEvent { time = 0.6f, functionName = "MeleeDamageEnd" });
+        animations.clips["Punch"] = punch;
+        return animations;
     }
 
     static GameObject BodyPart(PejAiBody enemyBody, GameObject body, string name, BodyMeshCutter.BodyPart id, Vector3 position, Vector3 size)

@@ -90,6 +90,7 @@ public static partial class Scenes
         Part(hand, "Hand").AddComponent<MeshRenderer>();
         weapon.takedownAttackMask = weapon.attackMask = LayerMask.GetMask("Default", "Environment", "Enemies", "Pickups", "Glass");
         weapon.attackDelay = 0.3f;
+        weapon.attackingPlaneRange = 1.5f;
         return hand;
     }
 

@@ -362,8 +362,8 @@ public class BriraroAiController : MonoBehaviour {
         // the animator's base pose are then zeroed relative to the new parent.
         if (OnPickupWeapon != null) {
             OnPickupWeapon(weapon);
-            weapon.transform.position = _animator.weaponBasePosition = Vector3.zero;
-            weapon.transform.rotation = _animator.weaponBaseRotation = Quaternion.identity;
+            weapon.transform.localPosition = _animator.weaponBasePosition = Vector3.zero;
+            weapon.transform.localRotation = _animator.weaponBaseRotation = Quaternion.identity;
         }
     }
 

@@ -1,15 +1,16 @@
 // Stand-in for UnityEngine.Animator and what goes with it (AnimatorStateInfo, RuntimeAnimatorController,
-// StateMachineBehaviour, AvatarIKGoal). The animator keeps its parameters, layer weights and IK goals; there is no state
-// graph, so each layer stays in its state (the unnamed entry state from the animator's creation) until Play moves it,
-// calling OnStateExit and OnStateEnter on the animator's own copies of its controller's StateMachineBehaviours.
-// A state lasts one second; its normalized time runs with Time.time.
+// StateMachineBehaviour, AvatarIKGoal). The animator keeps its parameters, layer weights and IK goals; its state graph
+// is only the controller's trigger transitions, so each layer stays in its state (the unnamed entry state from the animator's creation) until Play or one of
+// the controller's trigger transitions moves it, calling OnStateExit and OnStateEnter on the animator's own copies of
+// its controller's StateMachineBehaviours. A state lasts one second; its normalized time runs with Time.time; a state
+// with a clip sends the clip's events to the object as its time passes them, then goes back to the entry state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Animator : Behaviour
+    public class Animator : MonoBehaviour
     {
         RuntimeAnimatorController controller;
         [NonSerialized] readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
@@ -22,6 +23,7 @@ namespace UnityEngine
         [NonSerialized] List<StateMachineBehaviour> behaviours;
         [NonSerialized] Vector3 lookAtPosition;
         [NonSerialized] float lookAtWeight;
+        [NonSerialized] float updated;
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -75,6 +77,26 @@ namespace UnityEngine
             foreach (StateMachineBehaviour b in Behaviours()) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(layer), layer);
         }
 
+        void Update()
+        {
+            if (controller == null) return;
+            foreach (var t in controller.transitions)
+                if (GetFloat(t.trigger) != 0f && (t.condition == null || GetBool(t.condition)) && State(t.layer).Key == "")
+                {
+                    parameters[t.trigger] = 0f;
+                    Play(t.state, t.layer);
+                }
+            foreach (KeyValuePair<int, KeyValuePair<string, float>> s in states.ToArray())
+                if (controller.clips.TryGetValue(s.Value.Key, out AnimationClip clip))
+                {
+                    float from = updated - s.Value.Value, to = Time.time - s.Value.Value;
+                    foreach (AnimationEvent e in clip.events)
+                        if (e.time > from && e.time <= to) SendMessage(e.functionName, null, SendMessageOptions.DontRequireReceiver);
+                    if (to >= AnimatorStateInfo.StateLength) Play("", s.Key);
+                }
+            updated = Time.time;
+        }
+
         public T GetBehaviour<T>() where T : StateMachineBehaviour { return Behaviours().OfType<T>().FirstOrDefault(); }
 
         List<StateMachineBehaviour> Behaviours()
@@ -101,12 +123,16 @@ namespace UnityEngine
         public bool IsName(string name) { return !string.IsNullOrEmpty(stateName) && (name == stateName || name.EndsWith("." + stateName)); }
     }
 
-    // Stands in for a controller asset: the stand-in reads from it the number of layers and the state machine
-    // behaviours that each animator using it gets copies of (the host fills them; a placeholder has one layer, none).
+    // Stands in for a controller asset: the stand-in reads from it the number of layers, the state machine behaviours
+    // that each animator using it gets copies of, the transitions out of a layer's entry state on a trigger (with a bool
+    // parameter that must be true, or null) and the clips of states (the host fills them; a placeholder has one layer,
+    // none).
     public class RuntimeAnimatorController : Object
     {
         public int layerCount = 1;
         public readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        public readonly List<(string trigger, string condition, int layer, string state)> transitions = new List<(string, string, int, string)>();
+        public readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
     }
 
     public class StateMachineBehaviour : ScriptableObject
