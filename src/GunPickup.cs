@@ -421,8 +421,8 @@ public class GunPickup : MonoBehaviour
 				shatteredInstance.SetActive(true);
 				shatteredInstance.transform.parent = Folders.Debris;
 				Rigidbody component = GetComponent<Rigidbody>();
-				// Without a rigidbody and not held by an enemy, it queues a plain shatter and
-				// returns without breaking this time.
+				// Without a rigidbody and never held by an enemy, it asks for a shatter that FixedUpdate
+				// then clears, so it never breaks; every pickup built here has a rigidbody.
 				if ((UnityEngine.Object)component == (UnityEngine.Object)null && !attachToEnemy)
 				{
 					Shatter();

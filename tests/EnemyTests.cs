@@ -125,6 +125,21 @@ public class EnemyTests : World
         Assert.False(bullet.activeSelf);
     }
 
+    // J21: an unarmed enemy runs up to the player and punches: the punch clip's damage window kills him.
+    [Fact]
+    public void UnarmedEnemyPunchesThePlayerDead()
+    {
+        StartLevel();
+        PlayerActions player = PlayerActions.CURRENT;
+        BriraroAiFactory factory = Scenes.BuildFactory(new Vector3(0f, -1f, 5f), false, WeaponSelector.Melee);
+        factory.Initer.GetComponent<BriraroAiIniter>().StartAware = true;
+        factory.Spawn();
+        Frames(150);
+        Assert.True(BriraroAiManager.CURRENT.GetEnemy("Enemy").IsInPunchAnim);
+        Frames(150);
+        Assert.NotSame(player, PlayerActions.CURRENT);
+    }
+
     // J23: the hotswitch key, aimed at an enemy, swaps bodies: the player flies to the enemy's head and the old body dies.
     [Fact]
     public void HotswitchMovesThePlayerIntoTheEnemy()

@@ -49,4 +49,31 @@ public class WeaponTests : World
         Assert.False(glass.gameObject.activeSelf);
         Assert.True(glass.brokenGlassInstance.activeSelf);
     }
+
+    // J20: an armed explosive blows up after its countdown and pushes the rigidbodies within its radius away, not those beyond.
+    [Fact]
+    public void ExplosionPushesWhatIsNearIt()
+    {
+        StartFightScene();
+        TimeControl.forcedTimeScale = 1f;
+        GameObject grenade = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+        grenade.AddComponent<Rigidbody>();
+        var explosive = grenade.AddComponent<Explosive>();
+        explosive.blastwavePrefab = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+        Rigidbody near = Box(new Vector3(2f, 0f, 0f)), far = Box(new Vector3(0f, 0f, 20f));
+        explosive.Arm();
+        Frames(300);
+        Assert.True(near.velocity.x > 1f);
+        Assert.Equal(Vector3.zero, far.velocity);
+        Assert.True(grenade == null);
+    }
+
+    static Rigidbody Box(Vector3 at)
+    {
+        GameObject box = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        box.transform.position = at + new Vector3(0f, 0f, 5f);
+        var body = box.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        return body;
+    }
 }
