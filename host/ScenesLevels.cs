@@ -36,6 +36,7 @@ public static partial class Scenes
         AddAchievements();
         BuildFight();
         BuildEnemies();
+        BuildProps();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         BuildReplays();
@@ -59,8 +60,9 @@ public static partial class Scenes
     }
 
     // The scene objects a timeline's empty public fields name, a few metres ahead of the player: an enemy group (inactive
-    // factories, one behind the other straight ahead, that spawn when the timeline switches it on), a weapon pickup (the katana where the field names it or
-    // takes a pickup), an empty list, a blank material, or an object of its own (with the component the field asks for).
+    // factories, one behind the other straight ahead, that spawn when the timeline switches it on), a weapon pickup (the
+    // katana where the field names it or takes a pickup), an empty list, a blank material, or an object of its own (with
+    // the component the field asks for).
     static void FillFields(Component timeline)
     {
         int i = 0;
