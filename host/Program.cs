@@ -14,6 +14,7 @@ static class Program
     const float LookSpeed = 0.2f;
     static readonly Dictionary<KeyCode, float> held = new Dictionary<KeyCode, float>();
     static readonly Dictionary<KeyCode, int> repeats = new Dictionary<KeyCode, int>();
+    static readonly System.Collections.Concurrent.BlockingCollection<ConsoleKeyInfo> keys = new System.Collections.Concurrent.BlockingCollection<ConsoleKeyInfo>();
 
     static int Main(string[] args)
     {
@@ -24,6 +25,8 @@ static class Program
         SceneManager.LoadNow(Scenes.First);
         Console.CancelKeyPress += (sender, e) => { e.Cancel = true; Application.Quit(); }; // Ctrl+C leaves through the loop's end
         Console.CursorVisible = false;
+        // Keys are read on their own thread: Mono's Console.KeyAvailable misses the rest of a burst of keys (typed text).
+        new Thread(() => { while (true) keys.Add(Console.ReadKey(true)); }) { IsBackground = true }.Start();
         Console.Clear();
         Console.Out.Write("\u001b[?7l"); // no line wrap: a terminal narrower than the screen cuts its rows
         var clock = Stopwatch.StartNew();
@@ -54,9 +57,8 @@ static class Program
     {
         foreach (KeyCode code in new List<KeyCode>(held.Keys))
             if (repeats[code] == 1 || now - held[code] > 0.1f) { held.Remove(code); repeats.Remove(code); Input.Release(code); }
-        while (Console.KeyAvailable)
+        while (keys.TryTake(out ConsoleKeyInfo k))
         {
-            ConsoleKeyInfo k = Console.ReadKey(true);
             KeyCode code = Map(k);
             if (code != KeyCode.None)
             {
@@ -64,7 +66,8 @@ static class Program
                 held[code] = now;
                 repeats[code]++;
             }
-            if (k.KeyChar >= ' ' || k.KeyChar == '\b' || k.KeyChar == '\r') Input.Type(k.KeyChar.ToString());
+            if (k.Key == ConsoleKey.Enter || k.Key == ConsoleKey.Backspace) Input.Type(k.Key == ConsoleKey.Enter ? "\r" : "\b"); // as the engine types them, whatever the terminal sends
+            else if (k.KeyChar >= ' ') Input.Type(k.KeyChar.ToString());
         }
         // Looking: J/L turn, I/K tilt, as the mouse's axes while held.
         Input.SetAxis("Mouse X", Axis(KeyCode.L, KeyCode.J));
@@ -92,6 +95,7 @@ static class Program
             case ConsoleKey.F: return KeyCode.Mouse0; // attack (the primary mouse button)
             case ConsoleKey.G: return KeyCode.Mouse1; // throw (the secondary mouse button)
         }
+        if (k.KeyChar == '`') return KeyCode.BackQuote;
         if (k.Key >= ConsoleKey.F1 && k.Key <= ConsoleKey.F12) return KeyCode.F1 + (k.Key - ConsoleKey.F1);
         if (k.Key >= ConsoleKey.D0 && k.Key <= ConsoleKey.D9) return KeyCode.Alpha0 + (k.Key - ConsoleKey.D0);
         if (k.Key >= ConsoleKey.A && k.Key <= ConsoleKey.Z) return KeyCode.A + (k.Key - ConsoleKey.A);

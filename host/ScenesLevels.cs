@@ -30,6 +30,7 @@ public static partial class Scenes
         managers.AddComponent<TimeControl>();
         managers.AddComponent<TutorialManager>();
         managers.AddComponent<BriraroAiManager>();
+        managers.AddComponent<MainDebug>();
         BuildPlayer(Vector3.zero);
         AddAchievements();
         BuildFight();

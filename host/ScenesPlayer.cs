@@ -48,6 +48,7 @@ public static partial class Scenes
         player.AddComponent<HandManager>();
         player.AddComponent<PlayerController>().groundLayers = LayerMask.GetMask("Default", "Environment");
         player.AddComponent<PlayerActions>();
+        player.AddComponent<PlayerDebugActions>();
         animation.AddClip(Clip(1f, null), "PlayerCameraIdle");
         animation.AddClip(Clip(0.6f, "OnDeathAnimationComplete"), "PlayerCameraDeath");
         player.AddComponent<CameraDeathAnimationEventReciever>();

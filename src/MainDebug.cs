@@ -12,7 +12,7 @@ using Random = UnityEngine.Random;
 /// </summary>
 public class MainDebug : MonoBehaviour
 {
-	public static bool active;
+	public static bool active = Debug.isDebugBuild;
 
 	public static bool isWeaponDebugActive;
 

@@ -126,6 +126,22 @@ public class AppsTests : World
         Assert.Equal(ExecutionStatus.InvalidArguments, SHGame.Instance.ConsoleCommands.Execute("get").Status);
     }
 
+    // J15: in a development build's level, ` opens the console and the typed nextLevel loads the next level.
+    [Fact]
+    public void BackQuoteInALevelOpensTheConsoleWhoseNextLevelLoadsTheNextLevel()
+    {
+        MainDebug.active = true;
+        Scenes.Register();
+        SceneManager.LoadNow("BeltatixDarkAlley_P");
+        Frames(5);
+        string next = LevelSetup.GetNextLevelInfo().SceneFileName;
+        Key(KeyCode.BackQuote, 2);
+        Assert.NotNull(AppSHConsole.Instance);
+        Input.Type("nextLevel\r");
+        for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != next; i++) Frames(1);
+        Assert.Equal(next, SceneManager.GetActiveScene().name);
+    }
+
     [Fact]
     public void CreditsSceneUnlocksTheCreditsFolderAndPlaysTheCredits()
     {

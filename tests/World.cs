@@ -27,6 +27,8 @@ public class World : IDisposable
         LevelSetup.CurrentGameKills = 0; // an earlier level's kills (the endless tests kill 21) would count in the next test
         GameplayModifiers.ResetChallenge(); // a challenge left by an earlier test would set its modifiers in the next level
         TimeControl.TerminateAllTimeShifters();
+        MainDebug.active = false; // a debug test's hotkeys (K kills all) would act in the next test
+        AppSHConsole.Instance = null; // an open console of an earlier test keeps ` from opening one
         SHReplays.SHReplaysManager.Instance.StopRecording();
         SHReplays.SHReplaysManager.Instance.StopPlayback(); // a won level or endless summary of an earlier test leaves its replay playing
         // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Debug: the log, written through a sink the host can replace; lines drawn in the editor draw nothing.
+// Stand-in for UnityEngine.Debug: the log, written through a sink the host can replace; lines drawn in the editor draw nothing;
+// a development build is one started with UNITY_DEVELOPMENT_BUILD=1.
 using System;
 
 namespace UnityEngine
@@ -6,7 +7,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static Action<LogType, string> Sink = (type, text) => Console.Error.WriteLine(type + ": " + text);
-        public static bool isDebugBuild { get { return false; } }
+        public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD") == "1"; } }
 
         public static void Log(object message) { Sink(LogType.Log, message?.ToString() ?? "Null"); }
         public static void Log(object message, Object context) { Log(message); }
