@@ -29,6 +29,7 @@ public class World : IDisposable
         TimeControl.TerminateAllTimeShifters();
         MainDebug.active = false; // a debug test's hotkeys (K kills all) would act in the next test
         AppSHConsole.Instance = null; // an open console of an earlier test keeps ` from opening one
+        ConfigurationManager.Instance.Config.speedrun_timer = 0; // the speedrun timer test turns the level's timers on
         SHReplays.SHReplaysManager.Instance.StopRecording();
         SHReplays.SHReplaysManager.Instance.StopPlayback(); // a won level or endless summary of an earlier test leaves its replay playing
         // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
