@@ -85,7 +85,7 @@ public static partial class Scenes
             {
                 var group = new GameObject(f.Name);
                 group.SetActive(false);
-                for (int k = 0; k < 2; k++) BuildFactory(new Vector3(0f, -1f, 8f + 4f * k), true).transform.SetParent(group.transform, true);
+                for (int k = 0; k < 2; k++) { BriraroAiFactory factory = BuildFactory(new Vector3(0f, -1.6f, 8f + 4f * k), true); factory.transform.rotation = Quaternion.Euler(0f, 180f, 0f); factory.transform.SetParent(group.transform, true); }
                 f.SetValue(timeline, group);
             }
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))

@@ -10,9 +10,9 @@ public static partial class Scenes
     {
         var player = new GameObject("Player") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
         player.transform.position = position;
-        player.AddComponent<CharacterController>();
+        player.AddComponent<CharacterController>().height = 1.49f; // PlayerController stands it 0.11 + height above the ground
         var floor = new GameObject("Floor") { layer = LayerMask.NameToLayer("Environment") };
-        floor.transform.position = position + new Vector3(0f, -2.21f, 0f); // its top 2.11 below, where PlayerController snaps to
+        floor.transform.position = position + new Vector3(0f, -1.7f, 0f); // its top 1.6 below: the game takes the player's position as eye height
         floor.AddComponent<BoxCollider>().size = new Vector3(200f, 0.2f, 200f);
         Part(player, "Forward");
         Part(Part(player, "Hands"), "Standard");
@@ -24,7 +24,6 @@ public static partial class Scenes
         GameObject weaponCamera = Part(player, "WeaponCamera");
         Look(weaponCamera, weaponCamera, Part(weaponCamera, "Pitch"));
         GameObject head = Part(player, "Head");
-        head.transform.localPosition = new Vector3(0f, 0.8f, 0f);
         Look(head, player, head);
         GameObject container = Part(head, "CameraContainer");
 

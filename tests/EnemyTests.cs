@@ -66,7 +66,7 @@ public class EnemyTests : World
     public void BulletKillsTheEnemyAndTheCountDrops()
     {
         StartLevel();
-        BriraroAiController enemy = Spawn(new Vector3(0f, -1f, 6f), 0f, WeaponSelector.Pistol, AIArchetypeSelector.Idle);
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1.6f, 6f), 0f, WeaponSelector.Pistol, AIArchetypeSelector.Idle);
         Assert.Equal(1, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
         HandManager.THIS.SpawnWeapon(1);
         Frames(30);
@@ -77,12 +77,13 @@ public class EnemyTests : World
         Assert.Equal(1, LevelSetup.CurrentGameKills);
     }
 
-    // J21: a factory queued with the manager spawns its enemy through the initer; aware and unarmed, it runs at the player.
+    // J21: a factory queued with the manager spawns its enemy through the initer; aware and unarmed, it runs at the player
+    // along the floor.
     [Fact]
     public void SpawnedEnemyChasesThePlayer()
     {
         StartLevel();
-        BriraroAiFactory factory = Scenes.BuildFactory(new Vector3(0f, -1f, 12f), false, WeaponSelector.Melee);
+        BriraroAiFactory factory = Scenes.BuildFactory(new Vector3(0f, -1.6f, 12f), false, WeaponSelector.Melee);
         factory.Initer.GetComponent<BriraroAiIniter>().StartAware = true;
         factory.Spawn();
         Assert.Equal(1, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
@@ -90,6 +91,7 @@ public class EnemyTests : World
         BriraroAiController enemy = BriraroAiManager.CURRENT.GetEnemy("Enemy");
         Assert.IsType<MeleePejAiWeapon>(enemy.weapon);
         Assert.True(enemy.transform.position.z < 6f);
+        Assert.Equal(-1.6f, enemy.transform.position.y, 3); // on the floor, 1.6 below the player's eyes, where it walks to
     }
 
     // J21/J22: an armed enemy facing the player sees him, becomes aware and shoots at him; his bullet kills the player
@@ -99,7 +101,7 @@ public class EnemyTests : World
     {
         StartLevel();
         PlayerActions player = PlayerActions.CURRENT;
-        BriraroAiController enemy = Spawn(new Vector3(0f, -1f, 12f), 180f, WeaponSelector.Pistol, AIArchetypeSelector.Offensive);
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1.6f, 12f), 180f, WeaponSelector.Pistol, AIArchetypeSelector.Offensive);
         Frames(60);
         Assert.True(enemy.IsAware);
         Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name == "EnemyBullet");
@@ -131,7 +133,7 @@ public class EnemyTests : World
     {
         StartLevel();
         PlayerActions player = PlayerActions.CURRENT;
-        BriraroAiFactory factory = Scenes.BuildFactory(new Vector3(0f, -1f, 5f), false, WeaponSelector.Melee);
+        BriraroAiFactory factory = Scenes.BuildFactory(new Vector3(0f, -1.6f, 5f), false, WeaponSelector.Melee);
         factory.Initer.GetComponent<BriraroAiIniter>().StartAware = true;
         factory.Spawn();
         Frames(150);
@@ -146,13 +148,15 @@ public class EnemyTests : World
     {
         StartLevel();
         TeleportPower power = Scenes.BuildHotswitch();
-        BriraroAiController enemy = Spawn(new Vector3(0f, -1f, 8f), 0f, WeaponSelector.Pistol, AIArchetypeSelector.Idle);
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1.6f, 8f), 0f, WeaponSelector.Pistol, AIArchetypeSelector.Idle);
         Input.Press(KeyCode.E);
         Frames(2);
         Input.Release(KeyCode.E);
         Frames(60);
         Assert.True(power.HotswitchUsed);
         Assert.Equal(8f, GameObject.FindWithTag("Player").transform.position.z, 1);
+        Input.Press(KeyCode.S); // the old body dies 0.75 s later, in time that moves as the player moves
+        Frames(45);
         Assert.True(enemy.IsDead);
     }
 
@@ -161,7 +165,7 @@ public class EnemyTests : World
     public void SpawnerSpawnsOneAtATimeUntilItsCountIsSpent()
     {
         StartLevel();
-        PejAiSpawner spawner = Scenes.BuildSpawner(new[] { new Vector3(5f, -1f, 10f) }, 2);
+        PejAiSpawner spawner = Scenes.BuildSpawner(new[] { new Vector3(5f, -1.6f, 10f) }, 2);
         Frames(5);
         Assert.Single(BriraroAiManager.CURRENT.controllers);
         Assert.Equal(1, spawner.EnemiesLeft);
