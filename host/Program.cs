@@ -50,10 +50,10 @@ static class Program
     }
 
     // A terminal reports presses only: a tap is held for one frame, a key that repeats is held until its repeats stop.
+    // Keys are read before releases, so a key whose repeat comes in this frame stays held (released and pressed again
+    // in one frame, it would count as released).
     static void ReadKeys(float now)
     {
-        foreach (KeyCode code in new List<KeyCode>(held.Keys))
-            if (repeats[code] == 1 || now - held[code] > 0.1f) { held.Remove(code); repeats.Remove(code); Input.Release(code); }
         while (Console.KeyAvailable)
         {
             ConsoleKeyInfo k = Console.ReadKey(true);
@@ -66,6 +66,8 @@ static class Program
             }
             if (k.KeyChar >= ' ' || k.KeyChar == '\b' || k.KeyChar == '\r') Input.Type(k.KeyChar.ToString());
         }
+        foreach (KeyCode code in new List<KeyCode>(held.Keys))
+            if (repeats[code] == 1 && held[code] < now || now - held[code] > 0.1f) { held.Remove(code); repeats.Remove(code); Input.Release(code); }
         // Looking: J/L turn, I/K tilt, as the mouse's axes while held.
         Input.SetAxis("Mouse X", Axis(KeyCode.L, KeyCode.J));
         Input.SetAxis("Mouse Y", Axis(KeyCode.I, KeyCode.K));

@@ -1,8 +1,9 @@
-// The replay editor's states, from fresh (nothing marked) to the capture and upload steps.
+// The replay editor's states, fresh (nothing marked) second: the editor's previousMode starts at the first, so it
+// shows the fresh state's texts when it opens.
 public enum EditReplayMode
 {
-	TurboFresh,
 	FullPlayback,
+	TurboFresh,
 	ClipPlayback,
 	Recording,
 	CapturingPrepare,

@@ -73,18 +73,18 @@ namespace InputSystem
             btnPress = btnPress || InControl.InputManager.ActiveDevice.Action3.WasPressed;
 
             // Start-capture is debounced: after one press, further presses are ignored until 0.2 s
-            // of level time have passed.
+            // of real time have passed (the replay plays while level time all but stands still).
             if (!doubleValueTest & btnPress)
             {
                 result.startCapturing = btnPress;
 
                 doubleValueTest = true;
                 // Both values are static, so the debounce is shared by every instance.
-                doubleValueTimer = Time.timeSinceLevelLoad;
+                doubleValueTimer = Time.unscaledTime;
                 return;
             }
 
-            if (Time.timeSinceLevelLoad > doubleValueTimer + 0.2f)
+            if (Time.unscaledTime > doubleValueTimer + 0.2f)
                 doubleValueTest = false;
 
 
