@@ -37,6 +37,36 @@ public class ReplayTests : World
         Assert.NotEqual("LevelTests", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
+    // J27: the editor opens on the capture key over a won level's replay; holding the mark key plays at 0.3x while
+    // the trim grows, its release loops the clip; the capture key a second later starts the capture.
+    [Fact]
+    public void TheEditorsKeysTrimTheReplayAndStartItsCapture()
+    {
+        LevelTestsFlowControl.PhaseRules = false;
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow("LevelTests");
+        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>().gameObject.AddComponent<LevelTestsFlowControl>();
+        SHReplaysManager.Instance.StartRecording(); // this timeline has no fade-in to start it
+        TimeControl.forcedTimeScale = 1f;
+        Frames(300);
+        TimeControl.forcedTimeScale = -1f; // the player stands still: level time all but stops during the replay
+        Click(KeyCode.F5);
+        BralarixPlayer player = BralarixPlayer.Current;
+        Assert.Equal(EditReplayMode.TurboFresh, player.replayEditingApp.currentMode);
+        Input.Press(KeyCode.Mouse0);
+        Frames(30);
+        Assert.Equal(0.3f, player.playbackSpeedMultiplier, 1);
+        Assert.InRange(player.trimEnd - player.trimStart, 0.2f, 0.3f);
+        Input.Release(KeyCode.Mouse0);
+        Frames(2);
+        Assert.True(player.playTrimmed);
+        Assert.Equal(EditReplayMode.ClipPlayback, player.replayEditingApp.currentMode);
+        Input.Press(KeyCode.F5);
+        Frames(1);
+        Assert.True(player.capturingReplay);
+        Assert.InRange(player.currentTime, player.trimStart, player.trimStart + 0.01f); // from the clip's start
+    }
+
     // A lamp moving along x at 1 unit a second, recorded for 2 s, then played back.
     static void RecordAndPlayBack()
     {
