@@ -29,7 +29,7 @@ public static partial class Scenes
         GameObject container = Part(head, "CameraContainer");
 
         new GameObject("UICamera").AddComponent<Camera>();
-        var scene = new GameObject("_Camera");
+        var scene = new GameObject("_Camera") { tag = "MainCamera" };
         var standard = scene.AddComponent<Camera>();
         scene.AddComponent<CameraProxy>();
         scene.AddComponent<GlowHitter>();
@@ -48,6 +48,7 @@ public static partial class Scenes
         player.AddComponent<HandManager>();
         player.AddComponent<PlayerController>().groundLayers = LayerMask.GetMask("Default", "Environment");
         player.AddComponent<PlayerActions>();
+        player.AddComponent<PlayerDebugActions>();
         animation.AddClip(Clip(1f, null), "PlayerCameraIdle");
         animation.AddClip(Clip(0.6f, "OnDeathAnimationComplete"), "PlayerCameraDeath");
         player.AddComponent<CameraDeathAnimationEventReciever>();
