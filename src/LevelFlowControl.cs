@@ -86,6 +86,14 @@ public class LevelFlowControl : MonoBehaviour
         if (levelEnded) return;
         levelEnded = true;
         if (PlayerActions.CURRENT != null) PlayerActions.CURRENT.state = PlayerState.LevelWin;
+        // Under a challenge the level keeps its best game time for it, which the challenge's progress counts.
+        ChallengeInfo challenge = GameplayModifiers.CurrentChallenge;
+        if (challenge != null && LevelSetup.CurrentLevelInfo != null)
+        {
+            LevelInfo.TimeInfo times = LevelSetup.CurrentLevelInfo.LoadLevelTime();
+            if (!times.challengesTime.TryGetValue(challenge.ID, out float best) || Time.timeSinceLevelLoad < best) times.challengesTime[challenge.ID] = Time.timeSinceLevelLoad;
+            LevelSetup.CurrentLevelInfo.SaveLevelTime();
+        }
         if (EndWithReplay) StopCapturingReplay(false, LevelSetup.CurrentGameKills);
     }
 

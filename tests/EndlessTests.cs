@@ -114,7 +114,7 @@ public class EndlessTests : World
         Assert.False(mods.KatanaOnly);
     }
 
-    [Fact] // J26: challenge progress counts the eligible levels and those with a saved time for the challenge
+    [Fact] // J26: challenge progress counts the eligible levels and those won under the challenge (their saved time for it)
     public void ChallengeProgressCountsSavedLevelTimes()
     {
         LevelSetup.PrepereLevels();
@@ -123,8 +123,9 @@ public class EndlessTests : World
         Assert.Equal(LevelSetup.Levels.Count(l => !l.IsIntermission && !l.IgnoreInChallenges), total);
         Assert.Equal(0, finished);
         LevelInfo level = LevelSetup.Levels.First(l => !l.IsIntermission);
-        level.LevelTime.challengesTime = new System.Collections.Generic.Dictionary<int, float> { { 1, 42f } };
-        level.SaveLevelTime();
+        GameplayModifiers.CurrentChallenge = challenge;
+        LevelSetup.CurrentLevelInfo = level;
+        new GameObject("flow").AddComponent<LevelFlowControl>().KillemAllWaiter(); // no enemy left: the level is won
         challenge.GetChallengeProgress(out total, out finished);
         Assert.Equal(1, finished);
     }
