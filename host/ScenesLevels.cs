@@ -34,10 +34,13 @@ public static partial class Scenes
         managers.AddComponent<BriraroAiManager>();
         managers.AddComponent<MainDebug>();
         BuildPlayer(Vector3.zero);
+        if (Regex.IsMatch(scene, "^(BeltatixFall_P2|BeltatixHotswitchCorridor|TowerTop3?)$")) BuildHotswitch(); // the timelines that use the power
         AddAchievements();
         BuildFight();
         BuildEnemies();
         BuildProps();
+        var quality = new GameObject("QualityEffects").AddComponent<QualityEffectReferencer>(); // the camera's effects that timelines switch
+        quality.BlitRenderTextureEffect = quality.gameObject.AddComponent<BlitRenderTexture>();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         BuildReplays();
@@ -81,7 +84,7 @@ public static partial class Scenes
                 var pickup = (GameObject)Resources.Load("Prefabs/Weapons/" + (name.Contains("katana") || type == typeof(GunPickup) ? "Katana" : "PistolGun") + "Pickup");
                 f.SetValue(timeline, type == typeof(GameObject) ? (object)pickup : pickup.GetComponent<GunPickup>());
             }
-            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn"))
+            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn") && !name.Contains("trigger"))
             {
                 var group = new GameObject(f.Name);
                 group.SetActive(false);
@@ -90,9 +93,28 @@ public static partial class Scenes
             }
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = type == typeof(Bullet) ? BulletPrefab(f.Name) : new GameObject(f.Name);
+                GameObject go = type == typeof(Bullet) ? BulletPrefab(f.Name) : type == typeof(PejAiBody) ? Enemy() : new GameObject(f.Name);
                 go.transform.position = at;
-                f.SetValue(timeline, type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type));
+                bool active = go.activeSelf;
+                go.SetActive(false); // what the component's Awake needs comes first
+                if (type == typeof(HotswitchableObject)) Part(go, "Look").AddComponent<ConcreteCrystalController>();
+                if (type == typeof(MonitorScreenController)) go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+                Component c = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.GetComponentInChildren(type, true) ?? go.AddComponent(type);
+                if (type == typeof(GameObject) && Regex.IsMatch(name, "trigger|canhotswitch")) // a zone the player walks into ahead
+                {
+                    var zone = go.AddComponent<BoxCollider>();
+                    zone.isTrigger = true;
+                    zone.size = new Vector3(8f, 4f, 2f);
+                }
+                if (c is SpawnerDoorController door) door.nestedModel = go;
+                if (c is HotswitchableObject server) // a server the player's hotswitch can aim at
+                {
+                    server.TargetPosition = go.transform;
+                    go.AddComponent<BoxCollider>();
+                    go.layer = LayerMask.NameToLayer("Hotswitchable");
+                }
+                go.SetActive(active);
+                f.SetValue(timeline, (object)c ?? go);
             }
         }
     }
