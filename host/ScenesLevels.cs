@@ -104,7 +104,7 @@ public static partial class Scenes
                 {
                     var zone = go.AddComponent<BoxCollider>();
                     zone.isTrigger = true;
-                    zone.size = new Vector3(8f, 4f, 2f);
+                    zone.size = new Vector3(8f, 4f, 8f);
                 }
                 if (c is SpawnerDoorController door) door.nestedModel = go;
                 if (c is HotswitchableObject server) // a server the player's hotswitch can aim at

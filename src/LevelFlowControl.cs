@@ -530,6 +530,7 @@ public class LevelFlowControl : MonoBehaviour
     // stays Running until the app has left the screen.
     public Status LaunchSHGUIApp(SHGUIview app, bool overlay = true, bool blockPlayerActions = true, bool wait = true, bool kill = false)
     {
+        if (waitedApp != null && waitedApp.GetType() == app.GetType()) app = waitedApp; // a caller that builds its app anew on each poll waits on the first
         if (waitedApp != app)
         {
             if (kill && lastApp != null) lastApp.Kill();
