@@ -33,6 +33,7 @@ public static partial class Scenes
         managers.AddComponent<TutorialManager>();
         managers.AddComponent<BriraroAiManager>();
         managers.AddComponent<MainDebug>();
+        managers.AddComponent<CommentaryManager>();
         BuildPlayer(Vector3.zero);
         if (Regex.IsMatch(scene, "^(BeltatixFall_P2|BeltatixHotswitchCorridor|TowerTop3?)$")) BuildHotswitch(); // the timelines that use the power
         AddAchievements();
