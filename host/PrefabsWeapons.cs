@@ -41,6 +41,9 @@ public static partial class Scenes
             }
         foreach (System.Type part in new[] { typeof(PoolerScript), typeof(StaticParticles), typeof(BralarixRecorder), typeof(GlowHitter) })
             if (Object.FindObjectOfType(part) == null) new GameObject(part.Name).AddComponent(part);
+        StaticParticles effects = Object.FindObjectOfType<StaticParticles>(); // the shatter particles: blank placeholders
+        if (effects.BlackCrystalShatterParticles == null) effects.BlackCrystalShatterParticles = new GameObject("BlackCrystalShatterParticles");
+        if (effects.GlassShatterParticles == null) effects.GlassShatterParticles = new GameObject("GlassShatterParticles");
     }
 
     // A weapon pickup of the named gun ("PistolGun", "ShotGun", "MachineGun", "UziGun", "Katana") lying at a point.
