@@ -24,7 +24,8 @@ public class WeaponTests : World
         Assert.True(bullet.BulletRigidbody.velocity.magnitude > 20f);
     }
 
-    // J20: throwing the gun leaves the empty hand (the takedown weapon) and sends a pickup with the rounds left flying.
+    // J20: throwing the gun leaves the empty hand (the takedown weapon) and sends a pickup with the rounds left flying,
+    // which comes to rest on the floor and stays there.
     [Fact]
     public void ThrowingLeavesTheHandWithTheTakedownWeapon()
     {
@@ -35,6 +36,8 @@ public class WeaponTests : World
         GunPickup thrown = Folders.Pickups.GetComponentInChildren<GunPickup>();
         Assert.Equal(ammo, thrown.ammoCount);
         Assert.True(thrown.GetComponent<Rigidbody>().velocity.z > 10f);
+        TimeControl.forcedTimeScale = 1f;
+        for (int i = 0; i < 4; i++, Frames(150)) Assert.InRange(thrown.transform.position.y, -1.6f, 0.1f); // it lands on the floor (top at -1.6) and stays, spinning
     }
 
     // J20: a bullet breaks the glass it hits: the pane goes and its shards fly.

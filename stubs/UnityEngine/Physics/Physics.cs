@@ -172,8 +172,8 @@ namespace UnityEngine
             return best;
         }
 
-        // Moves a box by motion: it stops just short of the first blocker it would enter and slides along it, three times
-        // at most; returns the distance moved and adds the blockers met to hits.
+        // Moves a box by motion: it goes no further into a blocker it reaches into, stops just short of the first blocker it
+        // would enter and slides along it, three times at most; returns the distance moved and adds the blockers met to hits.
         internal static Vector3 Sweep(Bounds box, Vector3 motion, System.Func<Bounds, List<KeyValuePair<Collider, Bounds>>> blockersNear, List<RaycastHit> hits)
         {
             Bounds reach = box;
@@ -181,6 +181,15 @@ namespace UnityEngine
             reach.Expand(2f * Skin);
             var blockers = blockersNear(reach);
             Vector3 moved = Vector3.zero;
+            foreach (var p in blockers) // one it already reaches into (a turn grew it there): no further in along the shortest way out
+            {
+                Vector3 d = box.center - p.Value.center, depth = box.extents + p.Value.extents - Vector3.Max(d, -d), n = Vector3.zero;
+                int axis = depth.x <= depth.y && depth.x <= depth.z ? 0 : depth.y <= depth.z ? 1 : 2;
+                n[axis] = d[axis] >= 0f ? 1f : -1f;
+                if (!Overlap(box, p.Value) || Vector3.Dot(motion, n) >= 0f) continue;
+                motion -= n * Vector3.Dot(motion, n);
+                hits.Add(new RaycastHit { point = box.center - Vector3.Scale(n, box.extents), normal = n, collider = p.Key, triangleIndex = -1 });
+            }
             for (int i = 0; i < 3; i++)
             {
                 float distance = motion.magnitude;
