@@ -232,6 +232,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
         {
             Crosshair2D.Instance.SetEnabled(false);
         });
+        ImplementedAction(flow.LoadNextLevel);
     }
 
     

@@ -185,6 +185,7 @@ public class piCyberSpace1_FFlowControlVariant_0 : LevelTimeline
         
 
         RunSHApp(tunnels, wait: true, kill: true);
+        ImplementedAction(flow.LoadNextLevel);
 
         // A very long wait holds the timeline after the tunnels app has finished and been killed.
         WaitRealtime(9999999);

@@ -144,6 +144,7 @@ public partial class piCyberSpace1_FFlowControlVariant_1 : LevelTimeline
 		app.overrideFadeInSpeed = float.MaxValue;
 		app.InitTimeline();
 		RunSHApp(app, true, true);
+		ImplementedAction(flow.LoadNextLevel);
 		
 		// Holds the timeline open indefinitely so it never finishes on its own after the tunnel
 		// app.

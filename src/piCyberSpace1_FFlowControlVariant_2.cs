@@ -140,6 +140,7 @@ public class piCyberSpace1_FFlowControlVariant_2 : LevelTimeline
 		app.overrideFadeInSpeed = float.MaxValue;
 		app.InitTimeline();
 		RunSHApp(app, true, true);
+		ImplementedAction(flow.LoadNextLevel);
 		
 		// Effectively an endless wait that keeps the timeline from ending after the app runs.
 		WaitRealtime(9999999f);

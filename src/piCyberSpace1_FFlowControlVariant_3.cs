@@ -106,6 +106,7 @@ public class piCyberSpace1_FFlowControlVariant_3 : LevelTimeline
             BlockPlayerWalking();
 		}
 		RunSHApp("APPmindcopyCopyBrainLeaveConnection", true, true);
+		ImplementedAction(flow.LoadNextLevel);
 		
 		// An endless wait that stops the timeline from finishing after the app.
 		WaitRealtime(9999999f);

@@ -1,6 +1,7 @@
 // The cyberspace levels (AppAsciiGame, the server blocks and eraser, the cyber timelines), in scenes as the host builds
 // them (Scenes.BuildCyberScene).
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class CyberTests : World
@@ -55,5 +56,22 @@ public class CyberTests : World
         Assert.Equal(before - 1, piCyberSpaceDestructibleBlock.CubeCount);
         Assert.True(block == null);
         Assert.Equal(1, phases.phase);
+    }
+
+    // J29: the clear-the-server level from its start: holding the skip button erases a cube in each of the four rounds,
+    // the tunnels take the player out of the server, and the next level (the scene's next variant) loads.
+    [Fact]
+    public void ClearedServerLevelGoesOnToTheNextLevel()
+    {
+        LevelSetup.PrepereLevels();
+        LevelSetup.CurrentLevelInfo = LevelSetup.GetLevelInfoByUniqueSHName("piCyberSpace1_F_0");
+        Scenes.Register();
+        SceneManager.LoadNow("piCyberSpace1_F");
+        Frames(40);
+        int before = piCyberSpaceDestructibleBlock.CubeCount;
+        Input.Press(KeyCode.Mouse0);
+        for (int i = 0; i < 900 && LevelSetup.CurrentLevelInfo.UniqueSHName == "piCyberSpace1_F_0"; i++) Frames(1);
+        Assert.True(piCyberSpaceDestructibleBlock.CubeCount <= before - 4);
+        Assert.Equal("piCyberSpace1_F_1", LevelSetup.CurrentLevelInfo.UniqueSHName);
     }
 }
