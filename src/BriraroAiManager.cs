@@ -439,7 +439,10 @@ public class BriraroAiManager : MonoBehaviour
         for (int i = 0; i < enemies.Count; i++)
         {
             BriraroAiController briraroAiController = enemies[i];
-            briraroAiController.enemyBody.bodyMeshCutter.GetBodyPart(BodyMeshCutter.BodyPart.Head).RemoveBodyPart(BodyPartMeshCutter.CutMode.Shatter, true, true);
+            BodyPartMeshCutter head = briraroAiController.enemyBody.bodyMeshCutter.GetBodyPart(BodyMeshCutter.BodyPart.Head);
+            // An enemy spawned earlier this frame has not started (no parts, no weapon yet): the cleanup below removes it.
+            if (head == null) continue;
+            head.RemoveBodyPart(BodyPartMeshCutter.CutMode.Shatter, true, true);
             briraroAiController.enemyBody.Kill();
         }
 

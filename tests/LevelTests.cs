@@ -86,6 +86,7 @@ public class LevelTests : World
         }
         Assert.Equal(2, most);
         Assert.Equal("_SEGWAYSTUBASCIIMusicVideo", SceneManager.GetActiveScene().name);
+        Assert.Null(GameObject.Find("_Camera")); // the camera the won level's replay held went with the level: the next has its own
     }
 
     // J30: with both speedrun timers chosen in piOS, the level's timers run while the player plays and stand still from the win.

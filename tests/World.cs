@@ -32,6 +32,7 @@ public class World : IDisposable
         ConfigurationManager.Instance.Config.speedrun_timer = 0; // the speedrun timer test turns the level's timers on
         SHReplays.SHReplaysManager.Instance.StopRecording();
         SHReplays.SHReplaysManager.Instance.StopPlayback(); // a won level or endless summary of an earlier test leaves its replay playing
+        Utilities.Replays.ReplayManager.Instance.EndCapture(null); // a capture of an earlier test would write into its deleted save folder
         // The keyboard's bindings as a fresh start has them (a rebinding test changes them in place).
         typeof(InControl.InputManager).GetField("devices", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }

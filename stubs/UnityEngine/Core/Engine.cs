@@ -249,7 +249,8 @@ namespace UnityEngine
         // Destroys every object that is not kept across loads (a scene load).
         internal static void ClearScene()
         {
-            foreach (GameObject go in Roots().ToArray()) if (!go.keepOnLoad) DestroyGameObject(go);
+            // Every object of the scene goes, also one that an OnDisable/OnDestroy moved out of a root already cleared.
+            foreach (GameObject go in GameObjects()) if (!go.destroyed && !go.transform.root.gameObject.keepOnLoad) DestroyGameObject(go);
             pendingDestroy.RemoveAll(p => p.Key.destroyed);
         }
 
