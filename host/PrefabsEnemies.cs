@@ -75,7 +75,10 @@ public static partial class Scenes
         var controller = root.AddComponent<BriraroAiController>();
         controller._agent = agent;
         controller._rigidbody = rb;
-        controller._brick = Part(root, "Brick");
+        controller._brick = Part(root, "Brick"); // the solid block that a stunned enemy slides on, under physics
+        controller._brick.layer = LayerMask.NameToLayer("Debris");
+        controller._brick.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+        controller._brick.SetActive(false);
         controller._obstruction = Part(root, "Obstruction").AddComponent<CapsuleCollider>();
         controller._obstruction.enabled = false;
         controller.NavigationTarget = Part(root, "NavigationTarget").transform;
@@ -133,11 +136,14 @@ public static partial class Scenes
         animator.MeleeWeaponSocket = Part(torso, "MeleeWeaponSocket").transform;
         animator.meleeWeaponIK = Part(torso, "MeleeWeaponIK").AddComponent<CCDIK>();
         animator.LookAt = Part(head, "LookAt").transform;
-        GameObject socket = Part(torso, "PistolSocket");
-        var weaponSocket = socket.AddComponent<WeaponSocket>();
-        weaponSocket.AimIK = socket.AddComponent<AimIK>();
-        weaponSocket.WeaponType = WeaponType.Pistol;
-        animator.WeaponSockets.Add(weaponSocket);
+        foreach (WeaponType type in new[] { WeaponType.Pistol, WeaponType.None }) // the pistol's socket and the civilian's hands
+        {
+            GameObject socket = Part(torso, type + "Socket");
+            var weaponSocket = socket.AddComponent<WeaponSocket>();
+            weaponSocket.AimIK = socket.AddComponent<AimIK>();
+            weaponSocket.WeaponType = type;
+            animator.WeaponSockets.Add(weaponSocket);
+        }
         controller.AimTargetComponent = controller.animationAimTarget.gameObject.AddComponent<AimTarget>();
         controller.AimTargetComponent.Animator = animator;
         controller.AimTargetComponent.Target = controller.aimTarget;

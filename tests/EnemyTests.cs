@@ -110,6 +110,19 @@ public class EnemyTests : World
         Assert.NotSame(player, PlayerActions.CURRENT);
     }
 
+    // J21: a stunned enemy drops its gun, slides on the floor for the stun's 2 s and comes back at the player with fists.
+    [Fact]
+    public void StunnedEnemyDropsItsGunAndComesBackWithFists()
+    {
+        StartLevel();
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1.6f, 10f), 180f, WeaponSelector.Pistol, AIArchetypeSelector.Offensive);
+        enemy.Stun();
+        Frames(120);
+        Assert.False(enemy.IsDead);
+        Assert.IsType<MeleePejAiWeapon>(enemy.weapon);
+        Assert.True(enemy.transform.position.z < 9f);
+    }
+
     // J20: the katana swung at an enemy bullet in its path slices it (the bullet goes back to the pool).
     [Fact]
     public void KatanaSlicesABulletInItsPath()
