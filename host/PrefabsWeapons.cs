@@ -113,6 +113,7 @@ public static partial class Scenes
         weapon.throwawayModel = pickup;
         foreach (string part in new[] { "Container", "Muzzle", "MuzzleFlash" })
             Part(held, part).transform.localPosition = new Vector3(0f, 0f, part == "Container" ? 0f : 0.3f);
+        Part(held, "Model").AddComponent<MeshRenderer>(); // hidden while the player possesses an enemy
         if (weapon is Gun g)
         {
             g.bulletPrefab = BulletPrefab("PlayerBullet");

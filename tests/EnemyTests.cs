@@ -162,6 +162,8 @@ public class EnemyTests : World
         StartLevel();
         TeleportPower power = Scenes.BuildHotswitch();
         BriraroAiController enemy = Spawn(new Vector3(0f, -1.6f, 8f), 0f, WeaponSelector.Pistol, AIArchetypeSelector.Idle);
+        HandManager.THIS.SpawnWeapon(1); // with a pistol in the hand, whose model hides while the player possesses the enemy
+        Frames(20);
         Input.Press(KeyCode.E);
         Frames(2);
         Input.Release(KeyCode.E);
