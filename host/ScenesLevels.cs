@@ -40,6 +40,7 @@ public static partial class Scenes
         BuildFight();
         BuildEnemies();
         BuildProps();
+        if (scene == "BeltatixFall_P2") BuildFactory(new Vector3(0f, -1.6f, 8f), true).transform.rotation = Quaternion.Euler(0f, 180f, 0f); // the enemy its timeline waits for the player to hotswitch into
         var quality = new GameObject("QualityEffects").AddComponent<QualityEffectReferencer>(); // the camera's effects that timelines switch
         quality.BlitRenderTextureEffect = quality.gameObject.AddComponent<BlitRenderTexture>();
         var flowControls = new GameObject("LevelFlowControls") { tag = "FlowControl" };
@@ -77,6 +78,7 @@ public static partial class Scenes
             string name = f.Name.ToLower();
             var at = new Vector3((i++ % 5 - 2) * 1.5f, 0f, 5f);
             if (f.GetValue(timeline) != null) continue;
+            if (type == typeof(HotswitchableObject) && UnityEngine.Object.FindObjectOfType<HotswitchableObject>() is HotswitchableObject shared) { f.SetValue(timeline, shared); continue; } // the scene's one server
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 f.SetValue(timeline, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             else if (type == typeof(Material)) f.SetValue(timeline, new Material(Shader.Find("Standard")));
@@ -85,18 +87,24 @@ public static partial class Scenes
                 var pickup = (GameObject)Resources.Load("Prefabs/Weapons/" + (name.Contains("katana") || type == typeof(GunPickup) ? "Katana" : "PistolGun") + "Pickup");
                 f.SetValue(timeline, type == typeof(GameObject) ? (object)pickup : pickup.GetComponent<GunPickup>());
             }
-            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn") && !name.Contains("trigger"))
+            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn") && !Regex.IsMatch(name, "trigger|target"))
             {
                 var group = new GameObject(f.Name);
                 group.SetActive(false);
-                for (int k = 0; k < 2; k++) { BriraroAiFactory factory = BuildFactory(new Vector3(0f, -1.6f, 8f + 4f * k), true); factory.transform.rotation = Quaternion.Euler(0f, 180f, 0f); factory.transform.SetParent(group.transform, true); }
+                for (int k = 0; k < 2; k++)
+                {
+                    BriraroAiFactory factory = BuildFactory(new Vector3(0f, -1.6f, 8f + 4f * k), true);
+                    factory.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+                    factory.transform.SetParent(group.transform, true);
+                    if (name.Contains("dance")) factory.Initer.GetComponent<BriraroAiIniter>().SpawnedEnemyName = k + 1 + f.Name; // the dancers' names begin with their delay in seconds
+                }
                 f.SetValue(timeline, group);
             }
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = type == typeof(Bullet) ? BulletPrefab(f.Name) : type == typeof(PejAiBody) ? Enemy() : new GameObject(f.Name);
+                GameObject go = type == typeof(Bullet) ? BulletPrefab(f.Name) : type == typeof(PejAiBody) || name.EndsWith("enemytarget") ? Enemy() : new GameObject(f.Name);
                 go.transform.position = at;
-                bool active = go.activeSelf;
+                bool active = go.activeSelf && !name.EndsWith("enemytarget"); // an enemy the timeline switches on
                 go.SetActive(false); // what the component's Awake needs comes first
                 if (type == typeof(HotswitchableObject)) Part(go, "Look").AddComponent<ConcreteCrystalController>();
                 if (type == typeof(MonitorScreenController)) go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));

@@ -47,7 +47,7 @@ namespace UnityEngine
                 if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) yield return go;
                 foreach (Component c in go.components.ToArray())
-                    if (!c.destroyed && type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.enabled)) yield return c;
+                    if (!c.destroyed && type.IsInstanceOfType(c)) yield return c; // a disabled behaviour on an active object is found too
             }
         }
 
