@@ -77,6 +77,7 @@ public static partial class Scenes
             Type type = f.FieldType;
             string name = f.Name.ToLower();
             var at = new Vector3((i++ % 5 - 2) * 1.5f, 0f, 5f);
+            if (type == typeof(LayerMask) && (LayerMask)f.GetValue(timeline) == 0) f.SetValue(timeline, (LayerMask)LayerMask.GetMask("Default", "Environment", "Enemies")); // what a ray may meet
             if (f.GetValue(timeline) != null) continue;
             if (type == typeof(HotswitchableObject) && UnityEngine.Object.FindObjectOfType<HotswitchableObject>() is HotswitchableObject shared) { f.SetValue(timeline, shared); continue; } // the scene's one server
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -111,6 +112,7 @@ public static partial class Scenes
                 Component c = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.GetComponentInChildren(type, true) ?? go.AddComponent(type);
                 if (type == typeof(GameObject) && Regex.IsMatch(name, "trigger|canhotswitch")) // a zone the player walks into ahead
                 {
+                    go.transform.position = at + new Vector3(0f, 0f, 15f); // beyond the marks he is teleported to
                     var zone = go.AddComponent<BoxCollider>();
                     zone.isTrigger = true;
                     zone.size = new Vector3(8f, 4f, 8f);
