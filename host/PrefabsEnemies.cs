@@ -88,8 +88,9 @@ public static partial class Scenes
         controller.DebugFocusPoint = Part(root, "DebugFocusPoint").transform;
         controller.groundLayers = LayerMask.GetMask("Default", "Environment");
         controller.eyesightLayerMask = LayerMask.GetMask("Default", "Environment", "Player");
-        controller.ghostPrefab = new GameObject("Ghost");
-        controller.ghostPrefab.AddComponent<BriraroAiGhost>();
+        Resources.RegisterPrefab("Prefabs/Enemies/Ghost", () => new GameObject("Ghost", typeof(BriraroAiGhost)));
+        controller.ghostPrefab = (GameObject)Resources.Load("Prefabs/Enemies/Ghost"); // an asset: a live ghost would destroy itself, and Kill would clone null
+        controller.GoombaTakedownParticles = new GameObject("GoombaTakedownParticles"); // what a stomp on the head leaves
 
         // The body: animator, body, mesh cutter and effects, with its parts.
         GameObject body = Part(root, "Body");

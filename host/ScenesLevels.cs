@@ -66,7 +66,7 @@ public static partial class Scenes
     }
 
     // The scene objects a timeline's empty public fields name, a few metres ahead of the player: an enemy group (inactive
-    // factories, one behind the other straight ahead, that spawn when the timeline switches it on), a weapon pickup (the
+    // factories side by side across, that spawn when the timeline switches it on), a weapon pickup (the
     // katana where the field names it or takes a pickup), an empty list, a blank material, or an object of its own (with
     // the component the field asks for).
     static void FillFields(Component timeline)
@@ -94,7 +94,7 @@ public static partial class Scenes
                 group.SetActive(false);
                 for (int k = 0; k < 2; k++)
                 {
-                    BriraroAiFactory factory = BuildFactory(new Vector3(0f, -1.6f, 8f + 4f * k), true);
+                    BriraroAiFactory factory = BuildFactory(new Vector3((2 * (i % 4) + k - 4) * 2f, -1.6f, 8f), true); // side by side across, by field index: none in another's line of fire
                     factory.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
                     factory.transform.SetParent(group.transform, true);
                     if (name.Contains("dance")) factory.Initer.GetComponent<BriraroAiIniter>().SpawnedEnemyName = k + 1 + f.Name; // the dancers' names begin with their delay in seconds
@@ -108,6 +108,7 @@ public static partial class Scenes
                 bool active = go.activeSelf && !name.EndsWith("enemytarget"); // an enemy the timeline switches on
                 go.SetActive(false); // what the component's Awake needs comes first
                 if (type == typeof(HotswitchableObject)) Part(go, "Look").AddComponent<ConcreteCrystalController>();
+                if (type == typeof(GameObject) && name.EndsWith("camera")) go.AddComponent<Camera>(); // a camera the timeline looks through
                 if (type == typeof(MonitorScreenController)) go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
                 Component c = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.GetComponentInChildren(type, true) ?? go.AddComponent(type);
                 if (type == typeof(GameObject) && Regex.IsMatch(name, "trigger|canhotswitch")) // a zone the player walks into ahead
