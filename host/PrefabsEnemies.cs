@@ -131,6 +131,7 @@ public static partial class Scenes
         controller._eyes = Part(head, "Eyes").transform;
         animator.Head = head.transform;
         animator.Spine = torso.transform;
+        torso.AddComponent<SpinePose>();
         animator.RightHand = Part(torso, "RightHand").transform;
         animator.IKSolverX.solver.rightHandEffector.bone = animator.RightHand;
         animator.RightHandGrabOld = Part(body, "RightHandGrabOld").transform;
@@ -205,7 +206,7 @@ public static partial class Scenes
         var weapon = gun.GetComponent<GunPejAiWeapon>();
         weapon.bulletPrefab = (GameObject)Resources.Load("Prefabs/Weapons/TestBullet");
         weapon.bulletSpawnPoint = Part(gun, "BulletSpawnPoint").transform;
-        weapon.bulletSpawnPoint.localPosition = new Vector3(0f, 0f, 0.3f);
+        weapon.bulletSpawnPoint.localPosition = new Vector3(0f, 0f, 0.6f); // the muzzle of a gun held out, clear of its own body
         weapon.pickupPrefab = (GameObject)Resources.Load("Prefabs/Weapons/PistolGunPickup");
         return gun;
     }
@@ -216,4 +217,11 @@ public static partial class Scenes
         go.AddComponent<T>();
         return go;
     }
+}
+
+// Stand-in for the spine pose the enemy's clips write each frame: the aim twist PejAiAnimator adds after animation is
+// undone before the next, so it doesn't pile up and turn the gun on its own body.
+public class SpinePose : MonoBehaviour
+{
+    void Update() { if (GetComponentInParent<Animator>().enabled) transform.localRotation = Quaternion.identity; }
 }

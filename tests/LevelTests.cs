@@ -81,6 +81,8 @@ public class LevelTests : World
             int count = BriraroAiManager.CURRENT.GetCurrentEnemyCount();
             most = System.Math.Max(most, count);
             KeyCode key = SHReplays.SHReplaysManager.Instance.Playback ? KeyCode.Return : KeyCode.Mouse0;
+            BriraroAiController aim = BriraroAiManager.CURRENT.controllers.Find(c => c != null && !c.IsDead);
+            if (aim != null) PlayerActions.CURRENT.transform.rotation = Quaternion.LookRotation(Vector3.Scale(aim.transform.position - PlayerActions.CURRENT.transform.position, new Vector3(1f, 0f, 1f))); // the player faces an enemy
             if (i % 30 == 0 && (count > 0 || key == KeyCode.Return)) Input.Press(key); else Input.Release(key);
             Frames(1);
         }
