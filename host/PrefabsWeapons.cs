@@ -104,6 +104,7 @@ public static partial class Scenes
         pickup.name = gun + "Pickup";
         pickup.transform.localScale = new Vector3(0.1f, 0.2f, 0.4f);
         pickup.AddComponent<Rigidbody>();
+        pickup.AddComponent<LanridorThis>(); // recorded into the replay from the moment it is placed or thrown
         var gunPickup = pickup.AddComponent<GunPickup>();
         gunPickup.IsKatana = gun == "Katana";
         gunPickup.IsGun = !gunPickup.IsKatana;

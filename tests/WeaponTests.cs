@@ -25,15 +25,17 @@ public class WeaponTests : World
     }
 
     // J20: throwing the gun leaves the empty hand (the takedown weapon) and sends a pickup with the rounds left flying,
-    // which comes to rest on the floor and stays there.
+    // recorded into the replay, which comes to rest on the floor and stays there.
     [Fact]
     public void ThrowingLeavesTheHandWithTheTakedownWeapon()
     {
         StartFightScene();
         int ammo = Pistol().ammoCount;
+        SHReplays.SHReplaysManager.Instance.StartRecording();
         Click(KeyCode.Mouse1);
         Assert.IsType<TakedownWeapon>(HandManager.THIS.weapon);
         GunPickup thrown = Folders.Pickups.GetComponentInChildren<GunPickup>();
+        Assert.NotNull(thrown.GetComponent<LanridorThis>().MimicObject); // J27: the replay records it from its throw on
         Assert.Equal(ammo, thrown.ammoCount);
         Assert.True(thrown.GetComponent<Rigidbody>().velocity.z > 10f);
         TimeControl.forcedTimeScale = 1f;
