@@ -104,7 +104,7 @@ public static partial class Scenes
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = type == typeof(Bullet) ? BulletPrefab(f.Name) : type == typeof(PejAiBody) || name.EndsWith("enemytarget") ? Enemy() : new GameObject(f.Name);
-                go.transform.position = at;
+                go.transform.position = type == typeof(PejAiBody) ? at + new Vector3(0f, -1.6f, 0f) : at; // a body stands on the enemies' floor, its torso before the player's eyes
                 bool active = go.activeSelf && !name.EndsWith("enemytarget"); // an enemy the timeline switches on
                 go.SetActive(false); // what the component's Awake needs comes first
                 if (type == typeof(HotswitchableObject)) Part(go, "Look").AddComponent<ConcreteCrystalController>();
