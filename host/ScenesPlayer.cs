@@ -18,7 +18,7 @@ public static partial class Scenes
         Part(Part(player, "Hands"), "Standard");
         GameObject kamikaze = Part(player, "Kamikaze");
         kamikaze.layer = player.layer;
-        kamikaze.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        kamikaze.AddComponent<BoxCollider>().size = new Vector3(0.7f, 1.4f, 0.7f); // inside the body's at any turn: an enemy's sight meets the body first
         kamikaze.AddComponent<CustomCollider>();
 
         GameObject weaponCamera = Part(player, "WeaponCamera");
