@@ -74,6 +74,7 @@ public class LevelTests : World
     {
         Scenes.Register();
         SceneManager.LoadNow("BeltatixAddictIntro_P");
+        MainDebug.godmodeActive = true; // the enemies shoot back: the player outlives them
         Input.Press(KeyCode.W);
         int most = 0;
         for (int i = 0; i < 900 && SceneManager.GetActiveScene().name == "BeltatixAddictIntro_P"; i++)
