@@ -80,6 +80,7 @@ public static partial class Scenes
             if (type == typeof(LayerMask) && (LayerMask)f.GetValue(timeline) == 0) f.SetValue(timeline, (LayerMask)LayerMask.GetMask("Default", "Environment", "Enemies")); // what a ray may meet
             if (f.GetValue(timeline) != null) continue;
             if (type == typeof(HotswitchableObject) && UnityEngine.Object.FindObjectOfType<HotswitchableObject>() is HotswitchableObject shared) { f.SetValue(timeline, shared); continue; } // the scene's one server
+            if (type == typeof(PejAiBody) && UnityEngine.Object.FindObjectOfType<PejAiBody>() is PejAiBody hacker) { f.SetValue(timeline, hacker); continue; } // the scene's one hacker, that each variant names
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 f.SetValue(timeline, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             else if (type == typeof(Material)) f.SetValue(timeline, new Material(Shader.Find("Standard")));
