@@ -1,9 +1,8 @@
 // What a cyberspace level (piCyberSpace1_E/F, piPiramidTease) holds besides a level's parts, for the level builder to
 // call on those scenes after the player is in place: what the ASCII filter looks up (depth of field, a replay
 // recorder, the local ambient), the block eraser, and the objects the cyber timelines' scene fields name, made in
-// front of the player, one per field name, in place of the level builder's (the variants share a scene; a "...Trigger"
-// one is a trigger volume there);
-// ServerContent gets a wall of destructible server blocks.
+// front of the player, one per field name, before the level builder fills the other fields (the variants share a
+// scene; a "...Trigger" one is a trigger volume there); ServerContent gets a block of destructible server blocks.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -36,8 +35,7 @@ public static partial class Scenes
         foreach (LevelTimeline timeline in flows.GetComponentsInChildren<LevelTimeline>(true))
             foreach (FieldInfo f in timeline.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
             {
-                if (f.FieldType != typeof(GameObject) && f.FieldType != typeof(Transform)) continue;
-                if (f.GetValue(timeline) is Object filled) Object.Destroy(filled is Transform t ? t.gameObject : filled); // the level builder's stand-in
+                if (f.GetValue(timeline) as Object != null || (f.FieldType != typeof(GameObject) && f.FieldType != typeof(Transform))) continue;
                 if (!made.TryGetValue(f.Name, out GameObject go))
                 {
                     made[f.Name] = go = new GameObject(f.Name);

@@ -60,9 +60,10 @@ public static partial class Scenes
             child.AddComponent<LevelFlowControl>();
             if (prefix.StartsWith("pi")) child.AddComponent<CyberspaceFlowControl>();
             if (prefix.StartsWith("LevelTest77")) child.AddComponent<HackerFlowControl>();
-            FillFields(child.AddComponent(timeline));
+            child.AddComponent(timeline);
         }
-        if (prefix.StartsWith("pi")) BuildCyberScene(scene);
+        if (prefix.StartsWith("pi")) BuildCyberScene(scene); // its own objects for the cyber timelines' fields first
+        foreach (LevelTimeline timeline in flowControls.GetComponentsInChildren<LevelTimeline>(true)) FillFields(timeline);
     }
 
     // The scene objects a timeline's empty public fields name, a few metres ahead of the player: an enemy group (inactive
@@ -79,8 +80,7 @@ public static partial class Scenes
             var at = new Vector3((i++ % 5 - 2) * 1.5f, 0f, 5f);
             if (type == typeof(LayerMask) && (LayerMask)f.GetValue(timeline) == 0) f.SetValue(timeline, (LayerMask)LayerMask.GetMask("Default", "Environment", "Enemies")); // what a ray may meet
             if (f.GetValue(timeline) != null) continue;
-            if (type == typeof(HotswitchableObject) && UnityEngine.Object.FindObjectOfType<HotswitchableObject>() is HotswitchableObject shared) { f.SetValue(timeline, shared); continue; } // the scene's one server
-            if (type == typeof(PejAiBody) && UnityEngine.Object.FindObjectOfType<PejAiBody>() is PejAiBody hacker) { f.SetValue(timeline, hacker); continue; } // the scene's one hacker, that each variant names
+            if ((type == typeof(HotswitchableObject) || type == typeof(PejAiBody)) && UnityEngine.Object.FindObjectOfType(type) is Component shared) { f.SetValue(timeline, shared); continue; } // the scene's one server, one hacker, that each variant names
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 f.SetValue(timeline, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             else if (type == typeof(Material)) f.SetValue(timeline, new Material(Shader.Find("Standard")));
