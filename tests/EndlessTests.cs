@@ -8,7 +8,8 @@ using Xunit;
 public class EndlessTests : World
 {
 
-    // Starts the endless arena of a mode as the menu's launcher does: the level chosen, then its scene loaded.
+    // Starts the endless arena of a mode as the menu's launcher does: the level chosen, then its scene loaded; its flow
+    // control starts the mode after the fade-in.
     static EndlessControl Start(EndlessControl.EndlessMode mode)
     {
         Scenes.Register();
@@ -17,10 +18,8 @@ public class EndlessTests : World
         LevelSetup.CurrentGameKills = 0; // as PrepareForLoadingLevel does before each level
         SceneManager.LoadNow(LevelSetup.CurrentLevelInfo.SceneFileName);
         Object.FindObjectOfType<PejAiSpawner>().enabled = false; // the arena's armed enemies would end the run before the test does
-        Frames(2);
-        var endless = Object.FindObjectOfType<EndlessControl>();
-        endless.StartEndless();
-        return endless;
+        Frames(5);
+        return Object.FindObjectOfType<EndlessControl>();
     }
 
     // n enemies appear, then all leave the AI manager at once, each counted as a kill.
@@ -74,7 +73,7 @@ public class EndlessTests : World
         Input.Press(KeyCode.W);
         for (int i = 0; i < 30 * 60 && PlayerActions.CURRENT.state == PlayerState.None; i++) Frames(1);
         Input.Release(KeyCode.W);
-        Assert.True(Time.time >= 20f);
+        Assert.InRange(Time.time, 20f, 22f);
         Assert.NotEqual(PlayerState.None, PlayerActions.CURRENT.state);
         Assert.Equal(2, Died().score);
         Assert.Equal(2, Saved().normalBest);
