@@ -128,4 +128,20 @@ public class EndlessTests : World
         challenge.GetChallengeProgress(out total, out finished);
         Assert.Equal(1, finished);
     }
+
+    [Fact] // J26: the REAL TIME challenge counts the story levels with a par time for it, and a level won within its par
+    public void RealTimeChallengeCountsLevelsWonWithinTheirPar()
+    {
+        LevelSetup.Levels.Clear(); // read again after the challenges, as the menu's LevelSetup reads them
+        Scenes.Register();
+        SceneManager.LoadNow("SHMenu");
+        ChallengeInfo challenge = GameplayModifiers.AllChallenges.Single(c => c.Name == "REAL TIME");
+        challenge.GetChallengeProgress(out int total, out int finished);
+        Assert.Equal(LevelSetup.Levels.Count(l => !l.IsIntermission), total);
+        GameplayModifiers.CurrentChallenge = challenge;
+        LevelSetup.CurrentLevelInfo = LevelSetup.Levels.First(l => !l.IsIntermission);
+        new GameObject("flow").AddComponent<LevelFlowControl>().KillemAllWaiter();
+        challenge.GetChallengeProgress(out total, out finished);
+        Assert.Equal(1, finished);
+    }
 }
