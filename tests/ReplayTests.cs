@@ -1,8 +1,11 @@
 // The replays (J27): keyframe timelines recorded by LanridorThis and played back through mimics, the editor's trim;
 // and the capture (J28): frames encoded by ffmpeg into an mp4 with its .replayspec, uploaded to the stand-in server.
+using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
+using Assets.NGif;
 using Assets.Scripts.Utilities.Replays;
 using SHReplays;
 using UnityEngine;
@@ -118,15 +121,14 @@ public class ReplayTests : World
     }
 
     // J28: a capture started and stopped by the level flow leaves an mp4 that ffmpeg encoded and its .replayspec; the
-    // mp4 is uploaded to the stand-in server, whose short id makes the share address.
+    // mp4 is uploaded to the stand-in server, which serves it at the share address its short id makes; J31: the upload
+    // earns the replay_uploaded achievement.
     [Fact]
     public void CaptureWritesAnMp4AndItsReplayspecAndUploadsIt()
     {
         using (var server = new StandIns.StandInServer())
         {
             KillstagramController.APIAddress = server.Url;
-            string shared = null;
-            new GameObject("Upload").AddComponent<KillstagramCapture>().UploadFinished += url => shared = url;
             var camera = new GameObject("ReplayCamera");
             camera.AddComponent<Camera>();
             camera.AddComponent<ReplayRecorder>().FrameHeight = 64;
@@ -134,15 +136,32 @@ public class ReplayTests : World
             LevelFlowControl.StartCapturingReplay();
             Frames(30, 1f / 60f);
             LevelFlowControl.StopCapturingReplay(true, 3);
-            for (int i = 0; i < 500 && shared == null; i++) { Frames(1); Thread.Sleep(10); }
+            for (int i = 0; i < 500 && SaveManager.Instance.GetValue(SaveManager.RepleyUploaded) == null; i++) { Frames(1); Thread.Sleep(10); }
 
             ReplayManager.EncodedReplaySpec spec = ReplayManager.Instance.GetCompleteReplayList().Single();
             Assert.Equal(3, spec.Score);
             Assert.Equal(".mp4", Path.GetExtension(spec.Path));
-            Assert.Equal(server.Url + "/s/1", shared);
-            string uploaded = server.Requests.Single(r => r.Path == "/api/Mp4Upload").Body;
-            Assert.Contains("ftyp", uploaded);
-            Assert.Contains("moov", uploaded);
+            Assert.Equal(File.ReadAllBytes(spec.Path), new WebClient().DownloadData(server.Url + "/s/1"));
+            var achievement = new AchievementReplayUploaded();
+            achievement.Tick();
+            Assert.True(achievement.IsCompleted());
+        }
+    }
+
+    // J28: a GIF that GfycatUpload posts is kept by the stand-in server and served at the address it answers.
+    [Fact]
+    public void APostedGifIsServedAtTheAddressAnswered()
+    {
+        using (var server = new StandIns.StandInServer())
+        {
+            Environment.SetEnvironmentVariable("GFYCAT_URL", server.Settings()["GFYCAT_URL"]);
+            byte[] gif = Convert.FromBase64String("R0lGODlhAQABAIAAAP///wAAACH5BAEAAAAALAAAAAABAAEAAAICRAEAOw==");
+            string file = Path.GetTempFileName();
+            File.WriteAllBytes(file, gif);
+            string answer = null;
+            GfycatUpload.PostGifAsync(file, (sent, total) => { }, (response, key) => answer = new StreamReader(response.GetResponseStream()).ReadToEnd());
+            for (int i = 0; i < 500 && answer == null; i++) Thread.Sleep(10);
+            Assert.Equal(gif, new WebClient().DownloadData(answer.Trim('"')));
         }
     }
 }

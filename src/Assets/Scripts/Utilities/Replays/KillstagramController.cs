@@ -23,7 +23,8 @@ namespace Assets.Scripts.Utilities.Replays
             if (BralarixPlayer.Current != null) BralarixPlayer.Current.CaptureError();
         }
 
-        // Uploads the newest capture in the replays folder; the upload's events come back on the main thread.
+        // Uploads the newest capture in the replays folder; the upload's events come back on the main thread, a success
+        // marked in the save (the replay_uploaded achievement reads it).
         public void UploadCurrentReplayToKillstagram()
         {
             var latest = ReplayManager.Instance.GetCompleteReplayList().OrderBy(r => r.CaptureFinished).LastOrDefault();
@@ -36,7 +37,7 @@ namespace Assets.Scripts.Utilities.Replays
             if (capture == null)
             {
                 capture = new GameObject("KillstagramCapture").AddComponent<KillstagramCapture>();
-                capture.UploadFinished += url => DelayedInvokeMarshal.Instance.Enqueue(() => { if (BralarixPlayer.Current != null) BralarixPlayer.Current.UploadFinished(); }, 0, true);
+                capture.UploadFinished += url => DelayedInvokeMarshal.Instance.Enqueue(() => { SaveManager.Instance.SetValue(SaveManager.RepleyUploaded, true); if (BralarixPlayer.Current != null) BralarixPlayer.Current.UploadFinished(); }, 0, true);
                 capture.Failed += error => DelayedInvokeMarshal.Instance.Enqueue(() => OnUploadFailed(error), 0, true);
             }
             capture.StartUpload(latest.Path);
