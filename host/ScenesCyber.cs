@@ -1,8 +1,9 @@
-// What a cyberspace level (piCyberSpace1_E/F, piPiramidTease) holds besides a level's parts, for the level builder to
-// call on those scenes after the player is in place: what the ASCII filter looks up (depth of field, a replay
-// recorder, the local ambient), the block eraser, and the objects the cyber timelines' scene fields name, made in
-// front of the player, one per field name, before the level builder fills the other fields (the variants share a
-// scene; a "...Trigger" one is a trigger volume there); ServerContent gets a block of destructible server blocks.
+// What a cyberspace level (piCyberSpace1_E/F, piPiramidTease, piCyberCredits) holds besides a level's parts, for the
+// level builder to call on those scenes after the player is in place: what the ASCII filter looks up (depth of field, a
+// replay recorder, the local ambient), the block eraser, the credits' model, and the objects the cyber timelines' scene
+// fields name, made in front of the player, one per field name, before the level builder fills the other fields (the
+// variants share a scene; a "...Trigger" one is a trigger volume there); ServerContent gets a block of destructible
+// server blocks.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -31,6 +32,9 @@ public static partial class Scenes
 
         var flows = GameObject.FindWithTag("FlowControl");
         if (flows == null) return;
+        Resources.RegisterPrefab("CreditsModel", () => GameObject.CreatePrimitive(PrimitiveType.Capsule)); // blank art
+        foreach (piCyberCreditsFlowControl credits in flows.GetComponentsInChildren<piCyberCreditsFlowControl>(true))
+            credits.models = new List<GameObject> { Resources.Load<GameObject>("CreditsModel") }; // the models the credits turn
         var made = new Dictionary<string, GameObject>();
         foreach (LevelTimeline timeline in flows.GetComponentsInChildren<LevelTimeline>(true))
             foreach (FieldInfo f in timeline.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))

@@ -57,6 +57,7 @@ public class APPResetStory : SHGUIview
         {
             // Queues a two-second pause, restarts through first-launch handling, then writes flags
             // and clears endless kill counts before saving.
+            SHGUI.current.viewQueue.Clear(); // what the menu's script queued before the reset would skip the new intro
             SHGUI.current.AddViewToQueue(new SHGUItempview(2f));
             SHGUI.current.gameObject.AddComponent<FirstLaunch>();
             SHGUI.current.AddViewOnTop(new APPkill());

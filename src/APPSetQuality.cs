@@ -18,7 +18,10 @@ public class APPSetQuality : APPMultipleOptionSelector
 	public override void OptionSelectedCallback(int option)
 	{
 		// The chosen index is turned back into a level through GetQualityLevel and applied by its
-		// ID.
+		// ID, then kept in the settings as the graphics page keeps it.
 		SHGame.Instance.QualitySettings.SetQualityLevel(SHGame.Instance.QualitySettings.GetQualityLevel(option).ID);
+		Settings.Instance.SavedQualitySettings = SHGame.Instance.QualityLevel.ID;
+		Settings.Instance.QualitySettings = SHQuality.GetQuality();
+		Settings.Instance.SaveSettigs();
 	}
 }

@@ -255,7 +255,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 		GlobalShaderValueControl.Instance.GlobalKaszetaX = 55f;
 		GlobalShaderValueControl.Instance.GlobalKaszetaY = 55f;
 		((Component)HandManager.THIS.weapon).GetComponentInChildren<Renderer>().enabled = false;
-		AppAsciiGame appAsciiGame = new AppAsciiGame();
+		AppAsciiGame appAsciiGame = asciiFilter = new AppAsciiGame();
 		SHGUI.current.AddViewAtBottom(appAsciiGame);
 		SHGUI.current.OnScreen = true;
 		appAsciiGame.overrideFadeInSpeed = float.MaxValue;

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holds all progress and settings as loose key/value pairs in SaveData. Only bool, int, float and
-/// string values survive Save; a LevelInfo is saved as its ID.
+/// string values survive Save; a LevelInfo is saved as its ID (one without an ID as its scene's level's).
 /// </summary>
 public class SaveManager
 {
@@ -476,7 +476,8 @@ public class SaveManager
                 }
                 else if (value is LevelInfo)
                 {
-                    intDictionary.Add(pair.Key, ((LevelInfo)value).ID);
+                    // One made with only a scene file name (ID -1) is kept as the level that scene holds.
+                    intDictionary.Add(pair.Key, ((LevelInfo)value).ID != -1 ? ((LevelInfo)value).ID : LevelSetup.GetLevelInfoBySceneFileName(((LevelInfo)value).SceneFileName).ID);
                 }
             }
         }

@@ -26,7 +26,9 @@ public class piOsMenu : MonoBehaviour
             return;
         }
         GameplayModifiers.ResetChallenge(); // back in the menu, a challenge run is over
-        ForceStart(false);
+        SHGUIcommanderview menu = ForceStart(false);
+        if (Settings.GoToSettings) menu.buttons.Find(b => b.prefix.StartsWith("SETTINGS ")).Run(); // a restart the settings asked for
+        Settings.GoToSettings = false;
     }
 
     // Without a tag list, the base tag and the tags the save has unlocked are allowed. queued puts the menu in
@@ -56,7 +58,7 @@ public class piOsMenu : MonoBehaviour
         if ((string)folder.Attribute("type") == "endless")
             foreach (LevelInfo level in LevelSetup.EndlessLevels.Where(l => !l.endlessInfo.isLocked))
                 view.AddButtonView(Row(level.SceneFileName, new[] { "STANDARD", "TIMED", "RACE" }[(int)level.Mode], () => SHGUI.current.LaunchLevelViaApp(level))
-                    .SetData(level.UniqueSHName + " BEST " + (level.Mode == EndlessControl.EndlessMode.RaceToKillCount ? level.LoadLevelKillInfo().raceToKillBestTime.ToString("0.00") + "s" : level.LoadLevelKillInfo().normalBest + " KILLS")));
+                    .SetData(level.UniqueSHName + " BEST " + (level.Mode == EndlessControl.EndlessMode.RaceToKillCount && level.LoadLevelKillInfo().raceToKillBestTime < float.MaxValue ? level.LoadLevelKillInfo().raceToKillBestTime.ToString("0.00") + "s" : level.LoadLevelKillInfo().normalBest + " KILLS")));
         if ((string)folder.Attribute("type") == "challenges")
             foreach (ChallengeInfo challenge in GameplayModifiers.AllChallenges)
             {
