@@ -73,21 +73,59 @@ public class AppsTests : World
         Assert.Contains("\"fps_limit\":144", File.ReadAllText(Path.Combine(DataPath, "config.json")));
     }
 
+    // J9: a reset drops what a script queued before it and plays the new intro; an unlock leaves a level to play last
+    // and a story to go on from, after a restart too.
     [Fact]
     public void ResetStoryAndUnlockEverythingChangeTheSave()
     {
         SaveManager.Instance.SetValue(SaveManager.HighestFinishedLevel, "x");
+        var old = new SHGUItext("OLD");
+        SHGUI.current.AddViewToQueue(new SHGUIview());
+        SHGUI.current.AddViewToQueue(old);
         SHGUI.current.LaunchAppByName("APPResetStory");
-        Frames(150);
+        Frames(250);
+        Assert.DoesNotContain(old, SHGUI.current.views);
+        Assert.Contains(SHGUI.current.views, v => v is APPbootscreen);
         Reload();
         Assert.False(SaveManager.Instance.SaveData.ContainsKey(SaveManager.HighestFinishedLevel));
         Assert.Equal(true, SaveManager.Instance.GetValue(SaveManager.WasPlayedBefore));
 
+        LevelSetup.PrepereLevels();
         SHGUI.current.LaunchAppByName("APPUnlockEverything");
         Frames(150);
         Reload();
         Assert.Contains(1337, SaveManager.Instance.GetTags());
         Assert.Equal(9999, SaveManager.Instance.GetValue(SaveManager.TotalKills));
+        Assert.Equal("BeltatixTraitorElevator_P", LevelSetup.GetLevelInfoByID((int)SaveManager.Instance.GetValue(SaveManager.LastPlayedLevel)).SceneFileName);
+        Assert.Equal("Credits", LevelSetup.GetNewLevelInfo().UniqueSHName);
+    }
+
+    // J8: the chosen quality is the settings' after a restart.
+    [Fact]
+    public void QualitySelectorIsKeptAfterARestart()
+    {
+        Settings.Instance.LoadSettings(); // as the boot does
+        SHGUI.current.LaunchAppByName("APPSetQuality");
+        Frames(10);
+        Key(KeyCode.Return);
+        typeof(SHGame).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Reload();
+        Assert.Equal(SHQuality.SHQualityOption.Fast, Settings.Instance.QualitySettings);
+        Assert.Equal("Fast", SHGame.Instance.QualityLevel.Name);
+    }
+
+    // J7: a preset change asks for a restart, which comes back to the SETTINGS folder.
+    [Fact]
+    public void PresetChangeRestartsIntoTheSettingsFolder()
+    {
+        Scenes.Register();
+        SceneManager.LoadNow(Scenes.Menu);
+        Frames(5);
+        SHGUI.current.LaunchAppByName("APPGraphicsSettings");
+        Frames(10);
+        for (int i = 0; i < 3; i++) Key(KeyCode.DownArrow);
+        Key(KeyCode.LeftArrow); Key(KeyCode.Escape); Key(KeyCode.Return, 60);
+        Assert.Equal("C:\\SETTINGS\\", ((SHGUIcommanderview)SHGUI.current.views.Last()).path);
     }
 
     [Fact]
@@ -151,6 +189,17 @@ public class AppsTests : World
         Assert.Contains(1337, SaveManager.Instance.GetTags());
         var credits = Assert.IsType<APPcreditconsole>(SHGUI.current.views.Last());
         Assert.Contains(credits.children, v => v is AppMusic);
+    }
+
+    // J13: the credits level types its names through the ASCII filter over a turning model.
+    [Fact]
+    public void CreditsLevelShowsNamesOverItsModels()
+    {
+        Scenes.Register();
+        SceneManager.LoadNow("piCyberCredits");
+        Frames(240);
+        Assert.Contains("AlanReed", Screen().Replace("▓", "")); // the ASCII view's blank cells are blocks
+        Assert.NotNull(GameObject.Find("credits model").GetComponent<CreditsTransformer>());
     }
 
     [Fact]

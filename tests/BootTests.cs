@@ -72,6 +72,17 @@ public class BootTests : World
         Assert.Contains("CREDITS", Screen);
     }
 
+    // An arena with no best yet shows none: a race as the others do, in kills.
+    [Fact]
+    public void EndlessFolderShowsANewRaceWithoutABestTime()
+    {
+        Boot();
+        SaveManager.Instance.SetValue(SaveManager.TotalKills, 9999); // the race's kills to unlock it
+        for (int i = 0; i < 6; i++) Key(KeyCode.DownArrow);
+        Key(KeyCode.Return);
+        Assert.EndsWith(" BEST 0 KILLS", ((SHGUIcommanderview)Top).buttons.First(b => b.suffixView.text == "RACE").data);
+    }
+
     // J10: saves rotate over three files (a save within 10 s rewrites the newest), a new run reads the newest,
     // and an unreadable newest file falls back to the one before.
     [Fact]
