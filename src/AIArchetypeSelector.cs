@@ -1,4 +1,7 @@
-// The behaviour an enemy's initer or a flow gives it: which archetype subtree BriraroAiController.SetAIArchetype builds.
+/// <summary>
+/// The behaviour an enemy's initer or a flow gives it: which archetype subtree
+/// BriraroAiController.SetAIArchetype builds.
+/// </summary>
 public enum AIArchetypeSelector
 {
     Offensive,

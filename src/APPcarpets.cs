@@ -1,6 +1,9 @@
-// Carpet generator app: a random pattern mirrored both ways across the screen, made anew by RegenerateCarpet.
 using UnityEngine;
 
+/// <summary>
+/// Carpet generator app: a random pattern mirrored both ways across the screen, made anew by
+/// RegenerateCarpet.
+/// </summary>
 public class APPcarpets : SHGUIappbase
 {
     const string Glyphs = " ░▒▓█▀▄■▪";

@@ -1,7 +1,10 @@
-// A framed message shown over the game: after waitBeforeDisplay seconds it types its text, centred across the
-// screen near the bottom (or near the top with moveToTop). An interactable popup is dismissed with a key.
 using UnityEngine;
 
+/// <summary>
+/// A framed message shown over the game: after waitBeforeDisplay seconds it types its text, centred
+/// across the screen near the bottom (or near the top with moveToTop). An interactable popup is
+/// dismissed with a key.
+/// </summary>
 public class APPingamepopup : SHGUIview
 {
     public bool moveToTop;

@@ -1,6 +1,8 @@
-// Quits the program as soon as it is shown.
 using UnityEngine;
 
+/// <summary>
+/// Quits the program as soon as it is shown.
+/// </summary>
 public class APPinstantquit : SHGUIview
 {
     public override void Update()

@@ -1,6 +1,9 @@
-// The "incoming message" box: APPErrorMessage's box (blinking, dismissal, restricted dismissal, time-out) in grey
-// and white unless SetRed, saying "incoming message" unless told otherwise. It announces the views queued after it, so its
-// dismissal discards none of them: the skip count the scripts give is kept in announcedViews only.
+/// <summary>
+/// The "incoming message" box: APPErrorMessage's box (blinking, dismissal, restricted dismissal,
+/// time-out) in grey and white unless SetRed, saying "incoming message" unless told otherwise. It
+/// announces the views queued after it, so its dismissal discards none of them: the skip count the
+/// scripts give is kept in announcedViews only.
+/// </summary>
 public class APPmessage : APPErrorMessage
 {
     public int announcedViews;

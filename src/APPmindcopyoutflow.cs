@@ -1,7 +1,9 @@
-// The mind copy leaving: columns of bytes fall and the screen empties over a few seconds, with a progress line;
-// Esc ends it early when skipping is allowed.
 using UnityEngine;
 
+/// <summary>
+/// The mind copy leaving: columns of bytes fall and the screen empties over a few seconds, with a
+/// progress line; Esc ends it early when skipping is allowed.
+/// </summary>
 public class APPmindcopyoutflow : SHGUIview
 {
     public float duration = 6f;

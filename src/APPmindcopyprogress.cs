@@ -1,7 +1,10 @@
-// The mind copy's progress in the server tunnels: a centred bar fills up to the copy's maximum over a few seconds,
-// stays a moment (in red with a notice when the copy is cut short), then the view fades out and is removed.
 using UnityEngine;
 
+/// <summary>
+/// The mind copy's progress in the server tunnels: a centred bar fills up to the copy's maximum
+/// over a few seconds, stays a moment (in red with a notice when the copy is cut short), then the
+/// view fades out and is removed.
+/// </summary>
 public class APPmindcopyprogress : SHGUIview
 {
     public float fillTime = 3f;

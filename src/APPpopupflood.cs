@@ -1,7 +1,10 @@
-// Copies of a message popping up all over the screen, one more every tenth of a second, until the screen is
-// flooded (starting from the given count); then it leaves. Esc leaves early when skippable.
 using UnityEngine;
 
+/// <summary>
+/// Copies of a message popping up all over the screen, one more every tenth of a second, until the
+/// screen is flooded (starting from the given count); then it leaves. Esc leaves early when
+/// skippable.
+/// </summary>
 public class APPpopupflood : SHGUIview
 {
     public bool skippable = true;

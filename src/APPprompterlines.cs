@@ -1,7 +1,9 @@
-// Full-screen typed text, '|' separating the lines, centred as a block; it stays endingDelay seconds after the text
-// is typed, then leaves. Esc leaves at once.
 using UnityEngine;
 
+/// <summary>
+/// Full-screen typed text, '|' separating the lines, centred as a block; it stays endingDelay
+/// seconds after the text is typed, then leaves. Esc leaves at once.
+/// </summary>
 public class APPprompterlines : SHGUIview
 {
     public float endingDelay = 1f;

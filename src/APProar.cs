@@ -1,6 +1,9 @@
-// The roar: rings of glitch spreading from the middle of the screen for three seconds, then it leaves.
 using UnityEngine;
 
+/// <summary>
+/// The roar: rings of glitch spreading from the middle of the screen for three seconds, then it
+/// leaves.
+/// </summary>
 public class APProar : SHGUIview
 {
     public float duration = 3f;

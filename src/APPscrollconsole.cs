@@ -1,11 +1,14 @@
-// The console and chat app: a queue of entries (text lines, typed prompters, chat messages, waits, actions and
-// control commands) shown one after another down the screen, scrolling up when full. Each entry waits for what it
-// shows (a prompter to type, a chat to finish) and then for its delay before the next one starts.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Utilities.CameraEffects;
 
+/// <summary>
+/// The console and chat app: a queue of entries (text lines, typed prompters, chat messages, waits,
+/// actions and control commands) shown one after another down the screen, scrolling up when full.
+/// Each entry waits for what it shows (a prompter to type, a chat to finish) and then for its delay
+/// before the next one starts.
+/// </summary>
 public class APPscrollconsole : SHGUIview
 {
     public class QueueEntry

@@ -1,4 +1,7 @@
-// Interactive object that passes the player's activation to its object's OnActivate (terminals, teleporters).
+/// <summary>
+/// Interactive object that passes the player's activation to its object's OnActivate (terminals,
+/// teleporters).
+/// </summary>
 public class ActivatorPickup : InteractiveObject
 {
     public override void Activate()

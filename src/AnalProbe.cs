@@ -5,9 +5,12 @@ using System.Threading;
 using Newtonsoft.Json;
 using UnityEngine;
 
-// Play-test telemetry: the letters of the actions taken during an attempt (ActionListBuilder) and the attempt's record
-// (CurrentPlaythrough), pushed as JSON to the address in the ANALPROBE_URL setting (an environment variable) on a
-// worker thread when an attempt ends. With no address set nothing is sent.
+/// <summary>
+/// Play-test telemetry: the letters of the actions taken during an attempt (ActionListBuilder) and
+/// the attempt's record (CurrentPlaythrough), pushed as JSON to the address in the ANALPROBE_URL
+/// setting (an environment variable) on a worker thread when an attempt ends. With no address set
+/// nothing is sent.
+/// </summary>
 public static class AnalProbe
 {
     public class Playthrough

@@ -1,4 +1,6 @@
-// A boxed notice in the middle of the screen over everything else; any key or click closes it.
+/// <summary>
+/// A boxed notice in the middle of the screen over everything else; any key or click closes it.
+/// </summary>
 public class AppPrompt : SHGUIview
 {
     public AppPrompt(string text)

@@ -1,6 +1,9 @@
 using UnityEngine;
 
-// The swing volume a melee weapon spawns in front of the camera: whatever it touches is handed to the weapon.
+/// <summary>
+/// The swing volume a melee weapon spawns in front of the camera: whatever it touches is handed to
+/// the weapon.
+/// </summary>
 public class AttackingPlane : MonoBehaviour
 {
     private MeleeWeapon weapon;

@@ -4,9 +4,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 
-// The game's sound player, one for the whole run (made on first use, kept across scene loads): clips and sound prefabs
-// looked up by Resources name, sources started on new objects named "audio: <clip>", volume fades over unscaled time,
-// and the mixer groups and channels (master, submaster, background fader, terminal loop) whose volumes it sets in dB.
+/// <summary>
+/// The game's sound player, one for the whole run (made on first use, kept across scene loads):
+/// clips and sound prefabs looked up by Resources name, sources started on new objects named
+/// "audio: &lt;clip&gt;", volume fades over unscaled time, and the mixer groups and channels
+/// (master, submaster, background fader, terminal loop) whose volumes it sets in dB.
+/// </summary>
 public class AudioManager : MonoBehaviour
 {
     public static class AUDIO_PRIORITY

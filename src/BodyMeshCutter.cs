@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// An enemy's body of cuttable parts: owns its BodyPartMeshCutter children, splits part meshes into colour-keyed
-// fragments, gives parts armour from a preset, and keeps the HDR chain reaction of shattered fragments.
+/// <summary>
+/// An enemy's body of cuttable parts: owns its BodyPartMeshCutter children, splits part meshes into
+/// colour-keyed fragments, gives parts armour from a preset, and keeps the HDR chain reaction of
+/// shattered fragments.
+/// </summary>
 public class BodyMeshCutter : MonoBehaviour
 {
     public enum BodyPart

@@ -1,6 +1,9 @@
 using UnityEngine;
 
-// A box (this object's transform: position, rotation, scale) inside which SHNavMesh gives tactical probes Multiplier.
+/// <summary>
+/// A box (this object's transform: position, rotation, scale) inside which SHNavMesh gives tactical
+/// probes Multiplier.
+/// </summary>
 public class BriraroAiTacticalBoostArea : MonoBehaviour
 {
     public float Multiplier = 1f;

@@ -1,6 +1,8 @@
-// Holds the field of view effects animate and puts it on the camera beside it each frame.
 using UnityEngine;
 
+/// <summary>
+/// Holds the field of view effects animate and puts it on the camera beside it each frame.
+/// </summary>
 public class CameraProxy : MonoBehaviour
 {
     public static CameraProxy Instance;

@@ -1,4 +1,6 @@
-// Player actions that CommentaryManager may comment on with a one-liner.
+/// <summary>
+/// Player actions that CommentaryManager may comment on with a one-liner.
+/// </summary>
 public enum CommentedAction
 {
     headshot,

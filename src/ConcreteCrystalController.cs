@@ -1,7 +1,9 @@
-// Turns a hotswitchable object's look between concrete and crystal and shows its hotswitch focus, by switching the
-// child objects that hold each look.
 using UnityEngine;
 
+/// <summary>
+/// Turns a hotswitchable object's look between concrete and crystal and shows its hotswitch focus,
+/// by switching the child objects that hold each look.
+/// </summary>
 public class ConcreteCrystalController : MonoBehaviour
 {
     public GameObject Concrete;

@@ -1,6 +1,9 @@
-// One crosshair shape under Crosshair2D: its type, a punch (a brief swell that eases back) and its colour.
 using UnityEngine;
 
+/// <summary>
+/// One crosshair shape under Crosshair2D: its type, a punch (a brief swell that eases back) and its
+/// colour.
+/// </summary>
 public class Crosshair : MonoBehaviour
 {
     public CrosshairType Type;

@@ -1,6 +1,9 @@
-// A capture point for CityscapeCubemapBaker: the cube it bakes into and the objects hidden while it bakes.
 using UnityEngine;
 
+/// <summary>
+/// A capture point for CityscapeCubemapBaker: the cube it bakes into and the objects hidden while
+/// it bakes.
+/// </summary>
 public class CubemappingCamera : MonoBehaviour
 {
     public Cubemap cube;

@@ -1,9 +1,11 @@
-// The player's kamikaze collider: bodies registered with it (bullets turned against the player) report when they
-// enter its bounds; Raycast says whether a segment (a blade's edge) crosses them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The player's kamikaze collider: bodies registered with it (bullets turned against the player)
+/// report when they enter its bounds; Raycast says whether a segment (a blade's edge) crosses them.
+/// </summary>
 public class CustomCollider : MonoBehaviour
 {
     public event Action<GameObject> OnCollision;

@@ -1,6 +1,9 @@
-// Camera image effect: draws Material over the camera's image; IPreambuable components beside it prepare the material first.
 using UnityEngine;
 
+/// <summary>
+/// Camera image effect: draws Material over the camera's image; IPreambuable components beside it
+/// prepare the material first.
+/// </summary>
 public class CustomMaterialOnScreen : MonoBehaviour
 {
     public interface IPreambuable { void Preambule(CustomMaterialOnScreen cmos); }

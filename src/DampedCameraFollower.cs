@@ -1,7 +1,9 @@
-// Follows the player's camera with a lag (the view that replays and captures record); a snap puts it on the camera
-// at once, now (SnapInstant) or in its next update (Snap).
 using UnityEngine;
 
+/// <summary>
+/// Follows the player's camera with a lag (the view that replays and captures record); a snap puts
+/// it on the camera at once, now (SnapInstant) or in its next update (Snap).
+/// </summary>
 public class DampedCameraFollower : MonoBehaviour
 {
     public static DampedCameraFollower current;

@@ -1,4 +1,6 @@
-// The guns EnemyGunLookup can hand to a wielder.
+/// <summary>
+/// The guns EnemyGunLookup can hand to a wielder.
+/// </summary>
 public enum EnemyGunType
 {
     Pistol,

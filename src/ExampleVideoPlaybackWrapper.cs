@@ -1,8 +1,10 @@
-// The console video-playback sample that AttractScenePlayVideo and XboxMovieTextureBlit hold: it plays its clip through
-// the VideoPlayer on its object, looping, from the start of the scene.
 using UnityEngine;
 using UnityEngine.Video;
 
+/// <summary>
+/// The console video-playback sample that AttractScenePlayVideo and XboxMovieTextureBlit hold: it
+/// plays its clip through the VideoPlayer on its object, looping, from the start of the scene.
+/// </summary>
 public class ExampleVideoPlaybackWrapper : MonoBehaviour
 {
     void Start()

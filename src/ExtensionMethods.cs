@@ -2,7 +2,10 @@ using UnityEngine;
 
 namespace ExtensionMethods
 {
-    // The older home of the layer helper, called by its full name; it does what GameObjectExtensions.SetLayerRecursively does.
+    /// <summary>
+    /// The older home of the layer helper, called by its full name; it does what
+    /// GameObjectExtensions.SetLayerRecursively does.
+    /// </summary>
     public static class ExtensionMethods
     {
         public static void SetLayerRecursively(GameObject gameObject, int layer)

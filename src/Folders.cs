@@ -1,7 +1,9 @@
 using UnityEngine;
 
-// The scene's parent objects that spawned things are put under, one per kind, named after it ("AI", "Bullets", ...);
-// each is found in the scene or made there when first asked for.
+/// <summary>
+/// The scene's parent objects that spawned things are put under, one per kind, named after it
+/// ("AI", "Bullets", ...); each is found in the scene or made there when first asked for.
+/// </summary>
 public static class Folders
 {
     static Transform ai, bullets, pickups, debris, particles;

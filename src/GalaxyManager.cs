@@ -1,6 +1,8 @@
-// The game's GOG Galaxy access: whether the user is signed in, and their stats and achievements.
 using Galaxy.Api;
 
+/// <summary>
+/// The game's GOG Galaxy access: whether the user is signed in, and their stats and achievements.
+/// </summary>
 public class GalaxyManager
 {
     static GalaxyManager instance;

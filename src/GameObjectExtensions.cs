@@ -2,8 +2,10 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-// Helpers on transforms and game objects: finding children by name anywhere below, resetting a local transform, setting
-// a layer on a whole tree, and adding a component as a copy of another.
+/// <summary>
+/// Helpers on transforms and game objects: finding children by name anywhere below, resetting a
+/// local transform, setting a layer on a whole tree, and adding a component as a copy of another.
+/// </summary>
 public static class GameObjectExtensions
 {
     public static Transform FindChildRecursive(this Transform parent, string name)

@@ -1,6 +1,9 @@
 using UnityEngine;
 
-// Breaks a pane of glass that the object it sits on (a thrown item, a dead enemy's limb) flies into.
+/// <summary>
+/// Breaks a pane of glass that the object it sits on (a thrown item, a dead enemy's limb) flies
+/// into.
+/// </summary>
 public class GlassBreaker : MonoBehaviour
 {
     private void OnCollisionEnter(Collision col)

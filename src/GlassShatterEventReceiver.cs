@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// A scene object that a pane of glass (BreakGlass, BreakGlassAfter) tells when it shatters.
+/// <summary>
+/// A scene object that a pane of glass (BreakGlass, BreakGlassAfter) tells when it shatters.
+/// </summary>
 public abstract class GlassShatterEventReceiver : MonoBehaviour
 {
     public abstract void receiveGlassShatterEvent();

@@ -1,7 +1,10 @@
 using UnityEngine;
 
-// The scene's global shader values (screen scramble, disconnect, colour passes, fog) and the shared materials and
-// textures effects read. publicUpdate pushes the values to the shaders' globals. Made in the scene on first use when none is there.
+/// <summary>
+/// The scene's global shader values (screen scramble, disconnect, colour passes, fog) and the
+/// shared materials and textures effects read. publicUpdate pushes the values to the shaders'
+/// globals. Made in the scene on first use when none is there.
+/// </summary>
 public class GlobalShaderValueControl : MonoBehaviour
 {
     static GlobalShaderValueControl instance;

@@ -1,6 +1,9 @@
-// Grows its object from nothing to TargetScale over Duration seconds; Restart grows it again (a reused particle).
 using UnityEngine;
 
+/// <summary>
+/// Grows its object from nothing to TargetScale over Duration seconds; Restart grows it again (a
+/// reused particle).
+/// </summary>
 public class GrowToTargetScale : MonoBehaviour
 {
     public Vector3 TargetScale = Vector3.one;

@@ -1,7 +1,10 @@
-// The hacker room's security camera: each poll turns it a little further along its sweep (SweepAngle degrees about
-// its up axis) so that the sweep takes the given seconds; Success once the sweep has been made.
 using UnityEngine;
 
+/// <summary>
+/// The hacker room's security camera: each poll turns it a little further along its sweep
+/// (SweepAngle degrees about its up axis) so that the sweep takes the given seconds; Success once
+/// the sweep has been made.
+/// </summary>
 public class HackerCameraObjectTransformer : MonoBehaviour
 {
     public float SweepAngle = 90f;

@@ -1,8 +1,11 @@
-// The hacker room's own steps beside its timeline: the security-camera view with its "ESC to disconnect" line,
-// the disconnect punch, a repeating disconnect message, and the blow the player deals himself.
 using UnityEngine;
 using Utilities.CameraEffects;
 
+/// <summary>
+/// The hacker room's own steps beside its timeline: the security-camera view with its "ESC to
+/// disconnect" line, the disconnect punch, a repeating disconnect message, and the blow the player
+/// deals himself.
+/// </summary>
 public class HackerFlowControl : MonoBehaviour
 {
     public Camera SecurityCamera;

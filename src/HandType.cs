@@ -1,4 +1,6 @@
-// The player's hand sets; the value indexes HandManager's hand containers.
+/// <summary>
+/// The player's hand sets; the value indexes HandManager's hand containers.
+/// </summary>
 public enum HandType
 {
     Standard

@@ -1,8 +1,11 @@
-// Map generator for Hotcraft's rogue mode: rooms on a grid joined into a maze by doors, with scattered low blocks.
-// A map cell's set bits are the heights (above the floor) of the cubes it stacks; 0 is open floor.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Map generator for Hotcraft's rogue mode: rooms on a grid joined into a maze by doors, with
+/// scattered low blocks. A map cell's set bits are the heights (above the floor) of the cubes it
+/// stacks; 0 is open floor.
+/// </summary>
 public class HotCraftGenerator
 {
     const int Wall = 7, Block = 1;

@@ -1,4 +1,7 @@
-// A settings group that reads and writes its values through the settings INI file and can be compared, copied and undone.
+/// <summary>
+/// A settings group that reads and writes its values through the settings INI file and can be
+/// compared, copied and undone.
+/// </summary>
 public interface ISHSettings
 {
     void Compare();

@@ -1,6 +1,9 @@
-// The save store the game writes through: paths relative to the platform's save folder (PCStorage on a PC).
 using System.Text;
 
+/// <summary>
+/// The save store the game writes through: paths relative to the platform's save folder (PCStorage
+/// on a PC).
+/// </summary>
 public interface ISHStorage
 {
     string ReadText(string path);

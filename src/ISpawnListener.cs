@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Told by BriraroAiFactory about the enemy it has just spawned.
+/// <summary>
+/// Told by BriraroAiFactory about the enemy it has just spawned.
+/// </summary>
 public interface ISpawnListener
 {
     void OnEnemySpawned(GameObject enemy);

@@ -1,4 +1,7 @@
-// A source of a wanted time scale: TimeControl sets Time.timeScale from the largest one still running.
+/// <summary>
+/// A source of a wanted time scale: TimeControl sets Time.timeScale from the largest one still
+/// running.
+/// </summary>
 public interface ITimeShifter
 {
     float CurrentTimeModifier { get; }

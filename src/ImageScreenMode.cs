@@ -1,4 +1,6 @@
-// How an overlay image is fitted to the screen.
+/// <summary>
+/// How an overlay image is fitted to the screen.
+/// </summary>
 public enum ImageScreenMode
 {
     Crop,

@@ -1,6 +1,9 @@
-// Interactive object (a powerup terminal) that, when the player activates it, puts out the object it holds.
 using UnityEngine;
 
+/// <summary>
+/// Interactive object (a powerup terminal) that, when the player activates it, puts out the object
+/// it holds.
+/// </summary>
 public class InstantiatorInteractiveObject : InteractiveObject
 {
     public GameObject ObjectToInstantiate;

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A scene object the player uses with the empty hand (or cuffed, where allowed): aiming at it focuses it, using it
-// activates it once.
+/// <summary>
+/// A scene object the player uses with the empty hand (or cuffed, where allowed): aiming at it
+/// focuses it, using it activates it once.
+/// </summary>
 public class InteractiveObject : MonoBehaviour
 {
     public bool Used;

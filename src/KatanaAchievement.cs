@@ -1,4 +1,6 @@
-// The katana's weapon counters: bullets cut, throw kills, enemies nailed by a thrown katana.
+/// <summary>
+/// The katana's weapon counters: bullets cut, throw kills, enemies nailed by a thrown katana.
+/// </summary>
 [DataSerialize]
 public class KatanaAchievement : WeaponAchievement
 {

@@ -1,4 +1,6 @@
-// The kind of mimic a recorded object's keyframe belongs to.
+/// <summary>
+/// The kind of mimic a recorded object's keyframe belongs to.
+/// </summary>
 public enum LanridorMimicType
 {
 	Mesh,

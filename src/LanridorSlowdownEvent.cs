@@ -1,4 +1,6 @@
-// The moments BralarixRecorder marks for a replay slowdown.
+/// <summary>
+/// The moments BralarixRecorder marks for a replay slowdown.
+/// </summary>
 public enum LanridorSlowdownEvent
 {
     BulletKill,

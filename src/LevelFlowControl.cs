@@ -1,12 +1,15 @@
-// The level-flow API that sits beside each level timeline (`flow`) and that other parts reach through Instance:
-// loading and ending the level, enemies, the player, time, camera fades, texts and SHGUI apps, audio. The steps that
-// take time return a Status: the timeline polls them each frame until Success.
 using System;
 using Assets.Scripts.Utilities;
 using UnityEngine;
 using Utilities.CameraEffects;
 using Utilities.Replays;
 
+/// <summary>
+/// The level-flow API that sits beside each level timeline (`flow`) and that other parts reach
+/// through Instance: loading and ending the level, enemies, the player, time, camera fades, texts
+/// and SHGUI apps, audio. The steps that take time return a Status: the timeline polls them each
+/// frame until Success.
+/// </summary>
 public class LevelFlowControl : MonoBehaviour
 {
     public static LevelFlowControl Instance;

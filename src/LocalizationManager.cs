@@ -2,11 +2,14 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// The game's text tables: Resources/Localization/<language code>.txt holds "key=text" lines ("\n" in a text is a line
-// break, '#' starts a comment line) and GetLocalized puts its arguments in for {0}, {1}, ... A key a table lacks falls
-// back to English, then to the key itself; a language without a table reads English. The language follows
-// SmartLocalization's LanguageManager: on each OnChangeLanguage it becomes the one the game's settings chose
-// (LocalizationLanguageSelector.GetLanguageCode(), the code both callers of ChangeLanguage pass).
+/// <summary>
+/// The game's text tables: Resources/Localization/&lt;language code&gt;.txt holds "key=text" lines
+/// ("\n" in a text is a line break, '#' starts a comment line) and GetLocalized puts its arguments
+/// in for {0}, {1}, ... A key a table lacks falls back to English, then to the key itself; a
+/// language without a table reads English. The language follows SmartLocalization's
+/// LanguageManager: on each OnChangeLanguage it becomes the one the game's settings chose
+/// (LocalizationLanguageSelector.GetLanguageCode(), the code both callers of ChangeLanguage pass).
+/// </summary>
 public class LocalizationManager
 {
     public const string DefaultLanguage = "en-US";

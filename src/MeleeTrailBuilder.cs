@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The trail a melee swing leaves: while active it collects the blade's positions, when inactive it is empty.
+/// <summary>
+/// The trail a melee swing leaves: while active it collects the blade's positions, when inactive it
+/// is empty.
+/// </summary>
 public class MeleeTrailBuilder : MonoBehaviour
 {
     public bool isActive;

@@ -1,4 +1,6 @@
-// What the empty hand's probe along the crosshair ray found.
+/// <summary>
+/// What the empty hand's probe along the crosshair ray found.
+/// </summary>
 public enum ObjectInFrontOfPlayerType
 {
     Null,

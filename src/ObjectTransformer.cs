@@ -1,7 +1,10 @@
-// Moves and turns an object (a door, a platform) between its start pose and the pose MoveBy/RotateBy away from it:
-// Play goes to the end pose over Duration seconds, PlayReversed back to the start.
 using UnityEngine;
 
+/// <summary>
+/// Moves and turns an object (a door, a platform) between its start pose and the pose
+/// MoveBy/RotateBy away from it: Play goes to the end pose over Duration seconds, PlayReversed back
+/// to the start.
+/// </summary>
 public class ObjectTransformer : MonoBehaviour
 {
     public Vector3 MoveBy;

@@ -1,4 +1,6 @@
-// Whether an overlay item gets an OverlayCallback component for its duration.
+/// <summary>
+/// Whether an overlay item gets an OverlayCallback component for its duration.
+/// </summary>
 public enum OverlayCallbackDrawer
 {
     None,

@@ -1,4 +1,6 @@
-// What an OverlayObject shows.
+/// <summary>
+/// What an OverlayObject shows.
+/// </summary>
 public enum OverlayType
 {
     Text,

@@ -1,8 +1,10 @@
 using System;
 using UnityEngine;
 
-// One big word for TextManager: its text (';' splits it into lines), how long it stays, its font, size, colour and the
-// sound played when it appears. The setters return the word, so calls chain.
+/// <summary>
+/// One big word for TextManager: its text (';' splits it into lines), how long it stays, its font,
+/// size, colour and the sound played when it appears. The setters return the word, so calls chain.
+/// </summary>
 [Serializable]
 public class OverlayWord
 {

@@ -1,8 +1,11 @@
 using UnityEngine;
 
-// Base of an enemy's aim and look targets: this object swings around Pivot towards Target at TurnSpeed degrees a
-// second (at once in ImmidiateMode), notes whether the target is within SightAngle of Body's facing, and lets the
-// subclass correct its position and react when the target is out of sight.
+/// <summary>
+/// Base of an enemy's aim and look targets: this object swings around Pivot towards Target at
+/// TurnSpeed degrees a second (at once in ImmidiateMode), notes whether the target is within
+/// SightAngle of Body's facing, and lets the subclass correct its position and react when the
+/// target is out of sight.
+/// </summary>
 public abstract class PejAiTarget : MonoBehaviour
 {
     public Transform Target;

@@ -1,7 +1,9 @@
 using UnityEngine;
 
-// Marks a melee-weapon pickup that enemies may pick up, with the grip and blade points and the reach the enemy's
-// weapon copies from it.
+/// <summary>
+/// Marks a melee-weapon pickup that enemies may pick up, with the grip and blade points and the
+/// reach the enemy's weapon copies from it.
+/// </summary>
 public class PejAiWeaponPickup : MonoBehaviour
 {
     public Transform LeftHandGrip;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Plays a sound where the object hits something hard enough (glass shards on the floor).
+/// <summary>
+/// Plays a sound where the object hits something hard enough (glass shards on the floor).
+/// </summary>
 public class PlaySoundOnCollision : MonoBehaviour
 {
     public float minimumVelocity;

@@ -1,7 +1,9 @@
-// The empty hand in view: idle or hovering over something it could take, and the punch and throw gestures, during
-// which it counts as grabbing and keeps its gesture.
 using UnityEngine;
 
+/// <summary>
+/// The empty hand in view: idle or hovering over something it could take, and the punch and throw
+/// gestures, during which it counts as grabbing and keeps its gesture.
+/// </summary>
 public class PlayerHand : MonoBehaviour
 {
     public enum State

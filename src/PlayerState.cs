@@ -1,4 +1,7 @@
-// Where the player is between playing and the end of a level: dying and dead, fading out, or the level won.
+/// <summary>
+/// Where the player is between playing and the end of a level: dying and dead, fading out, or the
+/// level won.
+/// </summary>
 public enum PlayerState
 {
     None,

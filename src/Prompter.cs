@@ -1,9 +1,12 @@
-// The in-level console prompt (CURRENT): types prompter markup through an SHGUIprompter, baseSpeed characters a
-// second; once typed, the line the player enters goes to thisExecuteCallback on Enter (an empty line only when
-// waitForActualInput is off). With decay on, a finished text leaves the screen after DecayTime seconds.
 using System;
 using UnityEngine;
 
+/// <summary>
+/// The in-level console prompt (CURRENT): types prompter markup through an SHGUIprompter, baseSpeed
+/// characters a second; once typed, the line the player enters goes to thisExecuteCallback on Enter
+/// (an empty line only when waitForActualInput is off). With decay on, a finished text leaves the
+/// screen after DecayTime seconds.
+/// </summary>
 public class Prompter : MonoBehaviour
 {
     public static Prompter CURRENT;

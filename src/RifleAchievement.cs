@@ -1,4 +1,7 @@
-// The rifle kills counted for the achievements (the shared weapon counters under "RifleAchievement.").
+/// <summary>
+/// The rifle kills counted for the achievements (the shared weapon counters under
+/// "RifleAchievement.").
+/// </summary>
 [DataSerialize]
 public class RifleAchievement : WeaponAchievement
 {

@@ -1,4 +1,6 @@
-// Horizontal alignment of a chat window's text.
+/// <summary>
+/// Horizontal alignment of a chat window's text.
+/// </summary>
 public enum SHAlign
 {
     Left,

@@ -1,6 +1,3 @@
-// The piOS terminal: an 80x24 character screen (front and back character and colour buffers), the stack of views
-// drawn on it and the queue of views waiting their turn, input to the top interactable view, ASCII art and figlet
-// text by name, and launching apps and levels by name.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -8,6 +5,11 @@ using InputSystem;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The piOS terminal: an 80x24 character screen (front and back character and colour buffers), the
+/// stack of views drawn on it and the queue of views waiting their turn, input to the top
+/// interactable view, ASCII art and figlet text by name, and launching apps and levels by name.
+/// </summary>
 public class SHGUI : MonoBehaviour
 {
     public static SHGUI current;

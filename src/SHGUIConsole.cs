@@ -1,4 +1,7 @@
-// Console input kinds; NonMovement holds the skip bits that are not movement (pressed this frame or held).
+/// <summary>
+/// Console input kinds; NonMovement holds the skip bits that are not movement (pressed this frame
+/// or held).
+/// </summary>
 public class SHGUIConsole
 {
     [System.Flags]

@@ -1,6 +1,8 @@
-// A one-cell spinner that turns to its next frame every speed seconds.
 using UnityEngine;
 
+/// <summary>
+/// A one-cell spinner that turns to its next frame every speed seconds.
+/// </summary>
 public class SHGUILoadingIndicator : SHGUIview
 {
     const string Frames = "|/-\\";

@@ -1,7 +1,9 @@
-// A windowed app: a frame round the screen with the app's name on its top edge and an instruction on its bottom
-// edge (hideMinimal leaves out the [_] mark beside the name). Esc closes it.
 using UnityEngine;
 
+/// <summary>
+/// A windowed app: a frame round the screen with the app's name on its top edge and an instruction
+/// on its bottom edge (hideMinimal leaves out the [_] mark beside the name). Esc closes it.
+/// </summary>
 public class SHGUIappbase : SHGUIview
 {
     public SHGUIview APPFRAME;

@@ -1,4 +1,6 @@
-// Where SHGUIchatpositioner places its chat relative to its own x, y.
+/// <summary>
+/// Where SHGUIchatpositioner places its chat relative to its own x, y.
+/// </summary>
 public enum SHGUIchatposition
 {
     normal,

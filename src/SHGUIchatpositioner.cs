@@ -1,7 +1,10 @@
-// Holds one chat window (or prompter) and keeps it placed about its own x, y: centred, centred across only,
-// ending at x (right), or starting there (normal). With KillOnCompleteChat it leaves when the chat finishes.
 using UnityEngine;
 
+/// <summary>
+/// Holds one chat window (or prompter) and keeps it placed about its own x, y: centred, centred
+/// across only, ending at x (right), or starting there (normal). With KillOnCompleteChat it leaves
+/// when the chat finishes.
+/// </summary>
 public class SHGUIchatpositioner : SHGUIview
 {
     public SHGUIchatposition position;

@@ -1,9 +1,12 @@
-// One row of a file-commander list: its text (prefix), a value or type shown after it (suffixView), the description
-// the list shows for it (data) and what Enter on it does. A row marked as downloadable stays locked, showing its
-// transfer progress, until the download ends. The settings rows override the value hooks.
 using System;
 using UnityEngine;
 
+/// <summary>
+/// One row of a file-commander list: its text (prefix), a value or type shown after it
+/// (suffixView), the description the list shows for it (data) and what Enter on it does. A row
+/// marked as downloadable stays locked, showing its transfer progress, until the download ends. The
+/// settings rows override the value hooks.
+/// </summary>
 public class SHGUIcommanderbutton : SHGUIview
 {
     public const int Width = 21;

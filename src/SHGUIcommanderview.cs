@@ -1,8 +1,11 @@
-// The piOS file commander: a framed list of rows (folders, files, settings) with the current path on its top edge,
-// and beside it a panel with the highlighted row's description, a transfer notice and the exploit-update notice.
-// Up/down move the highlight (the list scrolls), Enter runs the row, Esc closes the view when it is a subfolder.
 using System.Collections.Generic;
 
+/// <summary>
+/// The piOS file commander: a framed list of rows (folders, files, settings) with the current path
+/// on its top edge, and beside it a panel with the highlighted row's description, a transfer notice
+/// and the exploit-update notice. Up/down move the highlight (the list scrolls), Enter runs the
+/// row, Esc closes the view when it is a subfolder.
+/// </summary>
 public class SHGUIcommanderview : SHGUIview
 {
     const int ListLeft = 3, ListRight = 25, InfoLeft = 27, InfoRight = 78, Rows = 22;

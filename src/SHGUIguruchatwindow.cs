@@ -1,8 +1,11 @@
-// A chat bubble: a frame around typed text (SHGUIprompter markup; ^F<c> at the start colours the frame), with a
-// label on the frame. It is finished when the text is typed out and, if interactive, the player has confirmed it.
 using System;
 using UnityEngine;
 
+/// <summary>
+/// A chat bubble: a frame around typed text (SHGUIprompter markup; ^F&lt;c&gt; at the start colours
+/// the frame), with a label on the frame. It is finished when the text is typed out and, if
+/// interactive, the player has confirmed it.
+/// </summary>
 public class SHGUIguruchatwindow : SHGUIview
 {
     public SHGUIprompter textElement;

@@ -1,4 +1,7 @@
-// Input the terminal views receive: one key per frame from SHInputGUI, and the scroll direction with mouse input.
+/// <summary>
+/// Input the terminal views receive: one key per frame from SHInputGUI, and the scroll direction
+/// with mouse input.
+/// </summary>
 [System.Flags]
 public enum SHGUIinput
 {

@@ -1,4 +1,6 @@
-// Plays an interface sound on its first update, then leaves.
+/// <summary>
+/// Plays an interface sound on its first update, then leaves.
+/// </summary>
 public class SHGUIplaysound : SHGUIview
 {
     public SHGUIsound sound;

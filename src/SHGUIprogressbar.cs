@@ -1,7 +1,10 @@
-// A horizontal bar of the given length in a frame: the filled share shows currentProgress (0..1; below 0 it is empty).
-// The style is three colour+character pairs: filled, empty, and the bar's leading cell.
 using UnityEngine;
 
+/// <summary>
+/// A horizontal bar of the given length in a frame: the filled share shows currentProgress (0..1;
+/// below 0 it is empty). The style is three colour+character pairs: filled, empty, and the bar's
+/// leading cell.
+/// </summary>
 public class SHGUIprogressbar : SHGUIview
 {
     public float currentProgress;

@@ -1,11 +1,14 @@
-// Typewriter text. The input carries markup: ^C<c> colour, ^F<c> frame colour (for the chat window around it),
-// ^M<d> slow typing (0 normal, higher slower), ^m<d> fast typing (higher faster), ^W<d> long wait, ^w<d> short wait,
-// ^I starts or ends text the player types with keys (in interactive prompters), ^O calls the console callback,
-// ^H hides the cursor. Lines wrap at maxLineLength.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Typewriter text. The input carries markup: ^C&lt;c&gt; colour, ^F&lt;c&gt; frame colour (for the
+/// chat window around it), ^M&lt;d&gt; slow typing (0 normal, higher slower), ^m&lt;d&gt; fast
+/// typing (higher faster), ^W&lt;d&gt; long wait, ^w&lt;d&gt; short wait, ^I starts or ends text
+/// the player types with keys (in interactive prompters), ^O calls the console callback, ^H hides
+/// the cursor. Lines wrap at maxLineLength.
+/// </summary>
 public class SHGUIprompter : SHGUIview
 {
     const float NormalDelay = 0.03f;

@@ -1,7 +1,10 @@
-// Base of the 3D primitive test apps: the app owns a primitive placed in front of the camera and turns it a little
-// every frame; the screen shows the app's label scrolling across, row after row. The primitive goes with the app.
 using UnityEngine;
 
+/// <summary>
+/// Base of the 3D primitive test apps: the app owns a primitive placed in front of the camera and
+/// turns it a little every frame; the screen shows the app's label scrolling across, row after row.
+/// The primitive goes with the app.
+/// </summary>
 public class SHGUIrenderingtestbase : SHGUIappbase
 {
     public GameObject plane;

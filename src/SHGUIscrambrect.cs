@@ -1,7 +1,9 @@
-// A rectangle (bounds inclusive) filled with scramble glyphs that shift every moveDelay seconds (a negative delay
-// stops them). It draws on the back layer, so text in front stays readable.
 using UnityEngine;
 
+/// <summary>
+/// A rectangle (bounds inclusive) filled with scramble glyphs that shift every moveDelay seconds (a
+/// negative delay stops them). It draws on the back layer, so text in front stays readable.
+/// </summary>
 public class SHGUIscrambrect : SHGUIview
 {
     public int startx, starty, endx, endy;

@@ -1,4 +1,6 @@
-// The terminal's short interface sounds, played by name through SHGUI.PlaySound.
+/// <summary>
+/// The terminal's short interface sounds, played by name through SHGUI.PlaySound.
+/// </summary>
 public enum SHGUIsound
 {
     incomingmessage,

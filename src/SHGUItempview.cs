@@ -1,6 +1,9 @@
-// A view that lives for a set time (unscaled seconds) and then fades out; its children show meanwhile.
 using UnityEngine;
 
+/// <summary>
+/// A view that lives for a set time (unscaled seconds) and then fades out; its children show
+/// meanwhile.
+/// </summary>
 public class SHGUItempview : SHGUIview
 {
     public float time;

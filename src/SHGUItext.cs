@@ -1,8 +1,10 @@
-// A block of text at x, y: multi-line, drawn over the views below it (spaces transparent unless DrawSpaces),
-// with helpers that wrap, cut and measure it.
 using System.Collections.Generic;
 using System.Text;
 
+/// <summary>
+/// A block of text at x, y: multi-line, drawn over the views below it (spaces transparent unless
+/// DrawSpaces), with helpers that wrap, cut and measure it.
+/// </summary>
 public class SHGUItext : SHGUIview
 {
     public string text;

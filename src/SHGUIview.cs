@@ -1,8 +1,11 @@
-// A view on the terminal: a position relative to its parent, a colour, a fade that rises on entry and falls after
-// Kill (the view is removed at 0), child views drawn on top of it, and the input hooks SHGUI calls on the top view.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// A view on the terminal: a position relative to its parent, a colour, a fade that rises on entry
+/// and falls after Kill (the view is removed at 0), child views drawn on top of it, and the input
+/// hooks SHGUI calls on the top view.
+/// </summary>
 public class SHGUIview
 {
     // Fade units per second at speed 1: a view fades in or out in a quarter second.

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-// The behaviour-tree nodes BriraroAiController builds its trees from. Each Evaluate gives a Status; selectors and
-// sequencers resume at the child that was still running until Reset; tagged leaves can be found, replaced, removed.
+/// <summary>
+/// The behaviour-tree nodes BriraroAiController builds its trees from. Each Evaluate gives a
+/// Status; selectors and sequencers resume at the child that was still running until Reset; tagged
+/// leaves can be found, replaced, removed.
+/// </summary>
 public static class SHNodeCanvas
 {
     public class Leaf

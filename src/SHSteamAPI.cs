@@ -1,5 +1,3 @@
-// The game's Steam wrapper: starts the Steam client, passes stats and achievements through, and turns Steam's
-// callbacks (run every frame by a hidden object) into SHSteamCallbackData for the handlers registered per type.
 using System;
 using System.Collections.Generic;
 using Steamworks;
@@ -7,6 +5,11 @@ using UnityEngine;
 
 namespace SHSteam
 {
+    /// <summary>
+    /// The game's Steam wrapper: starts the Steam client, passes stats and achievements through,
+    /// and turns Steam's callbacks (run every frame by a hidden object) into SHSteamCallbackData
+    /// for the handlers registered per type.
+    /// </summary>
     public static class SHSteamAPI
     {
         public static bool Initialized { get; private set; }

@@ -1,6 +1,8 @@
-// How a Steam request failed.
 namespace SHSteam
 {
+    /// <summary>
+    /// How a Steam request failed.
+    /// </summary>
     public enum SHSteamCallbackErrorType
     {
         NO_ERROR,

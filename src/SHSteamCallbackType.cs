@@ -1,6 +1,8 @@
-// The Steam results the game registers handlers for.
 namespace SHSteam
 {
+    /// <summary>
+    /// The Steam results the game registers handlers for.
+    /// </summary>
     public enum SHSteamCallbackType
     {
         STATS_RECEIVED,

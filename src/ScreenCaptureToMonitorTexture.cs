@@ -1,7 +1,9 @@
-// Copies what a camera sees onto a monitor's texture; each capture is found by the name of its object
-// ("MonitorCapture", "AsciiCapture") and is switched on and off through enabled.
 using UnityEngine;
 
+/// <summary>
+/// Copies what a camera sees onto a monitor's texture; each capture is found by the name of its
+/// object ("MonitorCapture", "AsciiCapture") and is switched on and off through enabled.
+/// </summary>
 public class ScreenCaptureToMonitorTexture : MonoBehaviour
 {
     public static ScreenCaptureToMonitorTexture GetInstance(string name)

@@ -1,7 +1,9 @@
-// A segway scene's script (the SEG_* classes, added by a level's addObject): Init queues its words on the text
-// overlay and marks the ending; once the words have all gone, the next level loads.
 using UnityEngine;
 
+/// <summary>
+/// A segway scene's script (the SEG_* classes, added by a level's addObject): Init queues its words
+/// on the text overlay and marks the ending; once the words have all gone, the next level loads.
+/// </summary>
 public abstract class SegwayBase : MonoBehaviour
 {
     bool ending;

@@ -1,6 +1,9 @@
 using System.Reflection;
 
-// Snapshots of a settings object: Copy copies every field of one into another, Compare tells whether all fields are equal.
+/// <summary>
+/// Snapshots of a settings object: Copy copies every field of one into another, Compare tells
+/// whether all fields are equal.
+/// </summary>
 public static class SettingsParser
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

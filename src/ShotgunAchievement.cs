@@ -1,4 +1,7 @@
-// The shotgun kills counted for the achievements (the shared weapon counters under "ShotgunAchievement.").
+/// <summary>
+/// The shotgun kills counted for the achievements (the shared weapon counters under
+/// "ShotgunAchievement.").
+/// </summary>
 [DataSerialize]
 public class ShotgunAchievement : WeaponAchievement
 {

@@ -1,4 +1,6 @@
-// How a SimpleAI enemy crosses an off-mesh link.
+/// <summary>
+/// How a SimpleAI enemy crosses an off-mesh link.
+/// </summary>
 public enum SimpleAIOffMeshLinkType
 {
     Walk,

@@ -1,6 +1,9 @@
-// Marks the scene camera ("_Camera") and names its world camera and the camera that draws the blackness.
 using UnityEngine;
 
+/// <summary>
+/// Marks the scene camera ("_Camera") and names its world camera and the camera that draws the
+/// blackness.
+/// </summary>
 public class StandardCameraPrefab : MonoBehaviour
 {
     public Camera StandardCamera;

@@ -1,6 +1,8 @@
-// GOG Galaxy stats and achievements of the signed-in user, read once requested.
 using Galaxy.Api;
 
+/// <summary>
+/// GOG Galaxy stats and achievements of the signed-in user, read once requested.
+/// </summary>
 public class StatsAndAchievements
 {
     public bool AreUserStatsAndAchievementsRetrieved { get { return GalaxyInstance.Stats().Retrieved; } }

@@ -1,4 +1,7 @@
-// The result of a polled step (level phases, behaviour-tree actions): still running, done, or failed.
+/// <summary>
+/// The result of a polled step (level phases, behaviour-tree actions): still running, done, or
+/// failed.
+/// </summary>
 public enum Status
 {
     None,

@@ -1,4 +1,6 @@
-// Line measures of a multi-line string.
+/// <summary>
+/// Line measures of a multi-line string.
+/// </summary>
 public static class StringLineExtensions
 {
     public static int MaxLineLength(this string text)

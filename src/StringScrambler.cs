@@ -1,7 +1,10 @@
 using System.Text;
 using UnityEngine;
 
-// Glitched text: random block characters, and strings with a share of their characters swapped for them.
+/// <summary>
+/// Glitched text: random block characters, and strings with a share of their characters swapped for
+/// them.
+/// </summary>
 public static class StringScrambler
 {
     public const string GlitchChars = "▀▄█▌▐░▒▓■▪";

@@ -1,4 +1,7 @@
-// One achievement on the platform: its completion as last read, and whether a report changed it since.
+/// <summary>
+/// One achievement on the platform: its completion as last read, and whether a report changed it
+/// since.
+/// </summary>
 public abstract class SystemAchievement
 {
     public readonly string key;

@@ -1,9 +1,12 @@
-// The platform's achievements: made for the platform the game runs on (Steam on PC), one SystemAchievement per
-// entry of the platform's data file (Resources/Achievements/<platform>), stats stored when a report changed them.
 using System.Collections.Generic;
 using System.Xml.Linq;
 using UnityEngine;
 
+/// <summary>
+/// The platform's achievements: made for the platform the game runs on (Steam on PC), one
+/// SystemAchievement per entry of the platform's data file
+/// (Resources/Achievements/&lt;platform&gt;), stats stored when a report changed them.
+/// </summary>
 public abstract class SystemAchievementManager
 {
     static SystemAchievementManager instance;

@@ -3,10 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// The text over the game, on the "_TextOverlay" object (made on first use when the scene has none): big words shown one
-// after another, each for its own time in unscaled seconds; a static big text and a timer line; the subtitle and
-// uptitle lines with their queues; static sub- and uptitles. Nothing is drawn here: what is on screen is kept in the
-// read-only properties (CurrentWord, Subtitle, Uptitle, ...) for the host to print. Inactive, it shows and advances nothing.
+/// <summary>
+/// The text over the game, on the "_TextOverlay" object (made on first use when the scene has
+/// none): big words shown one after another, each for its own time in unscaled seconds; a static
+/// big text and a timer line; the subtitle and uptitle lines with their queues; static sub- and
+/// uptitles. Nothing is drawn here: what is on screen is kept in the read-only properties
+/// (CurrentWord, Subtitle, Uptitle, ...) for the host to print. Inactive, it shows and advances
+/// nothing.
+/// </summary>
 public class TextManager : MonoBehaviour
 {
     // Seconds each queued subtitle or uptitle stays before the next one.

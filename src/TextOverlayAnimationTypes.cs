@@ -1,4 +1,6 @@
-// How an overlay word animates in and out.
+/// <summary>
+/// How an overlay word animates in and out.
+/// </summary>
 public enum TextOverlayAnimationTypes
 {
     NoEffect

@@ -1,4 +1,6 @@
-// The overlay fonts; the value indexes TextManager.fonts and OverlayQueue.fonts.
+/// <summary>
+/// The overlay fonts; the value indexes TextManager.fonts and OverlayQueue.fonts.
+/// </summary>
 public enum TextOverlayFonts
 {
     RobotoBlack,

@@ -1,7 +1,10 @@
-// Rescales a Texture2D in place with bilinear filtering (BralarixPlayer's high-resolution screenshot).
 using System;
 using UnityEngine;
 
+/// <summary>
+/// Rescales a Texture2D in place with bilinear filtering (BralarixPlayer's high-resolution
+/// screenshot).
+/// </summary>
 public static class TextureScale
 {
     public static void Bilinear(Texture2D tex, int newWidth, int newHeight)

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A trail that follows its parent, adding a point each time the parent has moved far enough, keeping the newest
-// points and dropping those older than their lifetime.
+/// <summary>
+/// A trail that follows its parent, adding a point each time the parent has moved far enough,
+/// keeping the newest points and dropping those older than their lifetime.
+/// </summary>
 public class TrailBuilder : MonoBehaviour
 {
     public readonly List<Vector3> points = new List<Vector3>();

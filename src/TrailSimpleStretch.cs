@@ -1,7 +1,9 @@
 using UnityEngine;
 
-// A bullet's trail: a strip from where the bullet started to the bullet, no longer than maxLength; unpinned, it
-// stays where it is and fades out, then returns to the pool.
+/// <summary>
+/// A bullet's trail: a strip from where the bullet started to the bullet, no longer than maxLength;
+/// unpinned, it stays where it is and fades out, then returns to the pool.
+/// </summary>
 public class TrailSimpleStretch : MonoBehaviour
 {
     public float maxLength;

@@ -3,9 +3,12 @@ using System.Linq;
 using SHLibrary;
 using UnityEngine;
 
-// The tunnel recordings (ScriptableTunnel assets under Resources) and the ranges, durations and curves the tunnel apps
-// play them with. A TextRecorder recording (Resources/<name>.txt) stands for a missing asset of its name; a recording
-// that is missing altogether loads as one blank (black) frame of the 80 by 24 terminal.
+/// <summary>
+/// The tunnel recordings (ScriptableTunnel assets under Resources) and the ranges, durations and
+/// curves the tunnel apps play them with. A TextRecorder recording (Resources/&lt;name&gt;.txt)
+/// stands for a missing asset of its name; a recording that is missing altogether loads as one
+/// blank (black) frame of the 80 by 24 terminal.
+/// </summary>
 public class TunnelsManager : MonoBehaviour
 {
     static TunnelsManager instance;

@@ -1,4 +1,7 @@
-// One telemetry event as GameSight posts it: the device, the event's name, the operating system and the screen size.
+/// <summary>
+/// One telemetry event as GameSight posts it: the device, the event's name, the operating system
+/// and the screen size.
+/// </summary>
 public class UserProfile
 {
     public string deviceId;

@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-// The weapon counters the achievements read: kept as achievement stats under "<kind>.<counter>" (the kinds derive
-// from this class), plus the kills of each shot and the counters of the weapon in hand, which are not kept.
+/// <summary>
+/// The weapon counters the achievements read: kept as achievement stats under
+/// "&lt;kind&gt;.&lt;counter&gt;" (the kinds derive from this class), plus the kills of each shot
+/// and the counters of the weapon in hand, which are not kept.
+/// </summary>
 [DataSerialize]
 public class WeaponAchievement : MonoBehaviour
 {

@@ -1,4 +1,6 @@
-// The weapon BriraroAiIniter hands an enemy, or the pool it draws one from at random.
+/// <summary>
+/// The weapon BriraroAiIniter hands an enemy, or the pool it draws one from at random.
+/// </summary>
 public enum WeaponSelector
 {
     Civilian,

@@ -1,4 +1,6 @@
-// The gun kinds an enemy's weapon socket holds.
+/// <summary>
+/// The gun kinds an enemy's weapon socket holds.
+/// </summary>
 public enum WeaponType
 {
     None,

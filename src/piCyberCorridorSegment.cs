@@ -1,7 +1,10 @@
-// A corridor chunk for piCyberCorridorTool: the letter that names it in a sequence and the prefab it places.
 using System;
 using UnityEngine;
 
+/// <summary>
+/// A corridor chunk for piCyberCorridorTool: the letter that names it in a sequence and the prefab
+/// it places.
+/// </summary>
 [Serializable]
 public class piCyberCorridorSegment
 {

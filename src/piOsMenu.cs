@@ -1,12 +1,16 @@
-// The piOS menu of the SHMenu scene: builds the file commander from Resources/FolderStructure (folders and items,
-// each maybe carrying a tag: tagged ones show only when their tag is allowed, and those whose tag is being
-// downloaded show a transfer first). Folders open as views on top of it; items launch their app by class name, or,
-// for the exploit, the next story level (in a menu a script queued, the exploit closes the menu instead). Scripts start it themselves (ForceStart), the menu scene on Start.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
 
+/// <summary>
+/// The piOS menu of the SHMenu scene: builds the file commander from Resources/FolderStructure
+/// (folders and items, each maybe carrying a tag: tagged ones show only when their tag is allowed,
+/// and those whose tag is being downloaded show a transfer first). Folders open as views on top of
+/// it; items launch their app by class name, or, for the exploit, the next story level (in a menu a
+/// script queued, the exploit closes the menu instead). Scripts start it themselves (ForceStart),
+/// the menu scene on Start.
+/// </summary>
 public class piOsMenu : MonoBehaviour
 {
     public const int BaseTag = 1;

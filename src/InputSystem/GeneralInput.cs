@@ -1,6 +1,9 @@
-// SHInput.general: the skip button's state (any action button or the right trigger) and the leave-to-menu press.
 namespace InputSystem
 {
+    /// <summary>
+    /// SHInput.general: the skip button's state (any action button or the right trigger) and the
+    /// leave-to-menu press.
+    /// </summary>
     public class GeneralInput : SHInput
     {
         public static class skipButtonState

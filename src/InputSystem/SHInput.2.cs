@@ -1,7 +1,9 @@
-// The rest of SHInput: the general (skip, leave to menu), action (attack, throw, restart) and camera readers, and the
-// names callers give the skip state's bits.
 namespace InputSystem
 {
+    /// <summary>
+    /// The rest of SHInput: the general (skip, leave to menu), action (attack, throw, restart) and
+    /// camera readers, and the names callers give the skip state's bits.
+    /// </summary>
     public abstract partial class SHInput
     {
         public static GeneralInput general = new GeneralInput();

@@ -1,9 +1,11 @@
-// Base of the SHInput* readers: each computes its input at most once per frame (Update() says when),
-// and the statics hold the one reader per kind that the game asks.
 using UnityEngine;
 
 namespace InputSystem
 {
+    /// <summary>
+    /// Base of the SHInput* readers: each computes its input at most once per frame (Update() says
+    /// when), and the statics hold the one reader per kind that the game asks.
+    /// </summary>
     public abstract partial class SHInput
     {
         [System.Flags]

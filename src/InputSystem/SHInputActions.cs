@@ -1,6 +1,9 @@
-// SHInput.actions: attack (held), throw (the press) and restart (held) from the bound action buttons.
 namespace InputSystem
 {
+    /// <summary>
+    /// SHInput.actions: attack (held), throw (the press) and restart (held) from the bound action
+    /// buttons.
+    /// </summary>
     public class SHInputActions : SHInput
     {
         public struct InputData

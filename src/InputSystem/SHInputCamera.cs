@@ -1,9 +1,12 @@
-// SHInput.camera: the look delta in degrees this frame, the mouse scaled by the look's sensitivity, a pad stick
-// past its dead zone curved by its exponent; none while camera input is turned off.
 using UnityEngine;
 
 namespace InputSystem
 {
+    /// <summary>
+    /// SHInput.camera: the look delta in degrees this frame, the mouse scaled by the look's
+    /// sensitivity, a pad stick past its dead zone curved by its exponent; none while camera input
+    /// is turned off.
+    /// </summary>
     public class SHInputCamera : SHInput
     {
         public struct InputData

@@ -1,6 +1,8 @@
 namespace Utilities
 {
-    // Where an AnimationCurveEx is in its playback.
+    /// <summary>
+    /// Where an AnimationCurveEx is in its playback.
+    /// </summary>
     public enum AnimationCurveExState
     {
         Stopped,

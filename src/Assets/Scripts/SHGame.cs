@@ -3,8 +3,11 @@ using UnityEngine;
 
 namespace Assets.Scripts
 {
-    // The game's settings services: the control settings kept in the settings INI file (read when first asked for,
-    // written by SaveSettings), the quality levels, and the debug console's command registry.
+    /// <summary>
+    /// The game's settings services: the control settings kept in the settings INI file (read when
+    /// first asked for, written by SaveSettings), the quality levels, and the debug console's
+    /// command registry.
+    /// </summary>
     public class SHGame
     {
         static SHGame instance;

@@ -2,7 +2,10 @@ using System.Collections.Generic;
 
 namespace Assets.Scripts
 {
-    // The game's quality levels, LOW ("Fast") and HIGH ("Best"), each tied to the engine's quality level of its index.
+    /// <summary>
+    /// The game's quality levels, LOW ("Fast") and HIGH ("Best"), each tied to the engine's quality
+    /// level of its index.
+    /// </summary>
     public class SHQualitySettings
     {
         public enum QualityLevelID

@@ -3,7 +3,10 @@ using UnityEngine;
 
 namespace Utilities.CameraEffects
 {
-    // A named curve with the colour it is drawn in; until keys are given it rises linearly from 0 to 1 over 0..1.
+    /// <summary>
+    /// A named curve with the colour it is drawn in; until keys are given it rises linearly from 0
+    /// to 1 over 0..1.
+    /// </summary>
     [Serializable]
     public class AnimationCurveWrapper
     {

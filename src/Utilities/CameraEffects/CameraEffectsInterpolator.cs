@@ -4,10 +4,13 @@ using UnityEngine;
 
 namespace Utilities.CameraEffects
 {
-    // A named camera effect. It runs over Duration seconds (sped up by TimeScale) forwards or reversed, for Loops rounds
-    // (0: until stopped), on real or game time; Time is its position in 0..1. Each channel is a curve over that position
-    // whose value is written to a float field of the camera effect components in the scene (CameraEffectRoll.Value,
-    // CameraEffectRotation.AngleX, CameraEffectPositionOffset.OffsetY, ...).
+    /// <summary>
+    /// A named camera effect. It runs over Duration seconds (sped up by TimeScale) forwards or
+    /// reversed, for Loops rounds (0: until stopped), on real or game time; Time is its position in
+    /// 0..1. Each channel is a curve over that position whose value is written to a float field of
+    /// the camera effect components in the scene (CameraEffectRoll.Value,
+    /// CameraEffectRotation.AngleX, CameraEffectPositionOffset.OffsetY, ...).
+    /// </summary>
     public class CameraEffectsInterpolator
     {
         public readonly string Name;

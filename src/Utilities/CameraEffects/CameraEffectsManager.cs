@@ -7,9 +7,12 @@ using UnityEngine;
 
 namespace Utilities.CameraEffects
 {
-    // The named camera effects, read from Resources/CameraEffects (one effect a line:
-    // "name | duration | loops | real or game time | Component.field = time:value, time:value | ..."), advanced every
-    // frame. One for the whole run, made on first use; a name not in the table gets a plain one-second effect.
+    /// <summary>
+    /// The named camera effects, read from Resources/CameraEffects (one effect a line: "name |
+    /// duration | loops | real or game time | Component.field = time:value, time:value | ..."),
+    /// advanced every frame. One for the whole run, made on first use; a name not in the table gets
+    /// a plain one-second effect.
+    /// </summary>
     public class CameraEffectsManager : MonoBehaviour
     {
         static CameraEffectsManager instance;

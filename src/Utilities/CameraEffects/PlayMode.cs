@@ -1,6 +1,8 @@
 namespace Utilities.CameraEffects
 {
-    // Which way a camera effect runs: from its start to its end, or back.
+    /// <summary>
+    /// Which way a camera effect runs: from its start to its end, or back.
+    /// </summary>
     public enum PlayMode
     {
         Normal,

@@ -5,10 +5,12 @@ using UnityEngine;
 
 namespace Assets.Scripts.Utilities
 {
-    // Runs actions on the main thread once their delay has passed, on real (unscaled) time unless asked for game time (the
-    // hotswitch holds game time still while its steps run). Enqueue may be
-    // called from any thread; each action runs once, in the first frame that reaches its time, unless cancelled first.
-    // One for the whole run, made on first use.
+    /// <summary>
+    /// Runs actions on the main thread once their delay has passed, on real (unscaled) time unless
+    /// asked for game time (the hotswitch holds game time still while its steps run). Enqueue may
+    /// be called from any thread; each action runs once, in the first frame that reaches its time,
+    /// unless cancelled first. One for the whole run, made on first use.
+    /// </summary>
     public class DelayedInvokeMarshal : MonoBehaviour
     {
         class Entry { public Guid id; public Action action; public float due; public bool unscaled; }

@@ -1,6 +1,9 @@
 namespace Assets.Scripts.Utilities
 {
-    // String helpers: a renderer's material name without the " (Instance)" the engine appends to copies.
+    /// <summary>
+    /// String helpers: a renderer's material name without the " (Instance)" the engine appends to
+    /// copies.
+    /// </summary>
     public static class StringTools
     {
         public static string PrepareMaterialName(string name)

@@ -1,5 +1,3 @@
-// Hands a finished capture to the Killstagram upload and reports its outcome to the replay player. The server is the
-// KILLSTAGRAM_URL environment variable (the same setting KillstagramIdManager reads), else the game's example host.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -7,6 +5,11 @@ using Utilities.Replays;
 
 namespace Assets.Scripts.Utilities.Replays
 {
+    /// <summary>
+    /// Hands a finished capture to the Killstagram upload and reports its outcome to the replay
+    /// player. The server is the KILLSTAGRAM_URL environment variable (the same setting
+    /// KillstagramIdManager reads), else the game's example host.
+    /// </summary>
     public class KillstagramController
     {
         public static string APIAddress = Environment.GetEnvironmentVariable("KILLSTAGRAM_URL") ?? "https://killstagram.example";

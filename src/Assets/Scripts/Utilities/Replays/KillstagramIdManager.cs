@@ -1,12 +1,16 @@
-// The player's Killstagram id and discount claim token, asked once per run from the Killstagram server named by the
-// KILLSTAGRAM_URL environment variable (GET <url>/id/<device fingerprint> answers {"id": ..., "claimToken": ...}).
-// Without the variable, or when the server fails, nothing is cached and the apps that need the id say so.
 using System;
 using System.Net;
 using UnityEngine;
 
 namespace Assets.Scripts.Utilities.Replays
 {
+    /// <summary>
+    /// The player's Killstagram id and discount claim token, asked once per run from the
+    /// Killstagram server named by the KILLSTAGRAM_URL environment variable (GET
+    /// &lt;url&gt;/id/&lt;device fingerprint&gt; answers {"id": ..., "claimToken": ...}). Without
+    /// the variable, or when the server fails, nothing is cached and the apps that need the id say
+    /// so.
+    /// </summary>
     public class KillstagramIdManager
     {
         public const string ServerVariable = "KILLSTAGRAM_URL";
