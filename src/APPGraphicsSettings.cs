@@ -110,7 +110,7 @@ internal class APPGraphicsSettings : APPSettings
                 SHQuality.ChangeQuality(Settings.Instance.QualitySettings);
                 ChangePreset();
             },
-            new[] { "Custom" });
+            "Custom");
         
         // A value of -1 restores the platform default rate. Unity ignores targetFrameRate while
         // vSyncCount is nonzero, so this cap only takes effect with Vsync off.

@@ -133,7 +133,7 @@ public class APPSettings : SHGUIcommanderview
 		return sHGUIBoolButton;
 	}
 
-	public SHGUIEnumButton<T> AddEnumValue<T>(string fieldName, T savedValue, string description, string displayName = null, Action activate = null, Action deactivate = null, Action increment = null, Action decrement = null, string[] hidden = null) where T : struct, IComparable, IConvertible, IFormattable
+	public SHGUIEnumButton<T> AddEnumValue<T>(string fieldName, T savedValue, string description, string displayName = null, Action activate = null, Action deactivate = null, Action increment = null, Action decrement = null, params string[] hidden) where T : struct, IComparable, IConvertible, IFormattable
 	{
 		displayName = ChangeNameToMenuName(displayName);
 		SHGUIEnumButton<T> sHGUIEnumButton = new SHGUIEnumButton<T>(fieldName, savedValue, displayName, activate, deactivate, increment, decrement, hidden);

@@ -17,7 +17,7 @@ public class APPUnlockEverything : SHGUIview
 		box.x = SHGUI.current.resolutionX / 2 - boxWidth / 2;
 		box.y = SHGUI.current.resolutionY / 2 - 4;
 		box.AddSubView(new SHGUIrect(0, 0, boxWidth, 4));
-		box.AddSubView(new SHGUIframe(0, 0, boxWidth, 4, 'w'));
+		box.AddSubView(new SHGUIframe(0, 0, boxWidth, 4));
 		infoText = new SHGUItext("UNLOCKING IN PROGRESS", 1 + textOffset, 2);
 		box.AddSubView(infoText);
 		indicator = new SHGUILoadingIndicator(29 + textOffset, 2);

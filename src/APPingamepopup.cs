@@ -10,10 +10,11 @@ public class APPingamepopup : SHGUIview
     public bool moveToTop;
     public float waitBeforeDisplay = 1f;
     SHGUIguruchatwindow window;
-    bool shown;
+    bool shown, twenkle;
 
-    public APPingamepopup(string text, SHAlign align = SHAlign.Center, bool fullWidth = false)
+    public APPingamepopup(string text, SHAlign align = SHAlign.Center, bool fullWidth = false, bool twenkle = false)
     {
+        this.twenkle = twenkle;
         Init();
         dontDrawViewsBelow = false;
         allowCursorDraw = false;
@@ -47,7 +48,7 @@ public class APPingamepopup : SHGUIview
             waitBeforeDisplay -= Time.unscaledDeltaTime;
             if (waitBeforeDisplay > 0f) return;
             shown = true;
-            AddSubView(window);
+            (twenkle ? AddSubView(new SHGUIblinkview(0.5f)) : this).AddSubView(window);
             window.PunchIn(0f);
         }
         window.x = SHGUI.current.resolutionX / 2 - window.width / 2 - x;

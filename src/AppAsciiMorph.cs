@@ -255,7 +255,7 @@ public class AppAsciiMorph : SHGUIview {
 		}
 
 		if (closestParticle == null)
-			closestParticle = new SHGUImorphparticle(StringScrambler.GetGlitchChar(), 0, 0, 'w');
+			closestParticle = new SHGUImorphparticle(StringScrambler.GetGlitchChar(), 0, 0);
 
 		return closestParticle;
 	}

@@ -43,6 +43,7 @@ public class AppHotswitch : SHGUIview
     private string patternSource = "█░▒▓    ";
     
     public string Name = "";
+    public float Speed = 1f;
 
     public AppHotswitch()
     {
@@ -99,7 +100,7 @@ public class AppHotswitch : SHGUIview
 
     public override void Update()
     {
-        float a = Time.unscaledDeltaTime / (PlayerActions.duration * 0.2f);
+        float a = Speed * Time.unscaledDeltaTime / (PlayerActions.duration * 0.2f);
         Scramble.Fill += isFilling ? a * 1.5f : -a;
         Scramble.Fill = Mathf.Clamp01(Scramble.Fill);
         // Comparing with exactly 0 works because Clamp01 returns 0 exactly once the value goes

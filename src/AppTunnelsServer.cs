@@ -42,7 +42,7 @@ public class AppTunnelsServer : SHGUIanimationtimeline
         autoEnd = true;
     }
 
-    public void InitTimeline(bool goingIn = true)
+    public void InitTimeline(bool goingIn = true, bool findNodes = true)
     {
         allowQuitting = false;
         allowSkipping = false;
@@ -59,7 +59,7 @@ public class AppTunnelsServer : SHGUIanimationtimeline
         {
             GoingOutTimeline();
         }
-        AudioManager.Instance.FindObjectAndFade("terminal_loop", 5, 0, true, true);
+        if (findNodes) AudioManager.Instance.FindObjectAndFade("terminal_loop", 5, 0, true, true);
     }
 
 

@@ -78,7 +78,7 @@ public class Approaching3 : ApproachingBase {
 				// Seeding with the device identifier's hash makes the same device pick the same
 				// picture every time.
 				Random.seed = SystemInfo.deviceUniqueIdentifier.GetHashCode();
-				AsciiArtLineByLine(console, content[Random.Range(0,content.Length)], 0.016f, 'z', false);
+				AsciiArtLineByLine(console, content[Random.Range(0,content.Length)], 0.016f, 'z');
 				console.AddAction(()=>{
 					if(spoilersSound != null)
 						AudioManager.Instance.FadeoutAndDestroy(spoilersSound.gameObject, 1f);

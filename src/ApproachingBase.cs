@@ -452,7 +452,7 @@ public class ApproachingBase : ConsoleScriptBase {
 		var view = new SHGUIview ();
 		view.x = SHGUI.current.resolutionX /2 - content.Length /2 + 1;
 		view.y = SHGUI.current.GetCenterY() + 2;
-		view.AddSubView (new SHGUIglowtext(content, 0, 0, 'w', time, 0f).SetDrawOnlyOnBlack(true));
+		view.AddSubView (new SHGUIglowtext(content, 0, 0, 'w', time).SetDrawOnlyOnBlack(true));
 
 		timeline.NewPhase()
 			.OnStart( () => { 

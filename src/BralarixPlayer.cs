@@ -174,7 +174,7 @@ public class BralarixPlayer : MonoBehaviour
 		// editing view.
 		if (SHInput.replays.GetInput().discardClip && ReplayManager.Instance.IsCapturing)
 		{
-			ReplayManager.Instance.EndCapture(null);
+			ReplayManager.Instance.EndCapture();
 			UploadError();
 			replayEditingApp.TurboFresh();
 			capturingReplay = false;
@@ -652,7 +652,7 @@ public class BralarixPlayer : MonoBehaviour
 		PreprareSceneForPlayback();
 		replayAmbientForward = AudioManager.Instance.PlayClip(AudioManager.AudioClips["ReplayAmbientForward"], null, maxAmbientVolume, AudioManager.Instance.mixerInterfaceAmbience, 128, looped: true);
 		replayAmbientBackward = AudioManager.Instance.PlayClip(AudioManager.AudioClips["ReplayAmbientRewind"], null, 0f, AudioManager.Instance.mixerInterfaceAmbience, 128, looped: true);
-		SHReplaysManager.Instance.StopRecording(final: false);
+		SHReplaysManager.Instance.StopRecording(deleteLast: false);
 		SHReplaysManager.Instance.StartPlayback();
 	}
 

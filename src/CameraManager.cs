@@ -161,15 +161,15 @@ public class CameraManager : MonoBehaviour
         ReturnToStandardCamera();
     }
 
-    public void SetCamera(Camera camera, bool updateReplacedCam = false)
+    public void SetCamera(Camera camera, bool updateReplacedCam = false, bool forceOverride = false)
     {
         // Passing the standard camera while a replacement is active means going back; passing it
-        // otherwise does nothing.
+        // otherwise does nothing. A replacement already active is overridden only when forced.
         if (camera == StandardCamera && isReplacingCamera)
         {
             ReturnToStandardCamera();
         }
-        else if (camera != StandardCamera)
+        else if (camera != StandardCamera && (forceOverride || !isReplacingCamera))
         {
             updatedReplacedCamera = updateReplacedCam;
             ReplaceStandardCamera(camera);

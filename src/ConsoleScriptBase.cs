@@ -35,7 +35,7 @@ public class ConsoleScriptBase : UnityEngine.MonoBehaviour
     /// <summary>
     /// Queues ASCII art one line at a time so each line gets its own delay.
     /// </summary>
-    protected void AsciiArtLineByLine(APPscrollconsole console, string artname, float lineDelay, char color, bool centered)
+    protected void AsciiArtLineByLine(APPscrollconsole console, string artname, float lineDelay, char color, bool centered = false)
     {
         string art = SHGUI.current.GetASCIIartByName(artname);
         string[] artlines = art.Split('\n');

@@ -212,7 +212,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 	{
 		// Only the latest popup is kept in the static field, and PrepareForAsciiOverlay kills that
 		// one.
-		popup = new APPingamepopup(text, SHAlign.Center, fullWidth: false)
+		popup = new APPingamepopup(text, SHAlign.Center, twenkle: false)
 		{
 			moveToTop = true,
 			waitBeforeDisplay = 0f

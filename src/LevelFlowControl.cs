@@ -437,11 +437,12 @@ public class LevelFlowControl : MonoBehaviour
         if (!filling) OverlayApp.Scramble.Fill = fill;
     }
 
-    public void StandarizedFadeIn(float initialScrambleFill = 1f)
+    public void StandarizedFadeIn(float initialScrambleFill = 1f, float speed = 1f)
     {
         levelLoadedFadeInNow = true;
         CameraEffectsManager.Instance["HotswitchRealtime"].Reset();
         StartScramble(false, initialScrambleFill);
+        OverlayApp.Speed = speed;
     }
 
     // The scramble empties while game time stands still until the level's time control takes over.

@@ -70,7 +70,7 @@ public class LevelTest77_HackerRoomFlowControlVariantH4x0rR00m : LevelTimeline
 
         ExecuteFunction(() =>
         {
-            CameraManager.Instance.SetCamera(SecurityCamera.GetComponent<Camera>());
+            CameraManager.Instance.SetCamera(SecurityCamera.GetComponent<Camera>(), forceOverride: true);
             CameraManager.Instance.PrepareFakePlayersCamera();
             Crosshair2D.Instance.SetEnabled(false);
         });

@@ -623,10 +623,10 @@ public class LevelTimeline : MonoBehaviour {
     /// The basic fade in used in most SH levels.
     /// </summary>
     /// <param name="initialScrambleFill">Fill your screen with this percentage (0..1)</param>
-    protected LevelPhase StandardFadeIn(float initialScrambleFill = 1f)
+    protected LevelPhase StandardFadeIn(float initialScrambleFill = 1f, float speed = 1f)
     {
         return ExecuteFunction(() => {
-            flow.StandarizedFadeIn(initialScrambleFill);
+            flow.StandarizedFadeIn(initialScrambleFill, speed);
         }).Name("Standard fade in");
 
     }
@@ -1232,7 +1232,7 @@ public class LevelTimeline : MonoBehaviour {
         return screenshots.Length;
     }
 
-    protected Texture ShowNextScreenshot(string text,bool autoProgress=false, float delay=0.1f, float clickDelay=-1)
+    protected Texture ShowNextScreenshot(string text,bool autoProgress=false, float speed=0.1f, float clickDelay=-1)
     {
         // This is enabled when the timeline is built, not when its phase runs.
         blitRenderTexture.enabled = true;
@@ -1248,7 +1248,7 @@ public class LevelTimeline : MonoBehaviour {
             return null;
         }
         t = (Texture)screenshots[currentScreenshotID];
-        // Auto progress shows the screenshot and waits delay real seconds. Otherwise it waits for
+        // Auto progress shows the screenshot and waits speed real seconds. Otherwise it waits for
         // a click, optionally no sooner than clickDelay.
         if (autoProgress)
         {
@@ -1266,7 +1266,7 @@ public class LevelTimeline : MonoBehaviour {
                     blitRenderTexture.SrcTexture = null;
                 }
             });
-            WaitRealtime(delay);
+            WaitRealtime(speed);
         }
         else
         {
@@ -1289,7 +1289,7 @@ public class LevelTimeline : MonoBehaviour {
         
     }
 
-    protected Texture ShowGameView(string text, bool autoProgress = false)
+    protected Texture ShowGameView(string text = null, bool autoProgress = false)
     {
         // Auto progress clears and disables the screenshot blit in one instant phase. Otherwise
         // the same transition happens through the click-through path with a null texture.
@@ -1326,13 +1326,14 @@ public class LevelTimeline : MonoBehaviour {
 
     /// <summary>
     /// Adds one instant phase that puts the animation on top and moves on at once. The timeline
-    /// does not wait for the text to finish.
+    /// does not wait for the text to finish. With clearAferwards the animation leaves the screen
+    /// when it ends.
     /// </summary>
-    protected void DisplayFigletTextAndDontWait(string text, float singleWordTime = 0.4f, float delayBetweenWords = 0.3f, bool withOutline = false, FigletFontType font = FigletFontType.Banner3)
+    protected void DisplayFigletTextAndDontWait(string text, float singleWordTime = 0.4f, float delayBetweenWords = 0.3f, bool withOutline = false, FigletFontType font = FigletFontType.Banner3, bool clearAferwards = true)
     {
         ExecuteFunction(() =>
         {
-            SHGUIanimationtimeline timeline = new SHGUIanimationtimeline() { KillOnFinish = true, dontDrawViewsBelow = false };
+            SHGUIanimationtimeline timeline = new SHGUIanimationtimeline() { KillOnFinish = clearAferwards, dontDrawViewsBelow = false };
             timeline.DisplayFigletText(text, singleWordTime, delayBetweenWords, withOutline, font);
             flow.PrepareForRunningSHApp(true, true);
             SHGUI.current.AddViewOnTop(timeline);

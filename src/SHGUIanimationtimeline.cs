@@ -243,7 +243,7 @@ public class SHGUIanimationtimeline : SHGUIview
         return phase;
     }
 
-    public SHGUIanimationphase AddMultiChatPhase(string[] chatContent, bool defaultInteractive, bool[] overridesForDefaults = null)
+    public SHGUIanimationphase AddMultiChatPhase(string[] chatContent, bool defaultInteractive = false, bool[] overridesForDefaults = null)
     {
         var multi = new SHGUImultichat();
         return NewPhase()

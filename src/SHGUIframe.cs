@@ -7,7 +7,7 @@ public class SHGUIframe : SHGUIview
 	/// Style is six characters: four corners in the order top-left, top-right, bottom-left,
 	/// bottom-right, then vertical, then horizontal.
 	/// </summary>
-	public SHGUIframe(int Startx,int Starty, int Endx, int Endy, char Col,string style = null) 
+	public SHGUIframe(int Startx,int Starty, int Endx, int Endy, char Col = 'w',string style = null) 
 	{
 		Init();
 		if (style == null)

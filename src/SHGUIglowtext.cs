@@ -7,7 +7,7 @@ public class SHGUIglowtext : SHGUIview
 	public List<SHGUItextparticle> particles;
 
 	float delay;
-	public SHGUIglowtext(string Text,int X, int Y, char Col,float time, float delay)
+	public SHGUIglowtext(string Text,int X, int Y, char Col,float time, float delay = 0f)
 	{
 		Init();
 		particles = new List<SHGUItextparticle>();

@@ -28,7 +28,7 @@ public class SHGUImorphparticle {
 
 	public float AfterGlowTime;
 
-	public SHGUImorphparticle(char c, int x, int y, char color) {
+	public SHGUImorphparticle(char c, int x, int y, char color = 'w') {
 		this.c = c;
 		this.x = x;
 		this.y = y;

@@ -10,11 +10,11 @@ public class SHGUIrect : SHGUIview
     public char c; // SHGUI chars
     public int mode;
 
-    public SHGUIrect(int Startx, int Starty, int Endx, int Endy, char Col = '0', char C = ' ', int Mode = 2)
+    public SHGUIrect(int x, int y, int Endx, int Endy, char Col = '0', char C = ' ', int Mode = 2)
     {
         Init();
-        this.startx = Startx;
-        this.starty = Starty;
+        this.startx = x;
+        this.starty = y;
         this.endx = Endx;
         this.endy = Endy;
         SetColor(Col);

@@ -78,7 +78,7 @@ public class TutorialManager : MonoBehaviour
         currentRequirement = "";
     }
 
-    public void RequestTutorialMessage(string message, string requirement, float timeout, float delay, params string[] variables)
+    public void RequestTutorialMessage(string message, string requirement, float OptionalTimeOut, float OptionalDelay, params string[] variables)
     {
 
         // No tutorials are shown during challenges.
@@ -104,13 +104,13 @@ public class TutorialManager : MonoBehaviour
             return;
         }
 
-        TimeOut = timeout;
+        TimeOut = OptionalTimeOut;
         // A timeout of 0 or less means the message never expires on its own.
         doTimeOut = TimeOut > 0;
         currentMessage = message;
         currentRequirement = requirement;
 
-        Delay = delay;
+        Delay = OptionalDelay;
         doDelay = Delay > 0;
         if(Delay <= 0)
         {
@@ -140,9 +140,9 @@ public class TutorialManager : MonoBehaviour
     float Delay;
     bool doDelay;
 
-    public void SetPlayerKnowledge(string knowledge, bool state = true)
+    public void SetPlayerKnowledge(string knowledge, bool learned = true)
     {
-        PlayerKnowledge[knowledge] = state;
+        PlayerKnowledge[knowledge] = learned;
     }
 
     public bool GetPlayerKnowledge(string knowledge)

@@ -27,7 +27,7 @@ public class TutorialTrigger : MonoBehaviour {
 		if (col.gameObject.tag == "Player") {
 			// This reads the CURRENT instance, so a TutorialManager must exist before the player
 			// enters.
-			TutorialManager.CURRENT.RequestTutorialMessage (Message, RequiredPlayerKnowledge, OptionalTimeOut, OptionalDelay);
+			TutorialManager.CURRENT.RequestTutorialMessage (Message, RequiredPlayerKnowledge, OptionalTimeOut: OptionalTimeOut, OptionalDelay: OptionalDelay);
 
 			Destroy (gameObject);
 		}

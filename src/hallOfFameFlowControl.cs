@@ -46,7 +46,7 @@ public class hallOfFameFlowControl : LevelTimeline
         Init();
 
         WaitForLevelLoad();
-        StandardFadeIn();
+        StandardFadeIn(speed: 1);
 
         // The intro app is only shown on the first play, and only outside challenges.
         if (LevelSetup.CurrentLevelPlayCount == 0 && GameplayModifiers.CurrentChallenge == null)
@@ -207,7 +207,7 @@ public class hallOfFameFlowControl : LevelTimeline
 
         for (int i = 0; i < numOfScreenshots; i++)
         {
-            ShowNextScreenshot("", true, 0.025f);
+            ShowNextScreenshot("", true, speed: 0.025f);
         }
 
         ExecuteFunction(() => {
@@ -222,7 +222,7 @@ public class hallOfFameFlowControl : LevelTimeline
         ExecuteFunction(() => { play(); });
         WaitRealtime(0.5f);
 
-        ShowGameView(null);
+        ShowGameView();
 
         ExecuteFunction(() =>
         {

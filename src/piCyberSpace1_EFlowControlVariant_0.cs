@@ -289,7 +289,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
             // Inserted at the bottom of the view so the filled rectangle draws behind the console
             // from row 16 down.
             morseFreeWordsView.AddSubViewBottom(
-                new SHGUIrect(0, 16,
+                new SHGUIrect(x: 0, y: 16,
                 SHGUI.current.resolutionX, SHGUI.current.resolutionY, '0', '█', 2));
             memoryRestoreScrollConsole.resetInputAxes = true;
         });
@@ -349,7 +349,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
         SHGUIview brainFrame = new SHGUIview();
         // The frame sits one cell outside the 25 by 10 background, so the border surrounds it and
         // the background stays inside.
-        SHGUIframe brainBorder = new SHGUIframe(-1, -1, 25, 10, 'w');
+        SHGUIframe brainBorder = new SHGUIframe(-1, -1, 25, 10);
         SHGUIrect brainBg = new SHGUIrect(0, 0, 25, 10, '0', SHGUI.NonBreakingSpace, 2);
         brainBg.AddSubView(brainBorder);
         brainFrame.AddSubView(brainBg);
@@ -448,7 +448,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
         }).EndAfter(2f);
 
         string[] strings = "piCyberSpace1_EFlowControlVariant_0.04.YOU_CAME_BACK__WE_COULD_USE_SOMEONE".ListT().ToArray();
-        drawBrainProgressTimeline.AddMultiChatPhase(strings, false);
+        drawBrainProgressTimeline.AddMultiChatPhase(strings);
         
         // Assigned in OnStart and used in OnEnd; OnEnd of this phase assumes OnStart has run.
         SHGUIguruchatwindow popup = null;

@@ -55,7 +55,7 @@ public class piCyberSpace1_FFlowControlVariant_0 : LevelTimeline
         ExecuteFunction(delegate
         {
             // Disabling Crosshair
-            Crosshair2D.Instance.SetEnabled(false);
+            Crosshair2D.Instance.SetEnabled(value: false);
         });
 
         // Resetting falling stive
@@ -86,11 +86,11 @@ public class piCyberSpace1_FFlowControlVariant_0 : LevelTimeline
 
         WaitRealtime(0.2f);
 
-        DisplayFigletTextAndDontWait("CLEAR|THE|SERVER", 0.4f, 0.3f, font: FigletFontType.Banner3);
+        DisplayFigletTextAndDontWait("CLEAR|THE|SERVER", 0.4f, 0.3f, clearAferwards: true, font: FigletFontType.Banner3);
         ExecuteFunction(delegate
         {
             // Disabling Crosshair
-            Crosshair2D.Instance.SetEnabled(false);
+            Crosshair2D.Instance.SetEnabled(value: false);
         });
 
         BlockPlayerWalking(true);
@@ -125,7 +125,7 @@ public class piCyberSpace1_FFlowControlVariant_0 : LevelTimeline
                 return piCyberSpaceDestructibleBlock.CubeCount < initialCubeCount;
             }).OnEnd(delegate
             {
-                TutorialManager.CURRENT.SetPlayerKnowledge("clearServer_" + index.ToString(), true);
+                TutorialManager.CURRENT.SetPlayerKnowledge("clearServer_" + index.ToString(), learned: true);
                 TutorialManager.CURRENT.ResetTutorialMessage();
 
                 TextManager.THIS.Clear();
@@ -139,7 +139,7 @@ public class piCyberSpace1_FFlowControlVariant_0 : LevelTimeline
             ExecuteFunction(delegate
             {
                 // Disabling Crosshair
-                Crosshair2D.Instance.SetEnabled(false);
+                Crosshair2D.Instance.SetEnabled(value: false);
                 LevelFlowControl.Instance.ReleasePlayerLookAt();
             });
             Punch();
@@ -165,12 +165,12 @@ public class piCyberSpace1_FFlowControlVariant_0 : LevelTimeline
         Deactivate(SecondFloor);
         WaitRealtime(1.5f);
 
-        DisplayFigletTextAndDontWait("THEY|ARE|HACKING|YOU|OUT", 0.25f, 0.05f, font: FigletFontType.Banner3);
+        DisplayFigletTextAndDontWait("THEY|ARE|HACKING|YOU|OUT", 0.25f, 0.05f, clearAferwards: true, font: FigletFontType.Banner3);
 
         ExecuteFunction(delegate
         {
             // Disabling Crosshair
-            Crosshair2D.Instance.SetEnabled(false);
+            Crosshair2D.Instance.SetEnabled(value: false);
         });
 
         WaitRealtime(1.5f);
@@ -181,7 +181,7 @@ public class piCyberSpace1_FFlowControlVariant_0 : LevelTimeline
 
         // Do not start punch at all
         tunnels.overrideFadeInSpeed = float.MaxValue;
-        tunnels.InitTimeline();
+        tunnels.InitTimeline(findNodes: false);
         
 
         RunSHApp(tunnels, wait: true, kill: true);

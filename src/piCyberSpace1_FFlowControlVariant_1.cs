@@ -102,8 +102,8 @@ public partial class piCyberSpace1_FFlowControlVariant_1 : LevelTimeline
 					TextManager.THIS.Clear();
 				});
             Punch();
-			// Column i out of a 12-wide server. The second argument is true only when i is 11, the
-			// last column.
+			// Column i out of a 12-wide server. Only the last column's app (i is 11) is waited for;
+			// each app is killed when it ends.
 			RunSHApp(new APPClearServer(i, ServerWidth), wait: i==ServerWidth-1, kill: true);
 			ExecuteFunction(() => 
 			{

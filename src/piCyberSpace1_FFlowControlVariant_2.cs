@@ -99,7 +99,7 @@ public class piCyberSpace1_FFlowControlVariant_2 : LevelTimeline
 					TextManager.THIS.Clear();
 				});
             Punch();
-			// The flag is true only for column 11, which this loop never reaches.
+			// Only column 11's app would be waited for, and this loop never reaches it.
 			RunSHApp(new APPClearServer(i, ServerWidth), wait: i==ServerWidth-1, kill: true);
 			ExecuteFunction(() => 
 			{

@@ -52,7 +52,7 @@ namespace SHReplays
             IsRecording = true;
         }
 
-        public void StopRecording(bool final = false)
+        public void StopRecording(bool deleteLast = false)
         {
             if (IsRecording)
             {
@@ -62,7 +62,7 @@ namespace SHReplays
                 UpdateTime();
                 ReplayTotalTime = CurrentTime;
 
-                if (final)
+                if (deleteLast)
                 {
                     MimicsManager.IgnoreRecordingLastFrame();
                 }

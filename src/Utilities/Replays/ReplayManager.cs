@@ -369,7 +369,7 @@ namespace Utilities.Replays
         /// Remaining frames then drain and CloseStreamAndUpload finishes the file. With null, the
         /// capture is torn down at once and nothing is uploaded.
         /// </summary>
-        public void EndCapture(EncodedReplaySpec replaySpec)
+        public void EndCapture(EncodedReplaySpec replaySpec = null)
         {
             if (!IsCapturing)
             {
