@@ -62,8 +62,20 @@ public static partial class Scenes
             if (prefix.StartsWith("LevelTest77")) child.AddComponent<HackerFlowControl>();
             child.AddComponent(timeline);
         }
+        if (prefix.StartsWith("LevelTest77")) BuildRoom();
         if (prefix.StartsWith("pi")) BuildCyberScene(scene); // its own objects for the cyber timelines' fields first
         foreach (LevelTimeline timeline in flowControls.GetComponentsInChildren<LevelTimeline>(true)) FillFields(timeline);
+    }
+
+    // The hacker room's walls and ceiling, 30 m round the player (the floor is his): a shot that meets no one meets the room.
+    static void BuildRoom()
+    {
+        foreach (Vector3 side in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right, Vector3.up })
+        {
+            var wall = new GameObject("Wall") { layer = LayerMask.NameToLayer("Environment") };
+            wall.transform.position = side * 30f;
+            wall.AddComponent<BoxCollider>().size = Vector3.one * 60f - Vector3.Scale(side, side) * 59.8f; // 0.2 m thick
+        }
     }
 
     // The scene objects a timeline's empty public fields name, a few metres ahead of the player: an enemy group (inactive

@@ -58,12 +58,8 @@ public class APPshclicker : SHGUIview
 		textQueue.Add("alex@studio.example");
 		allowCursorDraw = false;
 		TextManager.THIS.CreateSHGUITextView();
-		// The menu has no crosshair to hide.
-		if (Crosshair2D.Instance != null)
-		{
-			Crosshair2D.Instance.DisableHard();
-			Crosshair2D.Instance.SetEnabled(false);
-		}
+		Crosshair2D.Instance.DisableHard();
+		Crosshair2D.Instance.SetEnabled(false);
 	}
 
 	public override void Update()
@@ -194,7 +190,7 @@ public class APPshclicker : SHGUIview
 			// Restores the TextManager state and lifts the hard crosshair disable.
 			Kill();
 			TextManager.THIS.Active = wasTextManagerActive;
-			if (Crosshair2D.Instance != null) Crosshair2D.Instance.CancelDisableHard();
+			Crosshair2D.Instance.CancelDisableHard();
 		}
 	}
 
