@@ -24,8 +24,6 @@ namespace UnityEngine
         // The cameras' render step after LateUpdate (Render/CameraRender.cs).
         static partial void RenderCameras();
         internal static void BuildPrimitive(GameObject go, PrimitiveType type) { AddPrimitiveMesh(go, type); AddPrimitiveCollider(go, type); }
-        // Called after every frame (the host draws the screen here).
-        public static Action FrameEnded;
 
         internal static bool assetMode;
         internal static void Register(GameObject go) { objects.Add(go); }
@@ -216,7 +214,6 @@ namespace UnityEngine
             RenderCameras();
             RunCoroutines(true);
             EndFrame();
-            FrameEnded?.Invoke();
         }
 
         static void RunInvokes()

@@ -77,8 +77,6 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.FindAll(type, true).Concat(loaded.Values.Where(type.IsInstanceOfType)).Distinct().ToArray(); }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray(); }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-        public static void UnloadAsset(Object asset) { }
     }
 
     public class TextAsset : Object

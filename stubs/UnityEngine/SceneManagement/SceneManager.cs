@@ -11,10 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public bool IsValid() { return name != null; }
-        public GameObject[] GetRootGameObjects() { return Engine.GameObjects().Where(g => g.transform.parent == null).ToArray(); }
     }
 
     public enum LoadSceneMode { Single, Additive }
@@ -37,7 +33,6 @@ namespace UnityEngine.SceneManagement
             scenes.Add(new KeyValuePair<string, Action>(name, build));
         }
 
-        public static int sceneCountInBuildSettings { get { return scenes.Count; } }
         public static Scene GetActiveScene() { return active; }
 
         public static void LoadScene(string name) { LoadScene(name, LoadSceneMode.Single); }
