@@ -18,13 +18,11 @@ namespace Edelweiss.DecalSystem
         public Vector3 Scale;
         public float CullingAngle;
         public float MeshOffset;
-        public int UV1RectangleIndex, UV2RectangleIndex;
         internal readonly List<Vector3> Vertices = new List<Vector3>(); // world space, three per triangle
 
         public DecalProjector(Vector3 position, Quaternion rotation, Vector3 scale, float cullingAngle, float meshOffset, int uv1RectangleIndex, int uv2RectangleIndex)
         {
             Position = position; Rotation = rotation; Scale = scale; CullingAngle = cullingAngle; MeshOffset = meshOffset;
-            UV1RectangleIndex = uv1RectangleIndex; UV2RectangleIndex = uv2RectangleIndex;
         }
 
         // Projector space: the box is -0.5..0.5 on each axis; it projects down its y axis, onto

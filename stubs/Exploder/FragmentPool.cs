@@ -26,9 +26,6 @@ namespace Exploder
     {
         static FragmentPool instance;
         public List<Fragment> Pool = new List<Fragment>();
-        public DeactivateOptions DeactivateOptions;
-        public FadeoutOptions FadeoutOptions;
-        public float DeactivateTimeout;
 
         public static FragmentPool Instance
         {
@@ -53,12 +50,7 @@ namespace Exploder
             return free;
         }
 
-        public void SetDeactivateOptions(DeactivateOptions options, FadeoutOptions fadeout, float timeout)
-        {
-            DeactivateOptions = options;
-            FadeoutOptions = fadeout;
-            DeactivateTimeout = timeout;
-        }
+        public void SetDeactivateOptions(DeactivateOptions options, FadeoutOptions fadeout, float timeout) { }
 
         Fragment NewFragment()
         {

@@ -16,14 +16,7 @@ namespace HSS.Audio
 public class SfxrSynth
 {
     public SfxrParams parameters = new SfxrParams();
-    public int mutationsCached;
-    public float mutationAmount;
-
-    public void CacheMutations(int count, float amount = 0.05f)
-    {
-        mutationsCached = count;
-        mutationAmount = amount;
-    }
+    public void CacheMutations(int count, float amount = 0.05f) { }
 
     public void Play() { }
 }

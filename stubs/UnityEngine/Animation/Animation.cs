@@ -124,9 +124,7 @@ namespace UnityEngine
         readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
         readonly List<AnimationCurve> curves = new List<AnimationCurve>();
 
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
         // The time of the last key of its curves.
         public float length { get { return curves.Select(c => c.length > 0 ? c.keys[c.length - 1].time : 0f).DefaultIfEmpty(0f).Max(); } }
         public AnimationEvent[] events

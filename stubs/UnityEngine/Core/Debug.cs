@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public static void Log(object message) { Sink(LogType.Log, message?.ToString() ?? "Null"); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Sink(LogType.Warning, message?.ToString() ?? "Null"); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Sink(LogType.Error, message?.ToString() ?? "Null"); }

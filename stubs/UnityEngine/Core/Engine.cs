@@ -209,10 +209,9 @@ namespace UnityEngine
             if (fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0;
             Run("Update");
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             Run("LateUpdate");
             RenderCameras();
-            RunCoroutines(true);
             EndFrame();
         }
 
@@ -225,13 +224,13 @@ namespace UnityEngine
             }
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
                 if (b.destroyed) continue;
                 foreach (Coroutine c in b.coroutines.ToArray())
-                    if (!c.done && c.endOfFrame == endOfFrame && c.Ready) c.Step();
+                    if (!c.done && c.Ready) c.Step();
                 b.coroutines.RemoveAll(c => c.done);
             }
         }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
         public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
 
         // Feeding, from the host: a key goes down or up, text is typed, an axis (e.g. "Mouse X") moves.
         public static void Press(KeyCode key) { pressedSinceFrame.Add(key); }
@@ -37,12 +36,10 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetKey(string name) { return GetKey(Parse(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
+        public static float GetAxisRaw(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
         public static void ResetInputAxes() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); }
 
         static KeyCode Parse(string name)
@@ -83,14 +80,12 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static Resolution[] resolutions { get; } =
         {
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
         };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
     public struct Resolution
     {

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<KeyValuePair<string, float>> invokes = new List<KeyValuePair<string, float>>();
 
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -27,12 +26,8 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines) if (c.Root == routine) c.done = true; }
         public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines) if (c.MethodName == methodName) c.done = true; }
-        public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
 
         public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Exists(i => i.Key == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -44,23 +39,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitUntil : YieldInstruction
-    {
-        internal readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-    }
-    public sealed class WaitWhile : YieldInstruction
-    {
-        internal readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-    }
 
     // A running coroutine: a stack of enumerators and the instruction the top one waits on.
     public sealed class Coroutine : YieldInstruction
@@ -70,7 +48,6 @@ namespace UnityEngine
         object waitingOn;
         float resumeAt;
         internal bool done;
-        internal bool endOfFrame;
         internal IEnumerator Root { get; }
         internal string MethodName { get; }
 
@@ -91,9 +68,6 @@ namespace UnityEngine
                 {
                     case null: return true;
                     case WaitForSeconds _: return Time.time >= resumeAt;
-                    case WaitForSecondsRealtime _: return Time.unscaledTime >= resumeAt;
-                    case WaitUntil u: return u.predicate();
-                    case WaitWhile w: return !w.predicate();
                     case Coroutine c: return c.done;
                     case AsyncOperation a: return a.isDone;
                     default: return true;
@@ -105,7 +79,6 @@ namespace UnityEngine
         internal void Step()
         {
             waitingOn = null;
-            endOfFrame = false;
             while (!done && stack.Count > 0)
             {
                 IEnumerator top = stack.Peek();
@@ -117,8 +90,6 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { stack.Push(nested); continue; }
                 waitingOn = y;
                 if (y is WaitForSeconds s) resumeAt = Time.time + s.seconds;
-                else if (y is WaitForSecondsRealtime r) resumeAt = Time.unscaledTime + r.seconds;
-                else if (y is WaitForEndOfFrame) endOfFrame = true;
                 return;
             }
             done = true;

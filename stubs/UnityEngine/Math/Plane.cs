@@ -21,15 +21,7 @@ namespace UnityEngine
         public float distance { get => m_Distance; set => m_Distance = value; }
 
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
 
-        public bool SameSide(Vector3 a, Vector3 b)
-        {
-            float da = GetDistanceToPoint(a), db = GetDistanceToPoint(b);
-            return (da > 0f && db > 0f) || (da <= 0f && db <= 0f);
-        }
-
-        public Vector3 ClosestPointOnPlane(Vector3 point) => point - m_Normal * GetDistanceToPoint(point);
 
         public bool Raycast(Ray ray, out float enter)
         {

@@ -28,14 +28,11 @@ namespace UnityEngine
 
         public static void SetGlobalFloat(string name, float value) { globalFloats[PropertyToID(name)] = value; }
         public static void SetGlobalFloat(int id, float value) { globalFloats[id] = value; }
-        public static float GetGlobalFloat(string name) { return globalFloats.TryGetValue(PropertyToID(name), out float v) ? v : 0f; }
         public static void SetGlobalColor(string name, Color value) { globalVectors[PropertyToID(name)] = value; }
         public static void SetGlobalColor(int id, Color value) { globalVectors[id] = value; }
-        public static Color GetGlobalColor(string name) { return globalVectors.TryGetValue(PropertyToID(name), out Vector4 v) ? v : Vector4.zero; }
 
         public static void EnableKeyword(string keyword) { globalKeywords.Add(keyword); }
         public static void DisableKeyword(string keyword) { globalKeywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return globalKeywords.Contains(keyword); }
         public static void WarmupAllShaders() { }
     }
 }
