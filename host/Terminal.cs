@@ -53,14 +53,14 @@ static class Terminal
                 sb.Append("\u001b[K\n");
             }
         }
-        // Under the screen, the words over the game (TextManager's big word or static text, its timer and its subtitle) and
-        // the UI Texts shown (the speedrun timers).
+        // Under the screen, the words over the game (TextManager's big word or static text, its timer, its subtitles and
+        // uptitles, the static ones too) and the UI Texts shown (the speedrun timers).
         TextManager text = UnityEngine.Object.FindObjectOfType<TextManager>();
         var shown = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.isActiveAndEnabled).Select(t => t.text);
         if (text != null || shown.Any())
         {
-            var words = text == null ? shown : new[] { text.CurrentWord, text.StaticText, text.Timer, text.Subtitle }.Concat(shown);
-            string line = string.Join("  ", words.Where(t => !string.IsNullOrEmpty(t))).Replace(';', ' ').Replace('\n', ' ');
+            var words = text == null ? shown : new[] { text.CurrentWord, text.StaticText, text.Timer, text.Subtitle, text.Subtitle2, text.Uptitle, text.StaticSubtitle, text.StaticUptitle }.Concat(shown);
+            string line = string.Join("  ", words.Where(t => !string.IsNullOrEmpty(t)).Distinct()).Replace(';', ' ').Replace('\n', ' ');
             sb.Append("\u001b[0m").Append(line.Length > 80 ? line.Substring(0, 80) : line).Append("\u001b[K\n");
         }
         sb.Append("\u001b[0m\u001b[J");

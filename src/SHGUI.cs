@@ -29,7 +29,6 @@ public class SHGUI : MonoBehaviour
     // The composed screen of the last Print: the front character where there is one, else the back one.
     public char[] printedText;
     public char[] printedColor;
-    public int printCount;
 
     public List<SHGUIview> views = new List<SHGUIview>();
     public List<SHGUIview> viewQueue = new List<SHGUIview>();
@@ -51,7 +50,6 @@ public class SHGUI : MonoBehaviour
     public float noise;
     float noiseTime;
 
-    public SHGUIsound lastSound;
     int lastMouseX = -1, lastMouseY = -1;
 
     void Awake()
@@ -184,7 +182,6 @@ public class SHGUI : MonoBehaviour
             printedText[i] = front ? display[i] : backDisplay[i];
             printedColor[i] = front ? color[i] : backColor[i];
         }
-        printCount++;
     }
 
     bool Inside(int x, int y)
@@ -641,7 +638,6 @@ public class SHGUI : MonoBehaviour
     // Plays one of the interface sounds through AudioManager on the interface mixer.
     public void PlaySound(SHGUIsound sound)
     {
-        lastSound = sound;
         string clip = sound == SHGUIsound.incomingmessage ? "Sounds/Source/R_Terminal_IncomingMessage"
             : sound == SHGUIsound.noescape ? "Sounds/Source/R_Terminal_Error"
             : sound.ToString();

@@ -20,7 +20,6 @@ namespace InputSystem
         // The ButtonState bits under the names some callers test them by.
         public static class InputState
         {
-            public const ButtonState UNPRESSED = ButtonState.unpressed;
             public const ButtonState UP = ButtonState.up;
             public const ButtonState DOWN = ButtonState.down;
             public const ButtonState PRESSED = ButtonState.pressed;
