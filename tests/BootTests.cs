@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using SHSteam;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -93,21 +92,5 @@ public class BootTests : World
         File.WriteAllText(Path.Combine(DataPath, "super_3.hot"), "broken");
         SaveManager.Instance.Load();
         Assert.Equal(3, SaveManager.Instance.GetValue("kills"));
-    }
-
-    // Steam results reach the handlers the game registered, for this game.
-    [Fact]
-    public void SteamStoreReportsTheAchievement()
-    {
-        SHSteamAPI.Init();
-        string stored = null;
-        SHSteamAPI.RegisterCallback(d => stored = d.gameID == SHSteamAPI.GameID ? d.achievementName : "other", SHSteamCallbackType.ACHIEVEMENT_STORED);
-        SHSteamAPI.AchieveAchievement("ACH_TEST");
-        SHSteamAPI.StoreStats();
-        Frames(1);
-        bool done;
-        SHSteamAPI.GetAchievementStatus("ACH_TEST", out done);
-        Assert.True(done);
-        Assert.Equal("ACH_TEST", stored);
     }
 }

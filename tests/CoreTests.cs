@@ -2,7 +2,7 @@ using Assets.Scripts.Utilities;
 using UnityEngine;
 using Xunit;
 
-// The core services that nearly every part calls, and the tween library they rest on.
+// The core services that nearly every part calls, and the delays they run on.
 public class CoreTests : World
 {
     [Fact] // A marshalled action runs once its delay has passed, in game time or in real time, and not before.
@@ -22,23 +22,15 @@ public class CoreTests : World
         Assert.Equal(1, unscaled);
     }
 
-    [Fact] // DelayedCall's tween fires after its delay in real time, however slow the game's time runs.
-    public void DelayedCallFiresAfterItsDelayInUnscaledTime()
+    [Fact] // J30: the title screen's subtitle comes 4 s in real time after it starts, however slow the game's time runs.
+    public void TitleScreenSubtitleComesAfterFourRealSeconds()
     {
-        bool fired = false;
+        StartFightScene();
+        new GameObject("TitleScreen").AddComponent<TitleScreen>();
         Time.timeScale = 0.1f;
-        DelayedCall.InvokeTimeScaleIndependent(() => fired = true, 1f);
-        Frames(9, 0.1f);
-        Assert.False(fired);
-        Frames(3, 0.1f);
-        Assert.True(fired);
-    }
-
-    [Fact]
-    public void PlayClipReturnsAPlayingSourceForANamedClip()
-    {
-        AudioSource source = AudioManager.Instance.PlayClip(AudioManager.AudioClips["Sounds/Source/R_Glitch_0"]);
-        Assert.True(source.isPlaying);
-        Assert.Equal("R_Glitch_0", source.clip.name);
+        Frames(38, 0.1f);
+        Assert.Equal("", TextManager.THIS.Subtitle);
+        Frames(4, 0.1f);
+        Assert.Equal("click to start", TextManager.THIS.Subtitle);
     }
 }

@@ -53,7 +53,8 @@ public class LevelTests : World
         return flow.gameObject.AddComponent<LevelTestsFlowControl>();
     }
 
-    // J17: the timeline passes its text, wait, enemy-count and kill-all phases, and the next level from GameData loads.
+    // J17, J27: the timeline passes its text, wait, enemy-count and kill-all phases; the won level plays its replay and
+    // holds the next level from GameData until Return.
     [Fact]
     public void TimelineRunsThroughItsPhasesToTheNextLevel()
     {
@@ -62,6 +63,9 @@ public class LevelTests : World
         Frames(15);
         Assert.Equal("GO", TextManager.THIS.CurrentWord);
         for (int i = 0; i < 900 && !SHReplays.SHReplaysManager.Instance.Playback; i++) Frames(1);
+        Frames(30);
+        Assert.True(SHReplays.SHReplaysManager.Instance.Playback);
+        Assert.Equal("LevelTests", SceneManager.GetActiveScene().name);
         Input.Press(KeyCode.Return); // the won level's replay plays until the player continues
         for (int i = 0; i < 900 && SceneManager.GetActiveScene().name == "LevelTests"; i++) Frames(1);
         Assert.Equal(next, SceneManager.GetActiveScene().name);

@@ -22,21 +22,6 @@ public class ReplayTests : World
         Assert.True(SHReplaysManager.Instance.CurrentTime > 0f);
     }
 
-    [Fact] // J27: a won level plays its replay after the SUPERHOT words and holds the next level until Return.
-    public void AWonLevelPlaysItsReplayBeforeTheNextLevel()
-    {
-        LevelTestsFlowControl.PhaseRules = false;
-        Scenes.Register();
-        UnityEngine.SceneManagement.SceneManager.LoadNow("LevelTests");
-        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>().gameObject.AddComponent<LevelTestsFlowControl>();
-        Frames(300);
-        Assert.True(SHReplaysManager.Instance.Playback);
-        Assert.Equal("LevelTests", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Input.Press(KeyCode.Return);
-        Frames(300);
-        Assert.NotEqual("LevelTests", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-    }
-
     // J27: the editor opens on the capture key over a won level's replay; holding the mark key plays at 0.3x while
     // the trim grows, its release loops the clip; the capture key a second later starts the capture.
     [Fact]

@@ -1,5 +1,5 @@
-// Writes a texture's pixels as a PNG file's bytes (8-bit RGBA, no row filter, zlib via DeflateStream with its adler32,
-// chunk crc32), for Texture2D.EncodeToPNG and ScreenCapture.
+// Stand-in for the engine's PNG encoder behind Texture2D.EncodeToPNG and ScreenCapture: a texture's pixels as a PNG
+// file's bytes (8-bit RGBA, no row filter, zlib via DeflateStream with its adler32, chunk crc32).
 using System.IO;
 using System.IO.Compression;
 using System.Text;
