@@ -638,7 +638,7 @@ public class AIEnvironment : MonoBehaviour
     {
         // Splits the per-frame path budget across enemies: 40 with 8 enemies gives each 5
         // calculations.
-        return this.MaximumPathCalculationsPerFrame / _ais.Count;
+        return this.MaximumPathCalculationsPerFrame / Mathf.Max(1, _ais.Count);
     }
 
 	private List<GameObject> spawnPoints = new List<GameObject>();
