@@ -1,16 +1,20 @@
-// A framed message shown over the game: after waitBeforeDisplay seconds it types its text, centred across the
-// screen near the bottom (or near the top with moveToTop). An interactable popup is dismissed with a key.
 using UnityEngine;
 
+/// <summary>
+/// A framed message shown over the game: after waitBeforeDisplay seconds it types its text, centred
+/// across the screen near the bottom (or near the top with moveToTop). An interactable popup is
+/// dismissed with a key.
+/// </summary>
 public class APPingamepopup : SHGUIview
 {
     public bool moveToTop;
     public float waitBeforeDisplay = 1f;
     SHGUIguruchatwindow window;
-    bool shown;
+    bool shown, twenkle;
 
-    public APPingamepopup(string text, SHAlign align = SHAlign.Center, bool fullWidth = false)
+    public APPingamepopup(string text, SHAlign align = SHAlign.Center, bool fullWidth = false, bool twenkle = false)
     {
+        this.twenkle = twenkle;
         Init();
         dontDrawViewsBelow = false;
         allowCursorDraw = false;
@@ -44,7 +48,7 @@ public class APPingamepopup : SHGUIview
             waitBeforeDisplay -= Time.unscaledDeltaTime;
             if (waitBeforeDisplay > 0f) return;
             shown = true;
-            AddSubView(window);
+            (twenkle ? AddSubView(new SHGUIblinkview(0.5f)) : this).AddSubView(window);
             window.PunchIn(0f);
         }
         window.x = SHGUI.current.resolutionX / 2 - window.width / 2 - x;

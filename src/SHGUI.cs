@@ -1,6 +1,3 @@
-// The piOS terminal: an 80x24 character screen (front and back character and colour buffers), the stack of views
-// drawn on it and the queue of views waiting their turn, input to the top interactable view, ASCII art and figlet
-// text by name, and launching apps and levels by name.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -8,6 +5,11 @@ using InputSystem;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The piOS terminal: an 80x24 character screen (front and back character and colour buffers), the
+/// stack of views drawn on it and the queue of views waiting their turn, input to the top
+/// interactable view, ASCII art and figlet text by name, and launching apps and levels by name.
+/// </summary>
 public class SHGUI : MonoBehaviour
 {
     public static SHGUI current;
@@ -27,7 +29,6 @@ public class SHGUI : MonoBehaviour
     // The composed screen of the last Print: the front character where there is one, else the back one.
     public char[] printedText;
     public char[] printedColor;
-    public int printCount;
 
     public List<SHGUIview> views = new List<SHGUIview>();
     public List<SHGUIview> viewQueue = new List<SHGUIview>();
@@ -49,7 +50,6 @@ public class SHGUI : MonoBehaviour
     public float noise;
     float noiseTime;
 
-    public SHGUIsound lastSound;
     int lastMouseX = -1, lastMouseY = -1;
 
     void Awake()
@@ -182,7 +182,6 @@ public class SHGUI : MonoBehaviour
             printedText[i] = front ? display[i] : backDisplay[i];
             printedColor[i] = front ? color[i] : backColor[i];
         }
-        printCount++;
     }
 
     bool Inside(int x, int y)
@@ -639,7 +638,6 @@ public class SHGUI : MonoBehaviour
     // Plays one of the interface sounds through AudioManager on the interface mixer.
     public void PlaySound(SHGUIsound sound)
     {
-        lastSound = sound;
         string clip = sound == SHGUIsound.incomingmessage ? "Sounds/Source/R_Terminal_IncomingMessage"
             : sound == SHGUIsound.noescape ? "Sounds/Source/R_Terminal_Error"
             : sound.ToString();

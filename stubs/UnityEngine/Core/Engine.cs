@@ -24,8 +24,6 @@ namespace UnityEngine
         // The cameras' render step after LateUpdate (Render/CameraRender.cs).
         static partial void RenderCameras();
         internal static void BuildPrimitive(GameObject go, PrimitiveType type) { AddPrimitiveMesh(go, type); AddPrimitiveCollider(go, type); }
-        // Called after every frame (the host draws the screen here).
-        public static Action FrameEnded;
 
         internal static bool assetMode;
         internal static void Register(GameObject go) { objects.Add(go); }
@@ -211,12 +209,10 @@ namespace UnityEngine
             if (fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0;
             Run("Update");
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             Run("LateUpdate");
             RenderCameras();
-            RunCoroutines(true);
             EndFrame();
-            FrameEnded?.Invoke();
         }
 
         static void RunInvokes()
@@ -228,13 +224,13 @@ namespace UnityEngine
             }
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
                 if (b.destroyed) continue;
                 foreach (Coroutine c in b.coroutines.ToArray())
-                    if (!c.done && c.endOfFrame == endOfFrame && c.Ready) c.Step();
+                    if (!c.done && c.Ready) c.Step();
                 b.coroutines.RemoveAll(c => c.done);
             }
         }
