@@ -98,6 +98,8 @@ static class Program
             case ConsoleKey.G: return KeyCode.Mouse1; // throw (the secondary mouse button)
         }
         if (k.KeyChar == '`') return KeyCode.BackQuote;
+        if (k.KeyChar == ']') return KeyCode.RightBracket; // the supersampled screenshot
+        if (k.KeyChar == '+') return KeyCode.KeypadPlus; // the replay's screenshot
         if (k.Key >= ConsoleKey.F1 && k.Key <= ConsoleKey.F12) return KeyCode.F1 + (k.Key - ConsoleKey.F1);
         if (k.Key >= ConsoleKey.D0 && k.Key <= ConsoleKey.D9) return KeyCode.Alpha0 + (k.Key - ConsoleKey.D0);
         if (k.Key >= ConsoleKey.A && k.Key <= ConsoleKey.Z) return KeyCode.A + (k.Key - ConsoleKey.A);

@@ -1,5 +1,5 @@
-// The boot scene (SettingsInit loads the save and settings, then the menu) and the menu scene (the terminal with the
-// piOS menu on it).
+// The boot scene (SettingsInit loads the save and settings, then the menu; LuaManager runs the Lua file shipped in
+// StreamingAssets) and the menu scene (the terminal with the piOS menu on it, and its idle timer).
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -9,12 +9,17 @@ public static partial class Scenes
 
     static partial void RegisterBoot()
     {
-        SceneManager.Register(First, () => new GameObject("SettingsInit").AddComponent<SettingsInit>());
+        SceneManager.Register(First, () =>
+        {
+            new GameObject("SettingsInit").AddComponent<SettingsInit>();
+            new GameObject("Lua").AddComponent<LuaManager>().LuaFileToLoad = "hello.lua";
+        });
         SceneManager.Register(Menu, () =>
         {
             var gui = new GameObject("SHGUI");
             gui.AddComponent<SHGUI>();
             gui.AddComponent<piOsMenu>();
+            AddAttractMode<AttractModeMenu>(gui);
             var managers = new GameObject("Managers"); // the level launch resets the tutorial's knowledge
             managers.AddComponent<TutorialManager>();
             managers.AddComponent<GameplayModifiers>();

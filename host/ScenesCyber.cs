@@ -1,6 +1,7 @@
 // What a cyberspace level (piCyberSpace1_E/F, piPiramidTease) holds besides a level's parts, for the level builder to
 // call on those scenes after the player is in place: what the ASCII filter looks up (depth of field, a replay
-// recorder, the local ambient), the block eraser, and the objects the cyber timelines' scene fields name, made in
+// recorder, the local ambient), the block eraser, in a development build the text screen's recorder with its player
+// (F1 plays the recording back), and the objects the cyber timelines' scene fields name, made in
 // front of the player, one per field name, before the level builder fills the other fields (the variants share a
 // scene; a "...Trigger" one is a trigger volume there); ServerContent gets a block of destructible server blocks.
 using System.Collections.Generic;
@@ -23,6 +24,12 @@ public static partial class Scenes
             replayCamera.AddComponent<ReplayRecorder>();
         }
         new GameObject("LocalAmbient").AddComponent<SetLocalAmbient>();
+        if (Debug.isDebugBuild)
+        {
+            var recorder = new GameObject("TextRecorder");
+            recorder.AddComponent<TextPlayer>().enabled = false; // until F1: it reads the recording when it starts
+            recorder.AddComponent<TextRecorder>();
+        }
         var eraser = new GameObject("Eraser").AddComponent<piCyberSpaceEraser>();
         eraser.mask = ~0;
         eraser.particlesPrefab = new GameObject("EraseParticles");

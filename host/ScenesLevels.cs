@@ -1,5 +1,5 @@
 // The level scenes: any scene with no builder of its own is built as a level. It holds the terminal (SHGUI),
-// LevelSetup, the managers found by type, the player (BuildPlayer) and the "LevelFlowControls" object tagged
+// LevelSetup, the managers found by type, the player (BuildPlayer, with its idle timer) and the "LevelFlowControls" object tagged
 // FlowControl with one child per level timeline of the scene (the class <scene>FlowControl[Variant...] with a
 // LevelFlowControl beside it, and the cyberspace or hacker-room flow its timeline asks for). A child bears the name
 // GameData.xml's flowControl gives it ("LevelFlowControl" and the variant without "Variant", or "Level" and the
@@ -34,7 +34,7 @@ public static partial class Scenes
         managers.AddComponent<BriraroAiManager>();
         managers.AddComponent<MainDebug>();
         managers.AddComponent<CommentaryManager>();
-        BuildPlayer(Vector3.zero);
+        AddAttractMode<AttractMode>(BuildPlayer(Vector3.zero));
         if (Regex.IsMatch(scene, "^(BeltatixFall_P2|BeltatixHotswitchCorridor|TowerTop3?)$")) BuildHotswitch(); // the timelines that use the power
         AddAchievements();
         BuildFight();

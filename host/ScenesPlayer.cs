@@ -1,4 +1,4 @@
-// The player a level scene holds, for the level builder to call (Scenes.BuildPlayer): the body tagged "Player" with
+// The player a level scene holds, for the level builder to call (Scenes.BuildPlayer): the body "_Player" tagged "Player" with
 // its controller, actions, camera rig (with the idle and death camera animations), hands and kamikaze collider, two camera looks (the main one second, as
 // teleports turn cameraScripts[1]), the cameras the rig looks up by name ("UICamera", "_Camera"), the crosshairs and
 // the pause switch; and a floor under it to walk on.
@@ -8,7 +8,7 @@ public static partial class Scenes
 {
     public static GameObject BuildPlayer(Vector3 position)
     {
-        var player = new GameObject("Player") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
+        var player = new GameObject("_Player") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
         player.transform.position = position;
         player.AddComponent<CharacterController>().height = 1.49f; // PlayerController stands it 0.11 + height above the ground
         var floor = new GameObject("Floor") { layer = LayerMask.NameToLayer("Environment") };

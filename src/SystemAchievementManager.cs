@@ -1,5 +1,7 @@
-// The platform's achievements: made for the platform the game runs on (Steam on PC), one SystemAchievement per
-// entry of the platform's data file (Resources/Achievements/<platform>), stats stored when a report changed them.
+// The platform's achievements: made for the platform the game runs as (the PLATFORM setting: steam, gog or origin;
+// Steam when none is given), one SystemAchievement per entry of the platform's data file
+// (Resources/Achievements/<platform>), stats stored when a report changed them.
+using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using UnityEngine;
@@ -13,8 +15,11 @@ public abstract class SystemAchievementManager
     {
         get
         {
-            // PC builds report to Steam; the GOG and Origin builds make their own manager first.
-            if (instance == null) new SteamAchievementManager("steam");
+            if (instance != null) return instance;
+            string system = (Environment.GetEnvironmentVariable("PLATFORM") ?? "steam").ToLowerInvariant();
+            if (system == "gog") new GogAchievementManager(system);
+            else if (system == "origin") new OriginAchievementManager(system);
+            else new SteamAchievementManager("steam");
             return instance;
         }
     }

@@ -1,12 +1,19 @@
 using UnityEngine;
 using System.IO;
+using Assets.Scripts;
 
 /// <summary>
 /// Renders several frames with the light turned a little each time and saves their average as a
 /// PNG.
 /// </summary>
+[SHConsoleCommand(Object = "Instance")]
 public class TakeScreenshotCamera : MonoBehaviour {
 
+	public static TakeScreenshotCamera Instance;
+
+	void Awake() { Instance = this; }
+
+	[SHConsoleCommand(Alias = "takeScreenshot")]
 	public void take(int width, int height, int itterations, bool saveComponents)
     {
         Camera cam = gameObject.GetComponent<Camera>();

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Reflection;
 using Galaxy.Api;
 using SHSteam;
 using Steamworks;
@@ -60,12 +62,16 @@ public class AchievementTests : World
         Assert.DoesNotContain(AchievementManager.GlobalAchievementC, a => a is AchievementKatanaThrow);
     }
 
-    // J31 on GOG: each katana kill report adds one to the progress stat; the report that reaches the max unlocks.
+    // J31 on GOG (the PLATFORM setting): each katana kill report adds one to the progress stat; the report that reaches
+    // the max unlocks, and the stored stats hold the unlock.
     [Fact]
     public void GogProgressStatCountsToTheUnlock()
     {
-        new GogAchievementManager("gog");
-        SystemAchievement katana = SystemAchievementManager.Instance["katana_kill_100"];
+        Environment.SetEnvironmentVariable("PLATFORM", "gog");
+        typeof(SystemAchievementManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        SystemAchievement katana;
+        try { katana = SystemAchievementManager.Instance["katana_kill_100"]; }
+        finally { Environment.SetEnvironmentVariable("PLATFORM", null); }
         int before = GalaxyInstance.Stats().GetStatInt("KatanaKill");
         for (int i = before; i < 99; i++) katana.Report();
         Assert.Equal(99, GalaxyInstance.Stats().GetStatInt("KatanaKill"));
@@ -74,5 +80,7 @@ public class AchievementTests : World
         Assert.True(katana.isCompleted);
         Assert.Equal(0, GalaxyInstance.Stats().GetStatInt("ACH_KILL_KATANA_100"));
         Assert.Null(SystemAchievementManager.Instance["challenges"]);
+        SystemAchievementManager.Instance.Update();
+        Assert.Contains("a ACH_KILL_KATANA_100 1", File.ReadAllLines(Path.Combine(DataPath, "galaxy_userstats.txt")));
     }
 }

@@ -74,4 +74,27 @@ public class CyberTests : World
         Assert.True(piCyberSpaceDestructibleBlock.CubeCount <= before - 4);
         Assert.Equal("piCyberSpace1_F_1", LevelSetup.CurrentLevelInfo.UniqueSHName);
     }
+
+    // J16: a development build's tease level records its screen while its timeline sways the player; F1 plays the
+    // recording back over the live screen.
+    [Fact]
+    public void DevelopmentBuildRecordsTheTeaseLevelAndF1PlaysItBack()
+    {
+        System.Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", "1");
+        Scenes.Register();
+        try { SceneManager.LoadNow("piPiramidTease"); }
+        finally { System.Environment.SetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD", null); }
+        var recorder = Object.FindObjectOfType<TextRecorder>();
+        for (int i = 0; i < 1500 && recorder.FileName.Length <= "TunnelsPiPiramidaTease".Length; i++) Frames(1);
+        string file = System.IO.Path.Combine(Resources.Root, recorder.FileName + ".txt");
+        try
+        {
+            Assert.True(System.IO.File.Exists(file));
+            SHGUI.current.KillAllInstant();
+            Input.Press(KeyCode.F1);
+            Frames(2);
+            Assert.Contains('▓', new string(SHGUI.current.printedText));
+        }
+        finally { System.IO.File.Delete(file); }
+    }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Assets.Scripts;
 using StandIns;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,7 +18,7 @@ public class PlatformTests : World
         return condition();
     }
 
-    [Fact] // J32
+    [Fact] // J32: the boot scene's Lua file
     public void LuaFileReportsAndItsCallbackAnswersMessageToLua()
     {
         var log = new List<string>();
@@ -25,11 +26,12 @@ public class PlatformTests : World
         Debug.Sink = (type, text) => log.Add(text);
         try
         {
-            new GameObject("Lua").AddComponent<LuaManager>().LuaFileToLoad = "hello.lua";
+            Scenes.Register();
+            SceneManager.LoadNow(Scenes.First);
             Frames(1);
         }
         finally { Debug.Sink = sink; }
-        Assert.Equal(new[] { "Lua file loaded", "Lua got: Hello" }, log);
+        Assert.Equal(new[] { "Lua file loaded", "Lua got: Hello" }, log.Where(l => l.StartsWith("Lua")));
     }
 
     [Fact] // J33
@@ -80,14 +82,13 @@ public class PlatformTests : World
         }
     }
 
-    [Fact] // J34
+    [Fact] // J34: the menu scene's idle timer
     public void MenuIdleLoadsTheAttractSceneAndAButtonLaunchesTheFirstLevel()
     {
         Scenes.Register();
-        Scenes.RegisterAttract();
-        new GameObject("Menu").AddComponent<AttractModeMenu>();
+        SceneManager.LoadNow(Scenes.Menu);
         Frames(1);
-        Frames(2, 100000f);
+        Frames(2, Scenes.AttractIdleTime);
         Assert.Equal("AttractPC", SceneManager.GetActiveScene().name);
         Frames(5);
         Assert.True(UnityEngine.Object.FindObjectOfType<UnityEngine.Video.VideoPlayer>().isPlaying);
@@ -96,7 +97,7 @@ public class PlatformTests : World
         Assert.Contains(SHGUI.current.views, v => v is APPlaunchlevel);
     }
 
-    [Fact] // J34
+    [Fact] // J34: a level scene's screenshot key, and the camera's light-swept screenshot from the debug console
     public void ScreenShotKeyWritesAPngUnderScreenshots()
     {
         string dir = Directory.GetCurrentDirectory();
@@ -104,13 +105,15 @@ public class PlatformTests : World
         Directory.SetCurrentDirectory(DataPath);
         try
         {
-            new GameObject("Shots").AddComponent<ScreenShot>();
-            Frames(1);
+            StartFightScene();
             Input.Press(KeyCode.J);
             Frames(1);
+            new SHConsoleCommands().Init();
+            SHConsoleCommands.Instance.Execute("takeScreenshot 8 4 2 false");
         }
         finally { Directory.SetCurrentDirectory(dir); }
         string shot = Directory.GetFiles(Path.Combine(DataPath, "Screenshots"), "SUPERSHOT-*.png").Single();
         Assert.Equal(0x89, File.ReadAllBytes(shot)[0]);
+        Assert.Single(Directory.GetFiles(Path.Combine(DataPath, "Screenshots"), "ScreenShot *_FINAL.png"));
     }
 }

@@ -27,6 +27,7 @@ public class World : IDisposable
         LevelSetup.CurrentGameKills = 0; // an earlier level's kills (the endless tests kill 21) would count in the next test
         GameplayModifiers.ResetChallenge(); // a challenge left by an earlier test would set its modifiers in the next level
         TimeControl.TerminateAllTimeShifters();
+        CameraLook.locked = false; // the tease level's sway leaves looking locked
         MainDebug.active = MainDebug.godmodeActive = false; // a debug test's hotkeys (K kills all) would act in the next test
         AppSHConsole.Instance = null; // an open console of an earlier test keeps ` from opening one
         ConfigurationManager.Instance.Config.speedrun_timer = 0; // the speedrun timer test turns the level's timers on

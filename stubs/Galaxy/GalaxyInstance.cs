@@ -1,6 +1,10 @@
 // Stand-in for the GOG Galaxy SDK (Galaxy.Api): a running Galaxy client signed in as the one local user, whose stats
-// and achievements are kept for the run; requests are answered at once.
+// and achievements are kept as Galaxy keeps them: StoreStatsAndAchievements writes them to galaxy_userstats.txt in the
+// data folder, RequestUserStatsAndAchievements reads them back; requests are answered at once.
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 
 namespace Galaxy.Api
 {
@@ -25,7 +29,22 @@ namespace Galaxy.Api
         readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
         public bool Retrieved { get; private set; }
 
-        public void RequestUserStatsAndAchievements() { Retrieved = true; }
+        static string Store { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "galaxy_userstats.txt"); } }
+
+        public void RequestUserStatsAndAchievements()
+        {
+            intStats.Clear();
+            floatStats.Clear();
+            achievements.Clear();
+            if (File.Exists(Store))
+                foreach (string[] f in File.ReadAllLines(Store).Select(l => l.Split(' ')))
+                {
+                    if (f[0] == "i") intStats[f[1]] = int.Parse(f[2]);
+                    else if (f[0] == "f") floatStats[f[1]] = float.Parse(f[2], CultureInfo.InvariantCulture);
+                    else achievements[f[1]] = f[2] == "1";
+                }
+            Retrieved = true;
+        }
 
         public int GetStatInt(string name) { int v; intStats.TryGetValue(name, out v); return v; }
         public void SetStatInt(string name, int value) { intStats[name] = value; }
@@ -42,6 +61,11 @@ namespace Galaxy.Api
         // No achievement schema is known here: the display name is the achievement's API name.
         public string GetAchievementDisplayName(string name) { return name; }
 
-        public void StoreStatsAndAchievements() { }
+        public void StoreStatsAndAchievements()
+        {
+            File.WriteAllLines(Store, intStats.Select(p => "i " + p.Key + " " + p.Value)
+                .Concat(floatStats.Select(p => "f " + p.Key + " " + p.Value.ToString(CultureInfo.InvariantCulture)))
+                .Concat(achievements.Select(p => "a " + p.Key + " " + (p.Value ? 1 : 0))));
+        }
     }
 }
