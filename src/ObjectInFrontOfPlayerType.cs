@@ -1,8 +1,8 @@
 // What the empty hand's probe along the crosshair ray found.
 public enum ObjectInFrontOfPlayerType
 {
-    Null,
     None,
+    Null,
     Enemy,
     Pickup,
     Button,
