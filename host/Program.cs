@@ -71,9 +71,9 @@ static class Program
         }
         foreach (KeyCode code in new List<KeyCode>(held.Keys))
             if (repeats[code] == 1 && held[code] < now || now - held[code] > 0.1f) { held.Remove(code); repeats.Remove(code); Input.Release(code); }
-        // Looking: J/L turn, I/K tilt, as the mouse's axes while held.
-        Input.SetAxis("Mouse X", Axis(KeyCode.L, KeyCode.J));
-        Input.SetAxis("Mouse Y", Axis(KeyCode.I, KeyCode.K));
+        // Looking: H/L turn, I/M tilt, as the mouse's axes while held (keys that no debug hotkey reads: K, G, J are).
+        Input.SetAxis("Mouse X", Axis(KeyCode.L, KeyCode.H));
+        Input.SetAxis("Mouse Y", Axis(KeyCode.I, KeyCode.M));
     }
 
     static float Axis(KeyCode plus, KeyCode minus)
@@ -95,7 +95,7 @@ static class Program
             case ConsoleKey.Tab: return KeyCode.Tab;
             case ConsoleKey.Spacebar: return KeyCode.Space;
             case ConsoleKey.F: return KeyCode.Mouse0; // attack (the primary mouse button)
-            case ConsoleKey.G: return KeyCode.Mouse1; // throw (the secondary mouse button)
+            case ConsoleKey.C: return KeyCode.Mouse1; // throw (the secondary mouse button)
         }
         if (k.KeyChar == '`') return KeyCode.BackQuote;
         if (k.Key >= ConsoleKey.F1 && k.Key <= ConsoleKey.F12) return KeyCode.F1 + (k.Key - ConsoleKey.F1);
