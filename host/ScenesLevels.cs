@@ -47,8 +47,8 @@ public static partial class Scenes
         string prefix = scene.Replace(' ', '_').Replace("#", "") + "FlowControl";
         BuildReplays();
         Type[] timelines = Game.GetTypes().Where(t => t.Name == prefix || t.Name.StartsWith(prefix + "Variant")).ToArray();
-        var names = XDocument.Parse(Resources.Load<TextAsset>("GameData").text).Descendants("Level")
-            .Where(e => (string)e.Attribute("scene") == scene).Select(e => (string)e.Attribute("flowControl")).ToList();
+        XElement[] levels = XDocument.Parse(Resources.Load<TextAsset>("GameData").text).Descendants("Level").Where(e => (string)e.Attribute("scene") == scene).ToArray();
+        var names = levels.Select(e => (string)e.Attribute("flowControl")).ToList();
         foreach (Type timeline in timelines)
         {
             string variant = timeline.Name.Substring(prefix.Length);
@@ -62,6 +62,7 @@ public static partial class Scenes
             if (prefix.StartsWith("LevelTest77")) child.AddComponent<HackerFlowControl>();
             child.AddComponent(timeline);
         }
+        if (levels.Any(e => e.Parent.Name == "Story") && !prefix.StartsWith("pi")) BuildPickup("PistolGun", new Vector3(0f, -1.4f, 1f)); // a gun at the player's feet: the one the timeline tells him to grab, else the one he takes to a fight with pistols
         if (prefix.StartsWith("pi")) BuildCyberScene(scene); // its own objects for the cyber timelines' fields first
         foreach (LevelTimeline timeline in flowControls.GetComponentsInChildren<LevelTimeline>(true)) FillFields(timeline);
     }
