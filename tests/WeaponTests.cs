@@ -42,6 +42,20 @@ public class WeaponTests : World
         for (int i = 0; i < 4; i++, Frames(150)) Assert.InRange(thrown.transform.position.y, -1.6f, 0.1f); // it lands on the floor (top at -1.6) and stays, spinning
     }
 
+    // J20: the gun BeltatixDarkAlley_P tells the player to grab lies at his feet; looking down at it, the empty hand picks it up.
+    [Fact]
+    public void StoryLevelHoldsTheGunThePlayerPicksUp()
+    {
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow("BeltatixDarkAlley_P");
+        Frames(5);
+        foreach (CameraLook look in PlayerActions.CURRENT.GetComponentsInChildren<CameraLook>()) look.rotationY = -51f;
+        Frames(2);
+        Click(KeyCode.Mouse0);
+        Frames(30);
+        Assert.IsType<PistolGun>(HandManager.THIS.weapon);
+    }
+
     // J20: a bullet breaks the glass it hits: the pane goes and its shards fly.
     [Fact]
     public void GlassBreaksOnABulletHit()
