@@ -3,8 +3,8 @@
 /// </summary>
 public enum ObjectInFrontOfPlayerType
 {
-    Null,
     None,
+    Null,
     Enemy,
     Pickup,
     Button,
