@@ -102,7 +102,7 @@ public class AppsTests : World
         Key(KeyCode.DownArrow); Key(KeyCode.RightArrow);
         Key(KeyCode.Escape); Key(KeyCode.Return);
         Assert.Equal("TAK", "SHGUIview.01.YES".T());
-        Assert.Equal("CANCEL_INPUT", "CANCEL_INPUT".T());
+        Assert.Equal("CANCEL", "CANCEL_INPUT".T()); // a key the Polish table lacks reads the English one
         Assert.False(SHGUI.current.views.Any(v => v is APPControlsSettings));
         Reload();
         Assert.Equal(LocalizationLanguageSelector.AvailableLanguage.POL, Settings.Instance.CurrentLanguage);
