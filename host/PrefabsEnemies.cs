@@ -86,6 +86,7 @@ public static partial class Scenes
         controller.animationAimTarget = Part(root, "AnimationAimTarget").transform;
         controller._direction = Part(root, "Direction").transform;
         controller.DebugFocusPoint = Part(root, "DebugFocusPoint").transform;
+        controller.DebugTextMesh = Part(root, "DebugText").AddComponent<TextMesh>(); // what the controller writes its state to in a development build
         controller.groundLayers = LayerMask.GetMask("Default", "Environment");
         controller.eyesightLayerMask = LayerMask.GetMask("Default", "Environment", "Player");
         Resources.RegisterPrefab("Prefabs/Enemies/Ghost", () => new GameObject("Ghost", typeof(BriraroAiGhost)));
