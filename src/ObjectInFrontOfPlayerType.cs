@@ -1,8 +1,10 @@
-// What the empty hand's probe along the crosshair ray found.
+/// <summary>
+/// What the empty hand's probe along the crosshair ray found. None is 0: TakedownWeapon's pickup passes compare against 0.
+/// </summary>
 public enum ObjectInFrontOfPlayerType
 {
-    Null,
     None,
+    Null,
     Enemy,
     Pickup,
     Button,
