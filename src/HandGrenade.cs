@@ -7,11 +7,15 @@ public class HandGrenade : Gun
 {
 	private bool throwArmed;
 
+	// The hand's explosive, kept from Start: the hand is destroyed at once when thrown, before the thrown copy takes its timer.
+	private Explosive explosive;
+
 	protected override void Start()
 	{
 		ammoCount = 1;
 		// Uses the thrown model's countdown so both copies agree.
-		base.gameObject.GetComponent<Explosive>().countdown = throwawayModel.GetComponent<Explosive>().countdown;
+		explosive = base.gameObject.GetComponent<Explosive>();
+		explosive.countdown = throwawayModel.GetComponent<Explosive>().countdown;
 	}
 
 	protected override void Update()
@@ -36,7 +40,7 @@ public class HandGrenade : Gun
 	protected override void SpawnThrowawayAdditional(GameObject thrownGun)
 	{
 		Explosive component = thrownGun.GetComponent<Explosive>();
-		component.timer = base.gameObject.GetComponent<Explosive>().timer;
+		component.timer = explosive.timer;
 		if (throwArmed)
 		{
 			component.Arm();
