@@ -105,7 +105,7 @@ public static partial class Scenes
         pickup.transform.localScale = new Vector3(0.1f, 0.2f, 0.4f);
         pickup.AddComponent<Rigidbody>();
         pickup.AddComponent<LanridorThis>(); // recorded into the replay from the moment it is placed or thrown
-        var gunPickup = pickup.AddComponent<GunPickup>();
+        var gunPickup = gun == "HandGrenade" ? pickup.AddComponent<HandGrenadePickup>() : pickup.AddComponent<GunPickup>();
         gunPickup.IsKatana = gun == "Katana";
         gunPickup.IsGun = !gunPickup.IsKatana;
 
@@ -121,6 +121,13 @@ public static partial class Scenes
             g.ammoMin = gun == "PistolGun" ? 3 : gun == "ShotGun" ? 2 : 10;
             g.ammoMax = g.ammoMin + 2;
             g.attackDelay = gun == "ShotGun" ? 0.6f : 0.3f;
+        }
+        if (weapon is HandGrenade) // it and the copy it throws explode after the same countdown
+        {
+            held.AddComponent<Explosive>();
+            GameObject blast = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+            blast.SetActive(false);
+            pickup.AddComponent<Explosive>().blastwavePrefab = blast;
         }
         if (weapon is Katana k) { k.attackingPlaneRange = 2.5f; k.attackingPlaneWidth = 1f; k.SwingTrailPrefab = new GameObject("SwingTrail"); }
         gunPickup.gunPrefab = held;

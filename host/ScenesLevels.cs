@@ -40,6 +40,7 @@ public static partial class Scenes
         BuildFight();
         BuildEnemies();
         BuildProps();
+        BuildSceneParts(scene);
         if (scene == "BeltatixFall_P2") BuildFactory(new Vector3(0f, -1.6f, 8f), true).transform.rotation = Quaternion.Euler(0f, 180f, 0f); // the enemy its timeline waits for the player to hotswitch into
         var quality = new GameObject("QualityEffects").AddComponent<QualityEffectReferencer>(); // the camera's effects that timelines switch
         quality.BlitRenderTextureEffect = quality.gameObject.AddComponent<BlitRenderTexture>();
@@ -104,7 +105,8 @@ public static partial class Scenes
             }
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = type == typeof(Bullet) ? BulletPrefab(f.Name) : type == typeof(PejAiBody) || name.EndsWith("enemytarget") ? Enemy() : new GameObject(f.Name);
+                GameObject go = type == typeof(Bullet) ? BulletPrefab(f.Name) : type == typeof(PejAiBody) || name.EndsWith("enemytarget") ? Enemy()
+                    : type == typeof(BreakGlass) ? BuildGlass(at, new Vector3(2f, 2f, 0.05f)).gameObject : new GameObject(f.Name);
                 go.transform.position = type == typeof(PejAiBody) ? at + new Vector3(0f, -1.6f, 0f) : at; // a body stands on the enemies' floor, its torso before the player's eyes
                 bool active = go.activeSelf && !name.EndsWith("enemytarget"); // an enemy the timeline switches on
                 go.SetActive(false); // what the component's Awake needs comes first

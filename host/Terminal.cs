@@ -54,9 +54,10 @@ static class Terminal
             }
         }
         // Under the screen, the words over the game (TextManager's big word or static text, its timer and its subtitle) and
-        // the UI Texts shown (the speedrun timers).
+        // the UI Texts and GUITexts shown (the speedrun timers, the overlays).
         TextManager text = UnityEngine.Object.FindObjectOfType<TextManager>();
-        var shown = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.isActiveAndEnabled).Select(t => t.text);
+        var shown = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.isActiveAndEnabled).Select(t => t.text)
+            .Concat(UnityEngine.Object.FindObjectsOfType<GUIText>().Where(t => t.isActiveAndEnabled && t.color.a > 0f).Select(t => t.text));
         if (text != null || shown.Any())
         {
             var words = text == null ? shown : new[] { text.CurrentWord, text.StaticText, text.Timer, text.Subtitle }.Concat(shown);

@@ -162,6 +162,18 @@ public class LevelTests : World
         Frames(150);
         Assert.True(checker.ObjectHasEntered);
     }
+
+    // J30: walking into the overlay trigger on the bar's way in puts its words on screen through the overlay queue.
+    [Fact]
+    public void OverlayTriggerInTheBarShowsItsWords()
+    {
+        Scenes.Register();
+        SceneManager.LoadNow("BeltatixDesperadosBar_P");
+        Frames(60);
+        GameObject.FindWithTag("Player").transform.position = new Vector3(0f, 0f, 6f);
+        Frames(60);
+        Assert.Contains(Object.FindObjectsOfType<GUIText>(), t => t.text == "DESPERADOS" && t.color.a > 0f);
+    }
 }
 
 // The timeline of the "LevelTests" scene: a text, a real-time wait (no player moves the time here), an enemy count and the kill-all ending; or, for the phase

@@ -73,6 +73,23 @@ public class WeaponTests : World
         Assert.True(grenade == null);
     }
 
+    // J20: the empty hand takes the grenade lying on the bar; fired, the grenade is thrown armed and blows up after its countdown.
+    [Fact]
+    public void GrenadeTakenAndFiredExplodes()
+    {
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow("BeltatixDesperadosBar_P");
+        TimeControl.forcedTimeScale = 1f;
+        Frames(20);
+        Click(KeyCode.Mouse0);
+        Frames(10);
+        Assert.IsType<HandGrenade>(HandManager.THIS.weapon);
+        Click(KeyCode.Mouse0);
+        Assert.Equal(ExplosiveState.Armed, Object.FindObjectOfType<Explosive>().state);
+        Frames(90);
+        Assert.Null(Object.FindObjectOfType<Explosive>());
+    }
+
     static Rigidbody Box(Vector3 at)
     {
         GameObject box = GameObject.CreatePrimitive(PrimitiveType.Cube);
