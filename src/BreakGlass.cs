@@ -302,6 +302,7 @@ public class BreakGlass : MonoBehaviour
 
   public void ExplosionBreak( Vector3 explosionPoint, float velocityMultiplier = 1f )
   {
+    Break();
   }
 
   /// <summary>
