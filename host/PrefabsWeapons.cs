@@ -22,6 +22,7 @@ public static partial class Scenes
         Resources.RegisterPrefab("Prefabs/Weapons/TakedownWeapon", Takedown);
         Resources.RegisterPrefab("Prefabs/Other/Trail", () => new GameObject("Trail"));
         Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullets"), LayerMask.NameToLayer("Player"));
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Pickups"), LayerMask.NameToLayer("Player")); // the player walks over the weapons lying about
         HandManager hands = Object.FindObjectOfType<HandManager>();
         if (hands != null && hands.takedownWeapon == null)
         {

@@ -1,8 +1,8 @@
-// The parts a level's art scene would hold and no timeline names, each in the story level it fits (BuildSceneParts): the
-// tutorial's trigger in the tutorial level; the gun to grab in the dark alley (the throw hint once it is empty, an
-// ambush once it is taken); a pane the player breaks by walking into it at the break-in; the words, the overlay (with
-// the overlay queue it loads), the music and a hand grenade on the way into the bar; in the corridor a teleport, a door
-// that opens, an ambush and the corridor's end. Each trigger is a box the player walks into, a few metres ahead.
+// The parts a level's art scene would hold and no timeline names, each in the story level it fits (BuildSceneParts):
+// the tutorial's trigger in the tutorial level; the gun to grab in the dark alley (the throw hint once it is empty, an
+// ambush once it is taken) and its way out; a pane the player breaks by walking into it at the break-in; the words, the
+// overlay (with the overlay queue it loads), the music and a hand grenade on the way into the bar; in the corridor a
+// teleport, a door that opens and an ambush. Each trigger is a box the player walks into, a few metres ahead.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,6 +21,7 @@ public static partial class Scenes
                 new GameObject("PistolTutorial").AddComponent<PistolTutorialScript>();
                 Zone<PistolGrabTrigger>(new Vector3(0f, 0f, 3f)).enemiesToActivate = new List<GameObject> { Ambush(new Vector3(0f, -1.6f, 14f)) };
                 BuildPickup("PistolGun", new Vector3(0f, -0.1f, 3f)).GetComponent<Rigidbody>().isKinematic = true; // on a shelf at the eyes, in reach
+                Zone<LevelEnderTrigger>(new Vector3(0f, 0f, 12f)); // the way out of the setup
                 break;
             case "Beltatix_oldboy_break_in_P":
                 Zone<BreakGlassTrigger>(new Vector3(3f, 0f, 4f)).GlassToBreak = BuildGlass(new Vector3(3f, 0.8f, 5f), new Vector3(2f, 2f, 0.05f)).gameObject;
@@ -52,7 +53,6 @@ public static partial class Scenes
                 door.transform.localScale = new Vector3(8f, 4f, 0.2f);
                 Zone<SwitchActivityTrigger>(new Vector3(0f, 0f, 23f)).ObjectToChange = door;
                 Zone<acrivateOnTrigger>(new Vector3(0f, 0f, 24f)).enemy = Ambush(new Vector3(4f, -1.6f, 34f));
-                Zone<LevelEnderTrigger>(new Vector3(0f, 0f, 30f));
                 break;
         }
     }
