@@ -42,12 +42,12 @@ public class WeaponTests : World
         for (int i = 0; i < 4; i++, Frames(150)) Assert.InRange(thrown.transform.position.y, -1.6f, 0.1f); // it lands on the floor (top at -1.6) and stays, spinning
     }
 
-    // J20: the gun BeltatixDarkAlley_P tells the player to grab lies at his feet; looking down at it, the empty hand picks it up.
+    // J20: a story level's gun lies at the player's feet; looking down at it, the empty hand picks it up.
     [Fact]
     public void StoryLevelHoldsTheGunThePlayerPicksUp()
     {
         Scenes.Register();
-        UnityEngine.SceneManagement.SceneManager.LoadNow("BeltatixDarkAlley_P");
+        UnityEngine.SceneManagement.SceneManager.LoadNow("BeltatixSuperHotOffice_P");
         Frames(5);
         foreach (CameraLook look in PlayerActions.CURRENT.GetComponentsInChildren<CameraLook>()) look.rotationY = -51f;
         Frames(2);
@@ -85,6 +85,24 @@ public class WeaponTests : World
         Assert.True(near.velocity.x > 1f);
         Assert.Equal(Vector3.zero, far.velocity);
         Assert.True(grenade == null);
+    }
+
+    // J20: the empty hand takes the grenade lying on the bar; fired, the grenade is thrown armed and blows up after its countdown.
+    [Fact]
+    public void GrenadeTakenAndFiredExplodes()
+    {
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow("BeltatixDesperadosBar_P");
+        TimeControl.forcedTimeScale = 1f;
+        MainDebug.godmodeActive = true; // the bar's enemies shoot back while the countdown runs
+        Frames(20);
+        Click(KeyCode.Mouse0);
+        Frames(10);
+        Assert.IsType<HandGrenade>(HandManager.THIS.weapon);
+        Click(KeyCode.Mouse0);
+        Assert.Equal(ExplosiveState.Armed, Object.FindObjectOfType<Explosive>().state);
+        Frames(90);
+        Assert.Null(Object.FindObjectOfType<Explosive>());
     }
 
     static Rigidbody Box(Vector3 at)
