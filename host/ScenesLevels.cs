@@ -35,7 +35,7 @@ public static partial class Scenes
         managers.AddComponent<MainDebug>();
         managers.AddComponent<CommentaryManager>();
         AddAttractMode<AttractMode>(BuildPlayer(Vector3.zero));
-        if (Regex.IsMatch(scene, "^(BeltatixFall_P2|BeltatixHotswitchCorridor|TowerTop3?)$")) BuildHotswitch(); // the timelines that use the power
+        if (Regex.IsMatch(scene, "^(BeltatixFall_P2|BeltatixHotswitchCorridor|TheyAreYourTools_C_2|TowerTop3?)$")) BuildHotswitch(); // the timelines that use the power
         AddAchievements();
         BuildFight();
         BuildEnemies();
@@ -94,6 +94,7 @@ public static partial class Scenes
             var at = new Vector3((i++ % 5 - 2) * 1.5f, 0f, 5f);
             if (type == typeof(LayerMask) && (LayerMask)f.GetValue(timeline) == 0) f.SetValue(timeline, (LayerMask)LayerMask.GetMask("Default", "Environment", "Enemies")); // what a ray may meet
             if (f.GetValue(timeline) != null) continue;
+            if (type == typeof(GameObject) && f.Name == "TeleportPower" && TeleportPower.Instance != null) { f.SetValue(timeline, TeleportPower.Instance.gameObject); continue; } // the power the timeline switches off and on
             if ((type == typeof(HotswitchableObject) || type == typeof(PejAiBody)) && UnityEngine.Object.FindObjectOfType(type) is Component shared) { f.SetValue(timeline, shared); continue; } // the scene's one server, one hacker, that each variant names
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 f.SetValue(timeline, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
@@ -103,7 +104,7 @@ public static partial class Scenes
                 var pickup = (GameObject)Resources.Load("Prefabs/Weapons/" + (name.Contains("katana") || type == typeof(GunPickup) ? "Katana" : "PistolGun") + "Pickup");
                 f.SetValue(timeline, type == typeof(GameObject) ? (object)pickup : pickup.GetComponent<GunPickup>());
             }
-            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn") && !Regex.IsMatch(name, "trigger|target"))
+            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn|subject") && !Regex.IsMatch(name, "trigger|target"))
             {
                 var group = new GameObject(f.Name);
                 group.SetActive(false);
