@@ -66,6 +66,12 @@ public static partial class Scenes
         if (prefix.StartsWith("LevelTest77")) BuildRoom();
         if (levels.Any(e => e.Parent.Name == "Story") && !prefix.StartsWith("pi") && scene != "BeltatixDarkAlley_P") BuildPickup("PistolGun", new Vector3(0f, -1.4f, 1f)); // a gun at the player's feet for a fight with pistols (the dark alley's is on its shelf)
         if (prefix.StartsWith("pi")) BuildCyberScene(scene); // its own objects for the cyber timelines' fields first
+        if (flowControls.GetComponentInChildren<Beltatix_oldboy_break_in_PFlowControlVariantNormal>(true) is Beltatix_oldboy_break_in_PFlowControlVariantNormal breakIn) // its second wave, switched on just before its ending counts the enemies: a spawner, counted from that frame (factories join the count only on their Start)
+        {
+            breakIn.EnemiesToSpawn = new GameObject("EnemiesToSpawn");
+            breakIn.EnemiesToSpawn.SetActive(false);
+            BuildSpawner(new[] { new Vector3(-3f, -1.6f, 9f), new Vector3(3f, -1.6f, 9f) }, 2).transform.SetParent(breakIn.EnemiesToSpawn.transform, true);
+        }
         foreach (LevelTimeline timeline in flowControls.GetComponentsInChildren<LevelTimeline>(true)) FillFields(timeline);
     }
 

@@ -520,6 +520,7 @@ public class LevelFlowControl : MonoBehaviour
         if (LaunchSHGUIApp(intro) == Status.Running) return Status.Running;
         if (instantKill) intro.KillInstant();
         if (withScrambleOut) StandarizedFadeIn();
+        else PlayerController.Instance.PlayerControlled = true; // no fade-in to hand the player the controls: the intro's end does
         return Status.Success;
     }
 
