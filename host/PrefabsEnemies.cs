@@ -167,7 +167,8 @@ public static partial class Scenes
     }
 
     // The enemy's animator controller: the melee punch (entered on "Shoot" while
-    // "IsMelee", its clip opening the damage window) and the behaviour that reports it to the controller.
+    // "IsMelee", its clip opening the damage window), the standing turns (on "TurnLeft"/"TurnRight") and the behaviour
+    // that reports it to the controller.
     static RuntimeAnimatorController EnemyAnimations()
     {
         var animations = new RuntimeAnimatorController { layerCount = 8 };
@@ -177,6 +178,13 @@ public static partial class Scenes
         punch.AddEvent(new AnimationEvent { time = 0.3f, functionName = "MeleeDamageStart" });
         punch.AddEvent(new AnimationEvent { time = 0.6f, functionName = "MeleeDamageEnd" });
         animations.clips["Punch"] = punch;
+        foreach (string side in new[] { "Left", "Right" }) // a standing enemy's turn: its clip turns the body a quarter round
+        {
+            animations.transitions.Add(("Turn" + side, null, 0, "Turn" + side));
+            var turn = new AnimationClip();
+            turn.AddEvent(new AnimationEvent { time = 0.01f, functionName = "StartBodyRotation" + side });
+            animations.clips["Turn" + side] = turn;
+        }
         return animations;
     }
 

@@ -110,6 +110,17 @@ public class EnemyTests : World
         Assert.NotSame(player, PlayerActions.CURRENT);
     }
 
+    // J21: an armed enemy standing side-on to the player turns to him (its turn clip rotates the body) and shoots.
+    [Fact]
+    public void StandingEnemyTurnsToThePlayerBesideItAndShoots()
+    {
+        StartLevel();
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1.6f, 4f), 90f, WeaponSelector.Pistol, AIArchetypeSelector.Offensive);
+        enemy.IsAware = true;
+        Frames(90);
+        Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name == "EnemyBullet");
+    }
+
     // J21: a stunned enemy drops its gun, slides on the floor for the stun's 2 s and comes back at the player with fists.
     [Fact]
     public void StunnedEnemyDropsItsGunAndComesBackWithFists()
