@@ -100,7 +100,7 @@ public static partial class Scenes
             var at = new Vector3((i++ % 5 - 2) * 1.5f, 0f, 5f);
             if (type == typeof(LayerMask) && (LayerMask)f.GetValue(timeline) == 0) f.SetValue(timeline, (LayerMask)LayerMask.GetMask("Default", "Environment", "Enemies")); // what a ray may meet
             if (f.GetValue(timeline) != null) continue;
-            if (type == typeof(GameObject) && f.Name == "TeleportPower" && TeleportPower.Instance != null) { f.SetValue(timeline, TeleportPower.Instance.gameObject); continue; } // the power the timeline switches off and on
+            if (type == typeof(GameObject) && f.Name == "TeleportPower" && UnityEngine.Object.FindObjectOfType<TeleportPower>() is TeleportPower power) { f.SetValue(timeline, power.gameObject); continue; } // the power the timeline switches off and on (found: its Awake, that sets Instance, runs after the build)
             if ((type == typeof(HotswitchableObject) || type == typeof(PejAiBody)) && UnityEngine.Object.FindObjectOfType(type) is Component shared) { f.SetValue(timeline, shared); continue; } // the scene's one server, one hacker, that each variant names
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 f.SetValue(timeline, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
@@ -114,7 +114,7 @@ public static partial class Scenes
             {
                 var group = new GameObject(f.Name);
                 group.SetActive(false);
-                for (int k = 0; k < 2; k++)
+                for (int k = 0; k < (name.EndsWith("subject01") || name == "toolsenemies" ? 1 : 2); k++) // the hotswitch tutorial's one body to take over and one tool: its counts (below 2, below 1) fall with each old body
                 {
                     BriraroAiFactory factory = BuildFactory(new Vector3((2 * (i % 4) + k - 4) * 2f, -1.6f, 8f), true); // side by side across, by field index: none in another's line of fire
                     factory.transform.rotation = Quaternion.Euler(0f, 180f, 0f);

@@ -178,6 +178,19 @@ public class LevelTests : World
         Frames(60);
         Assert.Contains(Object.FindObjectsOfType<GUIText>(), t => t.text == "DESPERADOS" && t.color.a > 0f);
     }
+
+    // J23: the hotswitch tutorial switches the player's power off until its test subject (one body) stands there.
+    [Fact]
+    public void HotswitchTutorialHoldsThePowerBackUntilItsSubject()
+    {
+        Scenes.Register();
+        LevelSetup.PrepereLevels();
+        LevelSetup.CurrentLevelInfo = LevelSetup.Levels.Find(l => l.RawName == "TheyAreYourTools_C_21");
+        SceneManager.LoadNow("TheyAreYourTools_C_2");
+        Frames(30);
+        Assert.False(TeleportPower.Instance.gameObject.activeSelf);
+        Assert.Single(Object.FindObjectOfType<TheyAreYourTools_C_2FlowControlVariant1>().TestSubject01.GetComponentsInChildren<BriraroAiFactory>(true));
+    }
 }
 
 // The timeline of the "LevelTests" scene: a text, a real-time wait (no player moves the time here), an enemy count and the kill-all ending; or, for the phase
