@@ -132,6 +132,7 @@ public static partial class Scenes
                 go.SetActive(false); // what the component's Awake needs comes first
                 if (type == typeof(HotswitchableObject)) Part(go, "Look").AddComponent<ConcreteCrystalController>();
                 if (type == typeof(GameObject) && name.EndsWith("camera")) go.AddComponent<Camera>(); // a camera the timeline looks through
+                if (f.Name == "UltraPower") { go.AddComponent<UltraEndingPower>(); active = false; } // the power the tower top's last fight switches on: the player's ULTRA
                 if (type == typeof(MonitorScreenController)) go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
                 Component c = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.GetComponentInChildren(type, true) ?? go.AddComponent(type);
                 if (type == typeof(GameObject) && Regex.IsMatch(name, "trigger|canhotswitch")) // a zone the player walks into ahead

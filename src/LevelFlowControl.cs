@@ -111,13 +111,14 @@ public class LevelFlowControl : MonoBehaviour
                 TunnelFileName = tunnelFileName,
                 TunnelsLength = tunnelsLength,
                 MaxBrainCopyProgress = copyProgress,
-                IsFirst = isFirst
+                IsFirst = isFirst,
+                IsEntrySuccessful = isFinal
             };
             serverApp.InitTimeline(true);
         }
         if (LaunchSHGUIApp(serverApp) == Status.Running) return Status.Running;
         serverApp = null;
-        return isFinal ? LoadNextLevel() : Status.Success;
+        return Status.Success;
     }
 
     // Waits until no enemy is left (spawners included) or the player reaches the ending trigger; then the level counts as won.

@@ -191,6 +191,18 @@ public class LevelTests : World
         Assert.False(TeleportPower.Instance.gameObject.activeSelf);
         Assert.Single(Object.FindObjectOfType<TheyAreYourTools_C_2FlowControlVariant1>().TestSubject01.GetComponentsInChildren<BriraroAiFactory>(true));
     }
+
+    // J23: the tower top's last server entry succeeds: its fight follows in the same scene, the player's ULTRA on.
+    [Fact]
+    public void TowerTopLastServerEntryLeadsToItsUltraFight()
+    {
+        Scenes.Register();
+        LevelSetup.PrepereLevels();
+        LevelSetup.CurrentLevelInfo = LevelSetup.Levels.Find(l => l.RawName == "TowerTop3Level4");
+        SceneManager.LoadNow("TowerTop3");
+        Frames(600);
+        Assert.True(PlayerActions.CURRENT.ULTRA);
+    }
 }
 
 // The timeline of the "LevelTests" scene: a text, a real-time wait (no player moves the time here), an enemy count and the kill-all ending; or, for the phase
