@@ -112,15 +112,10 @@ public static partial class Scenes
             }
             else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn|subject") && !Regex.IsMatch(name, "trigger|target"))
             {
-                var group = new GameObject(f.Name);
-                group.SetActive(false);
-                for (int k = 0; k < (name.EndsWith("subject01") || name == "toolsenemies" ? 1 : 2); k++) // the hotswitch tutorial's one body to take over and one tool: its counts (below 2, below 1) fall with each old body
-                {
-                    BriraroAiFactory factory = BuildFactory(new Vector3((2 * (i % 4) + k - 4) * 2f, -1.6f, 8f), true); // side by side across, by field index: none in another's line of fire
-                    factory.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-                    factory.transform.SetParent(group.transform, true);
-                    if (name.Contains("dance")) factory.Initer.GetComponent<BriraroAiIniter>().SpawnedEnemyName = k + 1 + f.Name; // the dancers' names begin with their delay in seconds
-                }
+                int count = name.EndsWith("subject01") || name == "toolsenemies" ? 1 : 2; // the hotswitch tutorial's one body to take over and one tool: its counts (below 2, below 1) fall with each old body
+                GameObject group = EnemyGroup(f.Name, Enumerable.Range(0, count).Select(k => new Vector3((2 * (i % 4) + k - 4) * 2f, -1.6f, 8f)).ToArray()); // side by side across, by field index: none in another's line of fire
+                if (name.Contains("dance")) // the dancers' names begin with their delay in seconds
+                    for (int k = 0; k < count; k++) group.transform.GetChild(k).GetComponent<BriraroAiFactory>().Initer.GetComponent<BriraroAiIniter>().SpawnedEnemyName = k + 1 + f.Name;
                 f.SetValue(timeline, group);
             }
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))

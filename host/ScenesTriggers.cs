@@ -19,7 +19,7 @@ public static partial class Scenes
                 break;
             case "BeltatixDarkAlley_P":
                 new GameObject("PistolTutorial").AddComponent<PistolTutorialScript>();
-                Zone<PistolGrabTrigger>(new Vector3(0f, 0f, 3f)).enemiesToActivate = new List<GameObject> { Ambush(new Vector3(0f, -1.6f, 14f)) };
+                Zone<PistolGrabTrigger>(new Vector3(0f, 0f, 3f)).enemiesToActivate = new List<GameObject> { EnemyGroup("Ambush", new Vector3(0f, -1.6f, 14f)) };
                 BuildPickup("PistolGun", new Vector3(0f, -0.1f, 3f)).GetComponent<Rigidbody>().isKinematic = true; // on a shelf at the eyes, in reach
                 Zone<LevelEnderTrigger>(new Vector3(0f, 0f, 12f)); // the way out of the setup
                 break;
@@ -52,7 +52,7 @@ public static partial class Scenes
                 door.transform.position = new Vector3(0f, 0f, 26f);
                 door.transform.localScale = new Vector3(8f, 4f, 0.2f);
                 Zone<SwitchActivityTrigger>(new Vector3(0f, 0f, 23f)).ObjectToChange = door;
-                Zone<acrivateOnTrigger>(new Vector3(0f, 0f, 24f)).enemy = Ambush(new Vector3(4f, -1.6f, 34f));
+                Zone<acrivateOnTrigger>(new Vector3(0f, 0f, 24f)).enemy = EnemyGroup("Ambush", new Vector3(4f, -1.6f, 34f));
                 break;
         }
     }
@@ -68,14 +68,17 @@ public static partial class Scenes
         return go.AddComponent<T>();
     }
 
-    // An enemy that comes when the group is switched on.
-    static GameObject Ambush(Vector3 at)
+    // Enemies that come when the group is switched on: a factory at each point, facing the player.
+    static GameObject EnemyGroup(string name, params Vector3[] at)
     {
-        var group = new GameObject("Ambush");
+        var group = new GameObject(name);
         group.SetActive(false);
-        BriraroAiFactory factory = BuildFactory(at, true);
-        factory.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-        factory.transform.SetParent(group.transform, true);
+        foreach (Vector3 point in at)
+        {
+            BriraroAiFactory factory = BuildFactory(point, true);
+            factory.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            factory.transform.SetParent(group.transform, true);
+        }
         return group;
     }
 }
