@@ -1,9 +1,8 @@
-// The attract scene that the menu's and the levels' idle timers load: the terminal, the looping attract video with its
-// sound on one object, and the camera the terminal text is drawn by; the idle timers themselves (AttractModeMenu in the
-// menu, AttractMode in a level), given the scene's idle time. Also the Supershout handler that shows remote
-// messages, placed in every scene while SUPERSHOUT_URL names a message server.
+// The attract scene that the menu's and the levels' idle timers (AttractModeMenu, AttractMode, with the code's own idle
+// time) load: the terminal, the looping attract video with its sound on one object, and the camera the terminal text is
+// drawn by. Also the Supershout handler that shows remote messages, placed in every scene while SUPERSHOUT_URL names a
+// message server.
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Video;
@@ -11,16 +10,6 @@ using UnityEngine.Video;
 public static partial class Scenes
 {
     public const string Attract = "AttractPC";
-
-    public const float AttractIdleTime = 60f;
-
-    // The idle timer of the menu (AttractModeMenu) or a level (AttractMode), waiting the scene's idle time, not the
-    // field's default of 99999 s.
-    public static void AddAttractMode<T>(GameObject on) where T : MonoBehaviour
-    {
-        T timer = on.AddComponent<T>();
-        typeof(T).GetField("IdleTimeToAttractMode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(timer, AttractIdleTime);
-    }
 
     public static void RegisterAttract()
     {

@@ -19,7 +19,7 @@ public static partial class Scenes
             var gui = new GameObject("SHGUI");
             gui.AddComponent<SHGUI>();
             gui.AddComponent<piOsMenu>();
-            AddAttractMode<AttractModeMenu>(gui);
+            gui.AddComponent<AttractModeMenu>();
             var managers = new GameObject("Managers"); // the level launch resets the tutorial's knowledge
             managers.AddComponent<TutorialManager>();
             managers.AddComponent<GameplayModifiers>();

@@ -34,7 +34,7 @@ public static partial class Scenes
         managers.AddComponent<BriraroAiManager>();
         managers.AddComponent<MainDebug>();
         managers.AddComponent<CommentaryManager>();
-        AddAttractMode<AttractMode>(BuildPlayer(Vector3.zero));
+        BuildPlayer(Vector3.zero).AddComponent<AttractMode>();
         if (Regex.IsMatch(scene, "^(BeltatixFall_P2|BeltatixHotswitchCorridor|TheyAreYourTools_C_2|TowerTop3?)$")) BuildHotswitch(); // the timelines that use the power
         AddAchievements();
         BuildFight();
@@ -105,14 +105,14 @@ public static partial class Scenes
             if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 f.SetValue(timeline, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             else if (type == typeof(Material)) f.SetValue(timeline, new Material(Shader.Find("Standard")));
-            else if ((type == typeof(GameObject) || type == typeof(GunPickup)) && Regex.IsMatch(name, "weapon|waepon|katana|gun|throwable"))
+            else if ((type == typeof(GameObject) || type == typeof(GunPickup)) && Regex.IsMatch(name, "weapon|waepon|katana|gun|throwable") && !name.StartsWith("guy")) // the bar's guy that picks up a gun is an enemy
             {
                 var pickup = (GameObject)Resources.Load("Prefabs/Weapons/" + (name.Contains("katana") || type == typeof(GunPickup) ? "Katana" : "PistolGun") + "Pickup");
                 f.SetValue(timeline, type == typeof(GameObject) ? (object)pickup : pickup.GetComponent<GunPickup>());
             }
-            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn|subject") && !Regex.IsMatch(name, "trigger|target"))
+            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn|subject|guy") && !Regex.IsMatch(name, "trigger|target"))
             {
-                int count = name.EndsWith("subject01") || name == "toolsenemies" ? 1 : 2; // the hotswitch tutorial's one body to take over and one tool: its counts (below 2, below 1) fall with each old body
+                int count = name.EndsWith("subject01") || name == "toolsenemies" || name.StartsWith("guy") ? 1 : 2; // the hotswitch tutorial's one body to take over and one tool: its counts (below 2, below 1) fall with each old body; the bar's one guy
                 GameObject group = EnemyGroup(f.Name, Enumerable.Range(0, count).Select(k => new Vector3((2 * (i % 4) + k - 4) * 2f, -1.6f, 8f)).ToArray()); // side by side across, by field index: none in another's line of fire
                 if (name.Contains("dance")) // the dancers' names begin with their delay in seconds
                     for (int k = 0; k < count; k++) group.transform.GetChild(k).GetComponent<BriraroAiFactory>().Initer.GetComponent<BriraroAiIniter>().SpawnedEnemyName = k + 1 + f.Name;

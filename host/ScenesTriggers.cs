@@ -37,8 +37,14 @@ public static partial class Scenes
                 overlays.AddComponent<OverlayQueue>();
                 Zone<OverlayTrigger>(new Vector3(0f, 0f, 6f)).objects = new[] { new OverlayObject().SetText("DESPERADOS").SetDuration(2f) };
                 Zone<AudioTrigger>(new Vector3(0f, 0f, 3f)).Audio = AudioManager.AudioClips["Sounds/Source/R_Glitch_0"];
-                new GameObject("BarMusic").AddComponent<AudioSource>().loop = true;
-                Zone<AudioOnSceneVolumeTrigger>(new Vector3(0f, 0f, 5f)).aTFByName = "BarMusic";
+                var music = new GameObject("BarMusic").AddComponent<AudioSource>();
+                music.clip = AudioManager.AudioClips["Music/psyPawlowaAudio3"]; // playing silent until the player walks in
+                music.loop = true;
+                music.volume = 0f;
+                music.Play();
+                var fade = Zone<AudioOnSceneVolumeTrigger>(new Vector3(0f, 0f, 5f));
+                fade.aTFByName = "BarMusic";
+                fade.volMax = 1f;
                 Resources.RegisterPrefab("Prefabs/Weapons/HandGrenadePickup", () => Pickup("HandGrenade"));
                 BuildPickup("HandGrenade", new Vector3(0f, -0.1f, 1.2f)).GetComponent<Rigidbody>().isKinematic = true; // on the bar, in reach
                 break;

@@ -188,6 +188,7 @@ public class AudioManager : MonoBehaviour
             if (k >= 1f) break;
             yield return null;
         }
+        if (go != null) Debug.Log(go.name + ": volume " + to + " after a " + time + " s fade");
         if (destroy && go != null) Destroy(go);
     }
 

@@ -121,10 +121,11 @@ public class LevelFlowControl : MonoBehaviour
         return Status.Success;
     }
 
-    // Waits until no enemy is left (spawners included) or the player reaches the ending trigger; then the level counts as won.
+    // Waits until no enemy is left (spawners included) or the player reaches the ending trigger; then the level counts as
+    // won, unless the player is already dying: then his death ends it (the restart).
     public Status KillemAllWaiter()
     {
-        if (!ENDINGTRIGGER && GetCurrentEnemyCountWithSpawners() > 0) return Status.Running;
+        if (!ENDINGTRIGGER && GetCurrentEnemyCountWithSpawners() > 0 || PlayerActions.CURRENT != null && PlayerActions.CURRENT.IsDead()) return Status.Running;
         WinLevel();
         return Status.Success;
     }

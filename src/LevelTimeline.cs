@@ -761,7 +761,9 @@ public class LevelTimeline : MonoBehaviour {
         }).Name("Launch SHGUI App 2: no name given");
     }
 
-    // The form the cyberspace timelines call: wait for the app to leave or move on at once, killing the app before it.
+    /// <summary>
+    /// The form the cyberspace timelines call: wait for the app to leave or move on at once, killing the app before it.
+    /// </summary>
     protected LevelPhase RunSHApp(SHGUIview app, bool wait, bool kill, bool blockLooking = true)
     {
         return ImplementedAction(() =>
@@ -771,7 +773,9 @@ public class LevelTimeline : MonoBehaviour {
         }).Name("Launch SHGUI App 3: wait " + wait);
     }
 
-    // A screen of memory dump: lines rows of the text and the filler in hex, shown for a moment (with the glitch sound).
+    /// <summary>
+    /// A screen of memory dump: lines rows of the text and the filler in hex, shown for a moment (with the glitch sound).
+    /// </summary>
     protected LevelPhase MemoryDump(int lines, bool withSound, string text, string filler, bool wait)
     {
         SHGUIview dump = new SHGUItempview(1.5f) { allowCursorDraw = false };

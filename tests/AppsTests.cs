@@ -79,6 +79,8 @@ public class AppsTests : World
     public void ResetStoryAndUnlockEverythingChangeTheSave()
     {
         SaveManager.Instance.SetValue(SaveManager.HighestFinishedLevel, "x");
+        Scenes.Register();
+        SceneManager.LoadNow(Scenes.Menu); // the menu, whose folders launch these apps
         var old = new SHGUItext("OLD");
         SHGUI.current.AddViewToQueue(new SHGUIview());
         SHGUI.current.AddViewToQueue(old);

@@ -29,35 +29,6 @@ public class CyberTests : World
         Assert.True(trigger == null);
     }
 
-    // J29: holding the skip button erases the server block in view (the eraser's ray from the player's camera); CubeCount
-    // falls as it dissolves, and a phase waiting on CubeCount, as the clear-the-server timelines' do, ends.
-    [Fact]
-    public void ErasingAServerBlockLowersCubeCountAndEndsThePhase()
-    {
-        new GameObject("SHGUI").AddComponent<SHGUI>();
-        Scenes.BuildPlayer(Vector3.zero);
-        Scenes.BuildFight();
-        new GameObject("LevelFlowControl").AddComponent<LevelFlowControl>();
-        Scenes.BuildCyberScene("piCyberSpace1_F");
-        var block = GameObject.CreatePrimitive(PrimitiveType.Cube);
-        block.transform.position = new Vector3(0f, 0f, 4f);
-        block.AddComponent<piCyberSpaceDestructibleBlock>();
-        Frames(2);
-        int before = piCyberSpaceDestructibleBlock.CubeCount;
-        var phases = new SHGUIanimationtimeline();
-        phases.NewPhase().EndCondition(() => piCyberSpaceDestructibleBlock.CubeCount < before);
-        phases.NewPhase().EndAfter(float.MaxValue);
-        SHGUI.current.AddViewOnTop(phases);
-        Frames(5);
-        Assert.Equal(0, phases.phase);
-        Input.Press(KeyCode.Mouse0);
-        Frames(20);
-        Input.Release(KeyCode.Mouse0);
-        Assert.Equal(before - 1, piCyberSpaceDestructibleBlock.CubeCount);
-        Assert.True(block == null);
-        Assert.Equal(1, phases.phase);
-    }
-
     // J29: the clear-the-server level from its start: holding the skip button erases a cube in each of the four rounds,
     // the tunnels take the player out of the server, and the next level (the scene's next variant) loads.
     [Fact]

@@ -22,12 +22,18 @@ public class EndlessTests : World
         return Object.FindObjectOfType<EndlessControl>();
     }
 
-    // n enemies appear, then all leave the AI manager at once, each counted as a kill.
+    // n idle enemies appear in the arena, then all are killed at once (the console's killEmAll), each counted as a kill.
     static void Kill(int n)
     {
-        for (int i = 0; i < n; i++) BriraroAiManager.CURRENT.controllers.Add(null);
-        Frames(1);
-        for (int i = 0; i < n; i++) BriraroAiManager.CURRENT.UnregisterController(null);
+        for (int i = 0; i < n; i++)
+        {
+            BriraroAiFactory factory = Scenes.BuildFactory(new Vector3(i - n / 2f, -1.6f, 10f), false, WeaponSelector.Melee);
+            factory.Initer.GetComponent<BriraroAiIniter>().AIArchetype = AIArchetypeSelector.Idle;
+            factory.Spawn();
+        }
+        for (int i = 0; i < 900 && !BriraroAiManager.CURRENT.AreAllSpawned(); i++) Frames(1);
+        Frames(2);
+        BriraroAiManager.CURRENT.KillAllEnemies();
         Frames(1);
     }
 

@@ -96,6 +96,20 @@ public class LevelTests : World
         Assert.Null(GameObject.Find("_Camera")); // the camera the won level's replay held went with the level: the next has its own
     }
 
+    // J17/J22: the player dying as the last enemy falls loses the level: no win over his death, and the level starts again.
+    [Fact]
+    public void DyingPlayerLosesTheLevelThoughNoEnemyIsLeft()
+    {
+        StartLevel();
+        Frames(15);
+        PlayerActions player = PlayerActions.CURRENT;
+        player.Kill(player.transform.position + Vector3.forward);
+        bool won = false;
+        for (int i = 0; i < 900 && PlayerActions.CURRENT == player; i++) { won |= player.state == PlayerState.LevelWin; Frames(1); }
+        Assert.False(won);
+        Assert.NotSame(player, PlayerActions.CURRENT);
+    }
+
     // J30: with both speedrun timers chosen in piOS, the level's timers run while the player plays and stand still from the win.
     [Fact]
     public void SpeedrunTimersRunWhilePlayingAndFreezeOnTheWin()
@@ -167,15 +181,22 @@ public class LevelTests : World
         Assert.True(checker.ObjectHasEntered);
     }
 
-    // J30: walking into the overlay trigger on the bar's way in puts its words on screen through the overlay queue.
+    // J17/J24/J30: the bar holds its three enemies (the guy in the back, then the second wave); walking in fades its
+    // music in, and the overlay trigger puts its words on screen through the overlay queue.
     [Fact]
-    public void OverlayTriggerInTheBarShowsItsWords()
+    public void BarHoldsThreeEnemiesAndItsWayInFadesTheMusicAndShowsTheOverlay()
     {
         Scenes.Register();
         SceneManager.LoadNow("BeltatixDesperadosBar_P");
-        Frames(60);
+        TimeControl.forcedTimeScale = 1f; // time at full speed though the player stands still
+        for (int i = 0; i < 600 && BriraroAiManager.CURRENT.GetCurrentEnemyCount() < 3; i++) Frames(1);
+        Frames(10);
+        Assert.Equal(3, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
+        GameObject.FindWithTag("Player").transform.position = new Vector3(0f, 0f, 5f);
+        Frames(30);
+        Assert.Equal(1f, GameObject.Find("BarMusic").GetComponent<AudioSource>().volume);
         GameObject.FindWithTag("Player").transform.position = new Vector3(0f, 0f, 6f);
-        Frames(60);
+        Frames(15);
         Assert.Contains(Object.FindObjectsOfType<GUIText>(), t => t.text == "DESPERADOS" && t.color.a > 0f);
     }
 

@@ -88,7 +88,7 @@ public class PlatformTests : World
         Scenes.Register();
         SceneManager.LoadNow(Scenes.Menu);
         Frames(1);
-        Frames(2, Scenes.AttractIdleTime);
+        Frames(2, 100000f); // past the timer's idle time, 99999 s
         Assert.Equal("AttractPC", SceneManager.GetActiveScene().name);
         Frames(5);
         Assert.True(UnityEngine.Object.FindObjectOfType<UnityEngine.Video.VideoPlayer>().isPlaying);
