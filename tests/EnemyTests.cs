@@ -61,17 +61,24 @@ public class EnemyTests : World
         return BriraroAiManager.CURRENT.GetEnemy("Enemy");
     }
 
-    // J20/J21: a player's bullet that meets an enemy's body part kills it; the manager counts it off.
+    // J20/J21: a player's bullet that meets an enemy's body part kills it; the manager counts it off. The enemy, aiming
+    // at the player when the bullet meets it, is gone before its next gun attack (#29 point 5: it logged an exception).
     [Fact]
     public void BulletKillsTheEnemyAndTheCountDrops()
     {
         StartLevel();
-        BriraroAiController enemy = Spawn(new Vector3(0f, -1.6f, 6f), 0f, WeaponSelector.Pistol, AIArchetypeSelector.Idle);
+        MainDebug.godmodeActive = true; // the enemy's shots don't kill the player first
+        BriraroAiController enemy = Spawn(new Vector3(0f, -1.6f, 6f), 180f, WeaponSelector.Pistol, AIArchetypeSelector.Offensive);
         Assert.Equal(1, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
         HandManager.THIS.SpawnWeapon(1);
         Frames(30);
+        System.Action<LogType, string> sink = Debug.Sink;
+        int exceptions = 0;
+        Debug.Sink = (type, text) => exceptions += type == LogType.Exception ? 1 : 0;
         Click(KeyCode.Mouse0);
         Frames(20);
+        Debug.Sink = sink;
+        Assert.Equal(0, exceptions);
         Assert.True(enemy.IsDead);
         Assert.Equal(0, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
         Assert.Equal(1, LevelSetup.CurrentGameKills);

@@ -1,6 +1,6 @@
 // The engine player's loop, written for the stand-in: the objects of the running scene, the messages called on them
 // by name (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), Invoke, coroutines,
-// destruction at the end of the frame and scene loading. The host (or a test) calls Step once a frame.
+// destruction at the end of each fixed step and of the frame, and scene loading. The host (or a test) calls Step once a frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -205,6 +205,7 @@ namespace UnityEngine
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Run("FixedUpdate");
                 SimulatePhysics();
+                DestroyDue(); // as the engine does after each fixed step: what FixedUpdate or a collision destroyed gets no Update
             }
             if (fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0;
             Run("Update");
@@ -237,9 +238,14 @@ namespace UnityEngine
 
         static void EndFrame()
         {
+            DestroyDue();
+            SceneManagement.SceneManager.LoadPending();
+        }
+
+        static void DestroyDue()
+        {
             var due = pendingDestroy.Where(p => p.Value <= Time.time).ToList();
             foreach (var p in due) { pendingDestroy.Remove(p); p.Key.DestroyNow(); }
-            SceneManagement.SceneManager.LoadPending();
         }
 
         // Destroys every object that is not kept across loads (a scene load).

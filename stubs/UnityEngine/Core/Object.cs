@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Object: names, identity, destruction (at the end of the frame), Instantiate and the Find* calls.
+// Stand-in for UnityEngine.Object: names, identity, destruction (at the end of the fixed step or frame), Instantiate and the Find* calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
