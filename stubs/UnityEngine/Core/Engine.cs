@@ -197,8 +197,13 @@ namespace UnityEngine
         {
             Time.Advance(dt);
             Input.BeginFrame();
-            foreach (MonoBehaviour b in Running())
-                if (!b.started && b.awoken) { b.started = true; Call(b, "Start"); }
+            // Until none is left: what a Start instantiates (a factory's enemy) starts in the same pass, before any fixed step.
+            for (bool pending = true; pending;)
+            {
+                pending = false;
+                foreach (MonoBehaviour b in Running())
+                    if (!b.started && b.awoken) { b.started = true; pending = true; Call(b, "Start"); }
+            }
             fixedAccumulator += Time.deltaTime;
             for (int i = 0; fixedAccumulator >= Time.fixedDeltaTime && i < 5; i++)
             {
