@@ -173,11 +173,12 @@ public class AudioManager : MonoBehaviour
         return found;
     }
 
-    public void FadeInAudio(GameObject go, float time, float volume) { if (go != null) StartCoroutine(Fade(go, time, 0f, volume, false)); }
-    public void FadeoutAndLeave(GameObject go, float time, float volume) { if (go != null) StartCoroutine(Fade(go, time, null, volume, false)); }
+    // The fades that music and scene volumes ask for by object are logged when they end.
+    public void FadeInAudio(GameObject go, float time, float volume) { if (go != null) StartCoroutine(Fade(go, time, 0f, volume, false, true)); }
+    public void FadeoutAndLeave(GameObject go, float time, float volume) { if (go != null) StartCoroutine(Fade(go, time, null, volume, false, true)); }
     public void FadeoutAndDestroy(GameObject go, float time) { if (go != null) StartCoroutine(Fade(go, time, null, 0f, true)); }
 
-    IEnumerator Fade(GameObject go, float time, float? from, float to, bool destroy)
+    IEnumerator Fade(GameObject go, float time, float? from, float to, bool destroy, bool logged = false)
     {
         AudioSource[] sources = go.GetComponents<AudioSource>();
         float[] start = sources.Select(s => from ?? s.volume).ToArray();
@@ -188,7 +189,7 @@ public class AudioManager : MonoBehaviour
             if (k >= 1f) break;
             yield return null;
         }
-        if (go != null) Debug.Log(go.name + ": volume " + to + " after a " + time + " s fade");
+        if (logged && go != null) Debug.Log(go.name + ": volume " + to + " after a " + time + " s fade");
         if (destroy && go != null) Destroy(go);
     }
 
