@@ -1,7 +1,7 @@
 // The enemy as its prefab would be built (Prefabs/Enemies/Enemy): the root with the behaviour-tree controller, its
 // NavMeshAgent, rigidbody, obstruction capsule and the targets it moves out to the AI folder, and the "Body" with the
-// animator, body, mesh cutter and spawn effect, whose parts (Head, Torso, Hips) are cuttable boxes on the Enemies
-// layer; the weapons it is given (pistol, fists, civilian hands) and the ghost it leaves. Level parts: the AI
+// animator, body, mesh cutter and spawn effect, whose parts (Head, Torso, Hips, the legs) are cuttable boxes on the
+// Enemies layer; the weapons it is given (pistol, fists, civilian hands) and the ghost it leaves. Level parts: the AI
 // environment and material definitions the enemy needs, an enemy factory with its initer (Scenes.BuildFactory), a
 // spawner with points and a factory template (Scenes.BuildSpawner). The art is blank: primitives.
 using RootMotion.FinalIK;
@@ -118,7 +118,9 @@ public static partial class Scenes
         GameObject hips = BodyPart(enemyBody, body, "Hips", BodyMeshCutter.BodyPart.Hips, new Vector3(0f, 0.9f, 0f), new Vector3(0.4f, 0.3f, 0.3f));
         GameObject torso = BodyPart(enemyBody, body, "Torso", BodyMeshCutter.BodyPart.Torso, new Vector3(0f, 1.35f, 0f), new Vector3(0.5f, 0.6f, 0.3f));
         GameObject head = BodyPart(enemyBody, body, "Head", BodyMeshCutter.BodyPart.Head, new Vector3(0f, 1.8f, 0f), new Vector3(0.3f, 0.3f, 0.3f));
-        foreach (GameObject part in new[] { head, torso, hips })
+        GameObject leftLeg = BodyPart(enemyBody, body, "LeftLeg", BodyMeshCutter.BodyPart.LeftThigh, new Vector3(-0.1f, 0.375f, 0f), new Vector3(0.2f, 0.75f, 0.2f)); // floor to hips: nothing goes under them
+        GameObject rightLeg = BodyPart(enemyBody, body, "RightLeg", BodyMeshCutter.BodyPart.RightThigh, new Vector3(0.1f, 0.375f, 0f), new Vector3(0.2f, 0.75f, 0.2f));
+        foreach (GameObject part in new[] { head, torso, hips, leftLeg, rightLeg })
         {
             var effect = part.AddComponent<MaterialSwitchEffect>();
             effect.Manager = switchEffects;

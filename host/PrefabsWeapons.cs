@@ -129,6 +129,7 @@ public static partial class Scenes
             GameObject blast = GameObject.CreatePrimitive(PrimitiveType.Sphere);
             blast.SetActive(false);
             pickup.AddComponent<Explosive>().blastwavePrefab = blast;
+            gunPickup.shattersOnEnemyHit = false; // thrown at an enemy, it stays by it until it blows up
         }
         if (weapon is Katana k) { k.attackingPlaneRange = 2.5f; k.attackingPlaneWidth = 1f; k.SwingTrailPrefab = new GameObject("SwingTrail"); }
         gunPickup.gunPrefab = held;

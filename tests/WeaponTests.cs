@@ -87,7 +87,9 @@ public class WeaponTests : World
         Assert.True(grenade == null);
     }
 
-    // J20: the empty hand takes the grenade lying on the bar; fired, the grenade is thrown armed and blows up after its countdown.
+    // J20: the empty hand takes the grenade lying on the bar; fired low at the guy 8 m ahead, the grenade is thrown armed,
+    // stops at his legs (it rolled on under his hips and blew up 20 m past him, #29 point 4) and blows up there after its
+    // countdown, not shattered by the hit.
     [Fact]
     public void GrenadeTakenAndFiredExplodes()
     {
@@ -99,9 +101,15 @@ public class WeaponTests : World
         Click(KeyCode.Mouse0);
         Frames(10);
         Assert.IsType<HandGrenade>(HandManager.THIS.weapon);
+        foreach (CameraLook look in PlayerActions.CURRENT.GetComponentsInChildren<CameraLook>()) look.rotationY = -10f;
         Click(KeyCode.Mouse0);
-        Assert.Equal(ExplosiveState.Armed, Object.FindObjectOfType<Explosive>().state);
-        Frames(90);
+        Explosive grenade = Object.FindObjectOfType<Explosive>();
+        Assert.Equal(ExplosiveState.Armed, grenade.state);
+        Assert.False(grenade.GetComponent<GunPickup>().shattersOnEnemyHit); // a hit that stuns him leaves it whole (it shattered unexploded)
+        for (int i = 0; i < 60 && grenade.state == ExplosiveState.Armed; i++) Frames(1);
+        Assert.Equal(ExplosiveState.Exploding, grenade.state);
+        Assert.Contains(Object.FindObjectsOfType<PejAiBody>(), guy => Vector3.Distance(guy.transform.position, grenade.transform.position) < 1f);
+        Frames(60);
         Assert.Null(Object.FindObjectOfType<Explosive>());
     }
 
