@@ -88,8 +88,8 @@ public class WeaponTests : World
     }
 
     // J20: the empty hand takes the grenade lying on the bar; fired low at the guy 8 m ahead, the grenade is thrown armed,
-    // stops at his legs (it rolled on under his hips and blew up 20 m past him, #29 point 4) and blows up there after its
-    // countdown, not shattered by the hit.
+    // stops at his legs, stunning him (it rolled on under his hips and blew up 20 m past him), and blows up there after
+    // its countdown, not shattered by the hit.
     [Fact]
     public void GrenadeTakenAndFiredExplodes()
     {
@@ -105,12 +105,12 @@ public class WeaponTests : World
         Click(KeyCode.Mouse0);
         Explosive grenade = Object.FindObjectOfType<Explosive>();
         Assert.Equal(ExplosiveState.Armed, grenade.state);
-        Assert.False(grenade.GetComponent<GunPickup>().shattersOnEnemyHit); // a hit that stuns him leaves it whole (it shattered unexploded)
         for (int i = 0; i < 60 && grenade.state == ExplosiveState.Armed; i++) Frames(1);
         Assert.Equal(ExplosiveState.Exploding, grenade.state);
         Assert.Contains(Object.FindObjectsOfType<PejAiBody>(), guy => Vector3.Distance(guy.transform.position, grenade.transform.position) < 1f);
         Frames(60);
         Assert.Null(Object.FindObjectOfType<Explosive>());
+        Assert.Contains(Object.FindObjectsOfType<PejAiBody>(), guy => guy.HasEverBeenStunned);
     }
 
     static Rigidbody Box(Vector3 at)

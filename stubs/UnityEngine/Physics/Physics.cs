@@ -11,7 +11,8 @@ namespace UnityEngine
     public static class Physics
     {
         const int DefaultRaycastLayers = ~(1 << 2), AllLayers = -1;
-        const float Skin = 0.001f, ContactOffset = 0.01f;
+        const float Skin = 0.001f;
+        internal const float ContactOffset = 0.01f;
         const float Far = float.PositiveInfinity;
         const QueryTriggerInteraction Global = QueryTriggerInteraction.UseGlobal;
         static readonly int noCollision = LayerMask.NameToLayer("NoCollision");

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Rigidbody (with ForceMode, RigidbodyConstraints, RigidbodyInterpolation,
 // CollisionDetectionMode) and ConstantForce: forces change the velocities at the next physics step, which moves the
 // body with gravity and drag, stops it at static and kinematic colliders (losing the speed into them, and some of the
-// speed along them to friction) and lets it sleep when it comes to rest.
+// speed along them to friction; a continuous body one step later) and lets it sleep when it comes to rest.
 using System;
 using System.Collections.Generic;
 
@@ -101,10 +101,13 @@ namespace UnityEngine
             impactVelocity = v;
             Vector3 motion = v * dt;
             if (box.HasValue && detectCollisions) motion = Physics.Sweep(box.Value, motion, blockersNear, stepHits);
+            bool continuous = collisionDetectionMode == CollisionDetectionMode.Continuous || collisionDetectionMode == CollisionDetectionMode.ContinuousDynamic;
             foreach (RaycastHit hit in stepHits)
             {
                 float into = Vector3.Dot(v, hit.normal);
-                if (into >= 0f) continue;
+                // A continuous body met on its way is stopped there but keeps its speed for this step: the contact takes it
+                // at the next step, as the engine's continuous detection does.
+                if (into >= 0f || continuous && hit.distance > Physics.ContactOffset) continue;
                 v -= hit.normal * into;
                 Vector3 slide = v - hit.normal * Vector3.Dot(v, hit.normal);
                 v -= slide.normalized * Mathf.Min(slide.magnitude, Friction * -into);
