@@ -1,6 +1,7 @@
 // The engine player's loop, written for the stand-in: the objects of the running scene, the messages called on them
 // by name (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), Invoke, coroutines,
-// destruction at the end of each fixed step and of the frame, and scene loading. The host (or a test) calls Step once a frame.
+// destruction at the end of each fixed step and of the frame, and scene loading. The host (or a test) calls Step once a
+// frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
