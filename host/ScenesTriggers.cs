@@ -46,7 +46,7 @@ public static partial class Scenes
                 fade.aTFByName = "BarMusic";
                 fade.volMax = 1f;
                 Resources.RegisterPrefab("Prefabs/Weapons/HandGrenadePickup", () => Pickup("HandGrenade"));
-                BuildPickup("HandGrenade", new Vector3(0f, -0.1f, 1.2f)).GetComponent<Rigidbody>().isKinematic = true; // on the bar, in reach
+                BuildPickup("HandGrenade", new Vector3(0f, -0.5f, 1.2f)).GetComponent<Rigidbody>().isKinematic = true; // on the bar (1.1 m high), in reach below the line of fire
                 break;
             case "Beltatix_oldboy_corridor_P":
                 var teleport = Zone<TeleportTrigger>(new Vector3(0f, 0f, 3f));

@@ -87,7 +87,7 @@ public class WeaponTests : World
         Assert.True(grenade == null);
     }
 
-    // J20: the empty hand takes the grenade lying on the bar; fired low at the guy 8 m ahead, the grenade is thrown armed,
+    // J20: the empty hand takes the grenade lying on the bar below the eyes; fired low at the guy 8 m ahead, the grenade is thrown armed,
     // stops at his legs, stunning him (it rolled on under his hips and blew up 20 m past him), and blows up there after
     // its countdown, not shattered by the hit.
     [Fact]
@@ -98,6 +98,8 @@ public class WeaponTests : World
         TimeControl.forcedTimeScale = 1f;
         MainDebug.godmodeActive = true; // the bar's enemies shoot back while the countdown runs
         Frames(20);
+        foreach (CameraLook look in PlayerActions.CURRENT.GetComponentsInChildren<CameraLook>()) look.rotationY = -22f; // down at the bar
+        Frames(1);
         Click(KeyCode.Mouse0);
         Frames(10);
         Assert.IsType<HandGrenade>(HandManager.THIS.weapon);
