@@ -116,6 +116,8 @@ public static partial class Scenes
                 GameObject group = EnemyGroup(f.Name, Enumerable.Range(0, count).Select(k => new Vector3((2 * (i % 4) + k - 4) * 2f, -1.6f, 8f)).ToArray()); // side by side across, by field index: none in another's line of fire
                 if (name.Contains("dance")) // the dancers' names begin with their delay in seconds
                     for (int k = 0; k < count; k++) group.transform.GetChild(k).GetComponent<BriraroAiFactory>().Initer.GetComponent<BriraroAiIniter>().SpawnedEnemyName = k + 1 + f.Name;
+                if (name.StartsWith("guy")) // the bar's guy that picks up a gun comes without one: his fists
+                    group.transform.GetChild(0).GetComponent<BriraroAiFactory>().Initer.GetComponent<BriraroAiIniter>().Weapon = WeaponSelector.Melee;
                 f.SetValue(timeline, group);
             }
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))

@@ -181,7 +181,7 @@ public class LevelTests : World
         Assert.True(checker.ObjectHasEntered);
     }
 
-    // J17/J24/J30: the bar holds its three enemies (the guy in the back, then the second wave); walking in fades its
+    // J17/J24/J30: the bar holds its three enemies (the unarmed guy in the back, then the second wave); walking in fades its
     // music in, and the overlay trigger puts its words on screen through the overlay queue.
     [Fact]
     public void BarHoldsThreeEnemiesAndItsWayInFadesTheMusicAndShowsTheOverlay()
@@ -192,6 +192,7 @@ public class LevelTests : World
         for (int i = 0; i < 600 && BriraroAiManager.CURRENT.GetCurrentEnemyCount() < 3; i++) Frames(1);
         Frames(10);
         Assert.Equal(3, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
+        Assert.Single(Object.FindObjectsOfType<BriraroAiController>(), e => e.weapon is MeleePejAiWeapon); // the guy comes with his fists
         GameObject.FindWithTag("Player").transform.position = new Vector3(0f, 0f, 5f);
         Frames(30);
         Assert.Equal(1f, GameObject.Find("BarMusic").GetComponent<AudioSource>().volume);
