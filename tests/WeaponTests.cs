@@ -87,9 +87,9 @@ public class WeaponTests : World
         Assert.True(grenade == null);
     }
 
-    // J20: the empty hand takes the grenade lying on the bar below the eyes; fired low at the guy 8 m ahead, the grenade is thrown armed,
-    // stops at his legs, stunning him (it rolled on under his hips and blew up 20 m past him), and blows up there after
-    // its countdown, not shattered by the hit.
+    // J20: the empty hand takes the grenade lying on the bar below the eyes; fired low at the enemy 8 m straight ahead, the
+    // grenade is thrown armed, stops at his legs, stunning him (it rolled on under his hips and blew up 20 m past him), and
+    // blows up there after its countdown, not shattered by the hit.
     [Fact]
     public void GrenadeTakenAndFiredExplodes()
     {
