@@ -66,13 +66,19 @@ public static partial class Scenes
         if (prefix.StartsWith("LevelTest77")) BuildRoom();
         if (levels.Any(e => e.Parent.Name == "Story") && !prefix.StartsWith("pi") && scene != "BeltatixDarkAlley_P") BuildPickup("PistolGun", new Vector3(0f, -1.4f, 1f)); // a gun at the player's feet for a fight with pistols (the dark alley's is on its shelf)
         if (prefix.StartsWith("pi")) BuildCyberScene(scene); // its own objects for the cyber timelines' fields first
-        if (flowControls.GetComponentInChildren<Beltatix_oldboy_break_in_PFlowControlVariantNormal>(true) is Beltatix_oldboy_break_in_PFlowControlVariantNormal breakIn) // its second wave, switched on just before its ending counts the enemies: a spawner, counted from that frame (factories join the count only on their Start)
-        {
-            breakIn.EnemiesToSpawn = new GameObject("EnemiesToSpawn");
-            breakIn.EnemiesToSpawn.SetActive(false);
-            BuildSpawner(new[] { new Vector3(-3f, -1.6f, 9f), new Vector3(3f, -1.6f, 9f) }, 2).transform.SetParent(breakIn.EnemiesToSpawn.transform, true);
-        }
+        if (flowControls.GetComponentInChildren<Beltatix_oldboy_break_in_PFlowControlVariantNormal>(true) is Beltatix_oldboy_break_in_PFlowControlVariantNormal breakIn) breakIn.EnemiesToSpawn = SpawnerGroup("EnemiesToSpawn");
+        if (flowControls.GetComponentInChildren<BeltatixDonutAlleyFlowControl>(true) is BeltatixDonutAlleyFlowControl donutAlley) donutAlley.Spawner = SpawnerGroup("Spawner");
         foreach (LevelTimeline timeline in flowControls.GetComponentsInChildren<LevelTimeline>(true)) FillFields(timeline);
+    }
+
+    // A wave switched on just before the timeline's ending counts the enemies: a spawner of two, counted from that frame
+    // (factories join the count only on their Start).
+    static GameObject SpawnerGroup(string name)
+    {
+        var group = new GameObject(name);
+        group.SetActive(false);
+        BuildSpawner(new[] { new Vector3(-3f, -1.6f, 9f), new Vector3(3f, -1.6f, 9f) }, 2).transform.SetParent(group.transform, true);
+        return group;
     }
 
     // The hacker room's walls and ceiling, 30 m round the player (the floor is his): a shot that meets no one meets the room.
@@ -87,9 +93,9 @@ public static partial class Scenes
     }
 
     // The scene objects a timeline's empty public fields name, a few metres ahead of the player: an enemy group (inactive
-    // factories side by side across, that spawn when the timeline switches it on), a weapon pickup (the
-    // katana where the field names it or takes a pickup), an empty list, a blank material, or an object of its own (with
-    // the component the field asks for).
+    // factories side by side across, that spawn when the timeline switches it on; those of a list that its Awake
+    // subscribes to, on from the start), a weapon pickup (the katana where the field names it or takes a pickup), an
+    // empty list, a blank material, or an object of its own (with the component the field asks for).
     static void FillFields(Component timeline)
     {
         int i = 0;
@@ -102,7 +108,8 @@ public static partial class Scenes
             if (f.GetValue(timeline) != null) continue;
             if (type == typeof(GameObject) && f.Name == "TeleportPower" && UnityEngine.Object.FindObjectOfType<TeleportPower>() is TeleportPower power) { f.SetValue(timeline, power.gameObject); continue; } // the power the timeline switches off and on (found: its Awake, that sets Instance, runs after the build)
             if ((type == typeof(HotswitchableObject) || type == typeof(PejAiBody)) && UnityEngine.Object.FindObjectOfType(type) is Component shared) { f.SetValue(timeline, shared); continue; } // the scene's one server, one hacker, that each variant names
-            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            bool factories = type == typeof(List<BriraroAiFactory>) && timeline.GetType().GetMethod("Awake", BindingFlags.NonPublic | BindingFlags.Instance) != null; // a wave whose spawns the timeline's Awake subscribes to
+            if (!factories && (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
                 f.SetValue(timeline, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             else if (type == typeof(Material)) f.SetValue(timeline, new Material(Shader.Find("Standard")));
             else if ((type == typeof(GameObject) || type == typeof(GunPickup)) && Regex.IsMatch(name, "weapon|waepon|katana|gun|throwable") && !name.StartsWith("guy")) // the bar's guy that picks up a gun is an enemy
@@ -110,7 +117,7 @@ public static partial class Scenes
                 var pickup = (GameObject)Resources.Load("Prefabs/Weapons/" + (name.Contains("katana") || type == typeof(GunPickup) ? "Katana" : "PistolGun") + "Pickup");
                 f.SetValue(timeline, type == typeof(GameObject) ? (object)pickup : pickup.GetComponent<GunPickup>());
             }
-            else if (type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn|subject|guy") && !Regex.IsMatch(name, "trigger|target"))
+            else if (factories || type == typeof(GameObject) && Regex.IsMatch(name, "enem|wave|spawn|subject|guy|phase|security|police|conductor|^van$") && !Regex.IsMatch(name, "trigger|target"))
             {
                 int count = name.EndsWith("subject01") || name == "toolsenemies" || name.StartsWith("guy") ? 1 : 2; // the hotswitch tutorial's one body to take over and one tool: its counts (below 2, below 1) fall with each old body; the bar's one guy
                 GameObject group = EnemyGroup(f.Name, Enumerable.Range(0, count).Select(k => new Vector3((2 * (i % 4) + k - 4) * 2f, -1.6f, 8f)).ToArray()); // side by side across, by field index: none in another's line of fire
@@ -118,7 +125,8 @@ public static partial class Scenes
                     for (int k = 0; k < count; k++) group.transform.GetChild(k).GetComponent<BriraroAiFactory>().Initer.GetComponent<BriraroAiIniter>().SpawnedEnemyName = k + 1 + f.Name;
                 if (name.StartsWith("guy")) // the bar's guy that picks up a gun comes without one: his fists
                     group.transform.GetChild(0).GetComponent<BriraroAiFactory>().Initer.GetComponent<BriraroAiIniter>().Weapon = WeaponSelector.Melee;
-                f.SetValue(timeline, group);
+                group.SetActive(factories); // a wave the timeline hears of is there from the start
+                f.SetValue(timeline, factories ? (object)group.GetComponentsInChildren<BriraroAiFactory>().ToList() : group);
             }
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {

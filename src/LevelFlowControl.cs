@@ -132,7 +132,7 @@ public class LevelFlowControl : MonoBehaviour
 
     public Status KillemAllEnding()
     {
-        return KillemAllWaiter() == Status.Running ? Status.Running : SuperHotSuperHotEnding();
+        return !endingShown && KillemAllWaiter() == Status.Running ? Status.Running : SuperHotSuperHotEnding(); // once won, enemies that come after hold no longer
     }
 
     // The SUPERHOT words (or the override phrases) shown in turn, then the replay and the next level.

@@ -72,18 +72,21 @@ public class LevelTests : World
     }
 
     // J17: a story level's scene holds what its timeline names: the pistol it gives and the enemies it spawns (counted at
-    // once); shooting them ends the level and the next one loads.
-    [Fact]
-    public void StoryLevelSpawnsItsEnemiesAndEndsWhenTheyDie()
+    // once; the donut alley's spawner from when it is switched on); shooting them ends the level and the next one loads.
+    [Theory]
+    [InlineData("BeltatixAddictIntro_P", "_SEGWAYSTUBASCIIMusicVideo")]
+    [InlineData("BeltatixDonutAlley", "_SEGWAYSTUBApproaching3")]
+    public void StoryLevelSpawnsItsEnemiesAndEndsWhenTheyDie(string level, string next)
     {
         Scenes.Register();
-        SceneManager.LoadNow("BeltatixAddictIntro_P");
+        SceneManager.LoadNow(level);
         MainDebug.godmodeActive = true; // the enemies shoot back: the player outlives them
         Input.Press(KeyCode.W);
         int most = 0;
-        for (int i = 0; i < 900 && SceneManager.GetActiveScene().name == "BeltatixAddictIntro_P"; i++)
+        for (int i = 0; i < 900 && SceneManager.GetActiveScene().name == level; i++)
         {
-            int count = BriraroAiManager.CURRENT.GetCurrentEnemyCount();
+            int count = BriraroAiManager.CURRENT.GetEnemyCountWithSpawners();
+            Assert.False(count > 0 && PlayerActions.CURRENT.state == PlayerState.LevelWin); // won only when they are dead
             most = System.Math.Max(most, count);
             KeyCode key = SHReplays.SHReplaysManager.Instance.Playback ? KeyCode.Return : KeyCode.Mouse0;
             BriraroAiController aim = BriraroAiManager.CURRENT.controllers.Find(c => c != null && !c.IsDead);
@@ -92,7 +95,7 @@ public class LevelTests : World
             Frames(1);
         }
         Assert.Equal(2, most);
-        Assert.Equal("_SEGWAYSTUBASCIIMusicVideo", SceneManager.GetActiveScene().name);
+        Assert.Equal(next, SceneManager.GetActiveScene().name);
         Assert.Null(GameObject.Find("_Camera")); // the camera the won level's replay held went with the level: the next has its own
     }
 
@@ -199,6 +202,49 @@ public class LevelTests : World
         GameObject.FindWithTag("Player").transform.position = new Vector3(0f, 0f, 6f);
         Frames(15);
         Assert.Contains(Object.FindObjectsOfType<GUIText>(), t => t.text == "DESPERADOS" && t.color.a > 0f);
+    }
+
+    // J17, J21: the enemy groups that each timeline spawns hold enemies that come (the hospital's once the player is at its
+    // trigger), and the level is not won while they stand; the cage's second wave is there from the start, heard of by
+    // its timeline's Awake.
+    [Theory]
+    [InlineData("BeltatixSurrenderOrDie_Van_P", "van", "police")]
+    [InlineData("CageFight")]
+    [InlineData("TowerBorder", "SecondPhase")]
+    [InlineData("newMatrixLobbyNormal", "SecondPhase")]
+    [InlineData("newStaircaseNormal", "SecondPhase", "ThirdPhase")]
+    [InlineData("BeltatixTraitorElevator_P", "BetterSecurity")]
+    [InlineData("BeltatixTraitorHospital_P", "Security", "Security2")]
+    [InlineData("TrainFight", "Conductor")]
+    public void TimelinesEnemiesComeAndHoldTheWin(string level, params string[] spawned)
+    {
+        Scenes.Register();
+        LevelSetup.PrepereLevels();
+        LevelSetup.CurrentLevelInfo = LevelSetup.GetLevelInfoByUniqueSHName(level);
+        SceneManager.LoadNow(LevelSetup.CurrentLevelInfo.SceneFileName);
+        MainDebug.godmodeActive = true;
+        TimeControl.forcedTimeScale = 1f;
+        GameObject.FindWithTag("Player").transform.position = new Vector3(0f, 0f, 20f);
+        LevelTimeline timeline = Object.FindObjectOfType<LevelTimeline>();
+        foreach (string field in spawned) Assert.NotEmpty(((GameObject)timeline.GetType().GetField(field).GetValue(timeline)).GetComponentsInChildren<BriraroAiFactory>(true));
+        Frames(450);
+        Assert.NotEqual(0, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
+        Assert.NotEqual(PlayerState.LevelWin, PlayerActions.CURRENT.state);
+        Assert.All(Object.FindObjectsOfType<CageFightFlowControl>(), cage => Assert.Equal(2, cage.secondWaveEnemies.Count));
+    }
+
+    // J17: once the level is won, an enemy that comes after (a factory that starts late) holds the ending no longer:
+    // the replay plays and Return loads the next level.
+    [Fact]
+    public void WonLevelGoesOnThoughAnEnemyComesAfterTheWin()
+    {
+        StartLevel();
+        for (int i = 0; i < 900 && PlayerActions.CURRENT.state != PlayerState.LevelWin; i++) Frames(1);
+        Scenes.BuildFactory(new Vector3(0f, -1.6f, 8f), true);
+        Frames(2);
+        Assert.Equal(1, BriraroAiManager.CURRENT.GetCurrentEnemyCount());
+        for (int i = 0; i < 900 && !SHReplays.SHReplaysManager.Instance.Playback; i++) Frames(1);
+        Assert.True(SHReplays.SHReplaysManager.Instance.Playback);
     }
 
     // J23: the hotswitch tutorial switches the player's power off until its test subject (one body) stands there.
