@@ -234,7 +234,7 @@ public class LevelTests : World
     }
 
     // J17: once the level is won, an enemy that comes after (a factory that starts late) holds the ending no longer:
-    // the replay plays and Return loads the next level.
+    // the replay plays.
     [Fact]
     public void WonLevelGoesOnThoughAnEnemyComesAfterTheWin()
     {
