@@ -49,13 +49,13 @@ public static partial class Scenes
         return factory;
     }
 
-    // A spawner that spawns enemies (its factory template copied) at its points, up to count of them.
+    // A spawner that spawns enemies (its factory template copied) at its points, facing the player, up to count of them.
     public static PejAiSpawner BuildSpawner(Vector3[] points, int count)
     {
         var go = new GameObject("Spawner");
         go.SetActive(false);
         GameObject pointsFolder = Part(go, "Points");
-        foreach (Vector3 p in points) Part(pointsFolder, "Point").transform.position = p;
+        foreach (Vector3 p in points) Part(pointsFolder, "Point").transform.SetPositionAndRotation(p, Quaternion.Euler(0f, 180f, 0f));
         BriraroAiFactory template = BuildFactory(Vector3.zero, true);
         template.transform.SetParent(go.transform, false);
         template.gameObject.SetActive(false);

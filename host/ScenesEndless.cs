@@ -19,7 +19,6 @@ public static partial class Scenes
             new GameObject("EndlessControl").AddComponent<EndlessControl>();
             PejAiSpawner spawner = BuildSpawner(new[] { new Vector3(0f, -1f, 9f), new Vector3(0f, -1f, 13.5f), new Vector3(0f, -1f, 18f) }, 0);
             spawner.Endless = true;
-            foreach (Transform point in spawner.transform.Find("Points")) point.rotation = Quaternion.Euler(0f, 180f, 0f); // facing the player
             spawner.gameObject.AddComponent<EndlessWaveManager>();
             DelayedInvokeMarshal.Instance.Enqueue(() => HandManager.THIS.SpawnWeapon(1), 0f); // the player starts with a pistol
         };

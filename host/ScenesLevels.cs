@@ -68,6 +68,7 @@ public static partial class Scenes
         if (prefix.StartsWith("pi")) BuildCyberScene(scene); // its own objects for the cyber timelines' fields first
         if (flowControls.GetComponentInChildren<Beltatix_oldboy_break_in_PFlowControlVariantNormal>(true) is Beltatix_oldboy_break_in_PFlowControlVariantNormal breakIn) breakIn.EnemiesToSpawn = SpawnerGroup("EnemiesToSpawn");
         if (flowControls.GetComponentInChildren<BeltatixDonutAlleyFlowControl>(true) is BeltatixDonutAlleyFlowControl donutAlley) donutAlley.Spawner = SpawnerGroup("Spawner");
+        if (flowControls.GetComponentInChildren<ZenrorenDonutAlleyFlowControl>(true) is ZenrorenDonutAlleyFlowControl zenroren) zenroren.JaJebe = SpawnerGroup("JaJebe");
         foreach (LevelTimeline timeline in flowControls.GetComponentsInChildren<LevelTimeline>(true)) FillFields(timeline);
     }
 

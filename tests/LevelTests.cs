@@ -76,6 +76,7 @@ public class LevelTests : World
     [Theory]
     [InlineData("BeltatixAddictIntro_P", "_SEGWAYSTUBASCIIMusicVideo")]
     [InlineData("BeltatixDonutAlley", "_SEGWAYSTUBApproaching3")]
+    [InlineData("ZenrorenDonutAlley", "barAlpha")]
     public void StoryLevelSpawnsItsEnemiesAndEndsWhenTheyDie(string level, string next)
     {
         Scenes.Register();
@@ -96,7 +97,23 @@ public class LevelTests : World
         }
         Assert.Equal(2, most);
         Assert.Equal(next, SceneManager.GetActiveScene().name);
-        Assert.Null(GameObject.Find("_Camera")); // the camera the won level's replay held went with the level: the next has its own
+        if (next.StartsWith("_SEGWAY")) Assert.Null(GameObject.Find("_Camera")); // the camera the won level's replay held went with the level: the next has its own
+    }
+
+    // J17: an enemy that a spawner spawns faces the player and fights: a player who steps to and fro where he starts is shot.
+    [Fact]
+    public void SpawnedEnemyShootsAPlayerWhoStaysPut()
+    {
+        Scenes.Register();
+        SceneManager.LoadNow("BeltatixDonutAlley");
+        PlayerActions player = PlayerActions.CURRENT;
+        for (int i = 0; i < 1800 && player.state != PlayerState.Dead; i++)
+        {
+            Input.Release(i / 15 % 2 == 0 ? KeyCode.S : KeyCode.W);
+            Input.Press(i / 15 % 2 == 0 ? KeyCode.W : KeyCode.S); // time moves as he moves
+            Frames(1);
+        }
+        Assert.Equal(PlayerState.Dead, player.state);
     }
 
     // J17/J22: the player dying as the last enemy falls loses the level: no win over his death, and the level starts again.
