@@ -72,7 +72,7 @@ public class LevelTests : World
     }
 
     // J17: a story level's scene holds what its timeline names: the pistol it gives and the enemies it spawns (counted at
-    // once; the donut alley's spawner from when it is switched on); shooting them ends the level and the next one loads.
+    // once; the donut alleys' spawners from when they are switched on); shooting them ends the level and the next one loads.
     [Theory]
     [InlineData("BeltatixAddictIntro_P", "_SEGWAYSTUBASCIIMusicVideo")]
     [InlineData("BeltatixDonutAlley", "_SEGWAYSTUBApproaching3")]
