@@ -424,6 +424,12 @@ public class AIEnvironment : MonoBehaviour
             Vector3.Distance(environmentProbe.Position, startLocation).CompareTo(
             Vector3.Distance(probe1.Position, startLocation)));
 
+        if (probesen.Count == 0)
+        {
+            probe = null;
+            return startLocation;
+        }
+
         probe = probesen[0];
         return probe.Position;
     }
