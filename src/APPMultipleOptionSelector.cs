@@ -63,10 +63,10 @@ public class APPMultipleOptionSelector : SHGUIview {
 	}
 
 	void drawMe() {
-		// The highlight sits at row 1 + highlighted, while the X marker is offset by the
+		// The highlight and the X marker are both offset by the
 		// description's line count.
-		highliter.starty = 1 + highlighted;
-		highliter.endy = 1 + highlighted ;
+		highliter.starty = descriptionText.CountLines() + highlighted;
+		highliter.endy = descriptionText.CountLines() + highlighted ;
 		
 		selector.y = selected + descriptionText.CountLines();
 	}
