@@ -210,6 +210,7 @@ public class APPSettings : SHGUIcommanderview
 						Kill();
 						sHGUIview.Kill();
 					}
+					Settings.Instance.SaveSettigs();
 				});
 				sHGUIchoice.SetOnNo(delegate
 				{
