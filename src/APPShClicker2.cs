@@ -102,7 +102,7 @@ public class APPShClicker2 : SHGUIview
             DisplayNext();
         }
 
-        if (speed > 0.95f) SHGUI.current.LaunchAppByName("APPnextlevel");
+        if (speed > 0.95f) { speed = 0; SHGUI.current.LaunchAppByName("APPnextlevel"); }
 
         this.noInteractionTimer -= Time.unscaledDeltaTime;
         // The instructions are queued once per idle spell. DisplayNext clears the flag so they can
