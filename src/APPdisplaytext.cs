@@ -87,6 +87,7 @@ public class APPdisplaytext : SHGUIview
         if (flag)
         {
             TextManager.DisplayQuick("S>|" + this.inputCommand + "|S>", 0.4f);
+            this.inputCommand = "";
         }
         // Clears input state for the rest of the frame so other handlers don't also act on these
         // keys.
