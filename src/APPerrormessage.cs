@@ -73,7 +73,7 @@ public class APPErrorMessage : SHGUIview
 		this.back = this.AddSubView(new SHGUIrect(-3, -1, num + 4, 3, '0', '▒', 2));
 		this.frame = this.AddSubView(new SHGUIframe(-2, -1, num + 3, 3, color, null));
 		this.AddSubView(this.blink);
-		this.text = this.blink.AddSubView(new SHGUItext(text, num / 2 - 1, 1, color2, false));
+		this.text = this.blink.AddSubView(new SHGUItext(text, (num + 2 - text.Length) / 2, 1, color2, false));
 		this.instructions2 = this.AddSubView(new SHGUItext(localized, 1, 3, 'z', false));
 		// The hint stays hidden until the fifth blink.
 		this.instructions2.hidden = true;
