@@ -135,6 +135,7 @@ public class APPmorph : SHGUIview {
 				fDist = d;
 				result = goalPositions[i].postion;
 				targetChar = goalPositions[i].targetChar;
+				targetColor = goalPositions[i].targetColor;
 				index = i;
 			}
 		}
