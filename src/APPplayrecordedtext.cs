@@ -118,7 +118,7 @@ public class APPplayrecordedtext : SHGUIview {
 					currentFrame = 0;
 				} else {
 					currentFrame = recordedTexts.Count - 1;
-					CurrentProgress = 1;
+					CurrentProgress = 0;
 				}
 			}
 
