@@ -125,6 +125,10 @@ public class APPspeaklab : SHGUIview
 	{
 		// silent still bumps the bars and the history. It only skips the sound.
 		generalPunchUp = 3f;
+		if (volumeHistory.Count == 0)
+		{
+			volumeHistory.Add(0f);
+		}
 		volumeHistory[0] += 1f;
 		string text = "ApproachingPunch";
 		AudioSource audioSource = null;
