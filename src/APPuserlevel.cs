@@ -25,6 +25,7 @@ public class APPuserlevel : SHGUIview
 		{
 			_ = downloader.assetBundle;
 			Application.LoadLevel(sceneName);
+			downloader = null;
 		}
 	}
 }
