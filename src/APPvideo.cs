@@ -65,6 +65,7 @@ public class APPvideo : SHGUIappbase
 		player.source = VideoSource.VideoClip;
 		player.clip = Resources.Load("Movies/" + videoName, typeof(VideoClip)) as VideoClip;
 		player.renderMode = VideoRenderMode.RenderTexture;
+		player.targetTexture = movieRT;
 		player.targetCamera = movieCamera;
 		player.audioOutputMode = VideoAudioOutputMode.AudioSource;
 		player.SetTargetAudioSource(0, audio);
@@ -162,7 +163,7 @@ public class APPvideo : SHGUIappbase
 		videoTime += UnityEngine.Time.unscaledDeltaTime;
 		if ((bool)player)
 		{
-			progressBar.currentProgress = videoTime / (float)player.time;
+			progressBar.currentProgress = (float)(player.time / player.clip.length);
 		}
 		base.Update();
 	}

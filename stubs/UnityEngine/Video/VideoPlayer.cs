@@ -14,6 +14,7 @@ namespace UnityEngine.Video
         public VideoSource source { get; set; }
         public VideoClip clip { get; set; }
         public VideoRenderMode renderMode { get; set; }
+        public RenderTexture targetTexture { get; set; }
         public Camera targetCamera { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
         public VideoAspectRatio aspectRatio { get; set; }
