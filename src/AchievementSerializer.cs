@@ -107,9 +107,9 @@ public class AchievementSerializer  {
 
             foreach (KeyValuePair<T, TD> kvp in data)
             {
-                // Only keys already present are restored, so saved entries for stats that no
-                // longer exist are dropped.
-                if (dict.ContainsKey(kvp.Key))
+                // Stat keys are restored only if already present, so saved entries for stats that no
+                // longer exist are dropped. All saved achievement keys are restored.
+                if (dict.ContainsKey(kvp.Key) || ReferenceEquals(dict, achievements))
                 {
                     dict[kvp.Key] = data[kvp.Key];
                 }
