@@ -46,9 +46,8 @@ public class AnimateIntensity : MonoBehaviour {
     {
         if (started)
         {
-            // curve.length is the number of keys, not the curve's duration. The animation
-            // therefore runs for that many seconds.
-            if (Time.time - startTime < curve.length)
+            // The animation runs until the time of the curve's last key.
+            if (curve.length > 0 && Time.time - startTime < curve[curve.length - 1].time)
             {
                 attachedLight.intensity = curve.Evaluate(Time.time - startTime) * multiplier;
             }
