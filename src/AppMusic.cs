@@ -22,6 +22,7 @@ public class AppMusic : SHGUIappbase {
 		// leaving sources behind.
 		audio = SHGUI.current.gameObject.AddComponent<AudioSource>();
 		audio.clip = ac;
+		audio.loop = loop;
 		volumeFadeinTime = fadeinTime;
 		this.audioVolume = volume;
 		// Starts silent; OnEnter fades the volume up to audioVolume over volumeFadeinTime seconds.
