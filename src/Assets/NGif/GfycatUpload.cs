@@ -62,6 +62,8 @@ namespace Assets.NGif {
 				// the progress callback meaningful.
 				webrequest.AllowWriteStreamBuffering = false; //http://stackoverflow.com/questions/4510863/http-post-sentences-to-foreign-language-twitter-9/4511728#4511728
 
+				HttpWebResponse res = null;
+				try {
 				using (FileStream fileStream = File.OpenRead(fileName)) {
 					using (Stream stream = webrequest.GetRequestStream()) {
 						stream.Write(headBytes, 0, headBytes.Length);
@@ -81,10 +83,15 @@ namespace Assets.NGif {
 					}
 				}
 
-				// Exceptions from here, or from the writes above, are not caught and end the
-				// worker thread.
-				var res = webrequest.GetResponse();
-				finishedCallback((HttpWebResponse)res, gguid);
+				// Web and I/O errors from here, or from the writes above, are caught; finishedCallback
+				// then receives the error response, or null when there is none.
+				res = (HttpWebResponse)webrequest.GetResponse();
+				} catch (WebException ex) {
+					res = ex.Response as HttpWebResponse;
+				} catch (IOException) {
+					res = null;
+				}
+				finishedCallback(res, gguid);
 			}).Start();
 		}
 	}
