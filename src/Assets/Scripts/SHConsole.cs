@@ -388,11 +388,17 @@ namespace Assets.Scripts
                 foreach (var possibleMethod in executingMethods)
                 {
                     // The first overload, in sorted order, whose required parameter count is
-                    // covered wins. Extra arguments beyond the parameter count are ignored.
+                    // covered and that takes every argument wins. Failing that, the first covered
+                    // one is used and extra arguments beyond its parameter count are ignored.
                     if (argsAmount >= (possibleMethod.Parameters.Length - possibleMethod.DefaultParametersAmount))
                     {
-                        method = possibleMethod;
-                        break;
+                        if (method == null)
+                            method = possibleMethod;
+                        if (argsAmount <= possibleMethod.Parameters.Length)
+                        {
+                            method = possibleMethod;
+                            break;
+                        }
                     }
                 }
                 if (method != null)
@@ -415,9 +421,10 @@ namespace Assets.Scripts
             if (commandFields.ContainsKey(alias))
             {
                 var field = commandFields[alias];
-                // A value that fails to parse becomes null and is still assigned. For a value-type
-                // field that makes SetValue throw.
+                // A value that fails to parse into a value-type field is refused.
                 object val = ParseArgument(value, field.Type);
+                if (val == null && field.Type.IsValueType)
+                    return "Invalid arguments";
                 field.SetValue(val);
                 result = "";
             }
@@ -479,9 +486,14 @@ namespace Assets.Scripts
                 object arg = null;
                 if (i < commandNameAndArgs.Length)
                 {
-                    // A failed parse yields null rather than InvalidArguments, and the null is
-                    // passed on to Invoke.
+                    // A failed parse, or a name with no matching object or component, yields
+                    // InvalidArguments.
                     arg = ParseArgument(commandNameAndArgs[i], commandMethod.Parameters[i - 1].Type);
+                    if (arg == null)
+                    {
+                        result.Init(ExecutionStatus.InvalidArguments);
+                        return result;
+                    }
                 }
                 else if (commandMethod.Parameters[i - 1].Optional)
                 {
@@ -537,12 +549,15 @@ namespace Assets.Scripts
             }
             else if (type.IsSubclassOf(typeof(Component)))
             {
-                // Components are looked up by GameObject name. If no object has that name, obj is
-                // null and GetComponent throws.
+                // Components are looked up by GameObject name. If no object has that name, the
+                // result is null.
                 GameObject obj = GameObject.Find(argument);
-                result = obj.GetComponent(type);
-                if (result == null)
-                    result = obj.GetComponentInChildren(type);
+                if (obj != null)
+                {
+                    result = obj.GetComponent(type);
+                    if (result == null)
+                        result = obj.GetComponentInChildren(type);
+                }
             }
             else
             {
