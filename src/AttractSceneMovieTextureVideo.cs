@@ -45,7 +45,7 @@ public class AttractSceneMovieTextureVideo : MonoBehaviour
 
     void Update()
     {
-        if (!maudio.isPlaying)
+        if (!maudio.isPlaying && !leaveScene)
         {
             maudio.time = 0.0f;
             maudio.Play();
