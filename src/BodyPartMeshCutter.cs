@@ -386,6 +386,7 @@ public class BodyPartMeshCutter : MonoBehaviour
         Color32[] colors32 = bakedMesh.colors32;
         Color[] colors = bakedMesh.colors;
         Vector4[] tangents = bakedMesh.tangents;
+        UnityEngine.Object.Destroy(bakedMesh);
 
         int count = 0;
 
