@@ -208,7 +208,10 @@ public class BralarixPlayer : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.Keypad7))
 		{
 			showUI = !showUI;
-			replayEditingApp.hidden = !showUI;
+			if (replayEditingApp != null)
+			{
+				replayEditingApp.hidden = !showUI;
+			}
 			MainDebug.hideUI = !showUI;
 		}
 		if (Input.GetKeyDown(KeyCode.Keypad5))
@@ -259,7 +262,12 @@ public class BralarixPlayer : MonoBehaviour
 			replayCamera.GetComponentInChildren<Camera>().targetTexture = null;
 			RenderTexture.active = null;
 			byte[] bytes = texture2D.EncodeToPNG();
-			File.WriteAllBytes(ScreenShotName(), bytes);
+			targetTexture.Release();
+			UnityEngine.Object.Destroy(targetTexture);
+			UnityEngine.Object.Destroy(texture2D);
+			string screenShotPath = ScreenShotName();
+			Directory.CreateDirectory(Path.GetDirectoryName(screenShotPath));
+			File.WriteAllBytes(screenShotPath, bytes);
 		}
 		if (Input.GetKeyDown(KeyCode.Keypad9))
 		{
