@@ -156,10 +156,9 @@ public class BreakGlass : MonoBehaviour
         windSound.Play();
     }
 
-    brokenGlassInstance.SetActive( true );
-
     if ( brokenGlassInstance != null )
     {
+      brokenGlassInstance.SetActive( true );
       brokenGlassInstance.transform.position = gameObject.transform.position;
       brokenGlassInstance.transform.rotation = gameObject.transform.rotation;
 
@@ -240,7 +239,7 @@ public class BreakGlass : MonoBehaviour
 
     // A pane not unparented on Awake is unparented here, so the shards do not move with their old
     // parent after the break.
-    if ( !UnParentOnAwake )
+    if ( !UnParentOnAwake && brokenGlassInstance != null )
       brokenGlassInstance.transform.parent = Folders.Debris;
 
     if ( brokenGlassInstance != null )
@@ -274,8 +273,11 @@ public class BreakGlass : MonoBehaviour
     // Shards get the shatterEdges setting, and the pane is marked broken so later calls to
     // ImmediateBreak return early.
     ExplosionBreak( point, 0.1f );
-    brokenGlassInstance.GetComponent<BreakGlassAfter>().SetImmediate();
-    brokenGlassInstance.GetComponent<BreakGlassAfter>().shatterEdges = shatterEdges;
+    if ( brokenGlassInstance != null )
+    {
+      brokenGlassInstance.GetComponent<BreakGlassAfter>().SetImmediate();
+      brokenGlassInstance.GetComponent<BreakGlassAfter>().shatterEdges = shatterEdges;
+    }
     isAlreadyBroken = true;
   }
 
