@@ -1171,6 +1171,9 @@ public class BriraroAiController : MonoBehaviour {
             }
             // Failure always clears gunToPickup, so the next pickup check searches again.
             if (status == Status.Failure) {
+                if (controller.gunToPickup != null) {
+                    controller.gunToPickup.GetComponent<GunPickup>().IsReserved = false;
+                }
                 controller.gunToPickup = null;
             }
             return status;
