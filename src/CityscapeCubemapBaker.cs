@@ -49,10 +49,11 @@ public class CityscapeCubemapBaker : MonoBehaviour
 				if (zaslepkaHoryzontu != null) { zaslepkaHoryzontu.transform.position = camera.transform.position; }
                 cubemapCamera.GetComponent<Camera>().RenderToCubemap(camera.cube);
 				
-				// Show hidable
-				camera.showHidable();
             }
         }
+		
+		// Show hidable
+		foreach (CubemappingCamera camera in cameras) { if (camera != null) { camera.showHidable(); } }
 		
 		// The saved state is restored only when the object exists; null entries in cameras are
 		// skipped throughout.
