@@ -175,7 +175,7 @@ public class Cutinator : MonoBehaviour
             if (Mathf.Min(extents.x, extents.y, extents.z) < minimumSize)
                 continue;
             // The same cutCollection list is passed by ref for every mesh.
-            cutter.Cut(cm.mesh, target.transform, slicePlane, true, ref cutCollection, Color.red, new Vector4(0f, 0f, 1f, 1f));
+            cutter.Cut(cm.mesh, cm.transform, slicePlane, true, ref cutCollection, Color.red, new Vector4(0f, 0f, 1f, 1f));
 
             if (cutCollection != null)
             {
@@ -192,6 +192,7 @@ public class Cutinator : MonoBehaviour
                         level = cm.level,
                         fragments = cm.fragments,
                         original = cm.original,              
+                        rigidbody = cm.rigidbody,
                         skinnedOriginal = cm.skinnedOriginal,
                         parent = cm.transform.parent,
                         position = cm.transform.position,
@@ -223,6 +224,9 @@ public class Cutinator : MonoBehaviour
 
         // get fragments from the pool
         var fragments = FragmentPool.Instance.GetAvailableFragments(results.Count);
+        // A re-cut fragment is back in the pool and may be handed out as one of its own pieces,
+        // so the source masses are read before any piece's rigidbody is written.
+        float[] sourceMass = results.Select(r => r.rigidbody ? r.rigidbody.mass : 1f).ToArray();
 
         for (int i = 0; i < results.Count; i++)
         {
@@ -267,7 +271,7 @@ public class Cutinator : MonoBehaviour
                     rb.angularVelocity = result.rigidbody.angularVelocity;
                     // Each fragment takes half the source mass regardless of how many pieces it
                     // was cut into; source mass 4 gives 2 per piece.
-                    rb.mass = (result.rigidbody.mass / 2.0f);
+                    rb.mass = (sourceMass[i] / 2.0f);
                 }
                 else
                 {
