@@ -9,6 +9,7 @@ public class GameSight : MonoBehaviour {
 
     private float sendEventTimer;
     private bool sentGameLaunch;
+    private bool postPending;
 
     /// <summary>
     /// Reuses an existing instance in the scene, otherwise creates one that persists across scene
@@ -27,9 +28,10 @@ public class GameSight : MonoBehaviour {
         if (sentGameLaunch) {
             return;
         }
-        // Starts a new post attempt at most once a second of real time until one succeeds, so
-        // several coroutines can be pending together.
-        if (Time.realtimeSinceStartup > sendEventTimer + 1.0f) {
+        // Starts a new post attempt at most once a second of real time until one succeeds, and
+        // only when no earlier attempt is still pending.
+        if (!postPending && Time.realtimeSinceStartup > sendEventTimer + 1.0f) {
+            postPending = true;
             sendEventTimer = Time.realtimeSinceStartup;
             PostGameLaunch();
         }
@@ -70,6 +72,7 @@ public class GameSight : MonoBehaviour {
             yield return http.Send(request);
             ProcessResult(http);
         }
+        postPending = false;
         yield return null;
     }
 
