@@ -185,6 +185,9 @@ public class EditorGun : Weapon
 			HotcraftCube sourceCube = Hotcraft.current.GetCube(currentSelection.pb);
 			intVector3 coords = GetCoordsInFaceDirection();
 
+			if(sourceCube == null)
+				return;
+
 			Hotcraft.current.AddCube(sourceCube.x + coords.x, sourceCube.y + coords.y, sourceCube.z + coords.z);
 		}
 		else
@@ -224,6 +227,8 @@ public class EditorGun : Weapon
 		if(currentSelection != null && currentSelection.pb != null && currentSelection.face != null)
 		{
 			HotcraftCube sourceCube = Hotcraft.current.GetCube(currentSelection.pb);
+			if(sourceCube == null)
+				return;
 			Hotcraft.current.RemoveCube(sourceCube.x, sourceCube.y, sourceCube.z);
 			// Clears the selection so the removed cube's object is not used again before the next
 			// raycast.
@@ -239,6 +244,9 @@ public class EditorGun : Weapon
 			
 			HotcraftCube sourceCube = Hotcraft.current.GetCube(currentSelection.pb);
 			intVector3 coords = GetCoordsInFaceDirection();
+
+			if(sourceCube == null)
+				return;
 
 			// First tries a slope down: the neighbour beside the face and one step lower.
 			HotcraftCube slopeSourceCube = Hotcraft.current.GetCube(sourceCube.x + coords.x, sourceCube.y + coords.y - 1, sourceCube.z + coords.z);
