@@ -136,7 +136,7 @@ public class Hotcraft : MonoBehaviour {
 	}
 
 	void Update() {
-		if(Input.GetKey(KeyCode.Return)) {
+		if(Input.GetKeyDown(KeyCode.Return)) {
             rogueGenerate();
         }
 	}
