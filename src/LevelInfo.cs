@@ -207,11 +207,10 @@ public class LevelInfo
 			this.killsChanged = false;
 			return this.endlessInfo.EndlessKillInfo;
 		}
-		// The stored object and the returned one are different instances, so edits to the return
-		// value are not kept.
+		// The stored object is the one returned, so edits to the return value are kept.
 		this.endlessInfo.EndlessKillInfo = new EndlessInfo.KillInfo();
 		this.killsChanged = false;
-		return new EndlessInfo.KillInfo();
+		return this.endlessInfo.EndlessKillInfo;
 	}
 
 	public int SecretsFound()
