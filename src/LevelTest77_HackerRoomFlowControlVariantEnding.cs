@@ -85,11 +85,11 @@ public class LevelTest77_HackerRoomFlowControlVariantEnding : LevelTimeline
             HandManager.THIS.weapon.AdditionalShootingCheck =
             () =>
             {
-                // The raycast result is not checked, so a ray that hits nothing leaves
-                // hit.collider null and this check would throw on an empty line of fire.
+                // A ray that hits nothing leaves hit.collider null, which is treated like a
+                // non-enemy target.
                 Physics.Raycast(CameraManager.Instance.GetCrosshairRay(), out RaycastHit hit, float.MaxValue, EnemyVisibilityLayerMask, QueryTriggerInteraction.Ignore);
 
-                if (hit.collider.gameObject.layer == LayerMask.NameToLayer("Enemies"))
+                if (hit.collider != null && hit.collider.gameObject.layer == LayerMask.NameToLayer("Enemies"))
                 {
                     // Only a hit on body part 0 lets the shot through; any other enemy part, or a
                     // non-enemy target, returns false and blocks the shot.
