@@ -1325,7 +1325,7 @@ public class LevelTimeline : MonoBehaviour {
         // and blocks looking and player actions as requested.
         SHGUIanimationtimeline timeline = new SHGUIanimationtimeline() { KillOnFinish = true, dontDrawViewsBelow = false };
         timeline.DisplayFigletText(text, singleWordTime, delayBetweenWords, withOutline, font);
-        return RunSHApp(timeline,blockPlayersActions, true);
+        return RunSHApp(timeline,blockPlayersActions, blockPlayersActions);
     }
 
     /// <summary>
