@@ -191,11 +191,10 @@ public class LocationPicker
                 {
                     probe = this._eligiblePoints[0];
 
-                    // The final choice rescans all probes for the nearest one that is not taken,
-                    // ignoring the score and distance filters used to build the candidate list.
-                    for (int i = 0; i < environmentprobes.Count; i++)
+                    // The final choice rescans the candidate list for the nearest one that is not taken.
+                    for (int i = 0; i < this._eligiblePoints.Count; i++)
                     {
-                        EnvironmentProbe p = environmentprobes[i];
+                        EnvironmentProbe p = this._eligiblePoints[i];
                         if (Vector3.Distance(p.Position, startLocation) < Vector3.Distance(probe.Position, startLocation) && !p.IsTaken)
                         {
                             probe = p;
