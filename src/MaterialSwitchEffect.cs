@@ -12,6 +12,7 @@ public class MaterialSwitchEffect : MonoBehaviour {
 	public float BlackFocusProgress { get; protected set; }
 	protected float prevProgress;
 	protected float delay;
+	private bool switchingToBlack;
 
 
 	public List<MaterialSwitchEffect> ConnectedEffects = new List<MaterialSwitchEffect>();
@@ -23,7 +24,7 @@ public class MaterialSwitchEffect : MonoBehaviour {
 	/// </summary>
 	public void SwitchToBlackUpdate(MaterialSwitchEffect invoker = null)
 	{
-		if (Renderer != null) {
+		if (Renderer != null && !switchingToBlack) {
 
 			Progress += Manager.Speed * Time.unscaledDeltaTime;
 			Progress = Mathf.Clamp01(Progress);
@@ -43,20 +44,23 @@ public class MaterialSwitchEffect : MonoBehaviour {
 			}
 
 			Renderer.material.SetFloat(Manager.BlackFocusValueHandle, BlackFocusProgress);
+			Renderer.material.SetFloat(Manager.HDRValueHandle, Manager.HDR.Evaluate(HDRProgress));
 
 			prevProgress = Progress;
 
 
 			if (Progress > 0.5f) {
 
+				switchingToBlack = true;
 				for (int i = 0; i < ConnectedEffects.Count; i++) {
 
 					MaterialSwitchEffect effect = ConnectedEffects[i];
 
-					// Skipping the caller stops direct back-and-forth calls, but a longer cycle in
-					// the graph is not guarded.
+					// Skipping the caller stops direct back-and-forth calls; a longer cycle in
+					// the graph stops at an effect that is already passing the update on.
 					if (effect != invoker) effect.SwitchToBlackUpdate(this);
 				}
+				switchingToBlack = false;
 			}
 		}
 	}
@@ -100,6 +104,7 @@ public class MaterialSwitchEffect : MonoBehaviour {
 			}
 
 			Renderer.material.SetFloat(Manager.BlackFocusValueHandle, BlackFocusProgress);
+			Renderer.material.SetFloat(Manager.HDRValueHandle, Manager.HDR.Evaluate(HDRProgress));
 		}
 
 		if (depth < depthMax) {
