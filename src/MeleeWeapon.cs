@@ -39,6 +39,9 @@ public abstract class MeleeWeapon : Weapon
     {
         base.Awake();
         animator = this.GetComponent<Animator>();
+        MeleeWeaponHitbox hitboxScript = GetComponentInChildren<MeleeWeaponHitbox>();
+        if (hitboxScript != null)
+            hitbox = hitboxScript.GetComponent<Collider>();
         particlesMetal = Resources.Load("Prefabs/Particles/Katana Sparks") as GameObject;
         particlesGlass = Resources.Load("Prefabs/Particles/Glass Cut") as GameObject;
         particlesWall = Resources.Load("Prefabs/Particles/testWall") as GameObject;

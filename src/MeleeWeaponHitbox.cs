@@ -15,10 +15,10 @@ public class MeleeWeaponHitbox : MonoBehaviour
     }
 
     /// <summary>
-    /// Hits register when contact ends, so every touch is reported to the weapon before any glass
+    /// Hits register when contact begins, so every touch is reported to the weapon before any glass
     /// check.
     /// </summary>
-    void OnCollisionExit(Collision col)
+    void OnCollisionEnter(Collision col)
     {
         weapon.Hit(col);
 
