@@ -49,9 +49,14 @@ using System;
         {
         }
 
+        private void OnEnable()
+        {
+            updateNextFrame = true;
+        }
+
         void Update()
         {
-            // Distributes once, on the first Update while this component is enabled.
+            // Distributes once, on the first Update after this component is enabled.
             if (updateNextFrame)
             {
                 updateNextFrame = false;
