@@ -15,10 +15,10 @@ public class NavPointPickArea : MonoBehaviour
         original.y = original.y * Size.y * 0.5f + transform.position.y;
         original.z = original.z * Size.z * 0.5f + transform.position.z;
         NavMeshHit hit;
-        // Snaps to the nearest navmesh point within Margin, using area mask 1. The bool result is
-        // not checked.
-        NavMesh.SamplePosition(original, out hit, Margin, 1);
-        original = hit.position;
+        // Snaps to the nearest navmesh point within Margin, using area mask 1. If no point is
+        // found, the unsnapped sample is returned.
+        if (NavMesh.SamplePosition(original, out hit, Margin, 1))
+            original = hit.position;
 
         return original;
     }
