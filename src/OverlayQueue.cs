@@ -461,7 +461,7 @@ public class OverlayQueue : MonoBehaviour
 
 	public static void ShowMovie(TextAsset movie, Color color, Vector2 fade, AudioClip audio, OverlayMaterial material = OverlayMaterial.Default, MoviePlayerBase.ScreenMode mode = MoviePlayerBase.ScreenMode.StretchToFill)
 	{
-		OverlayObject obj = new OverlayObject().SetType(OverlayType.Movie).SetMovie(movie).SetColor(color).SetMaterial(material).SetMovieScreenMode(mode);
+		OverlayObject obj = new OverlayObject().SetType(OverlayType.Movie).SetMovie(movie).SetColor(color).SetMaterial(material).SetMovieScreenMode(mode).SetFade(fade).SetAudio(audio).SetMute(false);
 
 		Load(new OverlayObject[] { obj });
 	}
@@ -588,6 +588,7 @@ public class OverlayQueue : MonoBehaviour
 	/// </summary>
 	private void DisplayObject()
 	{
+		OverlayObject shown = currentObject;
 		switch (currentObject.type)
 		{
 		case OverlayType.Text:
@@ -600,6 +601,9 @@ public class OverlayQueue : MonoBehaviour
 			DisplayMovie();
 			break;
 		}
+
+		// A skipped item has already handed over to the next one, which set itself up.
+		if (!object.ReferenceEquals(currentObject, shown)) return;
 
 		fadeColor = currentObject.color;
 		PlayAudio();
