@@ -76,11 +76,15 @@ public class PejAiPoser : MonoBehaviour
             // When a name isn't under the current bone, both cursors climb one parent and search
             // again. For example, after LeftToe, RightUpLeg is reached by climbing back up toward
             // Hips, which keeps the mirror parenting at the matching depth.
-            while (targetBone == null)
+            while (targetBone == null && target != root)
             {
                 self = self.parent;
                 target = target.parent;
                 targetBone = target.FindChildRecursive(boneName);
+            }
+            if (targetBone == null)
+            {
+                continue;
             }
 
             TargetBones.Add(targetBone);
