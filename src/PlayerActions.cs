@@ -1318,10 +1318,15 @@ public class PlayerActions : MonoBehaviour
 
         UnityEngine.AI.NavMeshPath navPath = new UnityEngine.AI.NavMeshPath();
         bool navPathExists = UnityEngine.AI.NavMesh.CalculatePath(player.transform.position, position, UnityEngine.AI.NavMesh.AllAreas, navPath);
-        // Takes the last two path corners without a length check, so the path must have at least
-        // two corners or this indexing throws.
-        Vector3 destPos = navPath.corners[navPath.corners.Length - 1];
-        Vector3 finalDirection = navPath.corners[navPath.corners.Length - 2];
+        // Takes the last two path corners when the path has at least two; otherwise the target
+        // and the player's current position stand in for them.
+        Vector3 destPos = position;
+        Vector3 finalDirection = currPos;
+        if (navPath.corners.Length >= 2)
+        {
+            destPos = navPath.corners[navPath.corners.Length - 1];
+            finalDirection = navPath.corners[navPath.corners.Length - 2];
+        }
 
         AIEnvironment.Instance.DrawPath(navPath, Color.red);
 
