@@ -19,7 +19,7 @@ public class RealFixedUpdater : MonoBehaviour
 
     void Awake()
     {
-        lastUpdate = 0;
+        lastUpdate = Time.realtimeSinceStartup;
         // Only one instance is expected. RegisterForRealUpdates fails if this Awake has not run
         // yet.
         THIS = this;
@@ -32,6 +32,11 @@ public class RealFixedUpdater : MonoBehaviour
         THIS.actions.Add(a);
     }
 
+    void Update()
+    {
+        RealFixedUpdate();
+    }
+
     void FixedUpdate()
     {
         RealFixedUpdate();
@@ -39,8 +44,8 @@ public class RealFixedUpdater : MonoBehaviour
 
     void RealFixedUpdate()
     {
-        // Catches up on all missed steps. lastUpdate starts at 0, so the first call runs one step
-        // for every 0.01 s since startup.
+        // Catches up on all missed steps. lastUpdate starts at the time of Awake, so the first call
+        // runs one step for every 0.01 s since then.
         while (lastUpdate < Time.realtimeSinceStartup)
         {
             lastUpdate += timeBetweenUpdates;
