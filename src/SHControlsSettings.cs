@@ -163,7 +163,7 @@ public class SHControlsSettings : ISHSettings
         // both untouched.
         if (buttonHandle.Equals("Use Skill"))
         {
-            SkillButtonChanged = isSameAsPrevious;
+            SkillButtonChanged = !isSameAsPrevious;
             OldSkillButton = buttonKey; // update old skill button
         }
     }
