@@ -43,6 +43,7 @@ public class SHGUIHotswitchReadyview : SHGUIview
         t.overrideFadeOutSpeed = 20f;
         
         tempView.AddSubView(t);
+        AddSubView(tempView);
 
         currTime = showTime;
     }
