@@ -40,7 +40,12 @@ public class SHGUIanimationphase
         // reaches zero.
         if (timer < 0) return;
 
-        if (!started) Start();
+        if (!started)
+        {
+            Start();
+            // Start's Reset put the delay back; it has already been waited.
+            timer = 0;
+        }
         // An EndCondition replaces the duration test completely, so SetDuration and EndAfter have
         // no effect once a condition is set.
         if (overrideEndCondition == null)
