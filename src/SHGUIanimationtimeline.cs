@@ -83,7 +83,7 @@ public class SHGUIanimationtimeline : SHGUIview
         // While phases are still waiting to be skipped, progress reads as complete.
         if (phase < SkipToPhase)
             return 1;
-        if (phases != null && phases.Count > 0)
+        if (phases != null && phase < phases.Count)
             return phases[phase].GetProgress();
         return 0;
     }
@@ -108,7 +108,8 @@ public class SHGUIanimationtimeline : SHGUIview
                 while (phase < SkipToPhase)
                 {
                     currphase = phases[phase];
-                    currphase.Start();
+                    if (!currphase.started)
+                        currphase.Start();
                     currphase.Skip();
                     currphase.End();
                     phase++;
