@@ -86,6 +86,7 @@ public class SHGUIscramblebar : SHGUIview
     public void PunchIn()
     {
         drawInfo = true;
+        infoText.hidden = false;
     }
 
     public void Show()
