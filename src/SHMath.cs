@@ -12,7 +12,7 @@ internal static class SHMath
         va.Normalize();
         vb.Normalize();
 
-        var angle = Mathf.Acos(Vector3.Dot(va, vb));
+        var angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(va, vb), -1f, 1f));
 
         var cross = Vector3.Cross(va, vb);
         if (Vector3.Dot(Vector3.up, cross) < 0)
