@@ -501,9 +501,9 @@ namespace SHReplays
             {
                 mimicComponent.ParticleSystem.Simulate(this.Time - this.SimulationStartTime, false, true);
                 if (prevParticles)
-                    ActiveParticles = mimicComponent.ParticleSystem.GetParticles(mimicComponent.Particles);
-                else
                     ActiveParticles = mimicComponent.ParticleSystem.GetParticles(mimicComponent.PrevParticles);
+                else
+                    ActiveParticles = mimicComponent.ParticleSystem.GetParticles(mimicComponent.Particles);
             }
             else
             {
@@ -549,9 +549,9 @@ namespace SHReplays
             // Only world-space particles are shifted. Local-space particles are positioned
             // relative to the system already.
             if (mimicComponent.SimulationSpace == ParticleSystemSimulationSpace.World)
-                this.ApplyMovementVector(movementVector, ((prevKeyFrame == null) ? this.Particles : mimicComponent.Particles), time);
+                this.ApplyMovementVector(movementVector, ((prevKeyFrame == null && !LevelSetup.IsEndless) ? this.Particles : mimicComponent.Particles), time);
 
-            mimicComponent.ParticleSystem.SetParticles(((prevKeyFrame == null) ? this.Particles : mimicComponent.Particles), this.ActiveParticles);
+            mimicComponent.ParticleSystem.SetParticles(((prevKeyFrame == null && !LevelSetup.IsEndless) ? this.Particles : mimicComponent.Particles), this.ActiveParticles);
         }
 
         protected void ApplyMovementVector(Vector3 movementVector, ParticleSystem.Particle[] particles, float time)
