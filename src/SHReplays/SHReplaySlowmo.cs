@@ -38,9 +38,9 @@ namespace SHReplays
         /// </summary>
         public void Record(float targetSlowmo, float time, float duration, float slowmoInterpolationTime = SlowmoInterpolationTime)
         {
-            // A new request after the queued return point has passed drops that queued return, so
+            // A new request before the queued return point drops that queued return, so
             // the new ramp continues from the previous value instead.
-            if (DelayedKeyFrame0 != null && DelayedKeyFrame0.Time < time)
+            if (DelayedKeyFrame0 != null && DelayedKeyFrame0.Time > time)
             {
                 Timeline.Remove(DelayedKeyFrame0);
                 Timeline.Remove(DelayedKeyFrame1);
