@@ -381,13 +381,16 @@ public class SaveManager
     }
 
     /// <summary>
-    /// Deletes the save file.
+    /// Deletes every save file and empties SaveData.
     /// </summary>
     public virtual void ResetSave()
     {
-        // Only the base file name is deleted. super_2.hot, super_3.hot and SaveData in memory are
-        // untouched.
-        storage.Delete(saveFileName);
+        // Every rotated save file is deleted and SaveData in memory is emptied.
+        foreach (string name in storage.GetFiles())
+        {
+            storage.Delete(name);
+        }
+        SaveData.Clear();
     }
 
     public virtual void RecreateStorage(Action onRecreate)
