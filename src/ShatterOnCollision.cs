@@ -23,11 +23,14 @@ public class ShatterOnCollision : MonoBehaviour
 
             List<GameObject> fragmentList = new List<GameObject>();
 
-            // Retries until the first slice yields fragments; it never ends if slicing keeps
-            // failing.
-            while (fragmentList == null || fragmentList.Count == 0)
+            // Slices once; stops here if the first slice yields no fragments.
+            if (fragmentList == null || fragmentList.Count == 0)
             {
                 fragmentList = Cutinator.Slice(gameObject, 0f, false);
+            }
+            if (fragmentList == null || fragmentList.Count == 0)
+            {
+                return;
             }
 
             // Ten passes at random planes through the centre; every fragment present, new ones
