@@ -126,6 +126,11 @@ public class SimpleAIAnimationController : MonoBehaviour
 
     void UpdateWeapon()
     {
+        if (gun == null)
+        {
+            return;
+        }
+
         // Shots follow the virtual hand's facing, not the animated gun's.
         gun.GetComponent<SimpleAIWeapon>().ShootDirection = virtualHand.forward;
 
