@@ -293,7 +293,8 @@ public class SimpleAIEnemy : MonoBehaviour
         if (agent.isOnOffMeshLink)
         {
             offmeshStatus = SimpleAIOffMeshStatus.OffMesh;
-            SimpleAIOffMeshLink foundOffmeshLink = agent.currentOffMeshLinkData.offMeshLink.gameObject.GetComponent<SimpleAIOffMeshLink>();
+            OffMeshLink currentLink = agent.currentOffMeshLinkData.offMeshLink;
+            SimpleAIOffMeshLink foundOffmeshLink = currentLink != null ? currentLink.gameObject.GetComponent<SimpleAIOffMeshLink>() : null;
             if (foundOffmeshLink != null)
             {
                 agent.speed = foundOffmeshLink.TraverseSpeedOverride;
@@ -453,13 +454,12 @@ public class SimpleAIEnemy : MonoBehaviour
 
     void ActionDash()
     {
-        // With the agent off, the transform is moved directly by 10 units per frame, away from the
-        // navpoint, and the agent is re-enabled only when within 0.2 units of it.
+        // With the agent off, the transform is moved directly toward the navpoint by up to 10 units
+        // per frame, and the agent is re-enabled only when within 0.2 units of it.
         agent.enabled = false;
         agent.SetDestination(currentNavPoint.position);
-        Vector3 dir = (transform.position - currentNavPoint.position).normalized;
         float dashSpeed = 10f;
-        transform.position += dir * dashSpeed;
+        transform.position = Vector3.MoveTowards(transform.position, currentNavPoint.position, dashSpeed);
 
 
 
