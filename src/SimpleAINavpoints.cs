@@ -108,9 +108,9 @@ public class SimpleAINavpoints : MonoBehaviour
         NavpointInfo randomNavpointInfo = navPoints[UnityEngine.Random.Range(0, navPoints.Count)];
 
         float castY = 1.4f;
-        // The height offset is also added to the direction, tilting the ray upward by castY
-        // relative to the flat offset.
-        Ray ray = new Ray(randomNavpointInfo.Navpoint.position + new Vector3(0.0f, castY, 0.0f), (player.transform.position - randomNavpointInfo.Navpoint.position) + new Vector3(0.0f, castY, 0.0f));
+        // The height offset is taken off the direction, so the raised ray still points
+        // at the player's position.
+        Ray ray = new Ray(randomNavpointInfo.Navpoint.position + new Vector3(0.0f, castY, 0.0f), (player.transform.position - randomNavpointInfo.Navpoint.position) - new Vector3(0.0f, castY, 0.0f));
         RaycastHit hit;
         bool hasHit = Physics.Raycast(ray, out hit, 100f);
         if (!hasHit)
