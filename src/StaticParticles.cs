@@ -86,7 +86,7 @@ public class StaticParticles : MonoBehaviour
 		GameObject gameObject = InstantiateParticlesInternal(ParticlesPrefab, Position, Rotation, Parent);
 		// Only effects that carry a PoolableObject start recording. Others are returned as they
 		// are.
-		PoolableObject component = gameObject.GetComponent<PoolableObject>();
+		PoolableObject component = (gameObject != null) ? gameObject.GetComponent<PoolableObject>() : null;
 		if ((bool)component)
 		{
 			component.StartRecording();
