@@ -39,9 +39,9 @@ public class TakeScreenshotCamera : MonoBehaviour {
 
         for (int i = 0; i < itterations; i++)
         {
-            // Each pass turns the light a further 10 degrees about its own forward axis, so 5
+            // Each pass turns the light a further 10 degrees about the world up axis, so 5
             // passes sweep 50 degrees.
-            directionalLight.transform.RotateAround(directionalLight.transform.position, directionalLight.transform.forward, 10);
+            directionalLight.transform.RotateAround(directionalLight.transform.position, Vector3.up, 10);
             RenderTexture renderTexture = new RenderTexture(width, height, 24);
             RenderTexture.active = renderTexture;
             cam.targetTexture = renderTexture;
