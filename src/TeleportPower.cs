@@ -164,14 +164,18 @@ public class TeleportPower : MonoBehaviour
                     hotswitchActiveSound = AudioManager.Instance.PlayClip(AudioManager.AudioClips["HOTSWITCH_ACTIVE_PYRAMID"], null, 0.02f, AudioManager.Instance.mixerSfxUnscaledEnvironment, 50, true);
                 }
             }
-            else if (hitterObject == null && isNotificationVisible)
+            else if (hitterObject == null)
             {
                 if (Particles.activeSelf == true)
                     Particles.SetActive(false);
-                TextManager.SetStaticUptitle("");
-                TextManager.SetStaticSubtitle("");
+                if (isNotificationVisible)
+                {
+                    TextManager.SetStaticUptitle("");
+                    TextManager.SetStaticSubtitle("");
+                }
                 isNotificationVisible = false;
                 if (hotswitchActiveSound) AudioManager.Instance.FadeoutAndDestroy(hotswitchActiveSound.gameObject, 0.2f);
+                hotswitchActiveSound = null;
             }
         }
         else
