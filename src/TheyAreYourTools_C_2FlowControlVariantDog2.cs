@@ -79,7 +79,7 @@ public class TheyAreYourTools_C_2FlowControlVariantDog2 : LevelTimeline
             });
 
         Interpolator("StaticPunch");
-        AudioManager.Instance.PlayClip(AudioManager.AudioClips["Sounds/Source/R_Glitch_0"], null, 1f, AudioManager.Instance.mixerInterfaceSFX, 128, true, false);
+        ExecuteFunction(()=>AudioManager.Instance.PlayClip(AudioManager.AudioClips["Sounds/Source/R_Glitch_0"], null, 1f, AudioManager.Instance.mixerInterfaceSFX, 128, true, false));
         ExecuteFunction(()=>
             {
                 var pickups = FindObjectsOfType<GunPickup>();
