@@ -35,16 +35,27 @@ public class ThreadMerger : MonoBehaviour
 	{
 		// Actions queued by a running action also run this frame, because the loop drains until
 		// the queue is empty.
-		while (actions.Count != 0)
+		while (true)
 		{
-			actions.Dequeue()();
+			Action next;
+			lock (actions)
+			{
+				if (actions.Count == 0)
+					break;
+				next = actions.Dequeue();
+			}
+			next();
 		}
 
 	}
 
 	public static void CallNextUpdate(Action a)
 	{
-		instance.actions.Enqueue(a);
+		var queue = instance.actions;
+		lock (queue)
+		{
+			queue.Enqueue(a);
+		}
 	}
 
 
