@@ -41,10 +41,12 @@ public class TowerTop3FlowControlVariant2 : LevelTimeline
 		}
 		WaitForLevelLoad();
 		Activate(LogicLevel2);
-		// The bullet is launched while Start runs, not as a queued step, so it flies before the
-		// level-load wait has finished.
-		bullet.LaunchInDirectionWithSpeed(new Vector3(1f, 0f, 0f), 5f);
 		TeleportPlayer(TeleportToLevel2);
+		// The bullet is launched as a queued step, after the level load and the player teleport.
+		ExecuteFunction(delegate
+		{
+			bullet.LaunchInDirectionWithSpeed(new Vector3(1f, 0f, 0f), 5f);
+		});
 		MakePlayerLookAt(PlayerLookatLevel2);
 		SpawnEnemy(EnemiesA);
 		Timeshift(0.25f, 0.5f);

@@ -49,8 +49,7 @@ public class TowerTop3FlowControlVariant3 : LevelTimeline
 		SpawnEnemy(EnemiesA);
 		ExecuteFunction(delegate
 		{
-			// Both bullets are launched inside a queued step, so unlike the previous phase they
-			// fly only after the teleport.
+			// Both bullets are launched inside a queued step, so they fly only after the teleport.
 			b1.LaunchInDirectionWithSpeed(new Vector3(1f, 0f, 0f), 6f);
 			b2.LaunchInDirectionWithSpeed(new Vector3(1f, 0f, 0f), 6f);
 		});
