@@ -33,7 +33,7 @@ public class TowerTopFlowControlVariant1 : LevelTimeline
 			WaitRealtime(0.75f);
 			ExecuteFunction(() => TeleportPower.Instance.ForceHotswitch(AutoHotswitchEnemyTarget, PlayerLookatLevel1.transform.position));
 			WaitRealtime(1f);
-			ExecuteFunction(() => monitor.setScreen(null, 1, 1, 15));
+			ExecuteFunction(() => monitor.setScreen(monitorTextureAfterHotswitch, 1, 1, 15));
 		}
 		else
 		{
