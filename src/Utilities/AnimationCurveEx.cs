@@ -84,7 +84,7 @@ namespace Utilities
 
             if (State == AnimationCurveExState.Stopped)
             {
-                elapsedTime = 1;
+                elapsedTime = Duration / TimeScale;
             }
 
             State = AnimationCurveExState.PlayingReversed;
@@ -97,7 +97,7 @@ namespace Utilities
 
         public void Stop()
         {
-            elapsedTime = deltaTimeSign > 0 ? Duration : 0;
+            elapsedTime = deltaTimeSign > 0 ? Duration / TimeScale : 0;
             State = AnimationCurveExState.Stopped;
         }
 
