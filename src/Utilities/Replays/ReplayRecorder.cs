@@ -116,7 +116,7 @@ namespace Utilities.Replays
             }
             
             //We should only read the screen buffer after rendering is complete
-            if (_state == ReplayRecorderState.Recording)
+            if (_state == ReplayRecorderState.Recording && _captureNextFrame)
             {
                 ReplayManager.Instance.CaptureFrame();
                 _captureNextFrame = false;
@@ -132,7 +132,7 @@ namespace Utilities.Replays
                 return;
             }
 
-            if (_state == ReplayRecorderState.Recording)
+            if (_state == ReplayRecorderState.Recording && _captureNextFrame)
             {
                 ReplayManager.Instance.CaptureFrame();
                 _captureNextFrame = false;
