@@ -41,6 +41,17 @@ public class WeaponSocket : MonoBehaviour
 
 	public void AttachWeapon(PejAiWeapon weapon, Transform leftHandGrip = null)
 	{
+		if (dropWeaponIKWeightBlend)
+		{
+			dropWeaponIKWeightBlend = false;
+			if (LeftHandIK != null)
+			{
+				LeftHandIK.gameObject.SetActive(false);
+				leftHandTarget = null;
+				AimIK.GetIKSolver().OnPostUpdate -= LeftHandIKUpdate;
+			}
+		}
+		detachWeaponWait = false;
 		this.gameObject.SetActive(true);
 		weapon.transform.SetParent(this.gameObject.transform);
 		if (LeftHandIK != null && leftHandGrip != null)
@@ -78,7 +89,7 @@ public class WeaponSocket : MonoBehaviour
 	public void OnDetachWeapon(GunPickup gunPickup)
 	{
 		// If the fade already finished, this is the deactivation that Update skipped.
-		if (dropWeaponIKWeightBlend == false)
+		if (dropWeaponIKWeightBlend == false && detachWeaponWait)
 		{
 			this.gameObject.SetActive(false);
 		}
