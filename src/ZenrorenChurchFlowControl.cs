@@ -105,7 +105,7 @@ public class ZenrorenChurchFlowControl : MonoBehaviour
 
     public void StopWoundedEffect()
     {
-        CameraEffectsManager.Instance["WoundedEffect"].Play();
+        CameraEffectsManager.Instance["WoundedEffect"].Stop();
     }
 
     public Status WaitForInput()
