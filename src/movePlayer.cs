@@ -48,8 +48,8 @@ public class movePlayer : MonoBehaviour
 
             this.isLerping = true;
             this.gotHit = true;
-            // gotHit is never cleared, so the player dies once both crushers have ever been
-            // touched. otherCrasher is read only when killPlayerOnCrush is set.
+            // gotHit is cleared when the player leaves, so the player dies only while both
+            // crushers are touched. otherCrasher is read only when killPlayerOnCrush is set.
             if (this.killPlayerOnCrush && this.gotHit&&this.otherCrasher.gotHit)
             {
                 PlayerActions.CURRENT.Kill(base.transform.position, false);
@@ -58,6 +58,14 @@ public class movePlayer : MonoBehaviour
             {
                 PlayerActions.CURRENT.Kill(base.transform.position, false);
             }
+        }
+    }
+
+    private void OnCollisionExit(Collision collisionInfo)
+    {
+        if (collisionInfo.gameObject.tag == "Player")
+        {
+            this.gotHit = false;
         }
     }
 }
