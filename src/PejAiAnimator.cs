@@ -321,9 +321,11 @@ public class PejAiAnimator : MonoBehaviour
       currentWeaponSocket.OnDropWeapon(droppedWeapon);
       // The socket reference is cleared only after the socket's IK has faded out, so LateUpdate
       // keeps driving it until then.
-      currentWeaponSocket.OnDeactiveIK = () =>
+      var droppedSocket = currentWeaponSocket;
+      droppedSocket.OnDeactiveIK = () =>
       {
-        currentWeaponSocket = null;
+        if (currentWeaponSocket == droppedSocket)
+          currentWeaponSocket = null;
       };
     }
   }
