@@ -81,7 +81,7 @@ public class KatanaSticker : MonoBehaviour {
 					var direction = (pivot - KatanaPickup.transform.position).normalized;
 					// Angle between flight direction and the inward normal; a 30 degree strike
 					// gives 30, then 45 after the 1.5 factor.
-					angle = Mathf.Rad2Deg * Mathf.Acos(Vector3.Dot( direction,  normal));			
+					angle = Mathf.Rad2Deg * Mathf.Acos(Mathf.Clamp(Vector3.Dot( direction,  normal), -1f, 1f));			
 					axis = Vector3.Cross( direction, normal );
 			
 					currentAngle = 0f;
