@@ -108,7 +108,7 @@ namespace SHReplays
                         // here.
                         slowmo = 1.0f / Interpolate.Ease(Interpolate.EaseType.EaseInOutSine).Invoke(
                                     kf0.Slowmo,
-                                    kf1.Slowmo,
+                                    kf1.Slowmo - kf0.Slowmo,
                                     (time - kf0.Time) / (kf1.Time - kf0.Time),
                                     1.0f);
 
