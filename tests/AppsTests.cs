@@ -164,6 +164,9 @@ public class AppsTests : World
         Assert.Equal(ExecutionStatus.CommandNotFound, r.Status);
         Assert.Contains("listCommands", SHGame.Instance.ConsoleCommands.AutoComplete("list").Select(s => s.Split(' ')[0]));
         Assert.Equal(ExecutionStatus.InvalidArguments, SHGame.Instance.ConsoleCommands.Execute("get").Status);
+        // A number that does not parse, or a name that no object has, is refused before the command runs.
+        Assert.Equal(ExecutionStatus.InvalidArguments, SHGame.Instance.ConsoleCommands.Execute("giveWeapon abc").Status);
+        Assert.Equal(ExecutionStatus.InvalidArguments, SHGame.Instance.ConsoleCommands.Execute("kill nobody").Status);
     }
 
     // J15: in a development build's level, ` opens the console and the typed nextLevel loads the next level.
@@ -244,6 +247,16 @@ public class AppsTests : World
         Key(KeyCode.Return, 30);
         Assert.True(skipped.remove);
         Assert.Contains(next, SHGUI.current.views);
+    }
+
+    // A message longer than the hint under it is drawn inside its frame.
+    [Fact]
+    public void LongErrorMessageStaysInsideItsFrame()
+    {
+        SHGUI.current.AddViewOnTop(new APPErrorMessage("INCOMING MESSAGE"));
+        Frames(30);
+        string row = Screen().Substring(10 * SHGUI.current.resolutionX, SHGUI.current.resolutionX);
+        Assert.Matches("│▒*INCOMING.MESSAGE▒*│", row);
     }
 
     [Fact]

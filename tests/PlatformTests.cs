@@ -40,11 +40,16 @@ public class PlatformTests : World
         using (var server = new StandInServer())
         {
             Environment.SetEnvironmentVariable("GAMESIGHT_URL", server.Url);
-            SaveManager.createdSave = SaveManager.savedGame = true;
+            SaveManager.createdSave = true;
             try
             {
                 GameSight.Init();
+                // An attempt waits for a save; while it waits, no other starts beside it.
+                Frames(90);
+                SaveManager.savedGame = true;
+                Frames(300);
                 Assert.True(Until(() => server.Requests.Length > 0));
+                Thread.Sleep(200);
             }
             finally
             {

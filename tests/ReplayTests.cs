@@ -149,4 +149,29 @@ public class ReplayTests : World
             Assert.Equal(gif, new WebClient().DownloadData(answer.Trim('"')));
         }
     }
+
+    // An upload that no server answers ends in the finished callback, with no response.
+    [Fact]
+    public void AGifUploadThatNoServerAnswersCallsBackWithNoResponse()
+    {
+        Environment.SetEnvironmentVariable("GFYCAT_URL", "http://127.0.0.1:1/");
+        string file = Path.GetTempFileName();
+        bool finished = false;
+        HttpWebResponse answer = null;
+        GfycatUpload.PostGifAsync(file, (sent, total) => { }, (response, key) => { answer = response; finished = true; });
+        for (int i = 0; i < 500 && !finished; i++) Thread.Sleep(10);
+        Environment.SetEnvironmentVariable("GFYCAT_URL", null);
+        Assert.True(finished);
+        Assert.Null(answer);
+    }
+
+    // A slow motion asked for after the last one's return to normal speed leaves that return in place.
+    [Fact]
+    public void ReplaySpeedIsNormalBetweenTwoSlowMotions()
+    {
+        var slowmo = new SHReplaySlowmo();
+        slowmo.Record(0.5f, 1f, 0.5f);
+        slowmo.Record(0.5f, 3f, 0.5f);
+        Assert.Equal(1f, slowmo.GetSlowmo(2.5f), 3);
+    }
 }
