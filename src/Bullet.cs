@@ -59,7 +59,7 @@ public class Bullet : MonoBehaviour, IPoolable
 	Vector3 lastPosition = Vector3.zero;
 	Vector3 lastForward = Vector3.forward;
 
-    // Strategy #7: Batch collision checks in FixedUpdate
+    // Batch collision checks in FixedUpdate
     // Collision was being handled twice when OnCollisionEnter and Stay called
     private Collision lastColisionInfo = null;
     protected virtual void Awake()
@@ -436,7 +436,7 @@ public class Bullet : MonoBehaviour, IPoolable
         DestroyBullet();
     }
 
-    // strategy #6: plugs the LookRotation bug. 
+    // Plugs the LookRotation bug. 
     // if direction == new vector3(0,0,0) the rotation causes issues.
     // in this case , the particle will spawn vertically.
     private void SpawnCollisionParticles(GameObject particlesPrefab, Vector3 direction)

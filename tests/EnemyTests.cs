@@ -62,7 +62,7 @@ public class EnemyTests : World
     }
 
     // J20/J21: a player's bullet that meets an enemy's body part kills it; the manager counts it off. The enemy, aiming
-    // at the player when the bullet meets it, is gone before its next gun attack (#29 point 5: it logged an exception).
+    // at the player when the bullet meets it, is gone before its next gun attack (it logged an exception).
     [Fact]
     public void BulletKillsTheEnemyAndTheCountDrops()
     {
