@@ -21,13 +21,8 @@ public class ShatterOnCollision : MonoBehaviour
             // Removes this script first so further collisions do not slice again.
             Destroy(this);
 
-            List<GameObject> fragmentList = new List<GameObject>();
-
             // Slices once; stops here if the first slice yields no fragments.
-            if (fragmentList == null || fragmentList.Count == 0)
-            {
-                fragmentList = Cutinator.Slice(gameObject, 0f, false);
-            }
+            List<GameObject> fragmentList = Cutinator.Slice(gameObject, 0f, false);
             if (fragmentList == null || fragmentList.Count == 0)
             {
                 return;

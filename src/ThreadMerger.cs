@@ -51,10 +51,9 @@ public class ThreadMerger : MonoBehaviour
 
 	public static void CallNextUpdate(Action a)
 	{
-		var queue = instance.actions;
-		lock (queue)
+		lock (instance.actions)
 		{
-			queue.Enqueue(a);
+			instance.actions.Enqueue(a);
 		}
 	}
 
