@@ -85,45 +85,45 @@ public class APPClearServer : SHGUIanimationtimeline
 	{
 		// Characters revealed = clamped progress × length. Line breaks reset the column and
 		// advance the row.
-		int num = (int)(Mathf.Clamp01(progress) * (float)content.Length);
-		bool flag = true;
+		int revealedCount = (int)(Mathf.Clamp01(progress) * (float)content.Length);
+		bool glitchEdge = true;
 		if (progress > 1f)
 		{
-			flag = false;
+			glitchEdge = false;
 		}
-		int num2 = 0;
-		int num3 = 0;
-		for (int i = 0; i < num; i++)
+		int column = 0;
+		int row = 0;
+		for (int i = 0; i < revealedCount; i++)
 		{
 			if (content[i] == '\n')
 			{
-				num2 = 0;
-				num3++;
+				column = 0;
+				row++;
 				continue;
 			}
 			char c = content[i];
-			char color2 = color;
+			char cellColor = color;
 			// Glitch chars flicker in white within progressEdgeLength of the reveal front, with a
 			// 50% chance per cell.
-			if (Mathf.Abs((float)i - (float)num) < (float)progressEdgeLength && flag && c != ' ' && Random.value < 0.5f)
+			if (Mathf.Abs((float)i - (float)revealedCount) < (float)progressEdgeLength && glitchEdge && c != ' ' && Random.value < 0.5f)
 			{
 				c = StringScrambler.GetGlitchChar();
-				color2 = 'w';
+				cellColor = 'w';
 			}
 			if (c != ' ')
 			{
-				SHGUI.current.SetPixelFront(c, X + num2, Y + num3, color2);
+				SHGUI.current.SetPixelFront(c, X + column, Y + row, cellColor);
 			}
-			num2++;
+			column++;
 		}
 	}
 
 	private void HideServerContent(float prog, int subPhase, int subPhasesCount)
 	{
 		// Example: phase 1 of 4 maps prog 0..1 to overall progress 0.25..0.5.
-		float num = (float)subPhase / (float)subPhasesCount;
-		float num2 = 1f / (float)subPhasesCount;
-		DrawTextProgress("███████████\r\n███████████\r\n███████████\r\n███████████\r\n████████████", cypherBrainView.x, cypherBrainView.y, '0', num + num2 * prog, 2);
+		float phaseStart = (float)subPhase / (float)subPhasesCount;
+		float phaseSpan = 1f / (float)subPhasesCount;
+		DrawTextProgress("███████████\r\n███████████\r\n███████████\r\n███████████\r\n████████████", cypherBrainView.x, cypherBrainView.y, '0', phaseStart + phaseSpan * prog, 2);
 	}
 
 	public override void Redraw(int offx, int offy)

@@ -100,9 +100,9 @@ public class APPClientChurch : SHGUIappbase
 		// current line count clamped to 0..22.
 		if (this.text.GetPendingMessagesCount() == 2 && this.indicator == null)
 		{
-			int num = this.text.lines;
-			num = Mathf.Clamp(num, 0, this.height);
-			this.indicator = new SHGUILoadingIndicator(6, num, 0.05f, 'w');
+			int indicatorRow = this.text.lines;
+			indicatorRow = Mathf.Clamp(indicatorRow, 0, this.height);
+			this.indicator = new SHGUILoadingIndicator(6, indicatorRow, 0.05f, 'w');
 		}
 		if (this.text.GetPendingMessagesCount() == 0)
 		{

@@ -112,45 +112,45 @@ public class APPeditreplay : SHGUIview
 	{
 		// One cell per column except the last. ReplayTotalTime 30 with resolutionX 80 gives 79
 		// steps of about 0.38 s. Columns i = 1..78 land at x = 0..77.
-		int num = SHGUI.current.resolutionX - 1;
-		float num2 = SHReplays.SHReplaysManager.Instance.ReplayTotalTime / (float)num;
-		bool flag = false;
-		int num3 = 0;
-		int num4 = this.timelineY;
+		int columnCount = SHGUI.current.resolutionX - 1;
+		float secondsPerColumn = SHReplays.SHReplaysManager.Instance.ReplayTotalTime / (float)columnCount;
+		bool playheadDrawn = false;
+		int columnX = 0;
+		int timelineRow = this.timelineY;
 		char c = this.specialColor;
 		// Reset on every draw. GlitchOutMarkedFrames reads the span from the latest draw, and -1
 		// means no column was marked.
 		this.firstMarkedFrameX = -1;
 		this.lastMarkedFrameX = -1;
-		for (int i = 1; i < num; i++)
+		for (int i = 1; i < columnCount; i++)
 		{
-			bool flag2 = false;
-			bool flag3 = false;
-			float num5 = (float)i * num2;
-			// The extra num2 keeps the column just past trimEnd marked, so a short trim between
+			bool inTrim = false;
+			bool atOrPastPlayhead = false;
+			float columnTime = (float)i * secondsPerColumn;
+			// The extra secondsPerColumn keeps the column just past trimEnd marked, so a short trim between
 			// two column times still shows.
-			if (BralarixPlayer.Current.IsTrimmed && num5 >= BralarixPlayer.Current.trimStart && num5 <= BralarixPlayer.Current.trimEnd + num2)
+			if (BralarixPlayer.Current.IsTrimmed && columnTime >= BralarixPlayer.Current.trimStart && columnTime <= BralarixPlayer.Current.trimEnd + secondsPerColumn)
 			{
-				flag2 = true;
+				inTrim = true;
 			}
 			// Every column at or after the playhead. Only the first of them gets the playhead
 			// bars.
-			if (num5 >= BralarixPlayer.Current.currentNormalizedTime)
+			if (columnTime >= BralarixPlayer.Current.currentNormalizedTime)
 			{
-				flag3 = true;
+				atOrPastPlayhead = true;
 			}
-			if (!flag2)
+			if (!inTrim)
 			{
-				SHGUI.current.SetPixelFront('░', num3, num4, this.standardColor);
+				SHGUI.current.SetPixelFront('░', columnX, timelineRow, this.standardColor);
 			}
 			else
 			{
 				if (this.firstMarkedFrameX == -1)
 				{
-					this.firstMarkedFrameX = num3;
+					this.firstMarkedFrameX = columnX;
 				}
-				this.lastMarkedFrameX = num3;
-				SHGUI.current.SetPixelFront('█', num3, num4, this.specialColor);
+				this.lastMarkedFrameX = columnX;
+				SHGUI.current.SetPixelFront('█', columnX, timelineRow, this.specialColor);
 			}
 			if (!this.marking)
 			{
@@ -167,38 +167,38 @@ public class APPeditreplay : SHGUIview
 				c = this.specialColor;
 				if (this.didMarkSomething)
 				{
-					if (flag2 && !flag3)
+					if (inTrim && !atOrPastPlayhead)
 					{
-						SHGUI.current.SetPixelFront(StringScrambler.GetGlitchChar(), num3, num4, this.specialColor);
+						SHGUI.current.SetPixelFront(StringScrambler.GetGlitchChar(), columnX, timelineRow, this.specialColor);
 					}
 				}
-				else if (!flag3)
+				else if (!atOrPastPlayhead)
 				{
-					SHGUI.current.SetPixelFront(StringScrambler.GetGlitchChar(), num3, num4, this.specialColor);
+					SHGUI.current.SetPixelFront(StringScrambler.GetGlitchChar(), columnX, timelineRow, this.specialColor);
 				}
 			}
-			if (flag3 && !flag)
+			if (atOrPastPlayhead && !playheadDrawn)
 			{
-				flag = true;
-				SHGUI.current.SetPixelFront('|', num3, num4 - 1, c);
-				SHGUI.current.SetPixelFront('|', num3, num4 + 1, c);
+				playheadDrawn = true;
+				SHGUI.current.SetPixelFront('|', columnX, timelineRow - 1, c);
+				SHGUI.current.SetPixelFront('|', columnX, timelineRow + 1, c);
 				if (this.marking)
 				{
-					SHGUI.current.SetPixelFront(StringScrambler.GetGlitchChar(), num3, num4, this.specialColor);
+					SHGUI.current.SetPixelFront(StringScrambler.GetGlitchChar(), columnX, timelineRow, this.specialColor);
 				}
 			}
-			num3++;
+			columnX++;
 		}
 		// The playhead is past every column. Bars go on the last drawn column, x = 77 at
 		// resolutionX 80.
-		if (!flag)
+		if (!playheadDrawn)
 		{
-			num3--;
-			SHGUI.current.SetPixelFront('|', num3, num4 - 1, c);
-			SHGUI.current.SetPixelFront('|', num3, num4 + 1, c);
+			columnX--;
+			SHGUI.current.SetPixelFront('|', columnX, timelineRow - 1, c);
+			SHGUI.current.SetPixelFront('|', columnX, timelineRow + 1, c);
 			if (this.marking)
 			{
-				SHGUI.current.SetPixelFront(StringScrambler.GetGlitchChar(), num3, num4, this.specialColor);
+				SHGUI.current.SetPixelFront(StringScrambler.GetGlitchChar(), columnX, timelineRow, this.specialColor);
 			}
 		}
 	}

@@ -158,16 +158,16 @@ public class APPShClicker2 : SHGUIview
     {
         List<OverlayWord> words2 = new List<OverlayWord>();
         AudioClip hot = AudioManager.AudioClips["Sounds/Source/super2"];
-        bool flag = false;
-        string text2 = "SUPER";
+        bool hasOverride = false;
+        string shownWord = "SUPER";
         // Queue text replaces the default word and switches to the regular font, so it stands
         // apart from the plain thin SUPER.
         if (!string.IsNullOrEmpty(overrideText))
         {
-            text2 = overrideText;
-            flag = true;
+            shownWord = overrideText;
+            hasOverride = true;
         }
-        words2.Add(new OverlayWord(text2, -1, null)
+        words2.Add(new OverlayWord(shownWord, -1, null)
             .SetAnimationType(TextOverlayAnimationTypes.NoEffect, 2f)
             .SetFont(TextOverlayFonts.RobotoThin)
             .SetAudio(hot)
@@ -175,7 +175,7 @@ public class APPShClicker2 : SHGUIview
             .SetColor(Color.white)
             .SetBlackFading(false));
 
-        if (flag)
+        if (hasOverride)
         {
             words2[0].SetFont(TextOverlayFonts.RobotoRegular);
         }
@@ -189,14 +189,14 @@ public class APPShClicker2 : SHGUIview
     {
         List<OverlayWord> words2 = new List<OverlayWord>();
         AudioClip hot = AudioManager.AudioClips["Sounds/Source/hot2"];
-        bool flag = false;
-        string text2 = "HOT";
+        bool hasOverride = false;
+        string shownWord = "HOT";
         if (!string.IsNullOrEmpty(overrideText))
         {
-            text2 = overrideText;
-            flag = true;
+            shownWord = overrideText;
+            hasOverride = true;
         }
-        words2.Add(new OverlayWord(text2, -1, null)
+        words2.Add(new OverlayWord(shownWord, -1, null)
             .SetAnimationType(TextOverlayAnimationTypes.NoEffect, 2f)
             .SetFont(TextOverlayFonts.RobotoBold)
             .SetAudio(hot)
@@ -204,7 +204,7 @@ public class APPShClicker2 : SHGUIview
             .SetColor(Color.white)
             .SetBlackFading(false));
 
-        if (flag)
+        if (hasOverride)
         {
             words2[0].SetFont(TextOverlayFonts.RobotoRegular);
         }

@@ -12,18 +12,18 @@ public class APPSoftReset : SHGUIview
 	{
 		dontDrawViewsBelow = false;
 		string text = LocalizationAccessHelperExtensions.T("APPResetStory.01.RESETTING_STORY_IN_PROGRESS");
-		int num = 32;
-		int num2 = 1;
+		int boxWidth = 32;
+		int contentOffsetX = 1;
 		SHGUIview sHGUIview = AddSubView(new SHGUIview());
-		sHGUIview.x = SHGUI.current.resolutionX / 2 - num / 2;
+		sHGUIview.x = SHGUI.current.resolutionX / 2 - boxWidth / 2;
 		sHGUIview.y = SHGUI.current.resolutionY / 2 - 4;
-		sHGUIview.AddSubView(new SHGUIrect(0, 0, num, 4, '0', ' ', 2));
-		sHGUIview.AddSubView(new SHGUIframe(0, 0, num, 4, 'w', null));
-		infoText = new SHGUItext(text, 1 + num2, 2, 'w', false);
+		sHGUIview.AddSubView(new SHGUIrect(0, 0, boxWidth, 4, '0', ' ', 2));
+		sHGUIview.AddSubView(new SHGUIframe(0, 0, boxWidth, 4, 'w', null));
+		infoText = new SHGUItext(text, 1 + contentOffsetX, 2, 'w', false);
 		sHGUIview.AddSubView(infoText);
-		indicator = new SHGUILoadingIndicator(29 + num2, 2, 0.05f, 'w');
+		indicator = new SHGUILoadingIndicator(29 + contentOffsetX, 2, 0.05f, 'w');
 		sHGUIview.AddSubView(indicator);
-		sHGUIview.AddSubView(new SHGUItext(LocalizationManager.Instance.GetLocalized("CANCEL_INPUT"), num - 3, 4, 'w', false).GoFromRight());
+		sHGUIview.AddSubView(new SHGUItext(LocalizationManager.Instance.GetLocalized("CANCEL_INPUT"), boxWidth - 3, 4, 'w', false).GoFromRight());
 	}
 
 	public override void Update()

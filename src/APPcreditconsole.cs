@@ -132,14 +132,14 @@ public class APPcreditconsole : SHGUIview
 		// only once 0.1 s has passed since the last scroll.
 		if (this.displayAllAfterManualScroll && this.isScrollManual() && (this.displayIndexReachedScrollableValue || this.scrollIndex > (float)(this.displayIndex - this.height - 2)))
 		{
-			bool flag = false;
+			bool revealedAny = false;
 			while (this.scrollIndex > (float)(this.displayIndex - this.height - 2))
 			{
 				this.DisplayMessage();
 				this.displayIndex++;
-				flag = true;
+				revealedAny = true;
 			}
-			if (flag && this.targetScrollIndex < (float)(this.displayIndex - this.height + 3) && this.manualScrollTimerLong < 0f)
+			if (revealedAny && this.targetScrollIndex < (float)(this.displayIndex - this.height + 3) && this.manualScrollTimerLong < 0f)
 			{
 				this.targetScrollIndex = (float)(this.displayIndex - this.height + 3);
 			}
@@ -178,14 +178,14 @@ public class APPcreditconsole : SHGUIview
 		}
 		this.desiredManualSpeed = (float)amount;
 		// Any nonzero amount moves at least one row.
-		int num = (int)this.currentManualSpeed;
+		int scrollStep = (int)this.currentManualSpeed;
 		if (amount > 0)
 		{
-			num = Math.Max(1, num);
+			scrollStep = Math.Max(1, scrollStep);
 		}
 		else if (amount < 0)
 		{
-			num = Math.Min(num, -1);
+			scrollStep = Math.Min(scrollStep, -1);
 		}
 		this.displayAllAfterManualScroll = true;
 		if (!onupdate)
@@ -195,7 +195,7 @@ public class APPcreditconsole : SHGUIview
 		}
 		// Reversing direction drops any pending travel: the target snaps to the current position
 		// before the new step is added.
-		if (num > 0)
+		if (scrollStep > 0)
 		{
 			if (this.targetScrollIndex < this.scrollIndex)
 			{
@@ -203,48 +203,48 @@ public class APPcreditconsole : SHGUIview
 				this.targetScrollIndex = this.scrollIndex;
 			}
 		}
-		else if (num < 0 && this.targetScrollIndex > this.scrollIndex)
+		else if (scrollStep < 0 && this.targetScrollIndex > this.scrollIndex)
 		{
 			this.currentManualSpeed = 0f;
 			this.targetScrollIndex = this.scrollIndex;
 		}
-		this.targetScrollIndex += (float)num;
+		this.targetScrollIndex += (float)scrollStep;
 	}
 
 	private void DisplayMessage()
 	{
-		int num = this.displayIndex;
+		int messageIndex = this.displayIndex;
 		// reachedEnd is set on reaching the last index, before that entry is built.
-		if (num == this.messagesBackup.Count - 1)
+		if (messageIndex == this.messagesBackup.Count - 1)
 		{
 			this.reachedEnd = true;
 		}
 		// Entry 0 is never built or shown.
-		if (num > 0 && num < this.messagesBackup.Count)
+		if (messageIndex > 0 && messageIndex < this.messagesBackup.Count)
 		{
-			if (this.messagesDisplay[num] == null)
+			if (this.messagesDisplay[messageIndex] == null)
 			{
 				SHGUIview shguiview = null;
-				string text = this.messagesBackup[num];
+				string text = this.messagesBackup[messageIndex];
 				// The format is key=text, and only the text up to a second '=' is kept. The first
 				// letter of the key picks the behaviour.
 				if (text.Contains("="))
 				{
-					string[] array = text.Split(new char[]
+					string[] keyParts = text.Split(new char[]
 					{
 						'='
 					});
-					string text2 = array[0];
-					bool flag = false;
+					string messageKey = keyParts[0];
+					bool isTutorialKey = false;
 					// 't' turns on the input hints and is otherwise handled like 'w'.
-					if (text2[0] == 't')
+					if (messageKey[0] == 't')
 					{
 						this.allowTutorial = true;
-						flag = true;
+						isTutorialKey = true;
 					}
 					// Prompter lines and unknown keys leave lineTimer below zero when reached from
 					// Update, so the next line follows on the next frame.
-					if (text2[0] == 'p')
+					if (messageKey[0] == 'p')
 					{
 						SHGUIchatpositioner shguichatpositioner = new SHGUIchatpositioner(this.center ? SHGUIchatposition.right : SHGUIchatposition.normal);
 						if (this.center)
@@ -254,33 +254,33 @@ public class APPcreditconsole : SHGUIview
 						SHGUIprompter shguiprompter = new SHGUIprompter(0, -1, 'w');
 						shguiprompter.muteSounds = this.mute;
 						shguiprompter.maxLineLength = 48;
-						shguiprompter.SetInput(array[1], true);
+						shguiprompter.SetInput(keyParts[1], true);
 						shguichatpositioner.AddPrompter(shguiprompter);
 						this.AddSubView(shguichatpositioner);
 						shguiview = shguiprompter;
 					}
-					else if (text2[0] == 'w' || flag)
+					else if (messageKey[0] == 'w' || isTutorialKey)
 					{
 						// The digits after the first letter are a delay in milliseconds, so
 						// "w1500=Hi" waits 1.5 s. A non-number here throws FormatException.
-						int millisecondsTimeout = int.Parse(text2.Substring(1));
+						int millisecondsTimeout = int.Parse(messageKey.Substring(1));
 						this.lineTimer = (float)millisecondsTimeout / 1000f;
-						shguiview = new SHGUItext(array[1], (this.center ? SHGUI.current.GetCenterX(array[1]) : 0), -1, 'w', true);
+						shguiview = new SHGUItext(keyParts[1], (this.center ? SHGUI.current.GetCenterX(keyParts[1]) : 0), -1, 'w', true);
 						this.AddSubView(shguiview);
 					}
-					else if (text2[0] == 'o')
+					else if (messageKey[0] == 'o')
 					{
 						this.lineTimer = 4.5f;
 						if (this.isMenuCredits)
 						{
 							this.lineTimer = 2.5f;
 						}
-						shguiview = new SHGUItext(array[1], (this.center ? SHGUI.current.GetCenterX(array[1]) : 0), -1, 'w', true);
+						shguiview = new SHGUItext(keyParts[1], (this.center ? SHGUI.current.GetCenterX(keyParts[1]) : 0), -1, 'w', true);
 						this.AddSubView(shguiview);
 					}
 					else
 					{
-						shguiview = new SHGUItext(array[1], (this.center ? SHGUI.current.GetCenterX(array[1]) : 0), -1, 'w', true);
+						shguiview = new SHGUItext(keyParts[1], (this.center ? SHGUI.current.GetCenterX(keyParts[1]) : 0), -1, 'w', true);
 						this.AddSubView(shguiview);
 					}
 				}
@@ -290,7 +290,7 @@ public class APPcreditconsole : SHGUIview
 					shguiview = new SHGUItext(text, (this.center ? SHGUI.current.GetCenterX(text) : 0), -1, 'w', true);
 					this.AddSubView(shguiview);
 				}
-				this.messagesDisplay[num] = shguiview;
+				this.messagesDisplay[messageIndex] = shguiview;
 			}
 			this.RefreshMessages();
 			return;

@@ -103,30 +103,30 @@ public class APPcredits2 : SHGUIview
 
     private void AddBackers(string backers)
     {
-        string[] array = backers.Split('\n');
+        string[] lines = backers.Split('\n');
         // Lines shorter than 54 characters go out whole; longer ones are wrapped at spaces. A
         // single word longer than the limit is never split.
-        int num = 54;
-        for (int i = 0; i < array.Length; i++)
+        int maxLineLength = 54;
+        for (int i = 0; i < lines.Length; i++)
         {
-            if (array[i].Length < num)
+            if (lines[i].Length < maxLineLength)
             {
-                this.console.AddPrompterToQueueFaster("^Cw " + array[i], 0.5f);
+                this.console.AddPrompterToQueueFaster("^Cw " + lines[i], 0.5f);
             }
             else
             {
-                string[] array2 = array[i].Split(' ');
+                string[] words = lines[i].Split(' ');
                 string str = " ";
-                for (int j = 0; j < array2.Length; j++)
+                for (int j = 0; j < words.Length; j++)
                 {
-                    if (str.Length + array2[j].Length > num)
+                    if (str.Length + words[j].Length > maxLineLength)
                     {
                         this.console.AddPrompterToQueueFaster("^Cw " + str, 0.5f);
-                        str = array2[j];
+                        str = words[j];
                     }
                     else
                     {
-                        str = str + " " + array2[j];
+                        str = str + " " + words[j];
                     }
                 }
                 // Flushes the last partial chunk left after the word loop.
@@ -138,13 +138,13 @@ public class APPcredits2 : SHGUIview
     private void AddCreditedLine(string thing, string person)
     {
         this.console.AddPrompterToQueue("^Cw " + thing, 0.1f).backColor = 'x';
-        string[] array = person.Split('|');
+        string[] names = person.Split('|');
         int i = 0;
-        for (; i < array.Length; i++)
+        for (; i < names.Length; i++)
         {
             // A lone name scrolls at 0.1; several names at 0.5 each. Empty entries from trailing
             // '|' become blank lines.
-            this.console.AddPrompterToQueue("^Cw " + array[i], array.Length <= 1 ? 0.1f : 0.5f).backColor = 'x';
+            this.console.AddPrompterToQueue("^Cw " + names[i], names.Length <= 1 ? 0.1f : 0.5f).backColor = 'x';
         }
         // Here i equals the entry count. "Ian Shore|…|Ross Keller|||||" splits into 10 entries,
         // which is even, so it gets one extra blank line before the 2 s gap.

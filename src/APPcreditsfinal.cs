@@ -11,12 +11,12 @@ public class APPcreditsfinal : SHGUIview
     public APPcreditsfinal()
     {
         this.console = new APPcreditconsole();
-        string[] array = SHGUI.current.GetASCIIartByName("credits").Split('\n');
+        string[] creditLines = SHGUI.current.GetASCIIartByName("credits").Split('\n');
         this.console.isMenuCredits = true;
         this.console.AddMessageToDisplay("");
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < creditLines.Length; i++)
         {
-            this.console.AddMessageToDisplay(array[i]);
+            this.console.AddMessageToDisplay(creditLines[i]);
         }
         this.console.mute = true;
         this.console.center = false;

@@ -37,7 +37,7 @@ public class APPdisplaytext : SHGUIview
         {
             return;
         }
-        bool flag = false;
+        bool submitted = false;
         if (Input.inputString.Length > 0)
         {
             this.inputCommand += Input.inputString;
@@ -61,7 +61,7 @@ public class APPdisplaytext : SHGUIview
             if (this.inputCommand[j].Equals('\r'))
             {
                 this.inputCommand = this.inputCommand.Remove(j, this.inputCommand.Length - j);
-                flag = true;
+                submitted = true;
                 break;
             }
             if (this.inputCommand[j].Equals('`'))
@@ -84,7 +84,7 @@ public class APPdisplaytext : SHGUIview
         this.textField.text = this.inputCommand + text;
         // Centring uses the text without the cursor, so the line doesn't shift as it blinks.
         this.textField.x = SHGUI.current.GetCenterX(this.inputCommand);
-        if (flag)
+        if (submitted)
         {
             TextManager.DisplayQuick("S>|" + this.inputCommand + "|S>", 0.4f);
             this.inputCommand = "";

@@ -61,19 +61,19 @@ public class APPErrorMessage : SHGUIview
 		string text = aMessage;
 		this.messageContent = text;
 		char color = 'z';
-		char color2 = 'w';
+		char textColor = 'w';
 		string localized = LocalizationManager.Instance.GetLocalized("press any key", new string[0]);
 		// The box width fits the longer of the message and the hint. A 20-char message with a
 		// 13-char hint gives 20, so x = 40 - 10 = 30 at resolutionX 80.
-		int num = (localized.Length <= this.messageContent.Length) ? this.messageContent.Length : localized.Length;
-		this.x = SHGUI.current.resolutionX / 2 - num / 2;
+		int boxWidth = (localized.Length <= this.messageContent.Length) ? this.messageContent.Length : localized.Length;
+		this.x = SHGUI.current.resolutionX / 2 - boxWidth / 2;
 		this.y = 9;
 		this.allowCursorDraw = false;
 		this.blink = new SHGUIblinkview(this.blinkTime).SetFlipped();
-		this.back = this.AddSubView(new SHGUIrect(-3, -1, num + 4, 3, '0', '▒', 2));
-		this.frame = this.AddSubView(new SHGUIframe(-2, -1, num + 3, 3, color, null));
+		this.back = this.AddSubView(new SHGUIrect(-3, -1, boxWidth + 4, 3, '0', '▒', 2));
+		this.frame = this.AddSubView(new SHGUIframe(-2, -1, boxWidth + 3, 3, color, null));
 		this.AddSubView(this.blink);
-		this.text = this.blink.AddSubView(new SHGUItext(text, (num + 2 - text.Length) / 2, 1, color2, false));
+		this.text = this.blink.AddSubView(new SHGUItext(text, (boxWidth + 2 - text.Length) / 2, 1, textColor, false));
 		this.instructions2 = this.AddSubView(new SHGUItext(localized, 1, 3, 'z', false));
 		// The hint stays hidden until the fifth blink.
 		this.instructions2.hidden = true;

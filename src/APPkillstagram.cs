@@ -29,12 +29,12 @@ public class APPkillstagram : SHGUIview
 		_container = AddSubView(new SHGUIview());
 		_container.x = x;
 		_container.y = SHGUI.current.resolutionY / 2 - 2 * 2;
-		int num = text.Length + 3 + 4;
-		_container.AddSubView(new SHGUIrect(0, 0, num, 2 * 2, '0', ' ', 2));
-		_container.AddSubView(new SHGUIframe(0, 0, num, 2 * 2, 'r', null));
+		int boxWidth = text.Length + 3 + 4;
+		_container.AddSubView(new SHGUIrect(0, 0, boxWidth, 2 * 2, '0', ' ', 2));
+		_container.AddSubView(new SHGUIframe(0, 0, boxWidth, 2 * 2, 'r', null));
 		_container.AddSubView(new SHGUItext(text, 3, 2, 'r', false));
 		_container.AddSubView(new SHGUILoadingIndicator(text.Length + 2 + 2, 2, 0.05f, 'r'));
-		_container.AddSubView(new SHGUItext(LocalizationManager.Instance.GetLocalized("CANCEL_INPUT"), num - 3, 2 * 2, 'r', false).GoFromRight());
+		_container.AddSubView(new SHGUItext(LocalizationManager.Instance.GetLocalized("CANCEL_INPUT"), boxWidth - 3, 2 * 2, 'r', false).GoFromRight());
 	}
 
 	public override void Update()
@@ -55,11 +55,11 @@ public class APPkillstagram : SHGUIview
 					_container = AddSubView(new SHGUIview());
 					_container.x = x;
 					_container.y = SHGUI.current.resolutionY / 2 - 2 * 2;
-					int num = text.Length + 4 + 1;
-					_container.AddSubView(new SHGUIrect(0, 0, num, 2 * 2, '0', ' ', 2));
-					_container.AddSubView(new SHGUIframe(0, 0, num, 2 * 2, 'r', null));
+					int boxWidth = text.Length + 4 + 1;
+					_container.AddSubView(new SHGUIrect(0, 0, boxWidth, 2 * 2, '0', ' ', 2));
+					_container.AddSubView(new SHGUIframe(0, 0, boxWidth, 2 * 2, 'r', null));
 					_container.AddSubView(new SHGUItext(text, 3, 2, 'r', false));
-					_container.AddSubView(new SHGUItext(LocalizationManager.Instance.GetLocalized("CANCEL_INPUT"), num - 3, 2 * 2, 'r', false).GoFromRight());
+					_container.AddSubView(new SHGUItext(LocalizationManager.Instance.GetLocalized("CANCEL_INPUT"), boxWidth - 3, 2 * 2, 'r', false).GoFromRight());
 				}
 				else
 				{

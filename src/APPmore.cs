@@ -113,137 +113,137 @@ public class APPmore : SHGUIview
 
 	private void drawMoreButton(string label, int x, int y)
 	{
-		char[] array = label.ToCharArray();
-		int num = array.Length;
-		int num2 = x - num / 2;
-		bool num3 = loadingMore && !showingWindow;
-		for (int i = -1; i < num + 1; i++)
+		char[] chars = label.ToCharArray();
+		int labelLength = chars.Length;
+		int startX = x - labelLength / 2;
+		bool loadingBeforeWindow = loadingMore && !showingWindow;
+		for (int i = -1; i < labelLength + 1; i++)
 		{
-			if (i >= 0 && i < num)
+			if (i >= 0 && i < labelLength)
 			{
-				SHGUI.current.SetPixelFront(array[i], num2 + i, y, num3 ? 'b' : 'w');
+				SHGUI.current.SetPixelFront(chars[i], startX + i, y, loadingBeforeWindow ? 'b' : 'w');
 			}
-			char c = (num3 ? 'w' : 'r');
-			SHGUI.current.SetPixelBack('▄', num2 + i, y - 1, c);
-			SHGUI.current.SetPixelBack('█', num2 + i, y, c);
-			SHGUI.current.SetPixelBack('▀', num2 + i, y + 1, c);
+			char c = (loadingBeforeWindow ? 'w' : 'r');
+			SHGUI.current.SetPixelBack('▄', startX + i, y - 1, c);
+			SHGUI.current.SetPixelBack('█', startX + i, y, c);
+			SHGUI.current.SetPixelBack('▀', startX + i, y + 1, c);
 		}
 	}
 
 	private void printLineAlignedToLeft(string s, int x, int y, char color = 'w')
 	{
-		char[] array = s.ToCharArray();
-		for (int i = 0; i < array.Length; i++)
+		char[] chars = s.ToCharArray();
+		for (int i = 0; i < chars.Length; i++)
 		{
-			if (array[i] != ' ')
+			if (chars[i] != ' ')
 			{
-				SHGUI.current.SetPixelFront(array[i], x + i, y, color);
+				SHGUI.current.SetPixelFront(chars[i], x + i, y, color);
 			}
 		}
 	}
 
 	private void printLine(string s, int x, int y, char color = 'w')
 	{
-		char[] array = s.ToCharArray();
-		x -= array.Length / 2;
-		for (int i = 0; i < array.Length; i++)
+		char[] chars = s.ToCharArray();
+		x -= chars.Length / 2;
+		for (int i = 0; i < chars.Length; i++)
 		{
-			if (array[i] != ' ')
+			if (chars[i] != ' ')
 			{
-				SHGUI.current.SetPixelFront(array[i], x + i, y, color);
+				SHGUI.current.SetPixelFront(chars[i], x + i, y, color);
 			}
 		}
 	}
 
 	private void printBlinkingLine(string s, int x, int y, char color = 'w')
 	{
-		char[] array = s.ToCharArray();
-		x -= array.Length / 2;
-		for (int i = 0; i < array.Length; i++)
+		char[] chars = s.ToCharArray();
+		x -= chars.Length / 2;
+		for (int i = 0; i < chars.Length; i++)
 		{
 			if (Mathf.Repeat(Time.unscaledTime, 2f) > 1f)
 			{
-				SHGUI.current.SetPixelFront(array[i], x + i, y, color);
+				SHGUI.current.SetPixelFront(chars[i], x + i, y, color);
 				continue;
 			}
-			SHGUI.current.SetPixelFront(array[i], x + i, y, '0');
+			SHGUI.current.SetPixelFront(chars[i], x + i, y, '0');
 			SHGUI.current.SetPixelBack('█', x + i, y, color);
 		}
 	}
 
 	private void printShimmeringLine(string s, int x, int y, char color = 'w')
 	{
-		char[] array = s.ToCharArray();
-		x -= array.Length / 2;
-		char[] array2 = new char[17]
+		char[] chars = s.ToCharArray();
+		x -= chars.Length / 2;
+		char[] shimmerColors = new char[17]
 		{
 			'5', '6', '7', '9', 'w', '9', '7', '6', '6', '6',
 			'6', '6', '6', '6', '6', '6', '6'
 		};
-		float num = Mathf.Repeat(Time.unscaledTime * 16f, array2.Length);
-		for (int i = 0; i < array.Length; i++)
+		float shimmerOffset = Mathf.Repeat(Time.unscaledTime * 16f, shimmerColors.Length);
+		for (int i = 0; i < chars.Length; i++)
 		{
-			if (array[i] != ' ')
+			if (chars[i] != ' ')
 			{
-				int num2 = (int)((float)i + num) % array2.Length;
-				SHGUI.current.SetPixelFront(array[i], x + i, y, array2[num2]);
+				int colorIndex = (int)((float)i + shimmerOffset) % shimmerColors.Length;
+				SHGUI.current.SetPixelFront(chars[i], x + i, y, shimmerColors[colorIndex]);
 			}
 		}
 	}
 
 	private void drawStaticSineWord(string label, int x, int y, char color = '6')
 	{
-		char[] array = label.ToCharArray();
-		int num = array.Length;
-		int num2 = x - num / 2;
-		int num3 = 0;
-		for (int num4 = num - 1; num4 >= 0; num4--)
+		char[] chars = label.ToCharArray();
+		int labelLength = chars.Length;
+		int startX = x - labelLength / 2;
+		int yOffset = 0;
+		for (int charIndex = labelLength - 1; charIndex >= 0; charIndex--)
 		{
-			float num5 = Mathf.Cos(-1f * Time.unscaledTime * 3f + (float)num4 * 0.1f);
-			num5 = Mathf.Clamp(1f + num5, 0f, 2f) + 0.5f;
-			num5 *= 4f;
-			num3 = (int)num5;
-			SHGUI.current.SetPixelBack(array[num4], num2 + num4, y + num3, color);
+			float wave = Mathf.Cos(-1f * Time.unscaledTime * 3f + (float)charIndex * 0.1f);
+			wave = Mathf.Clamp(1f + wave, 0f, 2f) + 0.5f;
+			wave *= 4f;
+			yOffset = (int)wave;
+			SHGUI.current.SetPixelBack(chars[charIndex], startX + charIndex, y + yOffset, color);
 		}
 	}
 
 	private void drawStaticVerticalSineWord(string label, int x, int y, char color = 'w')
 	{
-		char[] array = label.ToCharArray();
-		int num = array.Length;
-		int num2 = 0;
-		for (int num3 = num - 1; num3 >= 0; num3--)
+		char[] chars = label.ToCharArray();
+		int labelLength = chars.Length;
+		int xOffset = 0;
+		for (int row = labelLength - 1; row >= 0; row--)
 		{
-			float num4 = Mathf.Cos(-1f * Time.unscaledTime * 3f + (float)num3 * 0.51f);
-			num4 = Mathf.Clamp(1f + num4, 0f, 2f) + 0.5f;
-			num4 *= 4f;
-			num2 = (int)num4;
-			num2 -= 2;
-			int num5 = (num3 + (int)(Time.unscaledTime * 3f)) % num;
-			SHGUI.current.SetPixelFront(array[num5], x + num2, y + num3, color);
+			float wave = Mathf.Cos(-1f * Time.unscaledTime * 3f + (float)row * 0.51f);
+			wave = Mathf.Clamp(1f + wave, 0f, 2f) + 0.5f;
+			wave *= 4f;
+			xOffset = (int)wave;
+			xOffset -= 2;
+			int charIndex = (row + (int)(Time.unscaledTime * 3f)) % labelLength;
+			SHGUI.current.SetPixelFront(chars[charIndex], x + xOffset, y + row, color);
 		}
 	}
 
 	private void drawWarezDecoration(string label, int x, int y, int offset, char color = 'w')
 	{
-		char[] array = label.ToCharArray();
-		int num = array.Length;
-		for (int i = 0; i < num; i++)
+		char[] chars = label.ToCharArray();
+		int labelLength = chars.Length;
+		for (int i = 0; i < labelLength; i++)
 		{
-			SHGUI.current.SetPixelFront(array[i], x - offset - i, y, color);
-			SHGUI.current.SetPixelFront(array[i], x + offset + i, y, color);
+			SHGUI.current.SetPixelFront(chars[i], x - offset - i, y, color);
+			SHGUI.current.SetPixelFront(chars[i], x + offset + i, y, color);
 		}
 	}
 
 	private void drawMarquee(string label, int xstart, int xend, int y, char color = 'w')
 	{
-		char[] array = label.ToCharArray();
-		int num = array.Length;
-		int num2 = (int)(Time.unscaledTime * 7f);
+		char[] chars = label.ToCharArray();
+		int labelLength = chars.Length;
+		int charIndex = (int)(Time.unscaledTime * 7f);
 		for (int i = xstart; i <= xend; i++)
 		{
-			num2 %= num;
-			SHGUI.current.SetPixelFront(array[num2++], i, y, color);
+			charIndex %= labelLength;
+			SHGUI.current.SetPixelFront(chars[charIndex++], i, y, color);
 		}
 	}
 
@@ -257,34 +257,34 @@ public class APPmore : SHGUIview
 				StartMusic();
 			}
 		}
-		int num = 28;
-		int num2 = 1;
-		int i = num2 + 1;
-		int num3 = num + appWidth / 2;
+		int leftX = 28;
+		int topY = 1;
+		int i = topY + 1;
+		int centerX = leftX + appWidth / 2;
 		drawStaticSineWord(" ", 27, 1);
-		drawStaticSineWord("GALLARIXMINDCONTROLDELETE", num3, 5, '1');
-		drawWarezDecoration("≡≡==----", num3, 9, 3, '9');
-		drawWarezDecoration("   :::--", num3, 10, 5, '9');
+		drawStaticSineWord("GALLARIXMINDCONTROLDELETE", centerX, 5, '1');
+		drawWarezDecoration("≡≡==----", centerX, 9, 3, '9');
+		drawWarezDecoration("   :::--", centerX, 10, 5, '9');
 		if (wordArt != null)
 		{
 			for (int j = 0; j < wordArt.Length; j++)
 			{
-				printLineAlignedToLeft(wordArt[j], num, i++);
+				printLineAlignedToLeft(wordArt[j], leftX, i++);
 			}
 		}
-		printLine(" ", num, i++);
-		printShimmeringLine("Upsell.TeamGALLARIX".T(), num3, i++, '9');
-		printLine("Upsell.ProudlyPresents".T(), num3, i++, '9');
-		printLine(" ", num, i++);
-		printBlinkingLine("GALLARIX:", num3, i++);
-		printBlinkingLine("MIND CONTROL DELETE", num3, i++);
+		printLine(" ", leftX, i++);
+		printShimmeringLine("Upsell.TeamGALLARIX".T(), centerX, i++, '9');
+		printLine("Upsell.ProudlyPresents".T(), centerX, i++, '9');
+		printLine(" ", leftX, i++);
+		printBlinkingLine("GALLARIX:", centerX, i++);
+		printBlinkingLine("MIND CONTROL DELETE", centerX, i++);
 		for (int k = 1; k <= 5; k++)
 		{
-			printLineAlignedToLeft(("Upsell.More0" + k).T(), num, i++);
+			printLineAlignedToLeft(("Upsell.More0" + k).T(), leftX, i++);
 		}
-		drawMoreButton("Upsell.More".T(), num3, num2 + 17);
-		drawMarquee("Upsell.More".T() + " ", num - 1, num + appWidth, num2);
-		drawMarquee("Upsell.More".T() + " ▲ ", num, num + appWidth - 1, num2 + appHeight - 1);
+		drawMoreButton("Upsell.More".T(), centerX, topY + 17);
+		drawMarquee("Upsell.More".T() + " ", leftX - 1, leftX + appWidth, topY);
+		drawMarquee("Upsell.More".T() + " ▲ ", leftX, leftX + appWidth - 1, topY + appHeight - 1);
 	}
 
 	public override void Redraw(int offx, int offy)

@@ -132,20 +132,20 @@ public class APPshclicker : SHGUIview
 	{
 		List<OverlayWord> list = new List<OverlayWord>();
 		AudioClip clip = AudioManager.AudioClips["Sounds/Source/super2"];
-		bool flag = false;
+		bool useCustomText = false;
 		string text = "SUPER";
 		// Null or empty text keeps the default word. Any other text replaces it and switches to
 		// the regular font.
 		if (!string.IsNullOrEmpty(overrideText))
 		{
 			text = overrideText;
-			flag = true;
+			useCustomText = true;
 		}
 		list.Add(new OverlayWord(text).SetAnimationType(TextOverlayAnimationTypes.NoEffect, 2f).SetFont(TextOverlayFonts.RobotoThin).SetAudio(clip)
 			.SetSizeScale(0.8f)
 			.SetColor(Color.white)
 			.SetBlackFading(isActive: false));
-		if (flag)
+		if (useCustomText)
 		{
 			list[0].SetFont(TextOverlayFonts.RobotoRegular);
 		}
@@ -156,18 +156,18 @@ public class APPshclicker : SHGUIview
 	{
 		List<OverlayWord> list = new List<OverlayWord>();
 		AudioClip clip = AudioManager.AudioClips["Sounds/Source/hot2"];
-		bool flag = false;
+		bool useCustomText = false;
 		string text = "HOT";
 		if (!string.IsNullOrEmpty(overrideText))
 		{
 			text = overrideText;
-			flag = true;
+			useCustomText = true;
 		}
 		list.Add(new OverlayWord(text).SetAnimationType(TextOverlayAnimationTypes.NoEffect, 2f).SetFont(TextOverlayFonts.RobotoBold).SetAudio(clip)
 			.SetSizeScale(0.8f)
 			.SetColor(Color.white)
 			.SetBlackFading(isActive: false));
-		if (flag)
+		if (useCustomText)
 		{
 			list[0].SetFont(TextOverlayFonts.RobotoRegular);
 		}

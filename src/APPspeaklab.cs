@@ -156,7 +156,7 @@ public class APPspeaklab : SHGUIview
 
 	public override void Update()
 	{
-		int num = 0;
+		int stackRow = 0;
 		// Rows used per view: prompter 1, chat 3, choice 2. Each view is shifted left by half its
 		// width so it centres on the container.
 		for (int i = 0; i < views.Count; i++)
@@ -165,8 +165,8 @@ public class APPspeaklab : SHGUIview
 			if (shguiprompter != null)
 			{
 				shguiprompter.x = -(shguiprompter.GetLineLength() / 2);
-				shguiprompter.y = num;
-				num++;
+				shguiprompter.y = stackRow;
+				stackRow++;
 			}
 			else
 			{
@@ -174,8 +174,8 @@ public class APPspeaklab : SHGUIview
 				if (shguiguruchatwindow != null)
 				{
 					shguiguruchatwindow.x = -(shguiguruchatwindow.width / 2);
-					shguiguruchatwindow.y = num;
-					num += 3;
+					shguiguruchatwindow.y = stackRow;
+					stackRow += 3;
 				}
 				else
 				{
@@ -183,20 +183,20 @@ public class APPspeaklab : SHGUIview
 					if (shguisimplechoice != null)
 					{
 						shguisimplechoice.x = 0;
-						shguisimplechoice.y = num;
-						num += 2;
+						shguisimplechoice.y = stackRow;
+						stackRow += 2;
 					}
 				}
 			}
 		}
 		// Centres the stack vertically. For example, a prompter plus a chat use 4 rows, giving an
 		// offset of -2. When there are no views, the last offset is kept.
-		int num2 = -(num / 2);
+		int stackOffset = -(stackRow / 2);
 		if (views.Count > 0)
 		{
-			centeringContainter.y = num2;
+			centeringContainter.y = stackOffset;
 		}
-		num = 0;
+		stackRow = 0;
 		// The second pass only raises bars behind each view. A chat's middle row is 2 wider.
 		for (int j = 0; j < views.Count; j++)
 		{
@@ -204,33 +204,33 @@ public class APPspeaklab : SHGUIview
 			SHGUIprompter shguiprompter2 = views[j] as SHGUIprompter;
 			if (shguiprompter2 != null)
 			{
-				SetWidth(num, num2, widthForView);
-				num++;
+				SetWidth(stackRow, stackOffset, widthForView);
+				stackRow++;
 			}
 			else
 			{
 				SHGUIguruchatwindow shguiguruchatwindow2 = views[j] as SHGUIguruchatwindow;
 				if (shguiguruchatwindow2 != null)
 				{
-					SetWidth(num, num2, widthForView);
-					SetWidth(num + 1, num2, widthForView + 2);
-					SetWidth(num + 2, num2, widthForView);
-					num += 3;
+					SetWidth(stackRow, stackOffset, widthForView);
+					SetWidth(stackRow + 1, stackOffset, widthForView + 2);
+					SetWidth(stackRow + 2, stackOffset, widthForView);
+					stackRow += 3;
 				}
 				else if (views[j] is SHGUIsimplechoice)
 				{
-					num += 2;
+					stackRow += 2;
 				}
 			}
 		}
-		int num3 = -1;
+		int closedWidth = -1;
 		List<float> list = new List<float>(currentWidths);
 		// With no views, every bar aims at -1, so the whole display closes.
 		if (views.Count == 0)
 		{
 			for (int k = 0; k < list.Count; k++)
 			{
-				list[k] = (float)num3;
+				list[k] = (float)closedWidth;
 			}
 		}
 		// The punch decays by one twelfth per frame. From 3 it falls to about 2.75 after one
@@ -238,25 +238,25 @@ public class APPspeaklab : SHGUIview
 		generalPunchUp += (0f - generalPunchUp) / 12f;
 		// The first and last rows are pinned at -1, which keeps the blur below from spreading to
 		// the screen edges.
-		list[0] = (float)num3;
-		list[list.Count - 1] = (float)num3;
-		targetWidths[0] = (float)num3;
-		targetWidths[targetWidths.Count - 1] = (float)num3;
+		list[0] = (float)closedWidth;
+		list[list.Count - 1] = (float)closedWidth;
+		targetWidths[0] = (float)closedWidth;
+		targetWidths[targetWidths.Count - 1] = (float)closedWidth;
 		// This is a 3-row average of the neighbouring rows, with 2 rows at the edges. For example,
 		// rows of 0, 6 and 3 give a middle target of 3.
 		for (int l = 0; l < targetWidths.Count; l++)
 		{
-			float num4 = 0f;
-			int num5 = 0;
+			float widthSum = 0f;
+			int rowsSummed = 0;
 			for (int m = 0; m < targetWidths.Count; m++)
 			{
 				if (Mathf.Abs(m - l) < 2)
 				{
-					num4 += list[m];
-					num5++;
+					widthSum += list[m];
+					rowsSummed++;
 				}
 			}
-			targetWidths[l] = num4 / (float)num5;
+			targetWidths[l] = widthSum / (float)rowsSummed;
 		}
 		// Each frame closes 1/openingSpeed of the gap. The default of 1 jumps straight to the
 		// target, and 16 after ClearViews opens slowly.
@@ -264,21 +264,21 @@ public class APPspeaklab : SHGUIview
 		{
 			currentWidths[n] += (targetWidths[n] - currentWidths[n]) / openingSpeed;
 		}
-		float num6 = 0f;
-		for (int num7 = 0; num7 < currentWidths.Count; num7++)
+		float widestBar = 0f;
+		for (int barIndex = 0; barIndex < currentWidths.Count; barIndex++)
 		{
-			if (currentWidths[num7] > num6)
+			if (currentWidths[barIndex] > widestBar)
 			{
-				num6 = currentWidths[num7];
+				widestBar = currentWidths[barIndex];
 			}
 		}
 		if (loadingSound == null)
 		{
 			loadingSound = AudioManager.Instance.FindAudioSourceOnScene("R_Terminal_LoadingC");
-			for (int num8 = 0; num8 < loadingSound.Count; num8++)
+			for (int sourceIndex = 0; sourceIndex < loadingSound.Count; sourceIndex++)
 			{
-				loadingSound[num8].bypassEffects = false;
-				loadingSound[num8].gameObject.AddComponent<AudioLowPassFilter>().cutoffFrequency = 10000f;
+				loadingSound[sourceIndex].bypassEffects = false;
+				loadingSound[sourceIndex].gameObject.AddComponent<AudioLowPassFilter>().cutoffFrequency = 10000f;
 			}
 		}
 		if (fillingSound == null)
@@ -289,12 +289,12 @@ public class APPspeaklab : SHGUIview
 		{
 			// Both sounds scale with the widest bar, up to a width of 24. At width 12, filling
 			// plays at 0.1, loading at half volume, and the cutoff is 5000 Hz.
-			fillingSound.volume = Mathf.Clamp(num6 / 24f * 0.2f, 0f, 0.2f);
+			fillingSound.volume = Mathf.Clamp(widestBar / 24f * 0.2f, 0f, 0.2f);
 		}
-		for (int num9 = 0; num9 < loadingSound.Count; num9++)
+		for (int sourceIndex = 0; sourceIndex < loadingSound.Count; sourceIndex++)
 		{
-			loadingSound[num9].volume = Mathf.Clamp(AudioManager.LoadingSoundVolume - AudioManager.LoadingSoundVolume * (num6 / 24f), 0.05f, AudioManager.LoadingSoundVolume);
-			loadingSound[num9].gameObject.GetComponent<AudioLowPassFilter>().cutoffFrequency = Mathf.Clamp(10000f - 10000f * (num6 / 24f), 1000f, 10000f);
+			loadingSound[sourceIndex].volume = Mathf.Clamp(AudioManager.LoadingSoundVolume - AudioManager.LoadingSoundVolume * (widestBar / 24f), 0.05f, AudioManager.LoadingSoundVolume);
+			loadingSound[sourceIndex].gameObject.GetComponent<AudioLowPassFilter>().cutoffFrequency = Mathf.Clamp(10000f - 10000f * (widestBar / 24f), 1000f, 10000f);
 		}
 		// A new empty slot is pushed every 0.024 seconds and the list is capped at 12. Punch adds
 		// to slot 0, so a pulse moves one row outward per step.
@@ -310,17 +310,17 @@ public class APPspeaklab : SHGUIview
 		}
 		// Slot k feeds rows 12-k and 12+k. Slot 0 lands on row 12 twice. Rows are skipped if they
 		// fall outside the range or on the first or last row.
-		for (int num10 = 0; num10 < volumeHistory.Count; num10++)
+		for (int slot = 0; slot < volumeHistory.Count; slot++)
 		{
-			int num11 = Mathf.Abs(12 - num10);
-			if (num11 > 0 && num11 < currentWidths.Count - 1)
+			int upperRow = Mathf.Abs(12 - slot);
+			if (upperRow > 0 && upperRow < currentWidths.Count - 1)
 			{
-				currentWidths[num11] += volumeHistory[num10];
+				currentWidths[upperRow] += volumeHistory[slot];
 			}
-			int num12 = Mathf.Abs(12 + num10);
-			if (num12 > 0 && num12 < currentWidths.Count - 1)
+			int lowerRow = Mathf.Abs(12 + slot);
+			if (lowerRow > 0 && lowerRow < currentWidths.Count - 1)
 			{
-				currentWidths[num12] += volumeHistory[num10];
+				currentWidths[lowerRow] += volumeHistory[slot];
 			}
 		}
 		base.Update();
@@ -330,12 +330,12 @@ public class APPspeaklab : SHGUIview
 	{
 		// Row i of the stack maps to bar i + 12 + offset. Rows that fall outside the list are
 		// dropped, and a width is only ever raised here.
-		int num = i + 12 + offset;
-		if (num < 0)
+		int barIndex = i + 12 + offset;
+		if (barIndex < 0)
 		{
 			return;
 		}
-		if (num >= targetWidths.Count)
+		if (barIndex >= targetWidths.Count)
 		{
 			return;
 		}
@@ -364,13 +364,13 @@ public class APPspeaklab : SHGUIview
 		{
 			// The tip of each bar is a glitch character. Bars are drawn from y minus half the row
 			// count, so y is the centre row.
-			int num = (int)(currentWidths[i] * fade);
-			num += (int)generalPunchUp;
-			num += GetVolumeForIndex(i);
-			for (int j = 0; j < num; j++)
+			int barLength = (int)(currentWidths[i] * fade);
+			barLength += (int)generalPunchUp;
+			barLength += GetVolumeForIndex(i);
+			for (int j = 0; j < barLength; j++)
 			{
 				char c = ' ';
-				if (j >= num - 1)
+				if (j >= barLength - 1)
 				{
 					c = StringScrambler.GetGlitchChar();
 				}

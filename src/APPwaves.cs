@@ -96,8 +96,8 @@ public class APPwaves : SHGUIappbase
 		waves = new List<wave>();
 		string options = " ▀▄ ■▪ ";
 		animation = string.Empty;
-		int num = 3 + UnityEngine.Random.Range(0, 20);
-		for (int i = 0; i < num; i++)
+		int charCount = 3 + UnityEngine.Random.Range(0, 20);
+		for (int i = 0; i < charCount; i++)
 		{
 			animation += options[UnityEngine.Random.Range(0, options.Length)];
 		}

@@ -31,8 +31,8 @@ public class AmbietAudioTurnoffingBullet : MonoBehaviour
 		ambient3 = GameObject.Find("audio: R_Atm_weird_wind").GetComponent<AudioSource>();
 		// Turns off the fader so it no longer changes the ambient volume set here.
 		ambient.gameObject.GetComponent<atmSoundFader>().enabled = false;
-		Bullet[] array = UnityEngine.Object.FindObjectsOfType<Bullet>();
-		foreach (Bullet bullet in array)
+		Bullet[] bullets = UnityEngine.Object.FindObjectsOfType<Bullet>();
+		foreach (Bullet bullet in bullets)
 		{
 			// Takes the first bullet within 10 units; if there is none, the field stays null and
 			// the next line throws.

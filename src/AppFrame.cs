@@ -35,16 +35,16 @@ public class AppFrame : SHGUIappbase
     private void RegeneratePattern()
     {
         StringBuilder stringBuilder = new StringBuilder();
-        int num = 3;
-        while (num > 0)
+        int groupsLeft = 3;
+        while (groupsLeft > 0)
         {
-            for (int num2 = Random.Range(1, 3), j = 0; j < num2; j++)
+            for (int groupLength = Random.Range(1, 3), j = 0; j < groupLength; j++)
             {
                 char c = patternSource[Random.Range(0, patternSource.Length - 1)];
                 stringBuilder.Append(c);
             }
 
-            num--;
+            groupsLeft--;
             stringBuilder.Append("      ");
         }
 
@@ -61,17 +61,17 @@ public class AppFrame : SHGUIappbase
     public override void Redraw(int offx, int offy)
     {
         float value = Random.value;
-        int num = SHGUI.current.resolutionX / 2;
-        int num2 = SHGUI.current.resolutionY / 2;
-        int num3 = SHGUI.current.resolutionX / 2;
-        int num4 = SHGUI.current.resolutionY / 2;
-        for (int i = num - num3; i < num + num3; i++)
+        int centerX = SHGUI.current.resolutionX / 2;
+        int centerY = SHGUI.current.resolutionY / 2;
+        int halfWidth = SHGUI.current.resolutionX / 2;
+        int halfHeight = SHGUI.current.resolutionY / 2;
+        for (int i = centerX - halfWidth; i < centerX + halfWidth; i++)
         {
-            for (int j = num2 - num4; j < num2 + num4; j++)
+            for (int j = centerY - halfHeight; j < centerY + halfHeight; j++)
             {
                 // Vertical distance counts double, so an equal-index ring spans half as many rows
                 // as columns.
-                int magnitude = (int)new Vector2(i - num, (j - num2) * 2).magnitude;
+                int magnitude = (int)new Vector2(i - centerX, (j - centerY) * 2).magnitude;
                 char c = pattern[GetPatternIndex(magnitude)];
             }
         }
@@ -121,6 +121,6 @@ public class AppFrame : SHGUIappbase
 
     public override void ReactToInputMouse(int x, int y, bool clicked, SHGUIinput scroll)
     {
-        bool flag = fadingOut;
+        bool wasFadingOut = fadingOut;
     }
 }

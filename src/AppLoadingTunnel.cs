@@ -29,18 +29,18 @@ public class AppLoadingTunnel : SHGUIappbase
 	private void RegeneratePattern()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		int num = 3;
-		while (num > 0)
+		int groupsLeft = 3;
+		while (groupsLeft > 0)
 		{
-			int num2 = Random.Range(3, 10);
-			for (int i = 0; i < num2; i++)
+			int groupLength = Random.Range(3, 10);
+			for (int i = 0; i < groupLength; i++)
 			{
 				// Random.Range excludes its int upper bound and Length-1 is passed, so the last
 				// space of patternSource is never picked.
 				char c = patternSource[Random.Range(0, patternSource.Length - 1)];
 				stringBuilder.Append(c);
 			}
-			num--;
+			groupsLeft--;
 			stringBuilder.Append("   ");
 		}
 		stringBuilder.Append("xxxxxxxxxxxxxxxe");
@@ -61,26 +61,26 @@ public class AppLoadingTunnel : SHGUIappbase
 	{
 		_ = Random.value;
 		angle += 45f * Time.unscaledDeltaTime;
-		int num = SHGUI.current.resolutionX / 2;
-		int num2 = SHGUI.current.resolutionY / 2;
+		int centerX = SHGUI.current.resolutionX / 2;
+		int centerY = SHGUI.current.resolutionY / 2;
 		timeout -= Time.unscaledDeltaTime;
 		if (timeout <= 0f)
 		{
-			DrawRect(num, num2, 30, 11, '█', 't', clearBG: true);
+			DrawRect(centerX, centerY, 30, 11, '█', 't', clearBG: true);
 			RedrawAppGui(offx, offy);
 			return;
 		}
 		// Rings are drawn from largest to smallest so the inner ones overwrite the outer. Ring i
 		// spans 4i by 2i half-cells.
-		for (int num3 = pattern.Length - 1; num3 >= 0; num3--)
+		for (int ring = pattern.Length - 1; ring >= 0; ring--)
 		{
-			if (pattern[GetPatternIndex(num3)] != 'x')
+			if (pattern[GetPatternIndex(ring)] != 'x')
 			{
-				DrawRect(num, num2, num3 * 4, num3 * 2, pattern[GetPatternIndex(num3)], 'z');
+				DrawRect(centerX, centerY, ring * 4, ring * 2, pattern[GetPatternIndex(ring)], 'z');
 			}
 			else
 			{
-				DrawRect(num, num2, num3 * 4, num3 * 2, pattern[GetPatternIndex(num3)], 't', clearBG: true);
+				DrawRect(centerX, centerY, ring * 4, ring * 2, pattern[GetPatternIndex(ring)], 't', clearBG: true);
 			}
 		}
 		timer -= Time.unscaledDeltaTime;

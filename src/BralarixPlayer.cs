@@ -247,16 +247,16 @@ public class BralarixPlayer : MonoBehaviour
 		{
 			// Renders one 3840x2160 frame off-screen; with a scale of 1 the bilinear step keeps
 			// the size unchanged.
-			int num = 3840;
-			int num2 = 2160;
-			float num3 = 1f;
-			RenderTexture targetTexture = new RenderTexture(num, num2, 24);
+			int captureWidth = 3840;
+			int captureHeight = 2160;
+			float captureScale = 1f;
+			RenderTexture targetTexture = new RenderTexture(captureWidth, captureHeight, 24);
 			replayCamera.GetComponentInChildren<Camera>().targetTexture = targetTexture;
-			Texture2D texture2D = new Texture2D(num, num2, TextureFormat.RGB24, mipChain: false);
+			Texture2D texture2D = new Texture2D(captureWidth, captureHeight, TextureFormat.RGB24, mipChain: false);
 			RenderTexture.active = targetTexture;
 			replayCamera.GetComponentInChildren<Camera>().Render();
-			texture2D.ReadPixels(new Rect(0f, 0f, num, num2), 0, 0);
-			TextureScale.Bilinear(texture2D, (int)((float)num * num3), (int)((float)num2 * num3));
+			texture2D.ReadPixels(new Rect(0f, 0f, captureWidth, captureHeight), 0, 0);
+			TextureScale.Bilinear(texture2D, (int)((float)captureWidth * captureScale), (int)((float)captureHeight * captureScale));
 			// The camera target and active render texture are reset so the next frame draws to the
 			// screen again.
 			replayCamera.GetComponentInChildren<Camera>().targetTexture = null;
@@ -319,14 +319,14 @@ public class BralarixPlayer : MonoBehaviour
 			MainDebug.hideUI = photoMode;
 		}
 		EffectControl();
-		float num4 = 0f;
+		float timeStep = 0f;
 		// While capturing, time advances by a fixed 0.008 * 0.75 = 0.006 per frame whatever the
 		// frame rate, so output is deterministic.
 		if (capturingReplay)
 		{
 			playbackManipulationStyleTimer = -1f;
 			playbackSpeedMultiplier = 1f;
-			num4 = 0.008f * playbackSpeedMultiplier * 0.75f;
+			timeStep = 0.008f * playbackSpeedMultiplier * 0.75f;
 			// A loop back to the start during capture ends the recording and hands off to upload.
 			if (replayLooped && Editing)
 			{
@@ -341,7 +341,7 @@ public class BralarixPlayer : MonoBehaviour
 			PlaybackControl();
 			if (!targetPositionBlending)
 			{
-				num4 = Time.unscaledDeltaTime * playbackSpeedMultiplier * 0.75f;
+				timeStep = Time.unscaledDeltaTime * playbackSpeedMultiplier * 0.75f;
 			}
 			else
 			{
@@ -352,11 +352,11 @@ public class BralarixPlayer : MonoBehaviour
 				{
 					targetPositionBlending = false;
 				}
-				num4 = 0f;
+				timeStep = 0f;
 			}
 		}
-		currentTime += num4;
-		currentWordDelay += num4;
+		currentTime += timeStep;
+		currentWordDelay += timeStep;
 		// The manager returns the normalized position for the time it was given.
 		currentNormalizedTime = SHReplaysManager.Instance.SetPlaybackTime(currentTime);
     }
@@ -393,15 +393,15 @@ public class BralarixPlayer : MonoBehaviour
 		{
 			playbackManipulationStyleTimer -= Time.unscaledDeltaTime;
 		}
-		float num = 0f;
-		float num2 = 0f;
+		float inputX = 0f;
+		float inputY = 0f;
 
 		foreach (InputDevice device in InputManager.Devices)
 		{
 			// Gamepad sticks are squared with sign kept for finer control near centre; keyboard
 			// input is used raw.
-			num += device.Name == "Keyboard/Mouse" ? device.LeftStickX : Mathf.Pow(Mathf.Abs(device.LeftStickX), 2) * Mathf.Sign((float)device.LeftStickX);
-            num2 += device.Name == "Keyboard/Mouse" ? device.LeftStickY : Mathf.Pow(Mathf.Abs(device.LeftStickY), 2) * Mathf.Sign((float)device.LeftStickY);
+			inputX += device.Name == "Keyboard/Mouse" ? device.LeftStickX : Mathf.Pow(Mathf.Abs(device.LeftStickX), 2) * Mathf.Sign((float)device.LeftStickX);
+            inputY += device.Name == "Keyboard/Mouse" ? device.LeftStickY : Mathf.Pow(Mathf.Abs(device.LeftStickY), 2) * Mathf.Sign((float)device.LeftStickY);
         }
 
         Vector2 mouseScrollDelta = Input.mouseScrollDelta;
@@ -415,52 +415,52 @@ public class BralarixPlayer : MonoBehaviour
 		}
 		// A direction change resets the eased axis to zero so it does not first drift through the
 		// old side.
-		if (num > 0f && floatyAxisX < 0f)
+		if (inputX > 0f && floatyAxisX < 0f)
 		{
 			floatyAxisX = 0f;
 		}
-		if (num < 0f && floatyAxisX > 0f)
+		if (inputX < 0f && floatyAxisX > 0f)
 		{
 			floatyAxisX = 0f;
 		}
-		if (num2 > 0f && floatyAxisY < 0f)
+		if (inputY > 0f && floatyAxisY < 0f)
 		{
 			floatyAxisY = 0f;
 		}
-		if (num2 < 0f && floatyAxisY > 0f)
+		if (inputY < 0f && floatyAxisY > 0f)
 		{
 			floatyAxisY = 0f;
 		}
-		float num3 = 0.01f;
-		if (floatyAxisX < num)
+		float rampStep = 0.01f;
+		if (floatyAxisX < inputX)
 		{
-			floatyAxisX += num3;
+			floatyAxisX += rampStep;
 		}
 		else
 		{
-			floatyAxisX -= num3;
+			floatyAxisX -= rampStep;
 		}
-		if (floatyAxisY < num2)
+		if (floatyAxisY < inputY)
 		{
-			floatyAxisY += num3;
+			floatyAxisY += rampStep;
 		}
 		else
 		{
-			floatyAxisY -= num3;
+			floatyAxisY -= rampStep;
 		}
 		// Eased ramp of 0.01 per frame applies only to keyboard/mouse; other devices take the
 		// stick value directly.
 		if (InputManager.ActiveDevice.Name != "Keyboard/Mouse")
 		{
-			floatyAxisX = num;
-			floatyAxisY = num2;
+			floatyAxisX = inputX;
+			floatyAxisY = inputY;
 		}
 		// Dead zone: sticks under 0.05 are treated as centred.
-		if (Mathf.Abs(num) < 0.05f)
+		if (Mathf.Abs(inputX) < 0.05f)
 		{
 			floatyAxisX = 0f;
 		}
-		if (Mathf.Abs(num2) < 0.05f)
+		if (Mathf.Abs(inputY) < 0.05f)
 		{
 			floatyAxisY = 0f;
 		}
@@ -557,16 +557,16 @@ public class BralarixPlayer : MonoBehaviour
 	{
 		piotredCameraRotation = replayCamera.transform.rotation;
 		piotredObjects = new List<GameObject>();
-		LanridorThis[] array = FindObjectsOfType<LanridorThis>();
-		for (int i = 0; i < array.Length; i++)
+		LanridorThis[] lanridors = FindObjectsOfType<LanridorThis>();
+		for (int i = 0; i < lanridors.Length; i++)
 		{
-			if (!array[i].gameObject.activeInHierarchy)
+			if (!lanridors[i].gameObject.activeInHierarchy)
 			{
 				continue;
 			}
-			if (array[i].mode != LanridorThis.PiotringMode.Cam)
+			if (lanridors[i].mode != LanridorThis.PiotringMode.Cam)
 			{
-				GunPickup componentInParent = array[i].gameObject.GetComponentInParent<GunPickup>();
+				GunPickup componentInParent = lanridors[i].gameObject.GetComponentInParent<GunPickup>();
 				if (componentInParent != null)
 				{
 					piotredObjects.Add(componentInParent.gameObject);
@@ -574,13 +574,13 @@ public class BralarixPlayer : MonoBehaviour
 				}
 				else
 				{
-					piotredObjects.Add(array[i].gameObject);
-					array[i].gameObject.SetActive(value: false);
+					piotredObjects.Add(lanridors[i].gameObject);
+					lanridors[i].gameObject.SetActive(value: false);
 				}
 			}
 			else
 			{
-				array[i].ReleaseMimic();
+				lanridors[i].ReleaseMimic();
 			}
 		}
 		BriraroAiManager.CURRENT.CleanupAllEnemies();
@@ -597,8 +597,8 @@ public class BralarixPlayer : MonoBehaviour
 			{
 				if (piotredObjects[i] != null)
 				{
-					LanridorThis component = piotredObjects[i].GetComponent<LanridorThis>();
-					if (component != null && component.mode == LanridorThis.PiotringMode.Lightmapped)
+					LanridorThis lanridor = piotredObjects[i].GetComponent<LanridorThis>();
+					if (lanridor != null && lanridor.mode == LanridorThis.PiotringMode.Lightmapped)
 					{
 						piotredObjects[i].SetActive(value: true);
 					}

@@ -73,29 +73,29 @@ public class BreakGlass : MonoBehaviour
     // alone.
     if ( breakGlass != null )
     {
-      Vector3 vector3 = col.relativeVelocity * -1f;
+      Vector3 breakVelocity = col.relativeVelocity * -1f;
 
       // Break velocity is raised to a magnitude of at least 8, so a hit at 3 m/s still scatters as
       // if at 8. A zero relative velocity stays zero after normalizing, and the rigidbody's own
       // velocity direction is used instead.
-      if ( vector3.magnitude < 8f )
+      if ( breakVelocity.magnitude < 8f )
       {
-        vector3 = vector3.normalized * 8f;
+        breakVelocity = breakVelocity.normalized * 8f;
 
-        if ( vector3.magnitude < 1f && GetComponent<Rigidbody>() != null )
-          vector3 = GetComponent<Rigidbody>().velocity.normalized * 8f;
+        if ( breakVelocity.magnitude < 1f && GetComponent<Rigidbody>() != null )
+          breakVelocity = GetComponent<Rigidbody>().velocity.normalized * 8f;
       }
 
       // This catches the zero vector that remains when neither the relative velocity nor a
       // rigidbody gives a direction.
-      if ( vector3.magnitude > 1f )
+      if ( breakVelocity.magnitude > 1f )
       {
         breakGlass.Break();
-        breakGlass.InitRadialScattering( col.contacts[ 0 ].point, vector3 );
+        breakGlass.InitRadialScattering( col.contacts[ 0 ].point, breakVelocity );
       }
       else
       {
-        Debug.Log( "tried breaking glass with low break velocity: " + vector3 + ". aborted" );
+        Debug.Log( "tried breaking glass with low break velocity: " + breakVelocity + ". aborted" );
       }
     }
   }
@@ -147,10 +147,10 @@ public class BreakGlass : MonoBehaviour
 
       if ( gameObject != null )
       {
-        AudioSource component = gameObject.GetComponent<AudioSource>();
+        AudioSource windNoiseSource = gameObject.GetComponent<AudioSource>();
 
-        if ( !component.isPlaying )
-          component.Play();
+        if ( !windNoiseSource.isPlaying )
+          windNoiseSource.Play();
       }
       else if ( windSound != null && !windSound.isPlaying )
         windSound.Play();
@@ -164,9 +164,9 @@ public class BreakGlass : MonoBehaviour
 
       for ( int index = 0; index < brokenGlassInstance.transform.childCount; ++index )
       {
-        Component component = brokenGlassInstance.transform.GetChild( index );
-        Collider collider = component.GetComponent<Collider>();
-        component.gameObject.GetComponent<Renderer>().material.SetFloat( "_BlikPower", 1f );
+        Component shard = brokenGlassInstance.transform.GetChild( index );
+        Collider collider = shard.GetComponent<Collider>();
+        shard.gameObject.GetComponent<Renderer>().material.SetFloat( "_BlikPower", 1f );
       }
 
       // About one shard in ten gets particles, for example 4 for 45 shards. The picks are random
@@ -222,13 +222,13 @@ public class BreakGlass : MonoBehaviour
 
   public void RandomShatter()
   {
-    float num1 = 0.1f;
-    float num2 = 3f;
+    float forceRange = 0.1f;
+    float torqueRange = 3f;
     foreach ( Transform transform in brokenGlassInstance.transform )
     {
-      Component component = transform;
-      component.GetComponent<Rigidbody>().AddForce( new Vector3( Random.Range( -num1, num1 ), Random.Range( -num1, num1 ), Random.Range( -num1, num1 ) ), ForceMode.Impulse );
-      component.GetComponent<Rigidbody>().AddTorque( new Vector3( Random.Range( -num2, num2 ), Random.Range( -num2, num2 ), Random.Range( -num2, num2 ) ), ForceMode.Impulse );
+      Component shard = transform;
+      shard.GetComponent<Rigidbody>().AddForce( new Vector3( Random.Range( -forceRange, forceRange ), Random.Range( -forceRange, forceRange ), Random.Range( -forceRange, forceRange ) ), ForceMode.Impulse );
+      shard.GetComponent<Rigidbody>().AddTorque( new Vector3( Random.Range( -torqueRange, torqueRange ), Random.Range( -torqueRange, torqueRange ), Random.Range( -torqueRange, torqueRange ) ), ForceMode.Impulse );
     }
   }
 
@@ -331,9 +331,9 @@ public class BreakGlass : MonoBehaviour
     rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
     rigidbody.velocity = Vector3.zero;
     rigidbody.angularVelocity = Vector3.zero;
-    Renderer component1 = t.gameObject.GetComponent<Renderer>();
-    component1.receiveShadows = false;
-    component1.castShadows = false;
+    Renderer shardRenderer = t.gameObject.GetComponent<Renderer>();
+    shardRenderer.receiveShadows = false;
+    shardRenderer.castShadows = false;
     BoxCollider boxCollider = t.gameObject.GetComponent<Collider>() as BoxCollider;
 
     if ( boxCollider == null )
@@ -353,7 +353,7 @@ public class BreakGlass : MonoBehaviour
     }
 
     if ( shardMaterial )
-      component1.material = shardMaterial;
+      shardRenderer.material = shardMaterial;
 
     if ( t.gameObject.GetComponent<AnimHDRPhase>() == null )
     {

@@ -198,19 +198,19 @@ public class BreakGlassAfter : MonoBehaviour
 
       if ( !( t == null ) && !( t.GetComponent<Rigidbody>() == null ) )
       {
-        Vector3 vector3_1 = GetNearestPointOnAPlane( plane, t.transform.position ) - t.transform.position;
+        Vector3 toPlane = GetNearestPointOnAPlane( plane, t.transform.position ) - t.transform.position;
         float num2 = 1f;
 
         // Only shards within 0.5 of the plane are pushed, more strongly the nearer they are; at
         // distance 0.2 the factor is 0.3. Pushed shards leave the list, so each one is pushed
         // once.
-        if ( vector3_1.magnitude < 0.5f )
+        if ( toPlane.magnitude < 0.5f )
         {
-          Vector3 force = scatterForward * 0.0002325f * ( 0.5f - vector3_1.magnitude ) * 30f;
-          force += scatterNormal * 0.0002325f * ( 0.5f - vector3_1.magnitude ) * num2 * 10f;
+          Vector3 force = scatterForward * 0.0002325f * ( 0.5f - toPlane.magnitude ) * 30f;
+          force += scatterNormal * 0.0002325f * ( 0.5f - toPlane.magnitude ) * num2 * 10f;
           // The force is applied away from the center of mass by an amount that grows as sin(d/0.5
           // · π/2), which adds spin.
-          Vector3 position = t.GetComponent<Rigidbody>().position + vector3_1 * Mathf.Abs( Mathf.Sin( vector3_1.magnitude / 0.5f * 1.5707964f ) ) * num2 * 1.3f;
+          Vector3 position = t.GetComponent<Rigidbody>().position + toPlane * Mathf.Abs( Mathf.Sin( toPlane.magnitude / 0.5f * 1.5707964f ) ) * num2 * 1.3f;
           t.GetComponent<Rigidbody>().AddForceAtPosition( force, position, ForceMode.Impulse );
           idleShards.RemoveAt( index );
           --index;
@@ -227,16 +227,16 @@ public class BreakGlassAfter : MonoBehaviour
 
       if ( !( transform == null ) && !( transform.GetComponent<Rigidbody>() == null ) )
       {
-        Vector3 vector3_1 = scatterPoint - transform.transform.position;
+        Vector3 toImpact = scatterPoint - transform.transform.position;
 
         // Shards within 0.8 of the impact are pushed along the break velocity, more strongly the
         // nearer they are, with 20% of that force directed away from the impact point. Each pushed
         // shard gets a flying sound and a sound that plays when it hits something.
-        if ( vector3_1.magnitude < 0.8f )
+        if ( toImpact.magnitude < 0.8f )
         {
-          Vector3 force = scatterNormal * 0.00031f * ( 0.8f - vector3_1.magnitude );
-          force += vector3_1 * -1f * force.magnitude * 0.2f;
-          Vector3 position = transform.GetComponent<Rigidbody>().position + vector3_1 * Mathf.Abs( Mathf.Sin( vector3_1.magnitude / 0.8f * 1.5707964f ) ) * 1.3f;
+          Vector3 force = scatterNormal * 0.00031f * ( 0.8f - toImpact.magnitude );
+          force += toImpact * -1f * force.magnitude * 0.2f;
+          Vector3 position = transform.GetComponent<Rigidbody>().position + toImpact * Mathf.Abs( Mathf.Sin( toImpact.magnitude / 0.8f * 1.5707964f ) ) * 1.3f;
           transform.GetComponent<Rigidbody>().AddForceAtPosition( force, position, ForceMode.Impulse );
           idleShards.RemoveAt( index );
           --index;
@@ -253,8 +253,8 @@ public class BreakGlassAfter : MonoBehaviour
 
   private void RadiusBasedScatterFinish()
   {
-    float num1 = 0.0001f;
-    float num2 = 0.0023f;
+    float forceFactor = 0.0001f;
+    float randomForce = 0.0023f;
 
     for ( int index = 0; index < idleShards.Count; ++index )
     {
@@ -265,20 +265,20 @@ public class BreakGlassAfter : MonoBehaviour
         Vector3 origin = scatterPoint - transform.transform.position;
         // For example, a shard 1 away with a break velocity of 8 gets 8 · 0.0001 · 0.5 = 0.0004.
         // The clamp keeps far shards at no less than 0.2 of the maximum.
-        float num3 = scatterNormal.magnitude * num1 * Mathf.Clamp( 1.5f - origin.magnitude, 0.2f, 1.5f );
-        Vector3 vector3 = scatterNormal.normalized + origin * -1f * Mathf.Clamp( origin.magnitude / 1.5f, 0f, 1f ) * 0.3f + Vector3.up * 0.2f;
+        float forceMagnitude = scatterNormal.magnitude * forceFactor * Mathf.Clamp( 1.5f - origin.magnitude, 0.2f, 1.5f );
+        Vector3 forceDirection = scatterNormal.normalized + origin * -1f * Mathf.Clamp( origin.magnitude / 1.5f, 0f, 1f ) * 0.3f + Vector3.up * 0.2f;
         Vector3 position = Vector3.zero;
 
         if ( origin.magnitude < 1.5f )
           position = transform.position + origin * 0.1f;
         else
           position = transform.position;
-        Vector3 force = num3 * vector3;
-        force += UnityEngine.Random.insideUnitSphere * num2;
+        Vector3 force = forceMagnitude * forceDirection;
+        force += UnityEngine.Random.insideUnitSphere * randomForce;
         Debug.DrawRay( position, force * 100f, Color.magenta, 5f );
         Debug.DrawLine( transform.position, position, Color.red, 6f );
         transform.GetComponent<Rigidbody>().AddForceAtPosition( force, position, ForceMode.Impulse );
-        transform.GetComponent<Rigidbody>().AddTorque( UnityEngine.Random.insideUnitSphere * num2 / 5f, ForceMode.Impulse );
+        transform.GetComponent<Rigidbody>().AddTorque( UnityEngine.Random.insideUnitSphere * randomForce / 5f, ForceMode.Impulse );
         idleShards.RemoveAt( index );
         --index;
       }
@@ -288,7 +288,7 @@ public class BreakGlassAfter : MonoBehaviour
   private void PlaneBasedScatterFinish()
   {
     float explosionForceMultiplier = 0.0002325f;
-    float num1 = explosionForceMultiplier * 0.022f;
+    float forceFactor = explosionForceMultiplier * 0.022f;
     Plane plane = new Plane( scatterNormal, scatterPoint );
 
     for ( int index = 0; index < idleShards.Count; ++index )
@@ -297,24 +297,24 @@ public class BreakGlassAfter : MonoBehaviour
 
       if ( !( t == null ) )
       {
-        Vector3 vector3_1 = GetNearestPointOnAPlane( plane, t.transform.position ) - t.transform.position;
+        Vector3 toPlane = GetNearestPointOnAPlane( plane, t.transform.position ) - t.transform.position;
 
-        if ( vector3_1.magnitude > 0.5f )
+        if ( toPlane.magnitude > 0.5f )
         {
-          float num2 = vector3_1.magnitude - 0.5f;
+          float excessDistance = toPlane.magnitude - 0.5f;
 
           // A zero distance is replaced with 0.001 before dividing. The inverse is clamped to 10,
           // so shards just past 0.5 get the largest push along scatterForward.
-          if ( num2.Equals( 0.0f ) )
-            num2 = 1f / 1000f;
-          Vector3 force = scatterForward * num1 * Mathf.Clamp( 1f / num2, 0f, 10f ) * -1f * 30f;
+          if ( excessDistance.Equals( 0.0f ) )
+            excessDistance = 1f / 1000f;
+          Vector3 force = scatterForward * forceFactor * Mathf.Clamp( 1f / excessDistance, 0f, 10f ) * -1f * 30f;
           // Beyond 0.5 from the plane, (0.5 − d) is negative, so this part pushes against
           // scatterNormal.
-          force += scatterNormal * num1 * ( 0.5f - vector3_1.magnitude ) * 1f * 10f;
+          force += scatterNormal * forceFactor * ( 0.5f - toPlane.magnitude ) * 1f * 10f;
 
           if ( t.GetComponent<Rigidbody>() != null )
           {
-            Vector3 position = t.GetComponent<Rigidbody>().position + vector3_1 * Mathf.Abs( Mathf.Sin( vector3_1.magnitude / 0.5f * 1.5707964f ) ) * 1f * 1.3f;
+            Vector3 position = t.GetComponent<Rigidbody>().position + toPlane * Mathf.Abs( Mathf.Sin( toPlane.magnitude / 0.5f * 1.5707964f ) ) * 1f * 1.3f;
             t.GetComponent<Rigidbody>().AddForceAtPosition( force, position, ForceMode.Impulse );
             idleShards.RemoveAt( index );
             --index;

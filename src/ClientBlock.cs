@@ -38,15 +38,15 @@ public class ClientBlock : MonoBehaviour
 	{
 		if (!animationFinished && EffectRunning)
 		{
-			float num = Vector3.Distance(Player.transform.position, Target.position);
-			num -= 5f;
+			float distance = Vector3.Distance(Player.transform.position, Target.position);
+			distance -= 5f;
 			// Progress starts 45 units from the target and is complete at 5 units; 25 units away
 			// gives 20 of 40, half way.
-			float num2 = 40f - Mathf.Clamp(num, 0f, 41f);
-			base.transform.position = Vector3.Lerp(StartPosition, FinalPosition, num2 / 40f);
-			base.transform.rotation = Quaternion.Lerp(StartRotation, FinalRotation, num2 / 40f);
+			float progress = 40f - Mathf.Clamp(distance, 0f, 41f);
+			base.transform.position = Vector3.Lerp(StartPosition, FinalPosition, progress / 40f);
+			base.transform.rotation = Quaternion.Lerp(StartRotation, FinalRotation, progress / 40f);
 			// On arrival the collider is enabled and the flow control is told the player is close.
-			if (num2 >= 40f)
+			if (progress >= 40f)
 			{
 				if (GetComponent<Collider>() != null)
 				{

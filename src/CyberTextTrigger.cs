@@ -59,12 +59,12 @@ public class CyberTextTrigger : MonoBehaviour
 					// Figlet text is split on '|', and each piece is queued destroyFigletAfter
 					// seconds after the one before it. For example, three pieces with a 1 s gap
 					// show at 0, 1 and 2 s.
-					string[] array = ((!UseLocalizedText) ? text : text.T()).Split('|');
-					for (int i = 0; i < array.Length; i++)
+					string[] pieces = ((!UseLocalizedText) ? text : text.T()).Split('|');
+					for (int i = 0; i < pieces.Length; i++)
 					{
 						// Copied to a local so that each queued delegate keeps its own piece of
 						// text.
-						string t = array[i];
+						string t = pieces[i];
 						DelayedInvokeMarshal.Instance.Enqueue(delegate
 						{
 							SHGUI.current.DisplayFiglet(t, destroyFigletAfter, FigletFontType.Alphabet, true, null);

@@ -92,8 +92,8 @@ public class GunPickup : MonoBehaviour
 		if (((UnityEngine.Object)gunPrefab.GetComponent<Gun>() != (UnityEngine.Object)null) && (ammoCount < 0))
 		{
 			Gun component = gunPrefab.GetComponent<Gun>();
-			float num = GameplayModifiers.CURRENT.MoreBullets ? 3f : 1f;
-			SetAmmoCount(UnityEngine.Random.Range((int)((float)component.ammoMin * num), (int)((float)component.ammoMax * num)));
+			float ammoMultiplier = GameplayModifiers.CURRENT.MoreBullets ? 3f : 1f;
+			SetAmmoCount(UnityEngine.Random.Range((int)((float)component.ammoMin * ammoMultiplier), (int)((float)component.ammoMax * ammoMultiplier)));
 		}
 		InitSoundsPrefabs();
 		ResetLocalPosition = true;
@@ -433,17 +433,17 @@ public class GunPickup : MonoBehaviour
 					Vector3 a = (!((UnityEngine.Object)component != (UnityEngine.Object)null)) ? Vector3.zero : component.velocity;
 					Rigidbody[] componentsInChildren = shatteredInstance.GetComponentsInChildren<Rigidbody>();
 					Vector3 zero = Vector3.zero;
-					int num = 0;
+					int pieceCount = 0;
 					foreach (Rigidbody rigidbody in componentsInChildren)
 					{
-						num++;
+						pieceCount++;
 						zero += rigidbody.transform.position;
 					}
 					// Guards the average against division by zero when the debris has no
 					// rigidbodies.
-					if (num != 0)
+					if (pieceCount != 0)
 					{
-						zero /= (float)num;
+						zero /= (float)pieceCount;
 					}
 					foreach (Rigidbody rigidbody2 in componentsInChildren)
 					{
@@ -480,13 +480,13 @@ public class GunPickup : MonoBehaviour
 
 	public void StunEnemiesAround(Vector3 point, float radius)
 	{
-		Collider[] array = Physics.OverlapSphere(point, radius);
+		Collider[] colliders = Physics.OverlapSphere(point, radius);
 		// Tracks bodies already stunned so a body with several parts in the sphere is stunned
 		// once.
 		System.Collections.Generic.List<PejAiBody> list = new System.Collections.Generic.List<PejAiBody>();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			BriraroAiBodyPart component = array[i].gameObject.GetComponent<BriraroAiBodyPart>();
+			BriraroAiBodyPart component = colliders[i].gameObject.GetComponent<BriraroAiBodyPart>();
 			if ((UnityEngine.Object)component != (UnityEngine.Object)null && !list.Contains(component.GetBody()))
 			{
 				component.GetBody().Stun(component.transform.position - point);
@@ -670,10 +670,10 @@ public class GunPickup : MonoBehaviour
 			}
 		}
 		base.transform.SetParent(Folders.Pickups);
-		Collider component2 = GetComponent<Collider>();
-		if ((UnityEngine.Object)component2 != (UnityEngine.Object)null)
+		Collider pickupCollider = GetComponent<Collider>();
+		if (pickupCollider != null)
 		{
-			component2.enabled = true;
+			pickupCollider.enabled = true;
 		}
 		base.gameObject.SetLayerRecursively(LayerMask.NameToLayer("Pickups"));
 		detachTimer = false;

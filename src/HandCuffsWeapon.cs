@@ -43,18 +43,18 @@ public class HandCuffsWeapon : MeleeWeapon
 
 	private void AttackWithRayCast(Ray ray, bool trialCheck)
 	{
-		int num = 0;
-		RaycastHit[] array = Physics.RaycastAll(ray, Mathf.Max(pickupDistance, attackingPlaneRange));
+		int hitIndex = 0;
+		RaycastHit[] hits = Physics.RaycastAll(ray, Mathf.Max(pickupDistance, attackingPlaneRange));
 		// Sorted nearest first, since RaycastAll returns hits in no set order, so the closest
 		// usable object wins.
-		System.Array.Sort(array, (RaycastHit h1, RaycastHit h2) => h1.distance.CompareTo(h2.distance));
-		for (num = 0; num < array.Length; num++)
+		System.Array.Sort(hits, (RaycastHit h1, RaycastHit h2) => h1.distance.CompareTo(h2.distance));
+		for (hitIndex = 0; hitIndex < hits.Length; hitIndex++)
 		{
 			// Hits beyond attackingPlaneRange are skipped even when pickupDistance casts the ray
 			// farther.
-			if (array[num].distance < attackingPlaneRange)
+			if (hits[hitIndex].distance < attackingPlaneRange)
 			{
-				objectInFront = AttackGameObject(array[num].collider.gameObject, trialCheck);
+				objectInFront = AttackGameObject(hits[hitIndex].collider.gameObject, trialCheck);
 				if (objectInFront != ObjectInFrontOfPlayerType.None)
 				{
 					if (!trialCheck)
@@ -65,7 +65,7 @@ public class HandCuffsWeapon : MeleeWeapon
 				}
 			}
 		}
-		Debug.Log((object)("hits: " + array.Length));
+		Debug.Log("hits: " + hits.Length);
 		objectInFront = ObjectInFrontOfPlayerType.None;
 		if (!trialCheck)
 		{

@@ -67,30 +67,30 @@ public class ImageTrigger : MonoBehaviour
 	private void DrawImage()
 	{
 		Rect rect = new Rect(0f, 0f, Screen.width, Screen.height);
-		// Both aspect ratios are width divided by height. A 2:1 texture gives num 2, and a 16:9
-		// screen gives num2 of about 1.78.
-		float num = (float)texture.width / (float)texture.height;
-		float num2 = (float)Screen.width / (float)Screen.height;
+		// Both aspect ratios are width divided by height. A 2:1 texture gives textureAspect 2, and a 16:9
+		// screen gives screenAspect of about 1.78.
+		float textureAspect = (float)texture.width / (float)texture.height;
+		float screenAspect = (float)Screen.width / (float)Screen.height;
 		switch (screenMode)
 		{
 		case ImageScreenMode.Crop:
-			if (num2 < num)
+			if (screenAspect < textureAspect)
 			{
 				// With those numbers on a 1920x1080 screen, Crop sets the height to 960 and keeps
 				// the full width.
-				rect.height = Mathf.Round(rect.width / num);
+				rect.height = Mathf.Round(rect.width / textureAspect);
 				break;
 			}
-			rect.width = Mathf.Round(rect.height * num);
+			rect.width = Mathf.Round(rect.height * textureAspect);
 			break;
 		case ImageScreenMode.Fill:
-			if (num2 < num)
+			if (screenAspect < textureAspect)
 			{
-				rect.width = Mathf.Round((float)Screen.height * num);
+				rect.width = Mathf.Round((float)Screen.height * textureAspect);
 			}
 			else
 			{
-				rect.height = Mathf.Round((float)Screen.width / num);
+				rect.height = Mathf.Round((float)Screen.width / textureAspect);
 			}
 			break;
 		case ImageScreenMode.Stretch:

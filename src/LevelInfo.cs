@@ -215,16 +215,16 @@ public class LevelInfo
 
 	public int SecretsFound()
 	{
-		int num = 0;
+		int foundCount = 0;
 		// Secret slots are numbered from 1, e.g. Secrets = 3 checks keys suffixed 1, 2 and 3 then
 		// "unlocked".
 		for (int i = 0; i < this.Secrets; i++)
 		{
 			if ((bool)SaveManager.Instance.GetValue(this.SceneFileName + (i + 1) + "unlocked", false))
 			{
-				num++;
+				foundCount++;
 			}
 		}
-		return num;
+		return foundCount;
 	}
 }

@@ -56,10 +56,10 @@ public class LevelSetup : MonoBehaviour
     }
     if (element.Attribute("excludeFromChallenges") != null)
     {
-      string[] array = element.Attribute("excludeFromChallenges").Value.Split(',');
-      for (int i = 0; i < array.Length; i++)
+      string[] excludedIds = element.Attribute("excludeFromChallenges").Value.Split(',');
+      for (int i = 0; i < excludedIds.Length; i++)
       {
-        int item = int.Parse(array[i]);
+        int item = int.Parse(excludedIds[i]);
         levelInfo.ExcludeFromChallenges.Add(item);
       }
     }
@@ -398,11 +398,11 @@ public class LevelSetup : MonoBehaviour
         challengeInfo.GrandPrize = list[i].Attribute("grandPrize").Value;
       if (list[i].Attribute("unlockRequirement") != null)
         challengeInfo.UnlockRequirement = int.Parse(list[i].Attribute("unlockRequirement").Value);
-      string[] array = list[i].Attribute("mods").Value.Split(',');
-      for (int j = 0; j < array.Length; j++)
+      string[] modIds = list[i].Attribute("mods").Value.Split(',');
+      for (int j = 0; j < modIds.Length; j++)
       {
-        string text2 = array[j];
-        int modId = int.Parse(text2);
+        string modIdText = modIds[j];
+        int modId = int.Parse(modIdText);
         // Find returns null for an unknown mod ID, and that null is still added to ModFields.
         ModInfo modInfo = GameplayModifiers.AllMods.Find((ModInfo m) => m.ID == modId);
         challengeInfo.ModFields.Add(modInfo);
@@ -497,21 +497,21 @@ public class LevelSetup : MonoBehaviour
     string flowControlName = LevelSetup.GetCurrentLevelInfo().FlowControl;
     if (!string.IsNullOrEmpty(flowControlName))
     {
-      GameObject gameObject2 = GameObject.FindGameObjectWithTag("FlowControl");
-      bool flag = false;
-      for (int j = 0; j < gameObject2.transform.childCount; j++)
+      GameObject flowControlObject = GameObject.FindGameObjectWithTag("FlowControl");
+      bool anyChildActive = false;
+      for (int j = 0; j < flowControlObject.transform.childCount; j++)
       {
-        if (gameObject2.transform.GetChild(j).gameObject.activeSelf)
+        if (flowControlObject.transform.GetChild(j).gameObject.activeSelf)
         {
-          flag = true;
+          anyChildActive = true;
           break;
         }
       }
-      if (!flag && gameObject2.transform.childCount >= 1)
+      if (!anyChildActive && flowControlObject.transform.childCount >= 1)
       {
-        for (int k = 0; k < gameObject2.transform.childCount; k++)
+        for (int k = 0; k < flowControlObject.transform.childCount; k++)
         {
-          Transform child = gameObject2.transform.GetChild(k);
+          Transform child = flowControlObject.transform.GetChild(k);
           child.gameObject.SetActive(child.name.Equals(flowControlName));
         }
       }
@@ -691,22 +691,22 @@ public class LevelSetup : MonoBehaviour
   {
     // During a challenge, intermissions and levels excluded from that challenge are skipped.
     // Running past the end wraps to Levels[0].
-    int num = LevelSetup.GetLevelIndexByID(LevelSetup.CurrentLevelInfo.ID) + 1;
+    int nextIndex = LevelSetup.GetLevelIndexByID(LevelSetup.CurrentLevelInfo.ID) + 1;
     if (GameplayModifiers.CurrentChallenge != null)
     {
-      while (num < LevelSetup.Levels.Count)
+      while (nextIndex < LevelSetup.Levels.Count)
       {
-        LevelInfo levelInfo = LevelSetup.Levels[num];
+        LevelInfo levelInfo = LevelSetup.Levels[nextIndex];
         if (!levelInfo.IsIntermission && !levelInfo.IgnoreInChallenges && !levelInfo.ExcludeFromChallenges.Contains(GameplayModifiers.CurrentChallenge.ID))
           break;
-        num++;
+        nextIndex++;
       }
     }
     LevelInfo result = LevelSetup.Levels[0];
-    if (num >= LevelSetup.Levels.Count)
+    if (nextIndex >= LevelSetup.Levels.Count)
       result = LevelSetup.Levels[0];
     else
-      result = LevelSetup.Levels[num];
+      result = LevelSetup.Levels[nextIndex];
     return result;
   }
 
@@ -848,8 +848,8 @@ public class LevelSetup : MonoBehaviour
 
   public static void UnlockNextLevel()
   {
-    int num = LevelSetup.GetLevelIndexByID(LevelSetup.CurrentLevelInfo.ID) + 1;
-    if (num > LevelSetup.Levels.Count - 1)
+    int nextIndex = LevelSetup.GetLevelIndexByID(LevelSetup.CurrentLevelInfo.ID) + 1;
+    if (nextIndex > LevelSetup.Levels.Count - 1)
       return;
     if (GameplayModifiers.CurrentChallenge != null)
     {
@@ -877,15 +877,15 @@ public class LevelSetup : MonoBehaviour
     }
     // Raises the stored per-variant play count by one, starting from 0 when none is saved yet.
     SaveManager.Instance.SaveData[LevelSetup.CurrentLevelInfo.SceneFileName + LevelSetup.CurrentLevelInfo.GetAdditionalObjectOnLevel() + "PlayCount"] = (int)SaveManager.Instance.GetValue(LevelSetup.CurrentLevelInfo.SceneFileName + LevelSetup.CurrentLevelInfo.GetAdditionalObjectOnLevel() + "PlayCount", 0) + 1;
-    int num2 = num;
-    int num3 = 0;
+    int comparedNextIndex = nextIndex;
+    int highestFinishedId = 0;
     LevelInfo levelInfoByUniqueSHName = LevelSetup.GetLevelInfoByUniqueSHName((string)SaveManager.Instance.GetValue("highestfinishedLevel", ""));
     if (levelInfoByUniqueSHName != null)
-      num3 = levelInfoByUniqueSHName.ID;
+      highestFinishedId = levelInfoByUniqueSHName.ID;
     SaveManager.Instance.SetValue("WasPlayedBefore", true);
     // The next index is compared with the saved level's ID, again relying on IDs matching list
     // positions.
-    if (num2 >= num3)
+    if (comparedNextIndex >= highestFinishedId)
       SaveManager.Instance.SaveData["highestfinishedLevel"] = LevelSetup.Levels[LevelSetup.GetLevelIndexByID(LevelSetup.CurrentLevelInfo.ID)].UniqueSHName;
     SaveManager.Instance.Save();
     if (MainDebug.AnalyticsActive)
@@ -897,7 +897,7 @@ public class LevelSetup : MonoBehaviour
       AnalProbe.CurrentPlaythrough.AttemptGametime = Time.time - LevelSetup.GameTimeStartTime;
       AnalProbe.CurrentPlaythrough.AttemptRealtime = Time.realtimeSinceStartup - LevelSetup.RealTimeStartTime;
       AnalProbe.CurrentPlaythrough.AttemptSuccessful = true;
-      AnalProbe.CurrentPlaythrough.FinishedBefore = (num2 < num3);
+      AnalProbe.CurrentPlaythrough.FinishedBefore = (comparedNextIndex < highestFinishedId);
       AnalProbe.PushProbeAsync(AnalProbe.CurrentPlaythrough);
     }
   }
@@ -905,12 +905,12 @@ public class LevelSetup : MonoBehaviour
   public static void UnlockCurrentLevel()
   {
     int levelIndexByID = LevelSetup.GetLevelIndexByID(LevelSetup.CurrentLevelInfo.ID);
-    int num = 0;
+    int highestFinishedId = 0;
     LevelInfo levelInfoByUniqueSHName = LevelSetup.GetLevelInfoByUniqueSHName((string)SaveManager.Instance.GetValue("highestfinishedLevel", ""));
     if (levelInfoByUniqueSHName != null)
-      num = levelInfoByUniqueSHName.ID;
+      highestFinishedId = levelInfoByUniqueSHName.ID;
     SaveManager.Instance.SetValue("WasPlayedBefore", true);
-    if (levelIndexByID >= num)
+    if (levelIndexByID >= highestFinishedId)
       SaveManager.Instance.SaveData["highestfinishedLevel"] = LevelSetup.Levels[levelIndexByID].UniqueSHName;
     SaveManager.Instance.Save();
   }

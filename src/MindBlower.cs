@@ -12,17 +12,17 @@ public class MindBlower : MonoBehaviour
 	// Update is called once per frame
 	private void Update()
 	{
-		// flag stays true only when every terminal is Used; an empty Terminals list activates on
+		// allTerminalsUsed stays true only when every terminal is Used; an empty Terminals list activates on
 		// the first frame.
-		bool flag = true;
+		bool allTerminalsUsed = true;
 		for (int i = 0; i < this.Terminals.Count; i++)
 		{
 			if (!this.Terminals[i].Used)
 			{
-				flag = false;
+				allTerminalsUsed = false;
 			}
 		}
-		if (flag)
+		if (allTerminalsUsed)
 		{
 			// activated is never cleared, so later changes to Used do not stop the shattering.
 			this.activated = true;

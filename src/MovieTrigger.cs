@@ -49,22 +49,22 @@ public class MovieTrigger : MonoBehaviour
 		{
 			return;
 		}
-		float num = moviePlayer.videoTime / moviePlayer.lengthSeconds;
+		float progress = moviePlayer.videoTime / moviePlayer.lengthSeconds;
 		// Inside the fade bands, alpha scales up to movieTransparency and volume scales up to 1.
 		// With fadeIn 0.1 and transparency 0.6, progress 0.05 gives alpha 0.3 and volume 0.5.
 		// Between the bands, both keep their last values.
-		if (num < movieFadeIn)
+		if (progress < movieFadeIn)
 		{
-			material.SetColor("_TintColor", new Color(1f, 1f, 1f, movieTransparency * num / movieFadeIn));
-			audioSource.volume = num / movieFadeIn;
+			material.SetColor("_TintColor", new Color(1f, 1f, 1f, movieTransparency * progress / movieFadeIn));
+			audioSource.volume = progress / movieFadeIn;
 		}
-		else if (num > movieFadeOut)
+		else if (progress > movieFadeOut)
 		{
-			material.SetColor("_TintColor", new Color(1f, 1f, 1f, movieTransparency * (1f - num) / (1f - movieFadeOut)));
-			audioSource.volume = (1f - num) / (1f - movieFadeOut);
+			material.SetColor("_TintColor", new Color(1f, 1f, 1f, movieTransparency * (1f - progress) / (1f - movieFadeOut)));
+			audioSource.volume = (1f - progress) / (1f - movieFadeOut);
 		}
 		// Once progress passes the movie length, the tint is cleared and the object is destroyed.
-		if (num > 1f)
+		if (progress > 1f)
 		{
 			material.SetColor("_TintColor", new Color(1f, 1f, 1f, 0f));
 			UnityEngine.Object.Destroy(base.gameObject);

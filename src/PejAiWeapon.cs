@@ -31,9 +31,9 @@ public class PejAiWeapon : MonoBehaviour
 		}
 		// Visibility eases 10% per frame toward timeScale minus 0.25, clamped to [0,1]. At
 		// timeScale 0.25 or below, the target is 0.
-		float num = Time.timeScale - 0.25f;
-		num = Mathf.Clamp01(num);
-		this.visibility = this.visibility * 0.9f + num * 0.1f;
+		float targetVisibility = Time.timeScale - 0.25f;
+		targetVisibility = Mathf.Clamp01(targetVisibility);
+		this.visibility = this.visibility * 0.9f + targetVisibility * 0.1f;
 		if (GameplayModifiers.CURRENT.EnemiesVisibleOnlyOnMove)
 		{
 			if (this.weaponRenderer != null)

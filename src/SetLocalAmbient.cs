@@ -147,11 +147,11 @@ public class SetLocalAmbient : MonoBehaviour
 			Debug.LogWarning(Environment.UserName + "! Przeładuj level! (nie ma GlobalShaderValueControl)");
 		}
 		this.showFogInEditor = SetLocalAmbient.staticShowFogInEditor;
-		float num = 0f;
+		float showFog = 0f;
 		// Fog is always shown in play mode, and in the editor only when the static toggle is set.
 		if (this.showFogInEditor || Application.isPlaying)
 		{
-			num = 1f;
+			showFog = 1f;
 		}
 		// Unity's built-in fog is turned off every frame, so fog here comes only from these shader
 		// globals.
@@ -163,7 +163,7 @@ public class SetLocalAmbient : MonoBehaviour
 		Shader.SetGlobalColor("_LocalGroundFogColor", this.LocalGroundFogColorIntermediate);
 		Shader.SetGlobalFloat("_LocalGroundFogZero", this.LocalGroundFogZeroIntermediate);
 		Shader.SetGlobalFloat("_LocalGroundFogScale", this.LocalGroundFogScaleIntermediate);
-		Shader.SetGlobalFloat(this._LocalShowFog, num);
+		Shader.SetGlobalFloat(this._LocalShowFog, showFog);
 	}
 
 	/// <summary>

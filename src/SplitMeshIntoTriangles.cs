@@ -10,11 +10,11 @@ public class SplitMeshIntoTriangles : MonoBehaviour
 
 	private void SplitMesh()
 	{
-		MeshFilter component = GetComponent<MeshFilter>();
-		MeshRenderer component2 = GetComponent<MeshRenderer>();
+		MeshFilter meshFilter = GetComponent<MeshFilter>();
+		MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
 		// Reading .mesh gives this renderer its own mesh instance, so the shared asset is not
 		// touched.
-		Mesh mesh = component.mesh;
+		Mesh mesh = meshFilter.mesh;
 		Vector3[] vertices = mesh.vertices;
 		Vector3[] normals = mesh.normals;
 		Vector2[] uv = mesh.uv;
@@ -23,26 +23,26 @@ public class SplitMeshIntoTriangles : MonoBehaviour
 			int[] indices = mesh.GetTriangles(i);
 			for (int j = 0; j < indices.Length; j += 3)
 			{
-				Vector3[] array = new Vector3[3];
-				Vector3[] array2 = new Vector3[3];
-				Vector2[] array3 = new Vector2[3];
+				Vector3[] triangleVertices = new Vector3[3];
+				Vector3[] triangleNormals = new Vector3[3];
+				Vector2[] triangleUvs = new Vector2[3];
 				for (int k = 0; k < 3; k++)
 				{
-					int num = indices[j + k];
-					array[k] = vertices[num];
+					int vertexIndex = indices[j + k];
+					triangleVertices[k] = vertices[vertexIndex];
 					// Assumes the mesh has uv and normals arrays as long as vertices; a mesh
 					// missing either throws here.
-					array3[k] = uv[num];
-					array2[k] = normals[num];
+					triangleUvs[k] = uv[vertexIndex];
+					triangleNormals[k] = normals[vertexIndex];
 				}
 				Mesh mesh2 = new Mesh();
-				mesh2.vertices = array;
-				mesh2.normals = array2;
-				mesh2.uv = array3;
+				mesh2.vertices = triangleVertices;
+				mesh2.normals = triangleNormals;
+				mesh2.uv = triangleUvs;
 				// Each triangle is listed in both windings so the loose piece shows from both
 				// sides as it tumbles.
 				mesh2.triangles = new int[6] { 0, 1, 2, 2, 1, 0 };
-				GameObject obj = new GameObject("Triangle " + j / 3)
+				GameObject piece = new GameObject("Triangle " + j / 3)
 				{
 					transform = 
 					{
@@ -53,14 +53,14 @@ public class SplitMeshIntoTriangles : MonoBehaviour
 				};
 				// Submesh i uses material i; a renderer with fewer materials than submeshes
 				// throws.
-				obj.AddComponent<MeshRenderer>().material = component2.materials[i];
-				obj.AddComponent<MeshFilter>().mesh = mesh2;
-				obj.AddComponent<BoxCollider>();
-				obj.AddComponent<Rigidbody>().AddExplosionForce(1f, base.transform.position, 30f, 0f, ForceMode.Impulse);
-				Object.Destroy(obj, 5f + Random.Range(0f, 5f));
+				piece.AddComponent<MeshRenderer>().material = meshRenderer.materials[i];
+				piece.AddComponent<MeshFilter>().mesh = mesh2;
+				piece.AddComponent<BoxCollider>();
+				piece.AddComponent<Rigidbody>().AddExplosionForce(1f, base.transform.position, 30f, 0f, ForceMode.Impulse);
+				Object.Destroy(piece, 5f + Random.Range(0f, 5f));
 			}
 		}
-		component2.enabled = false;
+		meshRenderer.enabled = false;
 		Object.Destroy(base.gameObject);
 	}
 

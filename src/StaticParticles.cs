@@ -129,10 +129,10 @@ public class StaticParticles : MonoBehaviour
 				component.Clear(withChildren: true);
 				component.Play(withChildren: true);
 			}
-			GrowToTargetScale component2 = item.GetComponent<GrowToTargetScale>();
-			if (component2 != null)
+			GrowToTargetScale growToTargetScale = item.GetComponent<GrowToTargetScale>();
+			if (growToTargetScale != null)
 			{
-				component2.Restart();
+				growToTargetScale.Restart();
 			}
 		}
 		// The object is activated last, so it appears with all its children already reset.

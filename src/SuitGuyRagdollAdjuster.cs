@@ -17,16 +17,16 @@ public class SuitGuyRagdollAdjuster : MonoBehaviour
 		foreach (Rigidbody rigidbody in componentsInChildren)
 		{
 			CapsuleCollider component = rigidbody.gameObject.GetComponent<CapsuleCollider>();
-			BoxCollider component2 = rigidbody.gameObject.GetComponent<BoxCollider>();
-			SphereCollider component3 = rigidbody.gameObject.GetComponent<SphereCollider>();
-			CharacterJoint component4 = rigidbody.gameObject.GetComponent<CharacterJoint>();
+			BoxCollider boxCollider = rigidbody.gameObject.GetComponent<BoxCollider>();
+			SphereCollider sphereCollider = rigidbody.gameObject.GetComponent<SphereCollider>();
+			CharacterJoint joint = rigidbody.gameObject.GetComponent<CharacterJoint>();
 			rigidbody.drag = rigidbody.mass / 10f;
 			rigidbody.drag = 6f;
 			rigidbody.GetComponent<Collider>().material = RagdollMaterial;
-			// A name with no ':' has no array[1], so the lookup throws. Names are expected to look
+			// A name with no ':' has no nameParts[1], so the lookup throws. Names are expected to look
 			// like "prefix:Bone".
-			string[] array = rigidbody.gameObject.name.Split(':');
-			string text = array[1];
+			string[] nameParts = rigidbody.gameObject.name.Split(':');
+			string text = nameParts[1];
 			// Each case sets values on the collider or joint it expects on that bone, and a
 			// missing one makes the assignment throw. Hips and any bone not listed keep their
 			// collider as authored.
@@ -45,19 +45,19 @@ public class SuitGuyRagdollAdjuster : MonoBehaviour
 			case "LeftArm":
 			case "RightArm":
 				component.radius = 0.06f;
-				component4.swing1Limit = new SoftJointLimit
+				joint.swing1Limit = new SoftJointLimit
 				{
 					limit = 10f
 				};
-				component4.swing2Limit = new SoftJointLimit
+				joint.swing2Limit = new SoftJointLimit
 				{
 					limit = 120f
 				};
-				component4.lowTwistLimit = new SoftJointLimit
+				joint.lowTwistLimit = new SoftJointLimit
 				{
 					limit = -180f
 				};
-				component4.highTwistLimit = new SoftJointLimit
+				joint.highTwistLimit = new SoftJointLimit
 				{
 					limit = 20f
 				};
@@ -69,19 +69,19 @@ public class SuitGuyRagdollAdjuster : MonoBehaviour
 				component.height = 0.25f;
 				break;
 			case "Head":
-				component3.radius = 0.122f;
-				component4.swing1Limit = new SoftJointLimit
+				sphereCollider.radius = 0.122f;
+				joint.swing1Limit = new SoftJointLimit
 				{
 					limit = 90f
 				};
-				component4.swing2Limit = new SoftJointLimit
+				joint.swing2Limit = new SoftJointLimit
 				{
 					limit = 90f
 				};
 				break;
 			case "Spine":
-				component2.size = new Vector3(0.34f, 0.46f, 0.22f);
-				component2.center = new Vector3(0f, 0.24f, 0f);
+				boxCollider.size = new Vector3(0.34f, 0.46f, 0.22f);
+				boxCollider.center = new Vector3(0f, 0.24f, 0f);
 				break;
 			case "Hips":
 				break;

@@ -60,8 +60,8 @@ public class TakeScreenshotCamera : MonoBehaviour {
                     Color shotCol = screenshot.GetPixel(x, y);
                     // Running mean: weight 1/(i+1) for the new shot, e.g. the third shot counts
                     // 1/3 and the earlier average 2/3.
-                    float num = 1f / (i + 1f);
-                    shotCol = shotCol * num + sumCol * (1 - num);
+                    float shotWeight = 1f / (i + 1f);
+                    shotCol = shotCol * shotWeight + sumCol * (1 - shotWeight);
                     sumScreenshot.SetPixel(x, y, shotCol);
                 }
 

@@ -119,24 +119,24 @@ public class TakedownWeapon : MeleeWeapon
             LayerMask damageHoverMaskT = attackMask;
             // Hover mode narrows the ray to the Enemies layer only.
             if (GlitchUltraPower.HoverMode) damageHoverMaskT = LayerMask.GetMask("Enemies");
-            RaycastHit[] array = Physics.RaycastAll(ray, 100f, damageHoverMaskT);
+            RaycastHit[] hits = Physics.RaycastAll(ray, 100f, damageHoverMaskT);
             // RaycastAll returns hits in no set order, so they are sorted nearest first before
             // walking them.
-            Array.Sort(array, delegate (RaycastHit h1, RaycastHit h2)
+            Array.Sort(hits, delegate (RaycastHit h1, RaycastHit h2)
             {
                 return h1.distance.CompareTo(h2.distance);
             });
             i = 0;
-            while (i < array.Length)
+            while (i < hits.Length)
             {
                 // The first Environment or Default hit blocks the ray; hits beyond it are not fed
                 // to the power.
-                if (array[i].collider.gameObject.layer == LayerMask.NameToLayer("Environment") || array[i].collider.gameObject.layer == LayerMask.NameToLayer("Default"))
+                if (hits[i].collider.gameObject.layer == LayerMask.NameToLayer("Environment") || hits[i].collider.gameObject.layer == LayerMask.NameToLayer("Default"))
                 {
                     GlitchUltraPower.Update(Time.unscaledDeltaTime);
                     break;
                 }
-                GlitchUltraPower.Update(Time.unscaledDeltaTime, array[i].collider.gameObject, array[i].point);
+                GlitchUltraPower.Update(Time.unscaledDeltaTime, hits[i].collider.gameObject, hits[i].point);
                 i++;
             }
             // Null is not in the crosshair switch, so the crosshair is hidden while ULTRA is on.
@@ -165,17 +165,17 @@ public class TakedownWeapon : MeleeWeapon
         
         int i = 0;
         // One cast at the longer of the two ranges; each pass then filters hits by its own range.
-        RaycastHit[] array = Physics.RaycastAll(ray, Mathf.Max(pickupDistance, attackingPlaneRange));
-        Array.Sort(array, delegate(RaycastHit h1, RaycastHit h2)
+        RaycastHit[] hits = Physics.RaycastAll(ray, Mathf.Max(pickupDistance, attackingPlaneRange));
+        Array.Sort(hits, delegate(RaycastHit h1, RaycastHit h2)
         {
             return h1.distance.CompareTo(h2.distance);
         });
         i = 0;
-        while (i < array.Length)
+        while (i < hits.Length)
         {
-            if (array[i].distance < attackingPlaneRange)
+            if (hits[i].distance < attackingPlaneRange)
             {
-                objectInFront = AttackGameObject(array[i].collider.gameObject, array[i].point, base.gameObject, trialCheck);
+                objectInFront = AttackGameObject(hits[i].collider.gameObject, hits[i].point, base.gameObject, trialCheck);
                 if (objectInFront != ObjectInFrontOfPlayerType.None)
                 {
                     if (!trialCheck)
@@ -189,11 +189,11 @@ public class TakedownWeapon : MeleeWeapon
             i++;
         }
         i = 0;
-        while (i < array.Length)
+        while (i < hits.Length)
         {
-            if (array[i].distance < pickupDistance)
+            if (hits[i].distance < pickupDistance)
             {
-                objectInFront = PickupGameObject(array[i].collider.gameObject, false, trialCheck);
+                objectInFront = PickupGameObject(hits[i].collider.gameObject, false, trialCheck);
                 // Zero is ObjectInFrontOfPlayerType.None here, as the other passes compare against
                 // explicitly.
                 if (objectInFront != 0)
@@ -204,19 +204,19 @@ public class TakedownWeapon : MeleeWeapon
             i++;
         }
         i = 0;
-        while (i < array.Length)
+        while (i < hits.Length)
         {
-            if (array[i].distance < pickupDistance)
+            if (hits[i].distance < pickupDistance)
             {
-                objectInFront = PickupGameObjectBroad(array[i].collider.gameObject, false, trialCheck);
+                objectInFront = PickupGameObjectBroad(hits[i].collider.gameObject, false, trialCheck);
                 if (objectInFront != 0)
                 {
                     return;
                 }
             }
-            if (array[i].distance < attackingPlaneRange)
+            if (hits[i].distance < attackingPlaneRange)
             {
-                objectInFront = AttackGameObjectBroad(array[i].collider.gameObject, array[i].point, base.gameObject, trialCheck);
+                objectInFront = AttackGameObjectBroad(hits[i].collider.gameObject, hits[i].point, base.gameObject, trialCheck);
                 if (objectInFront != ObjectInFrontOfPlayerType.None)
                 {
                     if (!trialCheck)
@@ -230,11 +230,11 @@ public class TakedownWeapon : MeleeWeapon
             i++;
         }
         i = 0;
-        while (i < array.Length)
+        while (i < hits.Length)
         {
-            if (array[i].distance < pickupDistance)
+            if (hits[i].distance < pickupDistance)
             {
-                objectInFront = PickupGameObject(array[i].collider.gameObject, true, trialCheck);
+                objectInFront = PickupGameObject(hits[i].collider.gameObject, true, trialCheck);
                 if (objectInFront != 0)
                 {
                     return;
@@ -243,11 +243,11 @@ public class TakedownWeapon : MeleeWeapon
             i++;
         }
         i = 0;
-        while (i < array.Length)
+        while (i < hits.Length)
         {
-            if (array[i].distance < pickupDistance)
+            if (hits[i].distance < pickupDistance)
             {
-                objectInFront = PickupGameObjectBroad(array[i].collider.gameObject, true, trialCheck);
+                objectInFront = PickupGameObjectBroad(hits[i].collider.gameObject, true, trialCheck);
                 if (objectInFront != 0)
                 {
                     return;
@@ -479,10 +479,10 @@ public class TakedownWeapon : MeleeWeapon
                 TimeControl.GetNewSimplifiedTimeShifter(0.5f, 1f);
             }
         }
-        Bullet component2 = g.GetComponent<Bullet>();
-        if (component2 != null)
+        Bullet bullet = g.GetComponent<Bullet>();
+        if (bullet != null)
         {
-            component2.SliceInHalf(Vector3.up, 0f, true);
+            bullet.SliceInHalf(Vector3.up, 0f, true);
             PlayerActions.ShakeGlowReaction(0.5f);
             TimeControl.GetNewSimplifiedTimeShifter(0.1f, 0.4f);
         }

@@ -149,13 +149,13 @@ public class TheyAreYourTools_C_2FlowControlVariantDog3 : LevelTimeline {
     /// One disconnect attempt has four steps: show a prompt, wait for escape, clear the text, then
     /// show the reply.
     /// </summary>
-    void AddTryDisconnectPhase(string text1, float delay1, string text2, float delay2)
+    void AddTryDisconnectPhase(string promptText, float delay1, string replyText, float delay2)
     {
         NewPhase()
             .OnStart(()=>{ Pause.Instance.MenuAllowed = false; })
             .EndInstantly();
 
-        DisplayText(text1,delay1);
+        DisplayText(promptText,delay1);
         AddWaitForEscapePhase()
             .OnEnd(()=>{
                 CameraEffectsManager.Instance["StaticPunch"].Play();
@@ -168,10 +168,10 @@ public class TheyAreYourTools_C_2FlowControlVariantDog3 : LevelTimeline {
             })
             .EndInstantly();
 
-        DisplayText(text2,delay2);
+        DisplayText(replyText,delay2);
         // The wait grows with the number of '|' parts. For example, three parts with a delay of 2
         // give 2 × 4 = 8 seconds.
-        WaitRealtime(delay2 * (text2.Split( new char[]{'|'} ).Length + 1)  );
+        WaitRealtime(delay2 * (replyText.Split( new char[]{'|'} ).Length + 1)  );
     }
     /// <summary>
     /// The hint appears only after two seconds of unscaled time, so it still counts down while the
@@ -198,9 +198,9 @@ public class TheyAreYourTools_C_2FlowControlVariantDog3 : LevelTimeline {
     }
 
     /// <summary>
-    /// text1 is never used; only text2 appears in the intro.
+    /// text1 is never used; only introText appears in the intro.
     /// </summary>
-    void AddCustomChatIntro(string text1, string text2)
+    void AddCustomChatIntro(string text1, string introText)
     {
         var timeline = new SHGUIanimationtimeline();
         var voices = new APPvoices();
@@ -209,7 +209,7 @@ public class TheyAreYourTools_C_2FlowControlVariantDog3 : LevelTimeline {
         timeline.NewPhase()
             .OnStart(()=>{
                 voices.ScrollToPosition(6, false);
-                voices.DisplayContentAtPosition(text2,false,6,22);
+                voices.DisplayContentAtPosition(introText,false,6,22);
             })
             .EndCondition(()=>{ return voices.IsPositionFinished(6); });
         // The second phase removes the timeline once the voices view has finished showing position

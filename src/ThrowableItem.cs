@@ -129,10 +129,10 @@ public class ThrowableItem : GunPickup
             }
             if ((UnityEngine.Object)stunEnemies != (UnityEngine.Object)null)
             {
-                UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(PejAiBody));
-                for (int i = 0; i < array.Length; i++)
+                UnityEngine.Object[] bodies = UnityEngine.Object.FindObjectsOfType(typeof(PejAiBody));
+                for (int i = 0; i < bodies.Length; i++)
                 {
-                    ((PejAiBody)array[i]).Stun(Vector3.zero);
+                    ((PejAiBody)bodies[i]).Stun(Vector3.zero);
                 }
             }
         }

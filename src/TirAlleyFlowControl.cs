@@ -52,16 +52,16 @@ public class TirAlleyFlowControl : LevelTimeline
 		{
 			// Pickups are hidden so the player cannot pick up weapons during the disconnect
 			// sequence.
-			GunPickup[] array = UnityEngine.Object.FindObjectsOfType<GunPickup>();
-			foreach (GunPickup gunPickup in array)
+			GunPickup[] gunPickups = UnityEngine.Object.FindObjectsOfType<GunPickup>();
+			foreach (GunPickup gunPickup in gunPickups)
 			{
 				gunPickup.gameObject.SetActive(false);
 			}
 		});
 		ExecuteFunction((Action)delegate
 		{
-			Renderer[] array = UnityEngine.Object.FindObjectsOfType<Renderer>();
-			foreach (Renderer renderer in array)
+			Renderer[] renderers = UnityEngine.Object.FindObjectsOfType<Renderer>();
+			foreach (Renderer renderer in renderers)
 			{
 				// Any renderer with at least one material whose name starts with this prefix gets
 				// every slot replaced by Concrete, not only the matching slot.

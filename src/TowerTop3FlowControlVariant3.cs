@@ -105,13 +105,13 @@ public class TowerTop3FlowControlVariant3 : LevelTimeline
 			DelayedInvokeMarshal.Instance.Enqueue(delegate
 			{
 				Bloom[] components = CameraManager.Instance.StandardCamera.GetComponents<Bloom>();
-				bool flag = true;
-				Bloom[] array = components;
-				foreach (Bloom bloom in array)
+				bool isFirstBloom = true;
+				Bloom[] blooms = components;
+				foreach (Bloom bloom in blooms)
 				{
-					if (flag)
+					if (isFirstBloom)
 					{
-						flag = false;
+						isFirstBloom = false;
 					}
 					else
 					{

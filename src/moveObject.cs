@@ -113,12 +113,12 @@ public class moveObject : MonoBehaviour
     }
     private void Snapping()
     {
-        float num = (Time.time - this.timeStartedLerping) / this.timeDuringJourney;
+        float progress = (Time.time - this.timeStartedLerping) / this.timeDuringJourney;
 
-        base.gameObject.transform.position = Vector3.Lerp(this.currentPos, this.newPos, num);
+        base.gameObject.transform.position = Vector3.Lerp(this.currentPos, this.newPos, progress);
         // On arrival the object jumps to initPos and restarts from there, so the motion always
         // runs one way.
-        if (num >= 1f)
+        if (progress >= 1f)
         {
             base.gameObject.transform.position = this.initPos;
             this.initialize(this.newPosX, this.newPosY, this.newPosZ);
@@ -129,12 +129,12 @@ public class moveObject : MonoBehaviour
     {
         if (this.isLerpingForwards)
         {
-            float num = (Time.time - this.timeStartedLerping) / this.timeDuringJourney;
+            float progress = (Time.time - this.timeStartedLerping) / this.timeDuringJourney;
 
-            base.gameObject.transform.position = Vector3.Lerp(this.currentPos, this.newPos, num);
+            base.gameObject.transform.position = Vector3.Lerp(this.currentPos, this.newPos, progress);
             // With noLerping the turn back is skipped. Once isLerpingBackwards is false, the
             // object rests at the end of its forward leg.
-            if (num >= 1f && !this.noLerping)
+            if (progress >= 1f && !this.noLerping)
             {
                 this.isLerpingForwards = false;
                 this.isLerpingBackwards = true;
@@ -143,10 +143,10 @@ public class moveObject : MonoBehaviour
         }
         if (this.isLerpingBackwards)
         {
-            float num2 = (Time.time - this.timeStartedLerping) / this.timeDuringJourney;
+            float progress = (Time.time - this.timeStartedLerping) / this.timeDuringJourney;
 
-            base.gameObject.transform.position = Vector3.Lerp(this.currentPos, this.newPos, num2);
-            if (num2 >= 1f)
+            base.gameObject.transform.position = Vector3.Lerp(this.currentPos, this.newPos, progress);
+            if (progress >= 1f)
             {
                 this.isLerpingForwards = true;
                 this.isLerpingBackwards = false;
