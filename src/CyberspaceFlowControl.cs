@@ -73,14 +73,14 @@ public class CyberspaceFlowControl : MonoBehaviour
 		// calls only poll until every GUI view is gone.
 		if (!inTalking)
 		{
-			((Component)HandManager.THIS.weapon).GetComponentInChildren<Renderer>().enabled = false;
+			HandManager.THIS.weapon.GetComponentInChildren<Renderer>().enabled = false;
 			PlayerActions.CURRENT.allowPlayerRestart = false;
 			Pause.Instance.MenuAllowed = false;
 			baseControl.BlockPlayerActions(true);
 			// Type.GetType needs a name the runtime can resolve; a null result would reach
 			// AddComponent.
 			Type type = Type.GetType(talkingName);
-			((Component)LevelSetup.Instance).gameObject.AddComponent(type);
+			LevelSetup.Instance.gameObject.AddComponent(type);
 			inTalking = true;
 			SHGUI.current.OnScreen = true;
 			CameraEffectsManager.Instance["SegwayIn"].Play();
@@ -133,7 +133,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 	/// </summary>
 	public void PrepareAutoWalk(Transform end, float speed, float stoppingDistance)
 	{
-		awStart = ((Component)PlayerController.Instance).gameObject.transform.position;
+		awStart = PlayerController.Instance.gameObject.transform.position;
 		awStop = end;
 		awSpeed = speed;
 		awStopDist = stoppingDistance;
@@ -141,7 +141,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 
 	public Status AutoWalk(bool blockLookAt)
 	{
-		Vector3 playerFlat = ((Component)PlayerController.Instance).gameObject.transform.position;
+		Vector3 playerFlat = PlayerController.Instance.gameObject.transform.position;
 		playerFlat.y = 0f;
 		Vector3 targetFlat = awStop.position;
 		targetFlat.y = 0f;
@@ -161,7 +161,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 		}
 		// This vector points from the target toward the player, and MovementOffset receives it
 		// unchanged.
-		Vector3 movement = (((Component)PlayerController.Instance).gameObject.transform.position - awStop.position).normalized;
+		Vector3 movement = (PlayerController.Instance.gameObject.transform.position - awStop.position).normalized;
 		movement *= awSpeed;
 		// Speed scales with distance inside awStopDist, never below 15%; with awStopDist 2 and
 		// distance 0.5 the factor is 0.25. A zero awStopDist divides by zero.
@@ -184,7 +184,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 		// began.
 		if (!inSinus)
 		{
-			autoSinusStartPosition = ((Component)PlayerController.Instance).transform.position;
+			autoSinusStartPosition = PlayerController.Instance.transform.position;
 			if (record)
 			{
 				StartTextRecording("TunnelsPiPiramidaTease");
@@ -204,7 +204,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 		autoSinusTimeElapsed += Time.unscaledDeltaTime * speed;
 		baseControl.BlockPlayerWalking(true);
 		baseControl.BlockPlayerLooking(blocked: true);
-		((Component)PlayerController.Instance).transform.position = new Vector3(autoSinusStartPosition.x, autoSinusStartPosition.y, autoSinusStartPosition.z + Mathf.Sin(autoSinusTimeElapsed * ((float)Math.PI * 2f)) * amplitude);
+		PlayerController.Instance.transform.position = new Vector3(autoSinusStartPosition.x, autoSinusStartPosition.y, autoSinusStartPosition.z + Mathf.Sin(autoSinusTimeElapsed * ((float)Math.PI * 2f)) * amplitude);
 		return Status.Running;
 	}
 
@@ -225,7 +225,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 	public void AsciiIntro()
 	{
 		SHGUI.current.TurnBackgroundOn(true);
-		((Component)HandManager.THIS.weapon).GetComponentInChildren<Renderer>().enabled = false;
+		HandManager.THIS.weapon.GetComponentInChildren<Renderer>().enabled = false;
 		APPplayrecordedtext recorded = SHGUI.current.LaunchAppByName("APPplayrecordedtext") as APPplayrecordedtext;
 		// After 5 unscaled seconds the recorded-text app is replaced by the ASCII game.
 		DelayedInvokeMarshal.Instance.Enqueue(delegate
@@ -254,7 +254,7 @@ public class CyberspaceFlowControl : MonoBehaviour
 		Shader.SetGlobalFloat("_KaszetaRemovalY", 55f);
 		GlobalShaderValueControl.Instance.GlobalKaszetaX = 55f;
 		GlobalShaderValueControl.Instance.GlobalKaszetaY = 55f;
-		((Component)HandManager.THIS.weapon).GetComponentInChildren<Renderer>().enabled = false;
+		HandManager.THIS.weapon.GetComponentInChildren<Renderer>().enabled = false;
 		AppAsciiGame appAsciiGame = asciiFilter = new AppAsciiGame();
 		SHGUI.current.AddViewAtBottom(appAsciiGame);
 		SHGUI.current.OnScreen = true;

@@ -89,7 +89,7 @@ public class GunPickup : MonoBehaviour
 		// Ammo is rolled only for a gun prefab that has not had a count set already. With
 		// MoreBullets, ammoMin 2 and ammoMax 5 become Random.Range(6, 15), which never returns 15
 		// because the int overload excludes the maximum.
-		if (((UnityEngine.Object)gunPrefab.GetComponent<Gun>() != (UnityEngine.Object)null) && (ammoCount < 0))
+		if ((gunPrefab.GetComponent<Gun>() != null) && (ammoCount < 0))
 		{
 			Gun component = gunPrefab.GetComponent<Gun>();
 			float ammoMultiplier = GameplayModifiers.CURRENT.MoreBullets ? 3f : 1f;
@@ -101,11 +101,11 @@ public class GunPickup : MonoBehaviour
 
 	protected virtual void InitSoundsPrefabs()
 	{
-		if ((UnityEngine.Object)ShatterSoundPrefab == (UnityEngine.Object)null)
+		if (ShatterSoundPrefab == null)
 		{
 			ShatterSoundPrefab = AudioManager.AudioClipsGameObjects["Sounds/shatterable_shatter"];
 		}
-		if ((UnityEngine.Object)BounceSoundPrefab == (UnityEngine.Object)null)
+		if (BounceSoundPrefab == null)
 		{
 			BounceSoundPrefab = AudioManager.AudioClipsGameObjects["Sounds/gun_bounce_off_wall"];
 		}
@@ -123,7 +123,7 @@ public class GunPickup : MonoBehaviour
 
 	public void Init()
 	{
-		if (deactivateShatteredInstance && (UnityEngine.Object)shatteredInstance != (UnityEngine.Object)null)
+		if (deactivateShatteredInstance && shatteredInstance != null)
 		{
 			shatteredInstance.SetActive(false);
 		}
@@ -142,7 +142,7 @@ public class GunPickup : MonoBehaviour
 		}
 		base.gameObject.tag = "GroundGun";
 		// Adds the trigger sphere child only once, so calling Init again does not stack colliders.
-		if (AddSphericalPickupCollider && (UnityEngine.Object)GetComponentInChildren<GunPickupCollider>() == (UnityEngine.Object)null)
+		if (AddSphericalPickupCollider && GetComponentInChildren<GunPickupCollider>() == null)
 		{
 			new GameObject
 			{
@@ -220,7 +220,7 @@ public class GunPickup : MonoBehaviour
 			}
 		}
 		AvailablePickupEffectFadeOut();
-		if ((UnityEngine.Object)body != (UnityEngine.Object)null)
+		if (body != null)
 		{
 			// Below 2 units per second a thrown weapon no longer counts as stunning on contact.
 			if ((double)body.velocity.magnitude < 2.0)
@@ -294,17 +294,17 @@ public class GunPickup : MonoBehaviour
 
 	private void HandleCollision(Collision col)
 	{
-		if (!((UnityEngine.Object)col.collider == (UnityEngine.Object)null) && !IsInPickupAnimation)
+		if (!(col.collider == null) && !IsInPickupAnimation)
 		{
 			if ((double)col.relativeVelocity.magnitude > 1.0 && col.collider.gameObject.layer == LayerMask.NameToLayer("Environment"))
 			{
 				AudioSource audioSource = AudioManager.Instance.PlaySound(BounceSoundPrefab, base.transform.position, 0f);
-				if ((UnityEngine.Object)audioSource != (UnityEngine.Object)null)
+				if (audioSource != null)
 				{
 					audioSource.volume = Mathf.Min(col.relativeVelocity.magnitude / 40f + 0.5f, 1f);
 				}
 			}
-			if ((UnityEngine.Object)col.gameObject.GetComponent<Bullet>() != (UnityEngine.Object)null)
+			if (col.gameObject.GetComponent<Bullet>() != null)
 			{
 				// A bullet hit only spawns particles; it never shatters the pickup.
 				StaticParticles.InstantiateParticles(StaticParticles.CURRENT.BlackCrystalShatterParticles, col.contacts[0].point, Quaternion.FromToRotation(Vector3.up, col.contacts[0].normal), null);
@@ -319,7 +319,7 @@ public class GunPickup : MonoBehaviour
 				Rigidbody component = GetComponent<Rigidbody>();
 				// A slow body is stopped and set back to discrete detection, which is cheaper than
 				// the continuous mode set on a throw.
-				if ((UnityEngine.Object)component != (UnityEngine.Object)null && (double)component.velocity.magnitude < 2.0)
+				if (component != null && (double)component.velocity.magnitude < 2.0)
 				{
 					component.velocity = Vector3.zero;
 					component.collisionDetectionMode = CollisionDetectionMode.Discrete;
@@ -355,16 +355,16 @@ public class GunPickup : MonoBehaviour
 			// Colliders and this script are turned off so the flying object neither collides nor
 			// runs Update.
 			Collider component = GetComponent<Collider>();
-			if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+			if (component != null)
 			{
 				component.enabled = false;
 			}
-			if ((UnityEngine.Object)MainCollider != (UnityEngine.Object)null)
+			if (MainCollider != null)
 			{
 				MainCollider.enabled = false;
 			}
 			base.enabled = false;
-			if ((UnityEngine.Object)AchievementManager.Instance != (UnityEngine.Object)null)
+			if (AchievementManager.Instance != null)
 			{
 				AchievementManager.Instance.WeaponAchievement.CleanCurrentWeapon();
 			}
@@ -409,28 +409,28 @@ public class GunPickup : MonoBehaviour
 	{
 		if (!shattered)
 		{
-			if ((UnityEngine.Object)GetComponentInChildren<LanridorThis>() == (UnityEngine.Object)null)
+			if (GetComponentInChildren<LanridorThis>() == null)
 			{
-				Debug.LogError((object)("warning! object: " + base.gameObject.name + " is not recorded, but should be!"));
+				Debug.LogError("warning! object: " + base.gameObject.name + " is not recorded, but should be!");
 			}
 			// The break point is taken halfway between the contact and the object's own position.
 			origin = (origin + base.transform.position) / 2f;
 			LanridorThisExtensionMethods.ReleaseRecorders(base.gameObject);
-			if ((UnityEngine.Object)shatteredInstance != (UnityEngine.Object)null)
+			if (shatteredInstance != null)
 			{
 				shatteredInstance.SetActive(true);
 				shatteredInstance.transform.parent = Folders.Debris;
 				Rigidbody component = GetComponent<Rigidbody>();
 				// Without a rigidbody and never held by an enemy, it asks for a shatter that FixedUpdate
 				// then clears, so it never breaks; every pickup built here has a rigidbody.
-				if ((UnityEngine.Object)component == (UnityEngine.Object)null && !attachToEnemy)
+				if (component == null && !attachToEnemy)
 				{
 					Shatter();
 					return;
 				}
 				else
 				{
-					Vector3 a = (!((UnityEngine.Object)component != (UnityEngine.Object)null)) ? Vector3.zero : component.velocity;
+					Vector3 a = (!(component != null)) ? Vector3.zero : component.velocity;
 					Rigidbody[] componentsInChildren = shatteredInstance.GetComponentsInChildren<Rigidbody>();
 					Vector3 zero = Vector3.zero;
 					int pieceCount = 0;
@@ -456,14 +456,14 @@ public class GunPickup : MonoBehaviour
 						Vector3 a2 = rigidbody2.transform.position - zero;
 						rigidbody2.AddForce(a2.normalized * 0.25f, ForceMode.Impulse);
 						rigidbody2.AddTorque(UnityEngine.Random.insideUnitSphere * 1f);
-						if ((UnityEngine.Object)rigidbody2.gameObject.GetComponent<AnimHDRPhase>() == (UnityEngine.Object)null)
+						if (rigidbody2.gameObject.GetComponent<AnimHDRPhase>() == null)
 						{
 							AnimHDRPhase.AddAnimHDRPhaseComponent(rigidbody2.gameObject, 0f, 2f, 0.125f).DestroyOnAnimEnd = true;
 						}
 						rigidbody2.transform.parent = Folders.Debris;
-						if ((UnityEngine.Object)rigidbody2.gameObject.GetComponent<LanridorThis>() == (UnityEngine.Object)null)
+						if (rigidbody2.gameObject.GetComponent<LanridorThis>() == null)
 						{
-							Debug.LogError((object)("warning! object: " + base.gameObject.name + " is not recorded, but should be!"));
+							Debug.LogError("warning! object: " + base.gameObject.name + " is not recorded, but should be!");
 						}
 					}
 					AudioManager.Instance.PlaySound(ShatterSoundPrefab, base.transform.position, 0f);
@@ -473,8 +473,8 @@ public class GunPickup : MonoBehaviour
 			// Runs even without a shattered instance, so every shatter stuns within radius 1 and
 			// destroys the object.
 			StunEnemiesAround(base.transform.position, 1f);
-			UnityEngine.Object.Destroy((UnityEngine.Object)base.gameObject, 0f);
-			UnityEngine.Object.Destroy((UnityEngine.Object)shatteredInstance, 0f);
+			UnityEngine.Object.Destroy(base.gameObject, 0f);
+			UnityEngine.Object.Destroy(shatteredInstance, 0f);
 		}
 	}
 
@@ -487,7 +487,7 @@ public class GunPickup : MonoBehaviour
 		for (int i = 0; i < colliders.Length; i++)
 		{
 			BriraroAiBodyPart component = colliders[i].gameObject.GetComponent<BriraroAiBodyPart>();
-			if ((UnityEngine.Object)component != (UnityEngine.Object)null && !list.Contains(component.GetBody()))
+			if (component != null && !list.Contains(component.GetBody()))
 			{
 				component.GetBody().Stun(component.transform.position - point);
 				list.Add(component.GetBody());
@@ -499,7 +499,7 @@ public class GunPickup : MonoBehaviour
 	{
 		IsInPickupAnimation = false;
 		LanridorThisExtensionMethods.ReleaseRecorders(base.gameObject);
-		UnityEngine.Object.Destroy((UnityEngine.Object)base.gameObject, 0f);
+		UnityEngine.Object.Destroy(base.gameObject, 0f);
 	}
 
 	public void MakeInstantlyPickable()
@@ -519,9 +519,9 @@ public class GunPickup : MonoBehaviour
 	{
 		base.gameObject.layer = LayerMask.NameToLayer("Weapon");
 		base.gameObject.tag = "Untagged";
-		UnityEngine.Object.Destroy((UnityEngine.Object)GetComponentInChildren<GunPickupCollider>());
+		UnityEngine.Object.Destroy(GetComponentInChildren<GunPickupCollider>());
 		Rigidbody component = GetComponent<Rigidbody>();
-		if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+		if (component != null)
 		{
 			component.interpolation = RigidbodyInterpolation.None;
 		}
@@ -558,11 +558,11 @@ public class GunPickup : MonoBehaviour
 	public virtual void EnableColliders()
 	{
 		Collider component = base.gameObject.GetComponent<Collider>();
-		if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+		if (component != null)
 		{
 			component.enabled = true;
 		}
-		if ((UnityEngine.Object)MainCollider != (UnityEngine.Object)null)
+		if (MainCollider != null)
 		{
 			MainCollider.enabled = true;
 		}
@@ -630,12 +630,12 @@ public class GunPickup : MonoBehaviour
 		}
 		attachToEnemy = true;
 		Rigidbody component = GetComponent<Rigidbody>();
-		if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+		if (component != null)
 		{
 			// The rigidbody is saved and removed so it does not fight the enemy's transform;
 			// DetachFromEnemy rebuilds it.
 			rigidBodyDefinition = new RigidBodyDefinition(component);
-			UnityEngine.Object.Destroy((UnityEngine.Object)component);
+			UnityEngine.Object.Destroy(component);
 		}
 		base.gameObject.SetLayerRecursively(LayerMask.NameToLayer("DeadEnemies"));
 		// A detachTime of zero means no timed detach; IsAttachedToEnemy then stays false.
@@ -662,7 +662,7 @@ public class GunPickup : MonoBehaviour
 				// Inherits the parent's motion, with angular velocity scaled by 10. This reads
 				// transform.parent, so it needs a parent here.
 				Rigidbody component = base.transform.parent.GetComponent<Rigidbody>();
-				if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+				if (component != null)
 				{
 					rigidbody.angularVelocity = component.angularVelocity * 10f;
 					rigidbody.velocity = component.velocity;
@@ -732,7 +732,7 @@ public class GunPickup : MonoBehaviour
 		{
 			// Reuses an existing rigidbody so a second one is never added.
 			Rigidbody rigidbody = gameObject.GetComponent<Rigidbody>();
-			if ((UnityEngine.Object)rigidbody == (UnityEngine.Object)null)
+			if (rigidbody == null)
 			{
 				rigidbody = gameObject.AddComponent<Rigidbody>();
 			}

@@ -7,7 +7,7 @@ public class HandCuffsRemover : MonoBehaviour
 	private void Start()
 	{
 		// Only replaces handcuffs; the component removes itself after doing so once.
-		if ((UnityEngine.Object)HandManager.THIS.weapon != (UnityEngine.Object)null && HandManager.THIS.weapon is HandCuffsWeapon)
+		if (HandManager.THIS.weapon != null && HandManager.THIS.weapon is HandCuffsWeapon)
 		{
 			HandManager.THIS.Throw();
 			HandManager.THIS.Pickup(null, takedownWeaponPrefab, HandManager.THIS.transform);

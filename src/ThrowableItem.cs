@@ -53,7 +53,7 @@ public class ThrowableItem : GunPickup
         autoAddObstruction = false;
         // Props attached to an enemy get no rigidbody here; added ones are kinematic unless
         // defaultKinematic is off.
-        if ((UnityEngine.Object)GetComponent<Rigidbody>() == (UnityEngine.Object)null && !attachToEnemy)
+        if (GetComponent<Rigidbody>() == null && !attachToEnemy)
         {
             Rigidbody rigidbody = gameObject.AddComponent<Rigidbody>();
             rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
@@ -63,18 +63,18 @@ public class ThrowableItem : GunPickup
                 rigidbody.collisionDetectionMode = CollisionDetectionMode.Continuous;
             }
         }
-        if ((UnityEngine.Object)GetComponent<Collider>() == (UnityEngine.Object)null && (UnityEngine.Object)MainCollider == (UnityEngine.Object)null)
+        if (GetComponent<Collider>() == null && MainCollider == null)
         {
             MainCollider = gameObject.AddComponent<BoxCollider>();
         }
-        if ((UnityEngine.Object)gunPrefab == (UnityEngine.Object)null)
+        if (gunPrefab == null)
         {
             gunPrefab = (Resources.Load("Prefabs/Weapons/ThrowableItemWeapon") as GameObject);
         }
-        if ((UnityEngine.Object)Obstruction == (UnityEngine.Object)null)
+        if (Obstruction == null)
         {
             Obstruction = transform.Find("Obstruction");
-            if ((UnityEngine.Object)Obstruction == (UnityEngine.Object)null && autoAddObstruction)
+            if (Obstruction == null && autoAddObstruction)
             {
                 GameObject obj = new GameObject
                 {
@@ -94,7 +94,7 @@ public class ThrowableItem : GunPickup
                 Obstruction = obj.transform;
             }
         }
-        if ((UnityEngine.Object)gameObject.GetComponent<GlassBreaker>() == (UnityEngine.Object)null)
+        if (gameObject.GetComponent<GlassBreaker>() == null)
         {
             gameObject.AddComponent<GlassBreaker>();
         }
@@ -119,15 +119,15 @@ public class ThrowableItem : GunPickup
         // Side effects run only on the first pickup; base.Pickup still decides the result.
         if (!used)
         {
-            if ((UnityEngine.Object)GetComponent<NavMeshObstacle>() != (UnityEngine.Object)null)
+            if (GetComponent<NavMeshObstacle>() != null)
             {
                 UnityEngine.Object.Destroy(GetComponent<NavMeshObstacle>());
             }
-            if ((UnityEngine.Object)Obstruction != (UnityEngine.Object)null)
+            if (Obstruction != null)
             {
                 Obstruction.gameObject.SetActive(false);
             }
-            if ((UnityEngine.Object)stunEnemies != (UnityEngine.Object)null)
+            if (stunEnemies != null)
             {
                 UnityEngine.Object[] bodies = UnityEngine.Object.FindObjectsOfType(typeof(PejAiBody));
                 for (int i = 0; i < bodies.Length; i++)
@@ -157,7 +157,7 @@ public class ThrowableItem : GunPickup
     public override void StripToUseAsAWeapon()
     {
         base.StripToUseAsAWeapon();
-        if ((UnityEngine.Object)Obstruction != (UnityEngine.Object)null)
+        if (Obstruction != null)
         {
             Obstruction.gameObject.SetActive(false);
         }
