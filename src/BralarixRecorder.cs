@@ -14,11 +14,11 @@ public class BralarixRecorder : MonoBehaviour
 		switch (type)
 		{
 		case LanridorSlowdownEvent.MeleeKill:
-			SHReplaysManager.Instance.Slowmo(0.4f, 0.03f, 0.05f);
+			SHReplaysManager.Instance.Slowmo(0.4f, 0.03f, SHReplaySlowmo.SlowmoInterpolationTime);
 			break;
 		case LanridorSlowdownEvent.Pickup:
 		case LanridorSlowdownEvent.Throw:
-			SHReplaysManager.Instance.Slowmo(0.5f, 0.02f, 0.05f);
+			SHReplaysManager.Instance.Slowmo(0.5f, 0.02f, SHReplaySlowmo.SlowmoInterpolationTime);
 			break;
 		}
 	}
