@@ -327,8 +327,8 @@ namespace Utilities.Replays
                             case FramePipeState.AcquiredProxyTexture:
                                 // GetPixels32 is Unity API, so the copy is queued to the main
                                 // thread. AcquiringBytes stops it from being queued twice.
-                                DelayedInvokeMarshal.Instance.Enqueue(GetBytesFromProxyTexture, 0, true);
                                 _framePipeState = FramePipeState.AcquiringBytes;
+                                DelayedInvokeMarshal.Instance.Enqueue(GetBytesFromProxyTexture, 0, true);
                                 break;
                             case FramePipeState.PipingBytes:
                                 // The write blocks while ffmpeg isn't reading. Meanwhile frames
@@ -397,6 +397,7 @@ namespace Utilities.Replays
                 var json = JsonSerializer.Serialize(replaySpec);
                 UnityEngine.Debug.Log("Captured replay : " + json);
                 File.WriteAllText(specPath, json);
+                DelayedInvokeMarshal.Instance.Enqueue(EncodePendingFrames, 0, true);
                 return;
             }
 
@@ -419,6 +420,11 @@ namespace Utilities.Replays
 
         private void CloseStreamAndUpload()
         {
+            // A capture already closed, or torn down, has nothing more to write or upload.
+            if (_currentEncoderStream == null)
+            {
+                return;
+            }
             UnityEngine.Debug.Log("Closing capture. Writing file " + _currentOutputPath);
             // The pipe thread is stopped before the stream it writes to is closed.
             if (_framePipingThread != null && _framePipingThread.IsAlive)
@@ -450,7 +456,8 @@ namespace Utilities.Replays
         {
             // This is the directory part of OutputPathFormat, where captures are written. Spec
             // files that fail to read are logged and skipped.
-            var specs = Directory.GetFiles(Application.persistentDataPath + Path.GetDirectoryName(OutputPathFormat), "*.replayspec");
+            var folder = Application.persistentDataPath + Path.GetDirectoryName(OutputPathFormat);
+            var specs = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.replayspec") : new string[0];
             var replays = new List<EncodedReplaySpec>();
             for (int i = 0; i < specs.Length; i++)
             {
