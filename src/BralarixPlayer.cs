@@ -382,8 +382,7 @@ public class BralarixPlayer : MonoBehaviour
 	public void Unpause()
 	{
 		pause = false;
-		// Unpause also sets the Pause mode with zero speed, the same mode state as Pause.
-		speedMode = Speed.Pause;
+		speedMode = Speed.Standard;
 		speedManipulator = 0f;
 	}
 
