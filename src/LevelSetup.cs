@@ -861,7 +861,7 @@ public class LevelSetup : MonoBehaviour
       // This compares a level ID with a list index, which matches only while story IDs equal their
       // positions in Levels. If no challenge progress is saved, the "nope" name resolves to index
       // 0.
-      if (nextLevelInfo.ID >= index)
+      if (nextLevelInfo.ID > index)
       {
         if (GameplayModifiers.ChallengeProgressData.ContainsKey(GameplayModifiers.CurrentChallenge.ID))
         {
@@ -885,7 +885,7 @@ public class LevelSetup : MonoBehaviour
     SaveManager.Instance.SetValue("WasPlayedBefore", true);
     // The next index is compared with the saved level's ID, again relying on IDs matching list
     // positions.
-    if (comparedNextIndex >= highestFinishedId)
+    if (comparedNextIndex > highestFinishedId)
       SaveManager.Instance.SaveData["highestfinishedLevel"] = LevelSetup.Levels[LevelSetup.GetLevelIndexByID(LevelSetup.CurrentLevelInfo.ID)].UniqueSHName;
     SaveManager.Instance.Save();
     if (MainDebug.AnalyticsActive)
@@ -897,7 +897,7 @@ public class LevelSetup : MonoBehaviour
       AnalProbe.CurrentPlaythrough.AttemptGametime = Time.time - LevelSetup.GameTimeStartTime;
       AnalProbe.CurrentPlaythrough.AttemptRealtime = Time.realtimeSinceStartup - LevelSetup.RealTimeStartTime;
       AnalProbe.CurrentPlaythrough.AttemptSuccessful = true;
-      AnalProbe.CurrentPlaythrough.FinishedBefore = (comparedNextIndex < highestFinishedId);
+      AnalProbe.CurrentPlaythrough.FinishedBefore = (comparedNextIndex <= highestFinishedId);
       AnalProbe.PushProbeAsync(AnalProbe.CurrentPlaythrough);
     }
   }

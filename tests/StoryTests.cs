@@ -51,6 +51,26 @@ public class StoryTests : World
         Assert.Contains(SHGUI.current.viewQueue, v => v is APPnextlevel);
     }
 
+    [Fact] // J4, J26: winning again the level just before the highest one won keeps the highest, in the story and in a challenge
+    public void WinningTheLevelBeforeTheHighestKeepsTheHighest()
+    {
+        StartFightScene(); // a level's player
+        LevelSetup.PrepereLevels();
+        var played = new System.Collections.Generic.List<LevelInfo>();
+        foreach (ChallengeInfo challenge in new[] { null, new ChallengeInfo { ID = 1 } })
+        {
+            GameplayModifiers.CurrentChallenge = challenge;
+            // the levels played in turn: a challenge passes over the intermissions
+            played = LevelSetup.Levels.FindAll(l => challenge == null || !l.IsIntermission && !l.IgnoreInChallenges && !l.ExcludeFromChallenges.Contains(1));
+            LevelSetup.CurrentLevelInfo = played[3];
+            LevelSetup.UnlockNextLevel();
+            LevelSetup.CurrentLevelInfo = played[2];
+            LevelSetup.UnlockNextLevel();
+        }
+        Assert.Equal(LevelSetup.Levels[3].UniqueSHName, SaveManager.Instance.GetValue("highestfinishedLevel", null));
+        Assert.Equal(played[3].UniqueSHName, GameplayModifiers.ChallengeProgressData[1].HighestFinishedLevelName);
+    }
+
     [Fact] // J4
     public void ConsoleSceneSavesOnDismissAndLoadsTheNextLevel()
     {
