@@ -117,9 +117,8 @@ public class LevelTest77_HackerRoomFlowControlVariantDog3 : LevelTimeline
 				this.flow.ReplaceStandardCamera(cam);
 			});
 		}
-		// Only null skips the text; the empty strings passed above still queue a DisplayText with
-		// the 2000 delay.
-		if (text != null)
+		// Null or empty text queues no DisplayText.
+		if (!string.IsNullOrEmpty(text))
 		{
 			base.DisplayText(text, textdelay, false);
 		}

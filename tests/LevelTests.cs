@@ -277,6 +277,23 @@ public class LevelTests : World
         Assert.Single(Object.FindObjectOfType<TheyAreYourTools_C_2FlowControlVariant1>().TestSubject01.GetComponentsInChildren<BriraroAiFactory>(true));
     }
 
+    // J17: the hacker room's dog level clicks through its camera shots, which show no words, to its closing line.
+    [Fact]
+    public void HackerRoomDogShotsLeadToItsClosingLine()
+    {
+        Scenes.Register();
+        LevelSetup.PrepereLevels();
+        LevelSetup.CurrentLevelInfo = LevelSetup.Levels.Find(l => l.RawName == "LevelTest77_HackerRoomDog3");
+        SceneManager.LoadNow("LevelTest#77 HackerRoom");
+        string closing = "LevelTest77_HackerRoomFlowControlVariantDog3.03.DDDD_YOUR_TIME_IS_OVER".T();
+        for (int i = 0; i < 1800 && TextManager.THIS.CurrentWord != closing; i++)
+        {
+            if (i % 10 == 0) Input.Press(KeyCode.Return); else Input.Release(KeyCode.Return);
+            Frames(1);
+        }
+        Assert.Equal(closing, TextManager.THIS.CurrentWord);
+    }
+
     // J23: the tower top's last server entry succeeds: its fight follows in the same scene, the player's ULTRA on.
     [Fact]
     public void TowerTopLastServerEntryLeadsToItsUltraFight()
