@@ -187,7 +187,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
                 sfxvol: 0.5f, mixerInterfaceSFX: AudioManager.Instance.mixerInterfaceSFX, loop: true);
         });
 
-        // Not waited and not killed, so the shaping app stays up while the roar app runs after it.
+        // Not waited and not killed: the shaping app stays up until the roar app after it kills it.
         RunSHApp(shapingApp, wait: false, kill: false);
 
         APProar roarApp = new APProar();
@@ -207,9 +207,7 @@ public class piCyberSpace1_EFlowControlVariant_0 : LevelTimeline
             Crosshair2D.Instance.SetEnabled(false);
             LevelFlowControl.Instance.ReleasePlayerLookAt();
         });
-        // The roar app is launched and awaited here, then passed to RunSHApp again with kill set,
-        // so the same instance is run twice.
-        ImplementedAction(() => flow.LaunchSHGUIApp(roarApp, wait: true));
+        // The roar app kills the shaping app launched before it, and is awaited.
         RunSHApp(roarApp, wait: true, kill: true);
 
 

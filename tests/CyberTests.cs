@@ -46,6 +46,24 @@ public class CyberTests : World
         Assert.Equal("piCyberSpace1_F_1", LevelSetup.CurrentLevelInfo.UniqueSHName);
     }
 
+    // J29: in the caged level, the roar that follows the shaping screen takes it away.
+    [Fact]
+    public void CagedLevelsRoarTakesTheShapingScreenAway()
+    {
+        LevelSetup.PrepereLevels();
+        LevelSetup.CurrentLevelInfo = LevelSetup.GetLevelInfoByUniqueSHName("piCyberSpace1_E_0");
+        Scenes.Register();
+        SceneManager.LoadNow("piCyberSpace1_E");
+        for (int i = 0; i < 9000 && !SHGUI.current.views.Exists(v => v is APProar); i++) // the talk typed and read through
+        {
+            Input.Type("a");
+            if (i % 8 == 0) Input.Press(KeyCode.Return); else Input.Release(KeyCode.Return);
+            Frames(1);
+        }
+        Assert.Contains(SHGUI.current.views, v => v is APProar);
+        Assert.DoesNotContain(SHGUI.current.views, v => v is APPshaping2 && !v.fadingOut);
+    }
+
     // J16: a development build's tease level records its screen while its timeline sways the player; F1 plays the
     // recording back over the live screen.
     [Fact]
