@@ -126,7 +126,12 @@ public static partial class Scenes
             effect.Manager = switchEffects;
             effect.Renderer = part.GetComponent<RendererWrapper>();
             part.GetComponent<BriraroAiBodyPart>().MaterialSwitchEffect = effect;
-            if (switchEffects.MaterialSwitchEffects.Count > 0) effect.ConnectedEffects.Add(switchEffects.MaterialSwitchEffects[switchEffects.MaterialSwitchEffects.Count - 1]);
+            if (switchEffects.MaterialSwitchEffects.Count > 0) // linked both ways to the part before: the switch spreads from the head to each part
+            {
+                MaterialSwitchEffect before = switchEffects.MaterialSwitchEffects[switchEffects.MaterialSwitchEffects.Count - 1];
+                effect.ConnectedEffects.Add(before);
+                before.ConnectedEffects.Add(effect);
+            }
             switchEffects.MaterialSwitchEffects.Add(effect);
         }
         enemyBody.head = head.GetComponent<BriraroAiBodyPart>();

@@ -81,8 +81,8 @@ public class MaterialSwitchEffectManager : MonoBehaviour {
 
 			MaterialSwitchEffect effect = MaterialSwitchEffects[i];
 
-			// Stays true after a switch finishes, since Progress then holds at 1.
-			if (effect.Progress > 0f || effect.HDRProgress > 0f) {
+			// A finished switch holds Progress at 1 with HDRProgress back at 0.
+			if ((effect.Progress > 0f && effect.Progress < 1f) || effect.HDRProgress > 0f) {
 
 				anyActive = true;
 				break;

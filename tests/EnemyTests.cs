@@ -191,6 +191,7 @@ public class EnemyTests : World
         Input.Press(KeyCode.S); // the old body dies 0.75 s later, in time that moves as the player moves
         Frames(45);
         Assert.True(enemy.IsDead);
+        Assert.False(enemy.Body.GetComponent<MaterialSwitchEffectManager>().IsSwitchingEffect); // its body's switch to black and back is over, on every part
     }
 
     // J21: a spawner copies its factory template to one of its points, one enemy on the scene at a time.
