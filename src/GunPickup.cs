@@ -265,8 +265,8 @@ public class GunPickup : MonoBehaviour
 		}
 		if (shatterOnNextFixedUpdate)
 		{
-			ShatterInternal(shatterOnNextFixedUpdateCenter);
 			shatterOnNextFixedUpdate = false;
+			ShatterInternal(shatterOnNextFixedUpdateCenter);
 		}
 		lastPosition = base.transform.position;
 		lastRotation = base.transform.rotation;
@@ -421,8 +421,8 @@ public class GunPickup : MonoBehaviour
 				shatteredInstance.SetActive(true);
 				shatteredInstance.transform.parent = Folders.Debris;
 				Rigidbody component = GetComponent<Rigidbody>();
-				// Without a rigidbody and never held by an enemy, it asks for a shatter that FixedUpdate
-				// then clears, so it never breaks; every pickup built here has a rigidbody.
+				// Without a rigidbody and never held by an enemy, the shatter is asked for again on the
+				// next fixed step.
 				if (component == null && !attachToEnemy)
 				{
 					Shatter();
