@@ -507,6 +507,8 @@ public class SHGUIKeyInputButton : SHGUISettingsButton
         });
         choice.SetOnExit(() =>
         {
+            allowCursorDraw = true;
+            inChoice = false;
             DelayedInvokeMarshal.Instance.Enqueue(() =>
             {
                 ControlSettings.LockInput(false);
@@ -614,7 +616,7 @@ public class SHGUIsimplechoice : SHGUIview
         int lengthOfBar = 40;
         for(int i = -lengthOfBar; i<lengthOfBar; i++)
         {
-            SHGUI.current.SetPixelBack('█', offx + i, offy + yesView.y + highlightPosition + 1, 'r');
+            SHGUI.current.SetPixelBack('█', offx + i, offy + y + yesView.y + highlightPosition, 'r');
         }
     }
 	
