@@ -13,7 +13,7 @@ public class AchievementShotgunTripple : Achievement
     public AchievementShotgunTripple()
     {
         key = "shotgun_kill_3";
-        apiKey = "ACH_RIFLE_SHOOT_3";
+        apiKey = "ACH_SHOTGUN_SHOOT_3";
         systemAchivement = SystemAchievementManager.Instance[key];
     }
 

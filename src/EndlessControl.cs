@@ -368,7 +368,7 @@ public class EndlessControl : MonoBehaviour
     /// </summary>
     private void OtherModesUpdate()
     {
-        if (CurrentMode == EndlessMode.TimedLimited)
+        if (CurrentMode == EndlessMode.TimedLimited && timerStarted)
         {
             // Unscaled time keeps the countdown at wall-clock speed even while game time is
             // slowed.

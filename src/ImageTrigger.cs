@@ -94,11 +94,12 @@ public class ImageTrigger : MonoBehaviour
 			}
 			break;
 		case ImageScreenMode.Stretch:
-			// Stretch keeps the full-screen rect, so both offsets come out as zero.
-			rect.x = Mathf.Round(((float)Screen.width - rect.width) / 2f);
-			rect.y = Mathf.Round(((float)Screen.height - rect.height) / 2f);
 			break;
 		}
+		// The rect is centred on the screen; Stretch keeps the full-screen rect, so both offsets
+		// come out as zero.
+		rect.x = Mathf.Round(((float)Screen.width - rect.width) / 2f);
+		rect.y = Mathf.Round(((float)Screen.height - rect.height) / 2f);
 		Event current = Event.current;
 		// OnGUI runs for several events each frame. Drawing only on Repaint avoids drawing the
 		// image more than once.
