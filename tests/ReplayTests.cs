@@ -41,6 +41,10 @@ public class ReplayTests : World
         Click(KeyCode.F5);
         BralarixPlayer player = BralarixPlayer.Current;
         Assert.Equal(EditReplayMode.TurboFresh, player.replayEditingApp.currentMode);
+        player.Pause();
+        player.Unpause(); // the replay plays on
+        Frames(30);
+        Assert.True(player.playbackSpeedMultiplier > 0f);
         Input.Press(KeyCode.Mouse0);
         Frames(30);
         Assert.Equal(0.3f, player.playbackSpeedMultiplier, 1);
@@ -105,9 +109,9 @@ public class ReplayTests : World
         Assert.Equal(0.5f, player.currentTime, 3);
     }
 
-    // J28: a capture started and stopped by the level flow leaves an mp4 that ffmpeg encoded and its .replayspec; the
-    // mp4 is uploaded to the stand-in server, which serves it at the share address its short id makes; J31: the upload
-    // earns the replay_uploaded achievement.
+    // J28: a capture started and stopped by the level flow (its frames all encoded by then) leaves an mp4 that ffmpeg
+    // encoded and its .replayspec; the mp4 is uploaded to the stand-in server, which serves it at the share address its
+    // short id makes; J31: the upload earns the replay_uploaded achievement.
     [Fact]
     public void CaptureWritesAnMp4AndItsReplayspecAndUploadsIt()
     {
@@ -118,8 +122,10 @@ public class ReplayTests : World
             camera.AddComponent<Camera>();
             camera.AddComponent<ReplayRecorder>().FrameHeight = 64;
             Frames(1);
+            Assert.Empty(ReplayManager.Instance.GetCompleteReplayList()); // no capture yet, nor its folder
             LevelFlowControl.StartCapturingReplay();
             Frames(30, 1f / 60f);
+            for (int i = 0; i < 100; i++) { Frames(1, 0f); Thread.Sleep(10); } // every frame encoded before the capture stops
             LevelFlowControl.StopCapturingReplay(true, 3);
             for (int i = 0; i < 500 && SaveManager.Instance.GetValue(SaveManager.RepleyUploaded) == null; i++) { Frames(1); Thread.Sleep(10); }
 
