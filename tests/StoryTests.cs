@@ -56,7 +56,7 @@ public class StoryTests : World
     {
         StartFightScene(); // a level's player
         LevelSetup.PrepereLevels();
-        var played = new System.Collections.Generic.List<LevelInfo>();
+        System.Collections.Generic.List<LevelInfo> played = null;
         foreach (ChallengeInfo challenge in new[] { null, new ChallengeInfo { ID = 1 } })
         {
             GameplayModifiers.CurrentChallenge = challenge;
